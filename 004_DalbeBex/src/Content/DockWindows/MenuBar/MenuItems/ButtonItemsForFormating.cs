@@ -1,0 +1,12 @@
+namespace DalbeBex.Content.DockWindows.MenuBar.MenuItems
+{
+    /// <summary>
+    /// Has no members; the menu template selector has no case for it.
+    /// </summary>
+    public class ButtonItemsForFormating : IMenuBarItem
+    {
+        public ButtonItemsForFormating()
+        {
+        }
+    }
+}

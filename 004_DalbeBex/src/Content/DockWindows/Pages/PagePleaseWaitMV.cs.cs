@@ -1,0 +1,6 @@
+namespace DalbeBex.Content.DockWindows.Pages
+{
+	class PagePleaseWaitMV
+	{
+	}
+}

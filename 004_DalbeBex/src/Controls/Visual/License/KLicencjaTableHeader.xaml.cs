@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Controls;
+using DalbeBex.Content.Documents;
+
+namespace DalbeBex.Controls.Visual.License
+{
+  /// <summary>
+  /// Interaction logic for KLicencjaTableHeader.xaml
+  /// </summary>
+  public partial class KLicencjaTableHeader : UserControl
+  {
+    public KLicencjaTableHeader()
+    {
+      InitializeComponent();
+    }
+
+    /// <summary>
+    /// Wraps the whole control as one document section.
+    /// </summary>
+    public KSekcja GetKSekcja() => new (this, true);
+  }
+}

@@ -1,0 +1,12 @@
+using System.Windows;
+using System.Data.SQLite;
+using DalbeBex.Webservice;
+using SattLabs;
+
+namespace DalbeBex.Database
+{
+    /// <summary>
+    /// Tells whether the database is on the local machine or on a server.
+    /// </summary>
+    public enum DatabaseLocation { Local, Server }
+}

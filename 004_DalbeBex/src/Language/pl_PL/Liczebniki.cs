@@ -1,0 +1,27 @@
+namespace DalbeBex.Language.pl_PL
+{
+    public class Liczebniki
+    {
+        public static string LiczebnikiOdmiana(int value, string one, string two, string other)
+        {
+            // For example, 1 gives one, 3 gives two, 12 gives other, 25 gives other, and 0 or
+            // negative values give two.
+            if (value == 1)
+            {
+                return one;
+            }
+            else if (
+                (value > 4 && value < 22) ||
+                (value > 22 && value % 10 > 4))
+            {
+                return other;
+            }
+            else
+            {
+                return two;
+            }
+
+        }
+
+    }
+}

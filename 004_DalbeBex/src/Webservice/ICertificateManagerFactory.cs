@@ -1,0 +1,10 @@
+namespace DalbeBex.Webservice
+{
+    public interface ICertificateManagerFactory
+    {
+        /// <summary>
+        /// Each call returns a CertificateManager built by the implementation.
+        /// </summary>
+        CertificateManager CreateCertificateManager();
+    }
+}

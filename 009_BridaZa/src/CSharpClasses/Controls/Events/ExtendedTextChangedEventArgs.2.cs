@@ -1,0 +1,7 @@
+namespace CSharpClasses.Controls.Events
+{
+    /// <summary>
+    /// Handler for ExtendedTextChangedEventArgs notifications.
+    /// </summary>
+    public delegate void ExtendedTextChangedEventHandler(object sender, ExtendedTextChangedEventArgs e);
+}

@@ -1,0 +1,11 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace CSharpClasses.Controls
+{
+    public enum TabsListTabMode
+    {
+        Button,
+        Select
+    }
+}

@@ -1,0 +1,9 @@
+namespace BridaZa.DataGov
+{
+    public enum BadanieKORPSciezka
+    {
+        SciezkaKORP = 0,
+        SciezkaKORPPre, 
+        SciazkaKORPplusPre
+    }
+}

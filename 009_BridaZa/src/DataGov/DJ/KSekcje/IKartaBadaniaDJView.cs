@@ -1,0 +1,27 @@
+using DalbeBex.Content.Documents;
+using DalbeBex.Content.Documents.Base;
+using BridaZa.Database;
+using BridaZa.DataGov.DJ.Primitives;
+using BridaZa.Documents;
+using BridaZa.Documents.KartaBadaniaView;
+using BridaZa.Documents.Views.Cards.Situations;
+using BridaZa.Documents.Views.Cards.Situations.Chart;
+using BridaZa.Documents.Views.Cards.Situations.Question;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+
+namespace BridaZa.DataGov.DJ.KSekcje
+{
+    /// <summary>
+    /// Implemented by views that expose the sections of a DJ assessment card.
+    /// </summary>
+    interface IKartaBadaniaDJView
+    {
+        /// <summary>
+        /// Returns the card's sections as a list.
+        /// </summary>
+        List<KSekcja> GetKSekcjaList();
+    }
+}

@@ -1,0 +1,48 @@
+using System.Windows;
+using System.Windows.Controls;
+using CSharpClasses.Common;
+using DalbeBex.Controls.Visual.TreeHelper;
+using BridaZa.MainContentGov;
+using BridaZa.MainContentGov.Badania;
+using BridaZa.MainContentGov.Controls;
+
+namespace BridaZa.DataGov.PlanTerapii.Sekcje
+{
+    /// <summary>
+    /// Interaction logic for KSekcja_CelSzczegolowy.xaml
+    /// </summary>
+    public partial class KSekcja_CelSzczegolowy : UserControl
+    {
+        public KSekcja_CelSzczegolowy()
+        {
+            InitializeComponent();
+        }
+
+        public bool IsFirst { get; set; }
+
+        public event SimpleEventHandler ButtonChangeContentClick;
+
+        /// <summary>
+        /// The scroll position is saved before the handler runs, so it can be restored after the
+        /// content changes.
+        /// </summary>
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            using (new WaitCursor())
+            {
+                // Resolves to null when the section is not inside a BadanieDockWindow, in which
+                // case the save is skipped.
+                KDokument dokument = KVisualTreeHelper.FindParent<BridaZa.MainContentGov.BadanieDockWindow>(this)?.GetDokument();
+                if (dokument != null)
+                {
+                    dokument.SaveScrollVerticalPosition();
+                }
+
+                if (ButtonChangeContentClick != null)
+                {
+                    ButtonChangeContentClick(this);
+                }
+            }
+        }
+    }
+}

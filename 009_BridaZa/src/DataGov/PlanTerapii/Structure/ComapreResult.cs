@@ -1,0 +1,9 @@
+namespace BridaZa.DataGov.PlanTerapii.Structure
+{
+    public enum ComapreResult
+    {
+        IsSame = 0,
+        IsDifferent,
+        HasModyfy
+    }
+}

@@ -1,0 +1,10 @@
+namespace BridaZa.ElementySystemu.Authorization.AccessRecovery.ViewModel
+{
+    /// <summary>
+    /// Called when a wizard page becomes the current page.
+    /// </summary>
+    interface IOnSetCurrent
+    {
+        void OnSetCurrent();
+    }
+}

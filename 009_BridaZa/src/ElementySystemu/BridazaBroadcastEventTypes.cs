@@ -1,0 +1,10 @@
+namespace BridaZa.ElementySystemu
+{
+    /// <summary>
+    /// Names of events sent to the whole application.
+    /// </summary>
+    public static class BridazaBroadcastEventTypes
+    {
+        public const string TitleSieZmienilo = "Taki przyklad";
+    }
+}

@@ -1,0 +1,11 @@
+namespace BridaZa.ElementySystemu.KlasaPomocnicze
+{
+   public enum SessionDocumentType
+   {
+      Badanie,
+      Pacjenci,
+      Settings,
+      Uzytkownicy,
+      HasPlanTerapii
+   }
+}

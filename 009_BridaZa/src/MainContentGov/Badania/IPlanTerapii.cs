@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+
+
+
+
+using CSharpClasses.Controls.Events;
+using CSharpClasses.Controls;
+using CSharpClasses.Controls.Wizard;
+
+using CSharpClasses.Common;
+
+namespace BridaZa.MainContentGov.Badania
+{
+    /// <summary>
+    /// Dock window content that also exposes the current examination row.
+    /// </summary>
+    internal interface IPlanTerapii : IDockWindowContent
+    {
+
+        
+        badanieDataSet.badaniaRow CurrentBadanieRow { get; }
+
+    }
+
+   
+}

@@ -1,0 +1,9 @@
+namespace BridaZa.MainContentGov.Badania
+{
+    public struct KSekcjaStateInfo
+    {
+        public bool FirstOnPage;
+        public bool LastOnPage;
+        public bool StarOnPage;
+    }
+}

@@ -1,0 +1,18 @@
+using DalbeBex.Common;
+using DalbeBex.WPF.Extensions.Sizing;
+using BridaZa.Documents;
+using BridaZa.Documents.BadaniaControl;
+using BridaZa.Documents.General.Interface;
+using BridaZa.MainContentGov.Badania.Utility;
+using System.Windows.Input;
+
+namespace BridaZa.MainContentGov.Badania.Utility.Model
+{
+    /// <summary>
+    /// A model that shows a study list with a command to select a study.
+    /// </summary>
+    public interface IModelStudyList:IModel
+    {
+        ICommand SelectStudyCommand { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BridaZa.MainContentGov.Interface
+{
+    interface IDockWindowContentEvent
+    {
+        void OnContentActivate();
+
+        void OnContentDeactivate();
+    }
+}

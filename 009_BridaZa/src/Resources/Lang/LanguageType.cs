@@ -1,0 +1,7 @@
+namespace BridaZa.Resources.Lang
+{
+    internal enum LanguageType
+    {
+        Polski = 0
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace BridaZa.Resources.Style.Default.Converters
+{
+    public class BooleanOrConverter : IMultiValueConverter
+    {
+        public object Convert(object[] values,
+            Type targetType, object parameter, CultureInfo culture)
+        {
+            foreach (bool value in values)
+            {
+                if (value)
+                    return true;
+            }
+            return false;
+        }
+
+        public object[] ConvertBack(object value,
+            Type[] targetTypes, object parameter, CultureInfo culture)
+            => throw new System.NotSupportedException();
+
+    }
+}

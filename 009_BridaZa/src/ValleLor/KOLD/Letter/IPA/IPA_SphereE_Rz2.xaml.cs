@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace BridaZa.ValleLor.KOLD.Letter.IPA
+{
+    /// <summary>
+    /// Interaction logic for IPA_SphereE_Rz2.xaml
+    /// </summary>
+    public partial class IPA_SphereE_Rz2 : UserControl
+    {
+        /// <summary>
+        /// Chart panel defined wholly in XAML; the constructor only loads it.
+        /// </summary>
+        public IPA_SphereE_Rz2()
+        {
+            InitializeComponent();
+        }
+    }
+}

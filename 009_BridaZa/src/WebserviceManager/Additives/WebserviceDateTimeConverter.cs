@@ -1,0 +1,29 @@
+using System;
+
+namespace BridaZa.WebserviceManager.Additives
+{
+    public static class WebserviceDateTimeConverter
+    {
+        private static readonly DateTime _unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        public static long DateTimeToTimestamp(DateTime dt)
+        {
+            return (long)(dt.ToUniversalTime() - _unixEpoch).TotalSeconds;
+        }
+
+        public static DateTime TimestampToDateTimeLocal(long timestamp)
+        {
+            var result = _unixEpoch;
+            result = result.AddSeconds(timestamp);
+            return result.ToLocalTime();
+        }
+
+        public static DateTime TimestampToDateTimeUTC(long timestamp)
+        {
+            var result = _unixEpoch;
+            result = result.AddSeconds(timestamp);
+            return result.ToUniversalTime();
+        }
+
+    }
+}

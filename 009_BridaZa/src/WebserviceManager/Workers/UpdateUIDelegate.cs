@@ -1,0 +1,7 @@
+namespace BridaZa.WebserviceManager.Workers
+{
+    /// <summary>
+    /// Applies a value of type D to a UI object of type T.
+    /// </summary>
+    public delegate void UpdateUIDelegate<T, D>(T ui, D value);
+}

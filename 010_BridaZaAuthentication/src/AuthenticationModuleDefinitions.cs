@@ -1,0 +1,70 @@
+using BridaZa.Authentication.Controllers;
+using BridaZa.Documents.Features.Documents;
+using BridaZa.Documents.Features.Documents.Controllers;
+using BridaZa.Stuff.Services;
+using BridaZa.Stuff.Services.Modules.Interfaces;
+using System.Collections.Generic;
+using BridaZa.Authentication.Services;
+using BridaZa.Stuff.Providers.Users;
+using BridaZa.Stuff.Services.Modules.EventAggregatorTypes;
+
+namespace BridaZa.Authentication
+{
+    public class AuthenticationModuleDefinitions : IBridaZaModuleDefinitions
+    {
+        IBridaZaWindow _window;
+
+        public IEnumerable<IBridaZaModule> GetAvaliableModules()
+        {
+            yield break;
+        }
+
+        public IEnumerable<IBridaZaSetting> GetAvaliableSettings()
+        {
+            yield break;
+        }
+
+        public void Initialize(IBridaZaWindow window)
+        {
+            _window = window;
+            // The handler is stored as a method group; Uninitialize must pass the same method for
+            // Prism to remove it.
+            window.EventAggregator.GetEvent<OpenElementEvent>().Subscribe(OpenElementEventSubcribe);
+        }
+
+        public void Uninitialize()
+        {
+            // Uses the window saved in Initialize, so calling this before Initialize throws.
+            _window.EventAggregator.GetEvent<OpenElementEvent>().Unsubscribe(OpenElementEventSubcribe);
+        }
+
+        void OpenElementEventSubcribe(Stuff.Services.Modules.EventAggregators.EventTypes.OpenElement obj)
+        {
+            switch (obj.Name)
+            {
+                case "BridaZa.Documents.Show.Employee":
+                    {
+                        DocumentLibrary.OpenDocument(new DockWindowDocumentLibrary(typeof(DockWindowEmployeeProfileController), "IconEmployee", obj,
+                                Functionalities.Functionality9, Functionalities.Functionality9,
+                                Functionalities.Functionality8),
+                            obj.DockWindow.GetWindow() as IBridaZaWindow, obj.OpenMode);
+                        break;
+                    }
+                case "BridaZa.Documents.Show.EmployeeTeam":
+                    {
+                        // Team profiles require Functionality16 where employee profiles require
+                        // Functionality9; both share Functionality8 as the third argument.
+                        DocumentLibrary.OpenDocument(new DockWindowDocumentLibrary(typeof(DockWindowEmployeeTeamController), "IconEmployeeTeam", obj,
+                                Functionalities.Functionality16, Functionalities.Functionality16,
+                                Functionalities.Functionality8),
+                            obj.DockWindow.GetWindow() as IBridaZaWindow);
+                        break;
+                    }
+                // Event names not matched here are left for other modules subscribed to the same
+                // event.
+                default:
+                    return;
+            }
+        }
+    }
+}

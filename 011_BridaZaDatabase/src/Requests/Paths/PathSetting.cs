@@ -1,0 +1,80 @@
+using BridaZa.Database.Requests.Answers;
+using BridaZa.Database.Schemas.Dictionaries;
+using BridaZa.Database.Schemas.Entities.Debtors;
+using BridaZa.Database.Schemas.Entities.Employees;
+using BridaZa.Database.Schemas.Mappings.Predefined;
+using BridaZa.Database.Schemas.NHibernates;
+using BridaZa.Database.Schemas.NHibernates.Queries;
+using BridaZa.Database.Schemas.NHibernates.Repositories;
+using BridaZa.Database.Schemas.Repositories;
+using BridaZa.Database.Schemas.Transfers.Employees;
+using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
+using BridaZa.Database.Schemas.Transfers.Patients;
+using BridaZa.Database.Statics;
+using BridaZa.Database.Statics.BridazaAccounting.Requests;
+using BridaZa.Database.Statics.Schemas;
+using NHibernate;
+using NHibernate.Linq;
+using System;
+using System.Net;
+
+namespace BridaZa.Database.Requests.Paths;
+
+/// <summary>
+/// Handles "setting". GET reads the organizational unit and PUT updates it; every other type is
+/// answered as an error.
+/// </summary>
+public class PathSetting
+{
+    private RequestQueryAndTransferAnswer rfd;
+    private IRequestQuery rq;
+    
+    public PathSetting(RequestQueryAndTransferAnswer queryAndResult)
+    {
+        rfd = queryAndResult;
+        rq = queryAndResult.RequestQuery;
+        // The segment is only used in error messages; the handler does not branch on it.
+        string? path = rq.GetAndRemoveFirstElementPath();
+
+        using (ISession session = rfd.SessionFactory.OpenSession())
+        using (var transaction = session.BeginTransaction())
+        {
+            // Changes are flushed only when the transaction commits.
+            session.FlushMode = FlushMode.Commit;
+            try
+            {
+                if (rq.RequestType == RequestQueryType.GET)
+                {
+                    OrganizationalUnitDB repo = new OrganizationalUnitDB();
+
+                    var organizationUnit = repo.GetOrganizationUnit(session);
+                    rfd.AddAnswer(organizationUnit);
+                }
+                else if(rq.RequestType == RequestQueryType.PUT)
+                {
+                    var organizationUnit = rq.GetData<BridaZa.Database.Schemas.Transfers.OrganizationalUnits.OrganizationalUnitData>();
+                    if (organizationUnit != null)
+                    {
+                        OrganizationalUnitDB repo = new OrganizationalUnitDB();
+
+                        var resultOrganizationUnit = repo.UpdateOrganizationalUnit(session, organizationUnit);
+                        rfd.AddAnswer(resultOrganizationUnit);
+                    }
+                    else throw new Exception("Brak obsługi żądania " + path + " dla ustawień.");
+                }
+                else throw new Exception("Brak obsługi żądania " + path + " dla ustawień.");
+            }
+            catch (Exception ex)
+            {
+                // Unlike the patient handler, a failure returns status 500 with the message, but
+                // nothing is rolled back. The finally block still commits whatever the session
+                // holds.
+                rfd.AddAnswer(HttpStatusCode.InternalServerError, ex.Message);
+            }
+            finally
+            {
+                session.GetCurrentTransaction()?.Commit();
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace BridaZa.Database.Requests
+{
+    /// <summary>
+    /// Kind of operation a request performs.
+    /// </summary>
+    public enum RequestQueryType
+    {
+        GET,
+        PUT,
+        DELETE,
+        ACTION
+    }
+}

@@ -1,0 +1,163 @@
+using BridaZa.Authentication.Principal;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.General.Licenses;
+using BridaZa.Stuff.Providers.Users;
+using System;
+using System.Linq;
+using System.Reflection;
+using BridaZa.Stuff.General;
+using DalbeBex.Common;
+
+namespace BridaZa.Documents.General.Extensions {
+    /// <summary>
+    /// Klasa rozszerzająca funkconalność obiektu UserPrincipal
+    /// </summary>
+    public static class UserPrincipalExtensions {
+
+        internal const string RoleEditorSystemRole = "SYSTEM_EDITOR";
+
+        /// <summary>
+        /// Sprawdza czy użytkownik pasuje do badania: 1) czy ma licencję 2) czy ma uprawnienie 3) czy ma certyfikat
+        /// </summary>
+        /// <param name="principal">Aktualny użytkownik</param>
+        /// <param name="func">funkcjonalność która użytkonik chce zrobić na badaniu</param>
+        /// <param name="badanieType">Badania rozpatrywany </param>
+        /// <returns></returns>
+        public static PermissionType HasPermissionForBadanie(this UserPrincipal principal, DocumentType badanieType, Functionalities func) {
+
+
+            //Czy Licencja na znak pasuje do badania
+            if (!principal.FindAnyLicenceByBit(DocumentTypes.ConvertToStudy(badanieType))) {
+
+                return PermissionType.LackLicense;
+            }
+
+
+            //Czy role na wykonanie przez uzytkownika pasuje
+            if (!principal.AllowedTo(func)) {
+
+                // A missing role is forgiven only for SYSTEM_EDITOR users on types that include
+                // every Mit2 bit.
+                if (!principal.IsInRole(RoleEditorSystemRole) || ((badanieType & DocumentType.Mit2) != DocumentType.Mit2)) {
+
+                    return PermissionType.LackRole;
+                }
+
+            }
+
+
+
+            object given;
+            // The property name uses the enum's ToString, so a combined flag value yields a name
+            // like "CertyfikatA, B", which no property will match. If no such property exists, the
+            // certificate check is skipped and access is not denied here.
+            if (PropertyAccessHelper.TryGetPropertyValue<object>(principal.Identity, $"Certyfikat{badanieType}", out given)) {
+
+                // A property that exists but holds null or whitespace counts as no certificate.
+                if (string.IsNullOrWhiteSpace(given?.ToString())) {
+                    return PermissionType.LackCertificate;
+                }
+
+
+            }
+
+            //Dodatkowe sprawdzenie jak jest to tłokometria to trzeba sprawdzić jeszcze czy ma jakąkolwiek aktywną licencję
+            if (DocumentTypes.GetBadanieTypeGroup(badanieType) == DocumentTypeGroup.TLOKOMETRIA_N || DocumentTypes.GetBadanieTypeGroup(badanieType) == DocumentTypeGroup.TLOKOMETRIA) {
+                // Piston-gauge (TLOKOMETRIA) groups also require at least one active licence of
+                // any kind, checked after role and certificate.
+                if (!principal.FindAnyActiveLicence()) {
+                    return PermissionType.LackLicense;
+                }
+            }
+
+
+
+
+            return PermissionType.Access;
+        }
+
+
+
+        /// <summary>
+        /// Wyszukuje czy użytkownik ma działającą jakąklwiek licencję do typu badań
+        /// </summary>
+        /// <param name="principal">Użytkownik</param>
+        /// <param name="badanieType">Typ badani</param>
+        /// <returns></returns>
+        public static bool FindAnyLicenceByBit(this UserPrincipal principal, DocumentType badanieType) {
+
+            bool altCodeWasValid = false;
+            foreach (LicenseModuleCode cde in Enum.GetValues(typeof(LicenseModuleCode))) { //używa enuma - listy wszystkich licencji w systemie
+
+                // A code matches when it contains every bit of the type's flag. E.g. type 0x4
+                // matches code 0x6 but not 0x2; a type of 0 matches every code.
+                if (((int)cde & (int)badanieType) == (int)badanieType) {
+
+                    if (((IUserIdentity)principal.Identity).LicenseStatusH.FindActiveLicense(cde) != null) {
+
+                        return true;
+                    }
+
+                    altCodeWasValid = true;
+                }
+            }
+
+            //Jest licencja dla typu badania ale żadna nie jest aktywna
+            if (altCodeWasValid) {
+                // At least one code covers the type but none of them has an active licence.
+                return false;
+            }
+
+            // No licence code covers this type at all, so the type is treated as not needing a
+            // licence and the check passes.
+            return true;
+
+        }
+
+
+
+        /// <summary>
+        /// Pobiera właśiwość certyfikatu dla podanego typu badania lub zwraca nulla
+        /// </summary>
+        /// <param name="identity">Właściowość locale certyfikatu z identity</param>
+        /// <param name="typ">Typ doc</param>
+        /// <returns></returns>
+        public static string GetUserCertyfikat(IUserIdentity identity,DocumentType typ) {
+            
+            // Here the name comes from ConvertEnumToStrCode, not the enum's ToString, so it may
+            // differ from the name built in HasPermissionForBadanie. Returns null when the
+            // property or its value is missing.
+            var propOfIdentity = identity.GetType().GetProperties().Where(x => x.Name == $"Certyfikat{DocumentTypes.ConvertEnumToStrCode(typ)}").FirstOrDefault();
+
+            object cert = propOfIdentity?.GetValue(identity);
+
+            return cert?.ToString();
+
+        }
+
+        /// <summary>
+        /// Wyszukuje czy użytkownik ma działającą jakąklwiek licencję
+        /// </summary>
+        /// <param name="principal">Użytkownik</param> 
+        /// <returns></returns>
+        public static bool FindAnyActiveLicence(this UserPrincipal principal) {
+
+            if (((IUserIdentity)principal.Identity).LicenseStatusH.GetAnyActiveLicense() != null) {
+
+                return true;
+            }
+
+
+            return false;
+        }
+
+
+
+
+
+
+
+    }
+
+
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace BridaZa.Stuff.Database
+{
+    public interface IDatabaseFunctions
+    {
+        bool IsDatabaseEmpty();
+        int GetDatabaseVersion();
+        int GetAppRequireVersion();
+        int GetMaxDocumentVersion();
+        bool IsDatabaseReadOnly();
+        bool HasUserPermissions();
+        string GetCurrentServerLogin();
+        DateTime GetUTCDateTime();
+        string GetMachineName();
+        (bool AdminLoginExist, bool AdminUserExist) HasAdminUser();
+        /// <summary>
+        /// The uid argument is optional and defaults to null.
+        /// </summary>
+        List<string> GetConnectedUsers(string uid = null);
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Data.SqlClient;
+
+namespace BridaZa.Stuff.Providers.Database
+{
+    /// <summary>
+    /// Supplies SQL Server connections and database information.
+    /// </summary>
+    public interface IConnectionProvider : IConnectionParameters
+    {
+        /// <summary>
+        /// Zwrócenie połączenia z bazy danych.
+        /// </summary>
+        /// <returns></returns>
+        SqlConnection GetConnection();
+
+        /// <summary>
+        /// Returns the current time in UTC.
+        /// </summary>
+        DateTime GetUTCDateTime();
+
+        IDatabaseFunctions DatabaseFunctions { get; }
+
+        /// <summary>
+        /// Returns a separate provider, so work on it does not share this provider's connection.
+        /// </summary>
+        IConnectionProvider CreateNewConnection();
+    }
+
+    public interface IDatabaseFunctions
+    {
+        /// <summary>
+        /// Zwraca True jeżeli baza nie zawiera żadnych danych.
+        /// </summary>
+        /// <returns>True jeżeli baza nie zawiera żadnin danych.</returns>
+        bool IsDatabaseEmpty();
+
+        /// <summary>
+        /// The database version can be compared with GetAppRequireVersion to check compatibility.
+        /// </summary>
+        int GetDatabaseVersion();
+
+        int GetAppRequireVersion();
+
+        bool IsDatabaseReadOnly();
+    }
+}

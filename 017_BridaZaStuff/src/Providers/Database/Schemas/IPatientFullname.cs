@@ -1,0 +1,15 @@
+using DalbeBex.Data.Enums;
+using BridaZa.Stuff.Database.Schemas.BridaZaService.Interfaces.Patient;
+
+namespace BridaZa.Stuff.Providers.Database.Schemas
+{
+    /// <summary>
+    /// Name data used to identify a patient, including the PESEL number.
+    /// </summary>
+    public interface IPatientFullname
+    {
+        string Firstname { get; }
+        string Lastname { get; }
+        string PESEL { get; }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Data;
+
+using DalbeBex.Data.Enums;
+using BridaZa.Stuff.Services.Activity;
+using BridaZa.Stuff.Services.Documents;
+
+namespace BridaZa.Stuff.Services.Documents
+{
+    /// <summary>
+    /// Access to the current study row and to its validation.
+    /// </summary>
+    public interface IBadanieComm
+    {
+        DataRow CurrentBadanieRow { get; }
+
+        bool ValidateCorrectData();
+    }
+}

@@ -1,0 +1,13 @@
+using DalbeBex.Data.Enums;
+
+namespace BridaZa.Stuff.Services.Documents
+{
+    /// <summary>
+    /// Study details needed by the view.
+    /// </summary>
+    public interface IStudyViewModel
+    {
+        string TypBadaniaString { get; }
+        SexEnum Sex { get; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace BridaZa.Stuff.Services {
+    class IClientServerConnection {
+    }
+}

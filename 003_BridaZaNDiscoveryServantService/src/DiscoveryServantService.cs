@@ -24,6 +24,12 @@ namespace BridaZa.NDiscoveryServantService
         private readonly string name = "GENERIC-INSTANCE";
         private readonly string codename = "GENERIC-INSTANCE";
 
+        /// <summary>
+        /// Where StartSearch sends its request; the broadcast address unless a run points it
+        /// elsewhere (tests point it at 127.0.0.1).
+        /// </summary>
+        public static IPAddress SearchAddress { get; set; } = IPAddress.Broadcast;
+
         #region public
         
         /// <summary>
@@ -85,7 +91,7 @@ namespace BridaZa.NDiscoveryServantService
         {
             CheckPort(remotePort);
 
-            StartSearch(new IPEndPoint(IPAddress.Broadcast, remotePort));
+            StartSearch(new IPEndPoint(SearchAddress, remotePort));
         }
         
         /// <summary>
@@ -143,7 +149,7 @@ namespace BridaZa.NDiscoveryServantService
 
             shutdown = false;
 
-            // Binds IPv4 only, matching the IPAddress.Broadcast target used by StartSearch.
+            // Binds IPv4 only, matching the IPv4 SearchAddress used by StartSearch.
             udpSocket = new UdpClient(port, AddressFamily.InterNetwork);
 
             udpSocket.BeginReceive(new AsyncCallback(ReceivedData), null);

@@ -20,5 +20,9 @@ public enum DalbeBexVersionMode : int
   /// <summary>
   /// Dalbebex Releze Normal Operation
   /// </summary>
-  Normal = 0
+  Normal = 0,
+  /// <summary>
+  /// Passed to DalbeBexVersion.Check: stop when the library is not a normal release
+  /// </summary>
+  CheckExit = 3
 }

@@ -67,6 +67,11 @@ namespace Prism.Mvvm
 
         public bool HasErrors => validationResults.Count != 0;
 
+        public Dictionary<string, List<T>> GetErrors()
+        {
+            return new Dictionary<string, List<T>>(validationResults);
+        }
+
         public IEnumerable<T> GetErrors(string propertyName)
         {
             string key = propertyName ?? string.Empty;

@@ -26,7 +26,6 @@ namespace DalbeBex.Collections
                 if (!ReferenceEquals(selectedItem, value))
                 {
                     selectedItem = value;
-                    OnPropertyChanged(cz.SelectedItem);
                     OnPropertyChanged(new PropertyChangedEventArgs(nameof(SelectedItem)));
                 }
             }

@@ -41,6 +41,15 @@ namespace DalbeBex.Common
         /// The matches are collected into a list first because removing while enumerating the
         /// collection would throw; returns how many were removed.
         /// </summary>
+        /// <summary>
+        /// Adds the items one by one, in order, to the end of the collection.
+        /// </summary>
+        public static void AddRange<T>(this ICollection<T> coll, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+                coll.Add(item);
+        }
+
         public static int RemoveAll<T>(this ICollection<T> coll, Func<T, bool> condition)
         {
             var itemsToRemove = coll.Where(condition).ToList();

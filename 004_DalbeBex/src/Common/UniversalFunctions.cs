@@ -204,5 +204,12 @@ namespace DalbeBex.Common {
 				dispatcher.BeginInvoke(DispatcherPriority.Render, continueFunction);
 			}));
 		}
-	}
+	
+		/// <summary>
+		/// True when null can be stored in a variable of the type: reference types and Nullable&lt;T&gt;.
+		/// </summary>
+		public static bool IsNullAssignableType(Type type) {
+			return !type.IsValueType || Nullable.GetUnderlyingType(type) != null;
+		}
+}
 }

@@ -82,7 +82,19 @@ namespace DalbeBex.Common
         /// <summary>
         /// Usuwa kontener z parenta, np. podstawia się null jako content parenta
         /// </summary>
-        public static bool RemoveFromParent(FrameworkElement child)
+        /// <summary>
+        /// Splits a time-zone display name such as "(UTC+01:00) Warszawa" into its offset part and
+        /// its place names.
+        /// </summary>
+        public static string[] splitTimeZoneName(string displayName)
+        {
+            int i = displayName.IndexOf(')');
+            if (i < 0)
+                return new[] { string.Empty, displayName };
+            return new[] { displayName.Substring(0, i + 1), displayName.Substring(i + 1).Trim() };
+        }
+
+        public static bool RemoveFromParent(this FrameworkElement child)
         {
             // Uses the logical parent, so an element placed by a template with no logical parent
             // counts as already removed and returns true.
@@ -122,7 +134,7 @@ namespace DalbeBex.Common
         /// Recursion follows GetAllChildren, so it reaches only children of the container types
         /// that method knows; clearAll is passed down but never read.
         /// </summary>
-        public static void RemoveStyleInChildren(DependencyObject elem, bool clearAll = false)
+        public static void RemoveStyleInChildren(this DependencyObject elem, bool clearAll = false)
         {
             IList<DependencyObject> allChildren = GetAllChildren(elem);
             foreach (DependencyObject? child in allChildren)
@@ -226,7 +238,7 @@ namespace DalbeBex.Common
         /// the way so their containers get generated, and collapses every subtree it searched
         /// without a match.
         /// </summary>
-        public static TreeViewItem? GetTreeViewItem(ItemsControl? container, object item)
+        public static TreeViewItem? GetTreeViewItem(this ItemsControl? container, object item)
         {
             if (container == null)
             {
@@ -360,7 +372,7 @@ namespace DalbeBex.Common
         /// <summary>
         /// Searches the nearest visual ancestor of the type; the child itself is not checked.
         /// </summary>
-        public static TParent? FindVisualParent<TParent>(DependencyObject child)
+        public static TParent? FindVisualParent<TParent>(this DependencyObject child)
           where TParent : DependencyObject
         {
             while (child != null)
@@ -848,7 +860,7 @@ namespace DalbeBex.Common
         /// <summary>
         /// We don't want auto selecting first field in empty row
         /// </summary>
-        public static void DataGridCancelEditingRow(DataGrid dataGrid)
+        public static void DataGridCancelEditingRow(this DataGrid dataGrid)
         {
             IEditableCollectionView view = (IEditableCollectionView)CollectionViewSource.GetDefaultView(dataGrid.Items);
             if (view.IsEditingItem)

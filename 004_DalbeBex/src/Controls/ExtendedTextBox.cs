@@ -1,4 +1,5 @@
 using DalbeBex.Controls.Events;
+using CSharpClasses.Controls.Events;
 using DalbeBex.Controls.Primitive.Enums;
 using DalbeBex.Diagnostic;
 using System;

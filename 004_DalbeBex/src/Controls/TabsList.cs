@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Threading;
 
-using DalbeBex.Controls.DataCracy;
 using DalbeBex.Common;
 using DalbeBex.Controls.AttachedDependencyProperties;
 using DalbeBex.Content.DockWindows;

@@ -15,6 +15,14 @@ namespace DalbeBex.Diagnostic {
         public static bool CanReport { get => Instance.CanReport; set => Instance.CanReport = value; }
         public static void Report(System.Diagnostics.TraceEventType type, int code, string text) => Instance.Report(type, code, text);
         public static void Report(System.Diagnostics.TraceEventType type, Exception exception) => Instance.Report(type, exception);
+        /// <summary>
+        /// Writes the message to the trace output and reports it to the log file.
+        /// </summary>
+        public static void WriteAndReport(System.Diagnostics.TraceEventType type, int code, string text)
+        {
+            System.Diagnostics.Trace.WriteLine($"{type}: {text}");
+            Instance.Report(type, code, text);
+        }
 
         /// <summary>
         /// This is an explicit interface member, so it is reachable only through an ISingleonSetter

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DalbeBex.Collections.Trees;
 using System.ComponentModel;
 using System.Collections.ObjectModel;

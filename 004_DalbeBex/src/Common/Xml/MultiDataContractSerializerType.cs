@@ -1,6 +1,5 @@
 using DalbeBex.Webservice;
 using System.Runtime.Serialization.Json;
-using System.Web.Script.Serialization;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -9,5 +8,5 @@ namespace DalbeBex.Common.Xml
     /// <summary>
     /// Selects the serialization format used for data contracts.
     /// </summary>
-    public enum MultiDataContractSerializerType { JSON, XML };
+    public enum MultiDataContractSerializerType { JSON, XML, Json = JSON, DataContractSerializer = XML, Binary };
 }

@@ -3,22 +3,22 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using BridaZa.MainContentGov.Interface;
-using PRT.Windows;
-using CSharpClasses.Common;
+using DalbeBex.Content.DockWindows.Events;
+using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Content.Windows;
 
-namespace BridaZa.MainContentGov
+namespace DalbeBex.Content.DockWindows
 {
     /// <summary>
     /// Interaction logic for DockWindow.xaml
     /// </summary>
-    public partial class DockWindow : UserControl
+    public partial class DockWindow : UserControl, IDockWindowWithInnerWindow
     {
         public static readonly DependencyProperty BarMenuProperty =
-                DependencyProperty.Register("BarMenu", typeof(FrameworkElement), typeof(DockWindow), new PropertyMetadata());
+                DependencyProperty.Register("BarMenu", typeof(object), typeof(DockWindow), new PropertyMetadata());
 
         public static readonly DependencyProperty BottomMenuProperty =
-                DependencyProperty.Register("BottomMenu", typeof(FrameworkElement), typeof(DockWindow), new PropertyMetadata());
+                DependencyProperty.Register("BottomMenu", typeof(object), typeof(DockWindow), new PropertyMetadata());
 
         Window _realWindow;
         IDockWindowContent _content;
@@ -29,11 +29,13 @@ namespace BridaZa.MainContentGov
         /// <summary>
         /// Both arguments are optional; null content clears the body and both menus.
         /// </summary>
-        public DockWindow(IDockWindowContent content = null, string title = null)
+        public DockWindow(IDockWindowContent content = null, string title = null, string name = null)
         {
             this.InitializeComponent();
             this.Title = title;
             this.Content = content;
+            if (name != null)
+                this.Name = name;
         }
 
         /// <summary>
@@ -61,7 +63,7 @@ namespace BridaZa.MainContentGov
 
         #region Events and functions
 
-        public event EventHandler<CancelEventArgs> OnClosing;
+        public event EventHandler<DockWindowClosingArgs> OnClosing;
 
         /// <summary>
         /// Returns false if any OnClosing handler sets Cancel; the window then stays open and
@@ -71,8 +73,14 @@ namespace BridaZa.MainContentGov
         {
             if (OnClosing != null)
             {
-                var args = new CancelEventArgs();
+                var args = new DockWindowClosingArgs();
                 OnClosing(sender, args);
+                // Content handed back by a handler is shown instead of closing.
+                if (args.CancelConent != null)
+                {
+                    InnerWindow = args.CancelConent;
+                    return false;
+                }
                 if (args.Cancel)
                 {
                     return false;
@@ -187,8 +195,8 @@ namespace BridaZa.MainContentGov
                 }
                 // Content receives this window first, so it can keep a reference to its parent.
                 this.felContent.Child = _content.GetDockWindowContent(this);
-                this.BarMenu = _content.GetDockWindowMenu();
-                this.BottomMenu = _content.GetDockWindowBottomMenu();
+                this.BarMenu = _content.TopMenuBar;
+                this.BottomMenu = _content.BottomMenuBar;
             }
         }
 
@@ -206,15 +214,15 @@ namespace BridaZa.MainContentGov
             get { return this._parentManager; }
         }
 
-        public FrameworkElement BarMenu
+        public object BarMenu
         {
-            get { return (FrameworkElement)GetValue(BarMenuProperty); }
+            get { return GetValue(BarMenuProperty); }
             set { SetValue(BarMenuProperty, value); }
         }
 
-        public FrameworkElement BottomMenu
+        public object BottomMenu
         {
-            get { return (FrameworkElement)GetValue(BottomMenuProperty); }
+            get { return GetValue(BottomMenuProperty); }
             set { SetValue(BottomMenuProperty, value); }
         }
 
@@ -232,6 +240,65 @@ namespace BridaZa.MainContentGov
                 ((IDockWindowContentEvent)_content).OnContentDeactivate();
             }
         }
+
+        #region Inner window
+
+        /// <summary>
+        /// Names of requests that contents pass to their controller's Response.
+        /// </summary>
+        public static class RequestForListOfDocument
+        {
+            public const string ShowInnerWindow = "ShowInnerWindow";
+        }
+
+        public static readonly DependencyProperty InnerWindowProperty =
+                DependencyProperty.Register("InnerWindow", typeof(IControl), typeof(DockWindow), new PropertyMetadata());
+
+        /// <summary>
+        /// Resource name of the icon shown on the window's taskbar tab.
+        /// </summary>
+        public string IconName { get; set; }
+
+        /// <summary>
+        /// View model shown over the content, e.g. a message box; null shows the content alone.
+        /// </summary>
+        public IControl InnerWindow
+        {
+            get { return (IControl)GetValue(InnerWindowProperty); }
+            set { SetValue(InnerWindowProperty, value); }
+        }
+
+        public event EventHandler<EventCloseInnerWindowArgs> CloseInnerWindow;
+
+        public MessageBoxVM ShowMessageBox(string title, string text, MessageBoxButton buttons, EventHandler<MessageBoxResultReturn> eventHandler = null)
+        {
+            var messageBox = new MessageBoxVM(text, title, buttons) { Parameter = this };
+            messageBox.ButtonAction += (sender, e) => InnerWindowClose();
+            if (eventHandler != null)
+                messageBox.ButtonAction += eventHandler;
+            InnerWindow = messageBox;
+            return messageBox;
+        }
+
+        public void InnerWindowClose()
+        {
+            var args = new EventCloseInnerWindowArgs(this, false);
+            CloseInnerWindow?.Invoke(this, args);
+            if (!args.Cancel)
+                InnerWindow = null;
+        }
+
+        public Window GetWindow()
+        {
+            return _realWindow ?? Window.GetWindow(this);
+        }
+
+        public void CloseContent()
+        {
+            Close(this);
+        }
+
+        #endregion
     }
 
     public class DockWindowMenuVisibleConverter : IValueConverter

@@ -72,19 +72,19 @@ namespace DalbeBex.Content.DockWindows {
 			// therefore shows OK then Cancel, and YesNoCancel shows Yes, No, Cancel.
 			if (_msgButton == MessageBoxButton.OK || _msgButton == MessageBoxButton.OKCancel) {
 				ButtonCommandOK = new DelegateCommand(() => ButtonExecute(MessageBoxResult.OK), () => CanButtonExecute(MessageBoxResult.OK));
-				BottomMenuBar.AddItem(new ButtonItem() { Text = TextDict.GetText("txt.DalbeBex.Control.MessageBox.ButtonOK"), Command = ButtonCommandOK }, MenuPositionEnum.Center);
+				BottomMenuBar.AddItem(new ButtonItem() { Text = Resources.Lang.TextDict.LanguageDict.GetText("txt.DalbeBex.Control.MessageBox.ButtonOK"), Command = ButtonCommandOK }, MenuPositionEnum.Center);
 
 			}
 			if (_msgButton == MessageBoxButton.YesNo || _msgButton == MessageBoxButton.YesNoCancel) {
 				ButtonCommandYes = new DelegateCommand(() => ButtonExecute(MessageBoxResult.Yes), () => CanButtonExecute(MessageBoxResult.Yes));
 				ButtonCommandNo = new DelegateCommand(() => ButtonExecute(MessageBoxResult.No), () => CanButtonExecute(MessageBoxResult.No));
 
-				BottomMenuBar.AddItem(new ButtonItem() { Text = TextDict.GetText("txt.DalbeBex.Control.MessageBox.ButtonYes"), Command = ButtonCommandYes }, MenuPositionEnum.Center);
-				BottomMenuBar.AddItem(new ButtonItem() { Text = TextDict.GetText("txt.DalbeBex.Control.MessageBox.ButtonNo"), Command = ButtonCommandNo }, MenuPositionEnum.Center);
+				BottomMenuBar.AddItem(new ButtonItem() { Text = Resources.Lang.TextDict.LanguageDict.GetText("txt.DalbeBex.Control.MessageBox.ButtonYes"), Command = ButtonCommandYes }, MenuPositionEnum.Center);
+				BottomMenuBar.AddItem(new ButtonItem() { Text = Resources.Lang.TextDict.LanguageDict.GetText("txt.DalbeBex.Control.MessageBox.ButtonNo"), Command = ButtonCommandNo }, MenuPositionEnum.Center);
 			}
 			if (_msgButton == MessageBoxButton.OKCancel || _msgButton == MessageBoxButton.YesNoCancel) {
 				ButtonCommandCancel = new DelegateCommand(() => ButtonExecute(MessageBoxResult.Cancel), () => CanButtonExecute(MessageBoxResult.Cancel));
-				BottomMenuBar.AddItem(new ButtonItem() { Text = TextDict.GetText("txt.DalbeBex.Control.MessageBox.ButtonCancel"), Command = ButtonCommandCancel }, MenuPositionEnum.Center);
+				BottomMenuBar.AddItem(new ButtonItem() { Text = Resources.Lang.TextDict.LanguageDict.GetText("txt.DalbeBex.Control.MessageBox.ButtonCancel"), Command = ButtonCommandCancel }, MenuPositionEnum.Center);
 
 			}
 

@@ -13,16 +13,15 @@ namespace DalbeBex.Content.Documents
     /// Wraps one section and keeps its measured content height, minus top and bottom border, so the
     /// document can detect size changes.
     /// </summary>
-    internal class KSekcjaBoxControl : Border
+    internal class KSekcjaBoxControl : ControlBox
     {
-        public double MeasureHeight { get; private set; }
         public string sekcjaName;
 
-        public KDokument ParentDocument { get; private set; }
+        internal KSekcja _parentSection;
 
-        public KSekcjaBoxControl(KDokument parent)
+        public KSekcjaBoxControl(KSekcja parentSection)
         {
-            ParentDocument = parent;
+            _parentSection = parentSection;
         }
 
         protected override Size MeasureOverride(Size availableSize)
@@ -58,7 +57,7 @@ namespace DalbeBex.Content.Documents
             if (Math.Abs(MeasureHeight - measureHeight) > 1e-12)
             {
                 MeasureHeight = measureHeight;
-                ParentDocument.NotifyKSekcjaBoxControlMeasureChanged(this, false);
+                _parentSection?.NotifyMeasureChanged(false);
             }
 
             return sz;
@@ -100,7 +99,7 @@ namespace DalbeBex.Content.Documents
             StarOnPage = starOnPage;
         }
     }
-    public class KSekcja : INotifyPropertyChanged
+    public class KSekcja : INotifyPropertyChanged, IPageManipulatorData
     {
         public KSekcja(FrameworkElement controlElement = null, bool interpretTag = true)
         {
@@ -280,6 +279,163 @@ namespace DalbeBex.Content.Documents
 
         public event Action<KSekcja, KSekcjaPositionInfo> PagePositionChangedEvent;
 
+        /// <summary>
+        /// The page this section must start on or after, counted from 1; 0 lets it go anywhere
+        /// (KSekcjaNewPageBeforeEnums).
+        /// </summary>
+        public int OptionsNewPageBefore;
+
+        /// <summary>
+        /// A hidden section rides along on the current page without taking height.
+        /// </summary>
+        public bool HiddenAndCollapsed
+        {
+            get { return _hiddenAndCollapsed; }
+            set
+            {
+                if (_hiddenAndCollapsed == value)
+                    return;
+                _hiddenAndCollapsed = value;
+                if (BoxControl != null)
+                    BoxControl.Visibility = value ? Visibility.Collapsed : Visibility.Visible;
+                RaisePropertyChanged("HiddenAndCollapsed");
+                NotifyMeasureChanged(true);
+            }
+        }
+
+        public int Children_Count { get { return _childrenKSekcje == null ? 0 : _childrenKSekcje.Count; } }
+        public KSekcja Children_GetAt(int index) { return Children[index]; }
+
+        public void Children_Add(KSekcja child)
+        {
+            child._parentSections = _parentSections;
+            Children.Add(child);
+            _parentSections?.NotifyKSekcjaChildrenChanged();
+        }
+
+        public void Children_Clear()
+        {
+            if (_childrenKSekcje == null)
+                return;
+            _childrenKSekcje.Clear();
+            _parentSections?.NotifyKSekcjaChildrenChanged();
+        }
+
+        int IPageManipulatorData.ManOldPageIndex { get; set; }
+
+        /// <summary>
+        /// The sections list this section (and its children) belongs to; null detaches it.
+        /// </summary>
+        internal void SetParent(KSections parent)
+        {
+            _parentSections = parent;
+            if (_childrenKSekcje != null)
+                foreach (var child in _childrenKSekcje)
+                    child.SetParent(parent);
+        }
+
+        internal void NotifyMeasureChanged(bool childrenChanged)
+        {
+            if (childrenChanged)
+                _parentSections?.NotifyKSekcjaChildrenChanged();
+            else
+                _parentSections?.NotifyKSekcjaSizeChanged(true);
+        }
+
+        /// <summary>
+        /// Wraps ControlElement in its box once; later calls only refresh style and data context.
+        /// A section without a control element gets no box and is not laid out.
+        /// </summary>
+        internal void CreateBoxControl(ResourceDictionary styleResource, object dataContext)
+        {
+            if (ControlElement == null)
+                return;
+            if (BoxControl == null)
+            {
+                var box = new KSekcjaBoxControl(this);
+                BoxControl = box;
+                WPFCommonFunctions.RemoveFromParent(ControlElement);
+                box.Child = ControlElement;
+                if (HiddenAndCollapsed)
+                    box.Visibility = Visibility.Collapsed;
+            }
+            SetBoxControlStyle(styleResource);
+            SetBoxControlDataContext(dataContext);
+        }
+
+        internal void SetBoxControlDataContext(object dataContext)
+        {
+            if (BoxControl != null && dataContext != null)
+                BoxControl.DataContext = dataContext;
+        }
+
+        private void SetBoxControlStyle(ResourceDictionary styleResource)
+        {
+            if (BoxControl == null || styleResource == null)
+                return;
+            if (!BoxControl.Resources.MergedDictionaries.Contains(styleResource))
+            {
+                BoxControl.Resources.MergedDictionaries.Clear();
+                BoxControl.Resources.MergedDictionaries.Add(styleResource);
+            }
+        }
+
+        internal static void SetBoxControlStylesRecursively(List<KSekcja> sections, ResourceDictionary styleResource)
+        {
+            if (sections == null)
+                return;
+            foreach (var section in sections)
+            {
+                section.SetBoxControlStyle(styleResource);
+                if (section.HasChildren)
+                    SetBoxControlStylesRecursively(section.Children, styleResource);
+            }
+        }
+
+        /// <summary>
+        /// Each section is listed before its children, depth first, so a container (e.g. a table)
+        /// comes right before its rows.
+        /// </summary>
+        internal static void CreateFullListOfSections(List<KSekcja> sections, List<KSekcja> fullList)
+        {
+            if (sections == null)
+                return;
+            foreach (var section in sections)
+            {
+                fullList.Add(section);
+                if (section.HasChildren)
+                    CreateFullListOfSections(section.Children, fullList);
+            }
+        }
+
+        /// <summary>
+        /// Records for every placed section whether it is first or last on its page and whether its
+        /// page holds a star section; the boxes follow in ValidateKSekcjaPositionInfo.
+        /// </summary>
+        internal static void RegisterChangesPositionOnPage(SlicerResult slicing)
+        {
+            var pages = slicing.PagesWithSections;
+            if (pages == null)
+                return;
+            for (int page = 0; page < pages.Count; page++)
+            {
+                var sections = pages[page];
+                bool starOnPage = slicing.StarOnPageList != null && page < slicing.StarOnPageList.Count && slicing.StarOnPageList[page];
+                int first = sections.FindIndex(x => !x.HiddenAndCollapsed);
+                int last = sections.FindLastIndex(x => !x.HiddenAndCollapsed);
+                for (int i = 0; i < sections.Count; i++)
+                    sections[i].PositionOnPageUpdated(new KSekcjaPositionInfo(i == first, i == last, starOnPage));
+            }
+        }
+
+        internal static void ValidateKSekcjaPositionInfo(List<List<KSekcja>> pagesWithSections)
+        {
+            foreach (var sections in pagesWithSections)
+                foreach (var section in sections)
+                    if (!section.IsPositionInfoValid && section.BoxControl != null)
+                        section.ForceValidatePositionInfo();
+        }
+
         #region PRIVATE
 
         private List<KSekcja> _childrenKSekcje { get { return __childrenKSekcje; }
@@ -299,6 +455,8 @@ namespace DalbeBex.Content.Documents
         #region properties
 
         KSekcjaBoxControl _boxControl;
+        KSections _parentSections;
+        bool _hiddenAndCollapsed;
         FrameworkElement _controlElement;
         int _optionsConnectNext;
         KSekcjaPositionInfo _positionInfo;
@@ -449,7 +607,7 @@ namespace DalbeBex.Content.Documents
                 _addChildrenFromIKMultiControl((IKMultiControl)sender);
                 // The true flag marks a change in the children collection rather than in measured
                 // height.
-                BoxControl.ParentDocument.NotifyKSekcjaBoxControlMeasureChanged(BoxControl, true);
+                NotifyMeasureChanged(true);
             }
         }
 

@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Windows.Controls;
+using DalbeBex.Content.DockWindows;
 using System.Windows.Input;
 using System.Windows;
 

@@ -42,7 +42,7 @@ namespace DalbeBex.Controls.Converters
             {
                 return "";
             }
-            return PrepareText(langPostfixOrKey.ToString(), langMiddlefix as string, TextDict.LanguageDict);
+            return PrepareText(langPostfixOrKey.ToString(), langMiddlefix as string, Resources.Lang.TextDict.LanguageDict.Instance);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -17,7 +17,7 @@ namespace DalbeBex.Controls.Converters
         // for enum types, null means "not set" as it has no assigned group selection.
         // non-nullable value types "not set" means we need to set a "magic" value to represent this state
         public static readonly DependencyProperty UnselectedValueProperty =
-            DependencyProperty.Register("UnselectedValue", typeof(object), typeof(EnumToCheckGroupSelectionConverter), new PropertyMetadata(null));
+            DependencyProperty.Register("UnselectedValue", typeof(object), typeof(ValueToCheckGroupSelectionConverter), new PropertyMetadata(null));
 
         /// <summary>
         /// Freezable requires this factory for its clones.

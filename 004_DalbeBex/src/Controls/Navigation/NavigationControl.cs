@@ -1,4 +1,3 @@
-using DalbeBex.Core;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

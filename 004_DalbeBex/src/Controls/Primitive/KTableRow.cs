@@ -1,5 +1,4 @@
 using DalbeBex.Content.Documents;
-using DalbeBex.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

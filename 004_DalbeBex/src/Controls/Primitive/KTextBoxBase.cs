@@ -6,6 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using DalbeBex.Controls.Converters;
 using DalbeBex.Controls.Events;
+using CSharpClasses.Controls.Events;
 
 namespace DalbeBex.Controls.Primitive
 {

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 
 using DalbeBex.Controls.Events;
+using CSharpClasses.Controls.Events;
 
 namespace DalbeBex.Controls.WeakEvents
 {

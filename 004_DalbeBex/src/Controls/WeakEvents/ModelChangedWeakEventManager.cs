@@ -1,6 +1,7 @@
 using System.Windows;
 
 using DalbeBex.Controls.Events;
+using CSharpClasses.Controls.Events;
 
 namespace DalbeBex.Controls.WeakEvents
 {

@@ -1,4 +1,3 @@
-using DalbeBex.Content.Designs.ColorDesigns;
 using DalbeBex.Common;
 using System.Windows;
 

@@ -1,3 +1,4 @@
+using DalbeBex.Controls.Events;
 namespace CSharpClasses.Controls.Events;
 
 /// <summary>

@@ -51,11 +51,11 @@ namespace DalbeBex.Common.PrintLicenses.Models
             // ValidFrom stays null instead of throwing in ToObject<long>.
             if (!String.IsNullOrEmpty(license["validFrom"]?.ToString()))
             {
-                ValidFrom = license["validFrom"].ToObject<long>().TimestampToDateTimeLocal();
+                ValidFrom = WebserviceDateTimeConverter.TimestampToDateTimeLocal(license["validFrom"].ToObject<long>());
             }
             if (!String.IsNullOrEmpty(license["validTo"]?.ToString()))
             {
-                ValidTo = license["validTo"].ToObject<long>().TimestampToDateTimeLocal();
+                ValidTo = WebserviceDateTimeConverter.TimestampToDateTimeLocal(license["validTo"].ToObject<long>());
             }
             LicenseType      =  license["licenseType"]?.ToString();
             ModuleSymbol     =  module["symbol"]?.ToString();

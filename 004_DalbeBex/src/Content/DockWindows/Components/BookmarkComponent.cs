@@ -90,7 +90,7 @@ namespace DalbeBex.Content.DockWindows.Components
         public BookmarkComponent(CurrentViewModelComponent currentViewModelComponent) : base(40)
         {
             SetIdentity(Name);
-            bookmarks.PropertyChanged += BookmarksPropertyChanged;
+            ((INotifyPropertyChanged)bookmarks).PropertyChanged += BookmarksPropertyChanged;
             BookmarkCommand = new RelayCommandWithSender(BookmarkClickExecution);
             currentViewModel = currentViewModelComponent;
         }

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using DalbeBex.Content.DockWindows.Components;
 using DalbeBex.Content.DockWindows.Selectors;
 using DalbeBex.Language;

@@ -1,3 +1,4 @@
+using System;
 using DalbeBex.Content.DockWindows.Events;
 using DalbeBex.Language;
 using System.Windows;

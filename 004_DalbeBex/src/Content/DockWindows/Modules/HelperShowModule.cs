@@ -124,7 +124,7 @@ namespace DalbeBex.Content.DockWindows.Modules
                         menuBarItem = new HelperCheckBoxMenuProxy(_panelComponent);
 
                     if (menuBar.MenuItemsRight.Contains(menuBarItem) == false)
-                        menuBar.AddItem(itemToSet: menuBarItem, pos: MenuPositionEnum.Right);
+                        menuBar.AddItem(menuBarItem, MenuPositionEnum.Right);
                 }
             }
 

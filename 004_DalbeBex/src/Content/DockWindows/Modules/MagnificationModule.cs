@@ -31,13 +31,13 @@ namespace DalbeBex.Content.DockWindows.Modules
 		/// <summary>
 		/// True when no document is plugged, so the pages view is the default.
 		/// </summary>
-		public bool IsPagesView => pluggedKDocument is null ? true : (pluggedKDocument.PagesSlicerMode != KDocumentMan.SlicerMode.Continuous);
+		public bool IsPagesView => pluggedKDocument is null ? true : (pluggedKDocument.PagesSlicerMode != Documents.KDocumentMan.SlicerMode.Continuous);
 
 		public string CurrentPageString
 		{
 			// In continuous mode the page number is meaningless, so a placeholder is shown instead
 			// of "current / total".
-			get => pluggedKDocument is null || pluggedKDocument.PagesSlicerMode == KDocumentMan.SlicerMode.Continuous  ? "/ / /" : $"{pluggedKDocument.CurrentPageNumber} / {pluggedKDocument.PagesCount}";
+			get => pluggedKDocument is null || pluggedKDocument.PagesSlicerMode == Documents.KDocumentMan.SlicerMode.Continuous  ? "/ / /" : $"{pluggedKDocument.CurrentPageNumber} / {pluggedKDocument.PagesCount}";
 			set
 			{
 				if (string.Equals(CurrentPageString, value, System.StringComparison.Ordinal))

@@ -1,11 +1,6 @@
 using DalbeBex.Common;
-using DalbeBex.Content.Documents.KDocumentMan.IO;
 using DalbeBex.Content.Documents.Primitive;
 using DalbeBex.Diagnostic;
-using DalbeBex.Extensions;
-using DalbeBex.Print.Document;
-using PdfSharp.Xps;
-using PdfSharpWPF;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

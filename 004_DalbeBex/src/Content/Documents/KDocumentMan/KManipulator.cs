@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace DalbeBex.Content.Documents.KDocumentMan;
 
 public static class KManipulator<T> where T : IPageManipulatorData

@@ -1,5 +1,4 @@
 using DalbeBex.Common;
-using DalbeBex.Print.Document;
 using System;
 using System.Collections.Generic;
 using System.Windows;

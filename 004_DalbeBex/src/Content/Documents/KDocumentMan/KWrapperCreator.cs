@@ -1,6 +1,5 @@
 using DalbeBex.Common;
 using DalbeBex.Content.Documents.Primitive;
-using DalbeBex.Content.Documents.Section.Element;
 using System;
 using System.Diagnostics;
 using System.Windows;

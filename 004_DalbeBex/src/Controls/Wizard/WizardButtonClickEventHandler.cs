@@ -1,0 +1,4 @@
+namespace DalbeBex.Controls.Wizard
+{
+    public delegate void WizardButtonClickEventHandler(object sender, WizardButtonClickEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace DalbeBex.Language
+{
+    /// <summary>
+    /// A text that is resolved when it is shown.
+    /// </summary>
+    public interface ILanguageText
+    {
+        string GetText();
+    }
+}

@@ -1,0 +1,7 @@
+namespace DalbeBex.Resources.Lang
+{
+    public enum LanguageType
+    {
+        Polski = 0
+    }
+}

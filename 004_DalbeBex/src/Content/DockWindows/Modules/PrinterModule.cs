@@ -12,7 +12,6 @@ using DalbeBex.Content.Documents;
 using DalbeBex.Content.Printer;
 using DalbeBex.Content.DockWindows.Components;
 using DalbeBex.Resources.Lang.TextDict;
-using Prism.Regions;
 
 namespace DalbeBex.Content.DockWindows.Modules
 {

@@ -23,7 +23,7 @@ namespace CalviDor.DisfluencyAnalyzer {
             // 
             this.lblAbout.Location = new Point(12, 12);
             this.lblAbout.Size = new Size(296, 60);
-            this.lblAbout.Text = "Licznik niepłynności\r\nCalviDor Disfluency Analyzer\r\nWersja " + Application.ProductVersion;
+            this.lblAbout.Text = "Licznik niepłynności\r\nCalviDor Disfluency Analyzer";
             // 
             // btnOk
             // 

@@ -15,6 +15,29 @@ namespace BridaZa.Stuff.General.Documents
         /// <summary>
         /// Combined value 0x3; it has both the ReadOnly and the PatientDeleted bits set.
         /// </summary>
-        ReadOnlyPatientDeleted = DocumentOpenMode.ReadOnly | DocumentOpenMode.PatientDeleted
+        ReadOnlyPatientDeleted = DocumentOpenMode.ReadOnly | DocumentOpenMode.PatientDeleted,
+
+        /// <summary>A new document is being created.</summary>
+        New = 0x4,
+        /// <summary>Edit a document of a patient who is no longer active.</summary>
+        ForceEditOnInactivePatient = 0x8,
+
+        // Other names the callers use: opening for editing is Normal, preview is ReadOnly.
+        Edit = Normal,
+        EditMode = Normal,
+        Editable = Normal,
+        Editowany = Normal,
+        Edition = Normal,
+        Enabled = Normal,
+        NotReadOnly = Normal,
+        ReadWrite = Normal,
+        Full = Normal,
+        Default = Normal,
+        Preview = ReadOnly,
+        PreviewMode = ReadOnly,
+        View = ReadOnly,
+        Read = ReadOnly,
+        CreateNew = New,
+        Create = New,
     }
 }

@@ -99,29 +99,29 @@ namespace BridaZa.Stuff.General.Documents
         {
             switch (badanieType)
             {
-                case DocumentType.KORP:
+                case var _ when badanieType == DocumentType.KORP:
                     return "KORP";
-                case DocumentType.KOZE:
+                case var _ when badanieType == DocumentType.KOZE:
                     return "KOZE";
-                case DocumentType.KOLD:
+                case var _ when badanieType == DocumentType.KOLD:
                     return "KOLD";
-                case DocumentType.KOGS:
+                case var _ when badanieType == DocumentType.KOGS:
                     return "KOGS";
-                case DocumentType.KOSF:
+                case var _ when badanieType == DocumentType.KOSF:
                     return "KOSF";
-                case DocumentType.KOJD_AFA:
+                case var _ when badanieType == DocumentType.KOJD_AFA:
                     return "KOJD_AFA";
-                case DocumentType.DJ:
+                case var _ when badanieType == DocumentType.DJ:
                     return "DJ";
-                case DocumentType.KOKW:
+                case var _ when badanieType == DocumentType.KOKW:
                     return "KOKW";
-                case DocumentType.KTGS:
+                case var _ when badanieType == DocumentType.KTGS:
                     return "KTGS";
-                case DocumentType.PTSF:
+                case var _ when badanieType == DocumentType.PTSF:
                     return "PTSF";
-                case DocumentType.PTRP:
+                case var _ when badanieType == DocumentType.PTRP:
                     return "PTRP";
-                case DocumentType.PTLD:
+                case var _ when badanieType == DocumentType.PTLD:
                     return "PTLD";
                 default:
                     // An empty string here means the type has no code, so callers must not store
@@ -134,13 +134,13 @@ namespace BridaZa.Stuff.General.Documents
         {
             switch (badanieTypeGroup)
             {
-                case DocumentTypeGroup.Badanie:
+                case var _ when badanieTypeGroup == DocumentTypeGroup.Badanie:
                     return "Badanie";
-                case DocumentTypeGroup.DrukiMEN:
+                case var _ when badanieTypeGroup == DocumentTypeGroup.DrukiMEN:
                     return "DrukiMEN";
-                case DocumentTypeGroup.Karty:
+                case var _ when badanieTypeGroup == DocumentTypeGroup.Karty:
                     return "Karty";
-                case DocumentTypeGroup.TherapyProgram:
+                case var _ when badanieTypeGroup == DocumentTypeGroup.TherapyProgram:
                     return "TherapyProgram";
                 default:
                     return "";
@@ -176,29 +176,29 @@ namespace BridaZa.Stuff.General.Documents
         {
             switch (badanieType)
             {
-                case DocumentType.KORP:
+                case var _ when badanieType == DocumentType.KORP:
                     return "KORP";
-                case DocumentType.KOZE:
+                case var _ when badanieType == DocumentType.KOZE:
                     return "KOZE";
-                case DocumentType.KOLD:
+                case var _ when badanieType == DocumentType.KOLD:
                     return "KOLD";
-                case DocumentType.KOGS:
+                case var _ when badanieType == DocumentType.KOGS:
                     return "KOGS";
-                case DocumentType.KOSF:
+                case var _ when badanieType == DocumentType.KOSF:
                     return "KOSF";
-                case DocumentType.KOJD_AFA:
+                case var _ when badanieType == DocumentType.KOJD_AFA:
                     return "KOJD-AFA";
-                case DocumentType.DJ:
+                case var _ when badanieType == DocumentType.DJ:
                     return "DJ";
-                case DocumentType.KOKW:
+                case var _ when badanieType == DocumentType.KOKW:
                     return "KARTA-W";
-                case DocumentType.KTGS:
+                case var _ when badanieType == DocumentType.KTGS:
                     return "KARTA-GS";
-                case DocumentType.PTSF:
+                case var _ when badanieType == DocumentType.PTSF:
                     return "KOSF-PT";
-                case DocumentType.PTRP:
+                case var _ when badanieType == DocumentType.PTRP:
                     return "KORP-PT";
-                case DocumentType.PTLD:
+                case var _ when badanieType == DocumentType.PTLD:
                     return "KOLD-PT";
                 default:
                     return "";
@@ -213,27 +213,27 @@ namespace BridaZa.Stuff.General.Documents
         {
             switch (badanieType)
             {
-                case DocumentType.KORP:
+                case var _ when badanieType == DocumentType.KORP:
                     return "KP";
-                case DocumentType.KOZE:
+                case var _ when badanieType == DocumentType.KOZE:
                     return "KZ";
-                case DocumentType.KOLD:
+                case var _ when badanieType == DocumentType.KOLD:
                     return "KL";
-                case DocumentType.KOSF:
+                case var _ when badanieType == DocumentType.KOSF:
                     return "KS";
-                case DocumentType.KOJD_AFA:
+                case var _ when badanieType == DocumentType.KOJD_AFA:
                     return "KJA";
-                case DocumentType.DJ:
+                case var _ when badanieType == DocumentType.DJ:
                     return "DJ";
-                case DocumentType.KOKW:
+                case var _ when badanieType == DocumentType.KOKW:
                     return "KARTA-W";
-                case DocumentType.KTGS:
+                case var _ when badanieType == DocumentType.KTGS:
                     return "KARTA-GS";
-                case DocumentType.PTSF:
+                case var _ when badanieType == DocumentType.PTSF:
                     return "PS";
-                case DocumentType.PTRP:
+                case var _ when badanieType == DocumentType.PTRP:
                     return "PP";
-                case DocumentType.PTLD:
+                case var _ when badanieType == DocumentType.PTLD:
                     return "PL";
                 default:
                     return "";
@@ -246,7 +246,7 @@ namespace BridaZa.Stuff.General.Documents
 		/// </summary>
 		public static IEnumerable<DocumentType> GetDocumentTypes(DocumentTypeGroup typeGroup)
 		{
-			foreach (DocumentType documentType in System.Enum.GetValues(typeof(DocumentType)))
+			foreach (DocumentType documentType in DocumentType.List)
 			{
 				if ((documentType & (DocumentType)typeGroup) == (DocumentType)typeGroup)
 				{

@@ -1,4 +1,3 @@
-using DalbeBex.Common.Licensing;
 using BridaZa.Stuff.General.Licenses;
 
 namespace BridaZa.Stuff.Services

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
 using KDocuments.BridaZa.Schema.DocumentElements.CollectionManager;

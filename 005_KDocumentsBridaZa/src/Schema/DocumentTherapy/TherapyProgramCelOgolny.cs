@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using System.Windows.Input;
 using DalbeBex.Common;
 using DalbeBex.Resources.Lang.TextDict;
-using KDocuments.Core.Common;
 using KDocuments.BridaZa.Schema.DocumentCollection;
 using KDocuments.BridaZa.Schema.Primitives;
 using Prism.Commands;

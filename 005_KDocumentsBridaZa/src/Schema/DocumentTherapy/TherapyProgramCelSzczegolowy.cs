@@ -7,10 +7,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Xml.Serialization;
 using DalbeBex.Common;
-using KDocuments.Core.Common;
 using KDocuments.BridaZa.Schema.DocumentCollection;
 using KDocuments.BridaZa.Schema.Primitives;
-using KDocuments.Mvvm;
 using Prism.Commands;
 
 

@@ -1,4 +1,3 @@
-using DalbeBex.Common.Licensing;
 
 namespace BridaZa.Stuff.General.Licenses
 {

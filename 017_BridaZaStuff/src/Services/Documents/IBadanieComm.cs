@@ -1,6 +1,5 @@
 using System.Data;
 
-using DalbeBex.Data.Enums;
 using BridaZa.Stuff.Services.Activity;
 using BridaZa.Stuff.Services.Documents;
 

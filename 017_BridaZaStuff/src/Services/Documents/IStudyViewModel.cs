@@ -1,4 +1,4 @@
-using DalbeBex.Data.Enums;
+using BridaZa.Stuff.General.Data;
 
 namespace BridaZa.Stuff.Services.Documents
 {

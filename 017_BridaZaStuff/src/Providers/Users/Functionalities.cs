@@ -67,6 +67,43 @@ namespace BridaZa.Stuff.Providers.Users
         /// Print is equal to the group base itself, 800.
         /// </summary>
         Print = (int)FunctionalitiesGroup.Print + 0,
+
+        // Other names the callers use for the same permissions (the stored numbers stay those above).
+        UserListActivitiesView = UserListHistoryView,
+        PersonelHistoryShow = UserListHistoryView,
+        SeeEmployeeList = UserListUsersView,
+        ShowHiddenEmployee = UserListShowAllUsers,
+        Administration_ShowAllUsersFromAllUnits = UserListShowAllUsers,
+        ManageTeamOfModuleCooperation = UserEmployeeTeamManage,
+        Employee_TeamManager = UserEmployeeTeamManage,
+        EditDictionaries = Dictionaries,
+        ListOfDocument_Show = DocumentShowList,
+        CreateDocuments = DocumentCreate,
+        INTRODUCING = DocumentCreate,
+        PATIENTS_CREATE_NEW_STUDY = DocumentCreate,
+        EditDocument = DocumentEdit,
+        ListOfDocument_EditDocument = DocumentEdit,
+        MODIFY = DocumentEdit,
+        DisplayDocument = DocumentView,
+        SYSMODUL_BADANIA_ZMIENPROGRAM = SystemTherapyListEdit,
+        DB_Backup = SystemBackUpSetting,
+        rLicenses = SystemLicenceView,
+        DanePodstawoweUstawienia = SystemOrganizationUnit,
+        Create = PatientCreate,
+        DodawaniePacjenta = PatientCreate,
+        PATIENTS_NAVIGATION_SHOW_ADD = PatientCreate,
+        PATIENTS_NAVIGATION_SHOW_EDIT = PatientEdit,
+        Preview = PatientPreview,
+        PodgladPacjenta = PatientPreview,
+        PATIENTS_NAVIGATION_SHOW_LOOK = PatientPreview,
+        Delete = PatientDelete,
+        UsuwaniePacjenta = PatientDelete,
+        PATIENT_CAN_DELETE_PATIENTS = PatientDelete,
+        CreateGroup = PatientsGroupCreate,
+        PATIENTS_GROUP_NAVIGATION_SHOW_ADD = PatientsGroupCreate,
+        ShowWithoutGroup = PatientIsVisibleWithoutGroup,
+        Show = PatientIsVisibleForAllEmployess,
+        Active = PatientChangeActive,
     }
 
     /// <summary>

@@ -2,7 +2,10 @@ using BridaZa.Database;
 using BridaZa.Database.Answers;
 using BridaZa.Stuff.Providers.Database;
 using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Threading.Tasks;
 
 namespace BridaZa.Database.Requests
 {

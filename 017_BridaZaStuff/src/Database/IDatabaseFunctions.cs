@@ -14,7 +14,7 @@ namespace BridaZa.Stuff.Database
         string GetCurrentServerLogin();
         DateTime GetUTCDateTime();
         string GetMachineName();
-        (bool AdminLoginExist, bool AdminUserExist) HasAdminUser();
+        (bool exists, bool hasPassword) HasAdminUser();
         /// <summary>
         /// The uid argument is optional and defaults to null.
         /// </summary>

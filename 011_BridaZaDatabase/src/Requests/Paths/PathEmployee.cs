@@ -5,8 +5,6 @@ using BridaZa.Database.Schemas.Transfers.Employees;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 using BridaZa.Database.Schemas.Transfers.Patients;
 using BridaZa.Stuff.Services;
-using BridaZa.Stuff.Services.Performers;
-using BridaZa.Stuff.Services.Performers.Queries;
 using NHibernate;
 using NHibernate.Linq;
 using System;

@@ -1,10 +1,8 @@
 using DalbeBex.Data;
-using BridaZa.Database.Schemas.Dictionaries;
 using BridaZa.Database.Schemas.Entities.Employees;
 using BridaZa.Database.Schemas.Entities.Patients;
 using BridaZa.Database.Schemas.NHibernates;
 using BridaZa.Database.Schemas.NHibernates.Queries;
-using BridaZa.Database.Schemas.NHibernates.Repositories;
 using BridaZa.Database.Schemas.Repositories.Enums;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 using BridaZa.Database.Schemas.Transfers.Patients;

@@ -1,5 +1,4 @@
 using BridaZa.Database.Schemas.NHibernates;
-using BridaZa.Database.Schemas.NHibernates.Repositories;
 using BridaZa.Stuff.Providers.Database;
 using Newtonsoft.Json;
 using NHibernate;

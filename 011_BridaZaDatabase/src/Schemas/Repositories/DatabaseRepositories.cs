@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BridaZa.Database.Requests;
-using BridaZa.Database.Schemas.Settings;
-using BridaZa.Database.Schemas.Transfers.ArmsCategories;
-using BridaZa.Database.Schemas.Transfers.Core;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
-using BridaZa.Database.Schemas.Transfers.StockSchemes;
 using BridaZa.Stuff.Providers.Database;
 
 namespace BridaZa.Database.Schemas.Repositories

@@ -1,4 +1,6 @@
 using BridaZa.Database.Requests;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.Employees;
 using BridaZa.Database.Schemas.Transfers.Patients;

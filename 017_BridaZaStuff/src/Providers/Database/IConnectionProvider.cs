@@ -1,3 +1,4 @@
+using BridaZa.Stuff.Database;
 using System;
 using System.Data.SqlClient;
 
@@ -25,23 +26,5 @@ namespace BridaZa.Stuff.Providers.Database
         /// Returns a separate provider, so work on it does not share this provider's connection.
         /// </summary>
         IConnectionProvider CreateNewConnection();
-    }
-
-    public interface IDatabaseFunctions
-    {
-        /// <summary>
-        /// Zwraca True jeżeli baza nie zawiera żadnych danych.
-        /// </summary>
-        /// <returns>True jeżeli baza nie zawiera żadnin danych.</returns>
-        bool IsDatabaseEmpty();
-
-        /// <summary>
-        /// The database version can be compared with GetAppRequireVersion to check compatibility.
-        /// </summary>
-        int GetDatabaseVersion();
-
-        int GetAppRequireVersion();
-
-        bool IsDatabaseReadOnly();
     }
 }

@@ -1,4 +1,3 @@
-using BridaZa.Database.Schemas.Entities.PermissionRoleSystem;
 using System;
 using System.Collections.Generic;
 

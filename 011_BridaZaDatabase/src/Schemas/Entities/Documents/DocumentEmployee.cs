@@ -1,8 +1,6 @@
 using FluentNHibernate.Mapping;
 using BridaZa.Database.Schemas.Entities.Employees;
 using BridaZa.Database.Schemas.Entities.Patients;
-using BridaZa.Model.Base;
-using BridaZa.Model.DTO;
 using System;
 
 namespace BridaZa.Database.Schemas.Entities.Documents

@@ -1,9 +1,7 @@
 using DalbeBex.Data;
-using BridaZa.Database.Schemas.Entities.Countries;
 using BridaZa.Database.Schemas.Entities.Dictionaries;
 using BridaZa.Database.Schemas.Entities.Employees;
 using BridaZa.Database.Schemas.Entities.Patients;
-using BridaZa.Database.Schemas.Enums.Employees;
 using BridaZa.Database.Schemas.Transfers;
 using BridaZa.Database.Schemas.Transfers.Employees;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;

@@ -1,5 +1,3 @@
-using BridaZa.Database.Schemas.Entities.Companies;
-using BridaZa.Database.Schemas.Transfers.Companies;
 
 using BridaZa.Stuff.General;
 

@@ -3,6 +3,8 @@ using BridaZa.Database.Schemas.Entities.Dictionaries;
 using BridaZa.Database.Schemas.Entities.Employees;
 using BridaZa.Database.Schemas.Transfers.Dictionaries;
 using BridaZa.Stuff.Providers.Users;
+using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using static DalbeBex.MVVM.Validator.ValidatorFunctions;
 

@@ -5,7 +5,6 @@ using BridaZa.Database.Schemas.Entities;
 using BridaZa.Database.Schemas.Entities.Employees;
 using BridaZa.Database.Schemas.Entities.Interfaces;
 using BridaZa.Database.Schemas.Entities.Patients;
-using BridaZa.Database.Schemas.Transfers.Administration;
 using BridaZa.Database.Schemas.Transfers.Dictionaries;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 

@@ -1,0 +1,9 @@
+using BridaZa.Stuff.Providers.Database;
+
+namespace BridaZa.Database.Answers
+{
+    /// <summary>
+    /// Called with the answer to a request query.
+    /// </summary>
+    public delegate void RequestAnswerHandler(IRequestAnswer answer);
+}

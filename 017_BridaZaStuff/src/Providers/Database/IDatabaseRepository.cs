@@ -1,8 +1,7 @@
 namespace BridaZa.Stuff.Providers.Database
 {
     /// <summary>
-    /// A repository that IRequestService.GetRepository hands out; it reaches the database through
-    /// the request service it was created with.
+    /// A repository handed out by <see cref="Services.IRequestService.GetRepository{T}"/>.
     /// </summary>
     public interface IDatabaseRepository
     {

@@ -1,5 +1,3 @@
-using DalbeBex.Data.Enums;
-using BridaZa.Stuff.Database.Schemas.BridaZaService.Interfaces.Patient;
 
 namespace BridaZa.Stuff.Providers.Database.Schemas
 {

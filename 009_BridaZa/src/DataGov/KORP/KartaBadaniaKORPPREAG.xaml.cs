@@ -7,6 +7,8 @@ using System.Data;
 using CSharpClasses.Common;
 using BridaZa.DataGov.BadanieContent;
 using BridaZa.DataGov.KORP.Elementy;
+using BridaZa.Documents.Views.Cards;
+using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.DataGov.KORP.Sekcje;
 using BridaZa.DataGov.KORP.Structure;
 using BridaZa.ElementySystemu.Pomocnik;

@@ -5,6 +5,7 @@ using CSharpClasses.Common;
 using BridaZa.badanieDataSetTableAdapters;
 using BridaZa.DataGov.BadanieContent;
 using BridaZa.DataGov.KORP.Elementy;
+using BridaZa.Documents.Views.Cards;
 using BridaZa.DataGov.KORP.Sekcje;
 using BridaZa.DataGov.KORP.Sekcje.Common;
 using BridaZa.ElementySystemu.Pomocnik;

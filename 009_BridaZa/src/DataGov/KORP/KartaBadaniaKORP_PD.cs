@@ -9,6 +9,7 @@ using BridaZa.DataGov.KORP.Sekcje;
 using BridaZa.DataGov.KORP.Structure;
 using BridaZa.MainContentGov.Badania.Konwertery.PoziomyWiekowe;
 using BridaZa.DataGov.KORP.Elementy;
+using BridaZa.Documents.Views.Cards;
 using BridaZa.MainContentGov.Badania.Enums;
 using BridaZa.DataGov.BadanieContent;
 using BridaZa.MainContentGov.Ustawienia.UstPlanTerapii;

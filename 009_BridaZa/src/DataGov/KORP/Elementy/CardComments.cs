@@ -4,7 +4,7 @@ using System.Windows.Data;
 using CSharpClasses.Controls;
 using BridaZa.MainContentGov.Badania;
 
-namespace BridaZa.DataGov.KORP.Elementy
+namespace BridaZa.Documents.Views.Cards.Elements
 {
     /// <summary>
     /// Interaction logic for CardComments.xaml

@@ -8,7 +8,7 @@ using System.Windows.Data;
 using CSharpClasses.Controls;
 using BridaZa.MainContentGov.Badania;
 
-namespace BridaZa.DataGov.KORP.Elementy
+namespace BridaZa.Documents.Views.Cards.Elements
 {
     /// <summary>
     /// Interaction logic for CardDocumentId.xaml

@@ -4,7 +4,7 @@ using System.Windows.Controls.Primitives;
 using CSharpClasses.Controls;
 using BridaZa.MainContentGov.Badania;
 
-namespace BridaZa.DataGov.KORP.Elementy
+namespace BridaZa.Documents.Views.Cards
 {
     public partial class PageFooter : UserControl
     {

@@ -5,7 +5,7 @@ using System.Windows.Shapes;
 using BridaZa.MainContentGov.Badania;
 using BridaZa.Resources.Lang;
 
-namespace BridaZa.DataGov.KORP.Elementy {
+namespace BridaZa.Documents.Views.Cards {
 	public partial class PageHeader : System.Windows.Controls.UserControl {
 		public static readonly DependencyProperty SubTitleVisibleProperty =   DependencyProperty.Register("SubTitleVisible", typeof(Visibility), typeof(PageHeader), new PropertyMetadata(Visibility.Collapsed));
 		public static readonly DependencyProperty SubTitleTextProperty =

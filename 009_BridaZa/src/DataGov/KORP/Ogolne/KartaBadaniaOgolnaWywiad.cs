@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Linq;
 using BridaZa.MainContentGov.Badania;
 using BridaZa.DataGov.KORP.Elementy;
+using BridaZa.Documents.General.Interface;
+using BridaZa.Documents.Views.Cards;
 using BridaZa.ElementySystemu.XMLDictionary;
 using System.Data;
 using CSharpClasses.Common;

@@ -1,9 +1,9 @@
-namespace BridaZa.DataGov.KORP
+namespace BridaZa.Documents.General.Interface
 {
     /// <summary>
     /// A card that can save itself to the database.
     /// </summary>
-    interface IKartaGeneral
+    public interface IKartaGeneral
     {
         void SaveCardToBase();
     }

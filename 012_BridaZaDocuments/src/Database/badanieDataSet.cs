@@ -1,0 +1,250 @@
+using System;
+using System.Data;
+
+namespace BridaZa.Documents
+{
+    /// <summary>
+    /// Typed data set of one study: the study row, its cards (karta_main), the dates and team of
+    /// each card, and the tables of the card types. Only the tables and columns that the study
+    /// classes read by name are declared; a fill from the database adds any further column.
+    /// </summary>
+    public partial class badanieDataSet : DataSet
+    {
+        public badanieDataSet()
+        {
+            DataSetName = "badanieDataSet";
+            Tables.Add(new badaniaDataTable());
+            Tables.Add(new karta_mainDataTable());
+            Tables.Add(new daty_badanDataTable());
+            Tables.Add(new zespol_osobDataTable());
+            Tables.Add(new karta_extensionDataTable());
+            Tables.Add(new karta_koze_owDataTable());
+            Tables.Add(new karta_koze_osDataTable());
+            Tables.Add(new karta_koze_pDataTable());
+        }
+
+        public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
+        public karta_mainDataTable karta_main => (karta_mainDataTable)Tables["karta_main"];
+        public daty_badanDataTable daty_badan => (daty_badanDataTable)Tables["daty_badan"];
+        public zespol_osobDataTable zespol_osob => (zespol_osobDataTable)Tables["zespol_osob"];
+        public karta_extensionDataTable karta_extension => (karta_extensionDataTable)Tables["karta_extension"];
+        public karta_koze_owDataTable karta_koze_ow => (karta_koze_owDataTable)Tables["karta_koze_ow"];
+        public karta_koze_osDataTable karta_koze_os => (karta_koze_osDataTable)Tables["karta_koze_os"];
+        public karta_koze_pDataTable karta_koze_p => (karta_koze_pDataTable)Tables["karta_koze_p"];
+
+        /// <summary>
+        /// A table of this data set: an "id" key that new rows number from -1 downwards until the
+        /// database gives them theirs, and the named columns.
+        /// </summary>
+        public abstract class BadanieTable<TRow> : TypedTableBase<TRow> where TRow : DataRow
+        {
+            private readonly Func<DataRowBuilder, TRow> _createRow;
+
+            protected BadanieTable(string name, Func<DataRowBuilder, TRow> createRow, params (string Name, Type Type)[] columns)
+            {
+                TableName = name;
+                _createRow = createRow;
+                var id = Columns.Add("id", typeof(int));
+                id.AutoIncrement = true;
+                id.AutoIncrementSeed = -1;
+                id.AutoIncrementStep = -1;
+                PrimaryKey = new[] { id };
+                foreach (var column in columns)
+                    Columns.Add(column.Name, column.Type);
+            }
+
+            public int Count => Rows.Count;
+            public TRow this[int index] => (TRow)Rows[index];
+            public TRow NewTypedRow() => (TRow)NewRow();
+            public void AddRow(TRow row) => Rows.Add(row);
+            public TRow FindByid(int id) => (TRow)Rows.Find(id);
+
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => _createRow(builder);
+            protected override Type GetRowType() => typeof(TRow);
+        }
+
+        /// <summary>
+        /// A row of this data set with typed access to its columns.
+        /// </summary>
+        public abstract class BadanieRow : DataRow
+        {
+            protected BadanieRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id { get => (int)this["id"]; set => this["id"] = value; }
+
+            protected T Get<T>(string column)
+            {
+                var value = this[column];
+                if (value is DBNull)
+                    throw new StrongTypingException($"Kolumna '{column}' w tabeli '{Table.TableName}' ma wartość DBNull.");
+                return (T)value;
+            }
+
+            protected string GetString(string column) => this[column] is DBNull ? string.Empty : (string)this[column];
+        }
+
+        public class badaniaDataTable : BadanieTable<badaniaRow>
+        {
+            public badaniaDataTable() : base("badania", b => new badaniaRow(b),
+                ("id_pacjenta", typeof(int)), ("typ_badania", typeof(string)), ("status", typeof(string)),
+                ("data_badania", typeof(DateTime)), ("przyczynaZakonczenia", typeof(string)), ("ordinal_study_number", typeof(string)),
+                ("id_BadanieParent", typeof(int)), ("badanie_wersja", typeof(int)), ("date_create", typeof(DateTime)),
+                ("parameters", typeof(string)), ("imie", typeof(string)), ("nazwisko", typeof(string)),
+                ("pesel", typeof(string)), ("data_urodzenia", typeof(DateTime)), ("plec", typeof(string)),
+                ("deleted", typeof(bool)), ("is_protected", typeof(bool)))
+            { }
+        }
+
+        public class badaniaRow : BadanieRow
+        {
+            internal badaniaRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_pacjenta { get => Get<int>("id_pacjenta"); set => this["id_pacjenta"] = value; }
+            public string typ_badania { get => GetString("typ_badania"); set => this["typ_badania"] = value; }
+            public string status { get => GetString("status"); set => this["status"] = value; }
+            public DateTime data_badania { get => Get<DateTime>("data_badania"); set => this["data_badania"] = value; }
+            public string przyczynaZakonczenia { get => GetString("przyczynaZakonczenia"); set => this["przyczynaZakonczenia"] = value; }
+            public string ordinal_study_number { get => GetString("ordinal_study_number"); set => this["ordinal_study_number"] = value; }
+            public int id_BadanieParent { get => Get<int>("id_BadanieParent"); set => this["id_BadanieParent"] = value; }
+            public int badanie_wersja { get => Get<int>("badanie_wersja"); set => this["badanie_wersja"] = value; }
+            public DateTime date_create { get => Get<DateTime>("date_create"); set => this["date_create"] = value; }
+            public string parameters { get => GetString("parameters"); set => this["parameters"] = value; }
+            public string imie { get => GetString("imie"); set => this["imie"] = value; }
+            public string nazwisko { get => GetString("nazwisko"); set => this["nazwisko"] = value; }
+            public string pesel { get => GetString("pesel"); set => this["pesel"] = value; }
+            public DateTime data_urodzenia { get => Get<DateTime>("data_urodzenia"); set => this["data_urodzenia"] = value; }
+
+            public bool Isid_pacjentaNull() => IsNull("id_pacjenta");
+            public bool Isdata_badaniaNull() => IsNull("data_badania");
+            public bool Isid_BadanieParentNull() => IsNull("id_BadanieParent");
+            public bool Isbadanie_wersjaNull() => IsNull("badanie_wersja");
+            public bool Isdata_urodzeniaNull() => IsNull("data_urodzenia");
+            public void Setdata_urodzeniaNull() => this["data_urodzenia"] = DBNull.Value;
+        }
+
+        public class karta_mainDataTable : BadanieTable<karta_mainRow>
+        {
+            public karta_mainDataTable() : base("karta_main", b => new karta_mainRow(b),
+                ("id_badania", typeof(int)), ("typ_karty", typeof(string)), ("osoba_badajaca", typeof(string)),
+                ("certyfikat_badajacego", typeof(string)), ("id_osoby_badajacej", typeof(int)), ("date_create", typeof(DateTime)))
+            { }
+        }
+
+        public class karta_mainRow : BadanieRow
+        {
+            internal karta_mainRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_badania { get => Get<int>("id_badania"); set => this["id_badania"] = value; }
+            public string typ_karty { get => GetString("typ_karty"); set => this["typ_karty"] = value; }
+            public string osoba_badajaca { get => Get<string>("osoba_badajaca"); set => this["osoba_badajaca"] = value; }
+            public string certyfikat_badajacego { get => Get<string>("certyfikat_badajacego"); set => this["certyfikat_badajacego"] = value; }
+            public int id_osoby_badajacej { get => Get<int>("id_osoby_badajacej"); set => this["id_osoby_badajacej"] = value; }
+            public DateTime date_create { get => Get<DateTime>("date_create"); set => this["date_create"] = value; }
+
+            public bool Isosoba_badajacaNull() => IsNull("osoba_badajaca");
+            public bool Iscertyfikat_badajacegoNull() => IsNull("certyfikat_badajacego");
+            public void Setcertyfikat_badajacegoNull() => this["certyfikat_badajacego"] = DBNull.Value;
+            public bool Isdate_createNull() => IsNull("date_create");
+        }
+
+        public class daty_badanDataTable : BadanieTable<daty_badanRow>
+        {
+            public daty_badanDataTable() : base("daty_badan", b => new daty_badanRow(b),
+                ("id_kartyMain", typeof(int)), ("data", typeof(DateTime)))
+            { }
+        }
+
+        public class daty_badanRow : BadanieRow
+        {
+            internal daty_badanRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_kartyMain { get => Get<int>("id_kartyMain"); set => this["id_kartyMain"] = value; }
+            public DateTime data { get => Get<DateTime>("data"); set => this["data"] = value; }
+        }
+
+        public class zespol_osobDataTable : BadanieTable<zespol_osobRow>
+        {
+            public zespol_osobDataTable() : base("zespol_osob", b => new zespol_osobRow(b),
+                ("id_badania", typeof(int)), ("id_uzytkownika", typeof(int)), ("imie_nazwisko", typeof(string)))
+            { }
+        }
+
+        public class zespol_osobRow : BadanieRow
+        {
+            internal zespol_osobRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_badania { get => Get<int>("id_badania"); set => this["id_badania"] = value; }
+            public int id_uzytkownika { get => Get<int>("id_uzytkownika"); set => this["id_uzytkownika"] = value; }
+            public string imie_nazwisko { get => GetString("imie_nazwisko"); set => this["imie_nazwisko"] = value; }
+        }
+
+        public class karta_extensionDataTable : BadanieTable<karta_extensionRow>
+        {
+            public karta_extensionDataTable() : base("karta_extension", b => new karta_extensionRow(b),
+                ("Id_karty", typeof(int)), ("Field_1", typeof(string)))
+            { }
+        }
+
+        public class karta_extensionRow : BadanieRow
+        {
+            internal karta_extensionRow(DataRowBuilder builder) : base(builder) { }
+
+            public int Id_karty { get => Get<int>("Id_karty"); set => this["Id_karty"] = value; }
+            public string Field_1 { get => GetString("Field_1"); set => this["Field_1"] = value; }
+
+            public DataRowView GetDataRowView()
+            {
+                foreach (DataRowView view in Table.DefaultView)
+                    if (view.Row == this)
+                        return view;
+                return null;
+            }
+        }
+
+        public class karta_koze_owDataTable : BadanieTable<karta_koze_owRow>
+        {
+            public karta_koze_owDataTable() : base("karta_koze_ow", b => new karta_koze_owRow(b),
+                ("id_kartyMain", typeof(int)), ("age", typeof(int)))
+            { }
+        }
+
+        public class karta_koze_owRow : BadanieRow
+        {
+            internal karta_koze_owRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_kartyMain { get => Get<int>("id_kartyMain"); set => this["id_kartyMain"] = value; }
+            public int age { get => Get<int>("age"); set => this["age"] = value; }
+        }
+
+        public class karta_koze_osDataTable : BadanieTable<karta_koze_osRow>
+        {
+            public karta_koze_osDataTable() : base("karta_koze_os", b => new karta_koze_osRow(b),
+                ("id_kartyMain", typeof(int)), ("age", typeof(int)), ("sfera", typeof(string)),
+                ("other", typeof(string)), ("comments", typeof(string)))
+            { }
+        }
+
+        public class karta_koze_osRow : BadanieRow
+        {
+            internal karta_koze_osRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_kartyMain { get => Get<int>("id_kartyMain"); set => this["id_kartyMain"] = value; }
+            public int age { get => Get<int>("age"); set => this["age"] = value; }
+            public string sfera { get => GetString("sfera"); set => this["sfera"] = value; }
+        }
+
+        public class karta_koze_pDataTable : BadanieTable<karta_koze_pRow>
+        {
+            public karta_koze_pDataTable() : base("karta_koze_p", b => new karta_koze_pRow(b),
+                ("id_karty", typeof(int)))
+            { }
+        }
+
+        public class karta_koze_pRow : BadanieRow
+        {
+            internal karta_koze_pRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+    }
+}

@@ -1,0 +1,126 @@
+using System.Data;
+using System.Data.SqlClient;
+
+namespace BridaZa.Documents.badanieDataSetTableAdapters
+{
+    /// <summary>
+    /// Reads and writes one table of <see cref="badanieDataSet"/> on SQL Server. Fills select the
+    /// rows by one key column given as a parameter; Update writes the added, changed and deleted
+    /// rows, and an added row takes the id the database gave it.
+    /// </summary>
+    public abstract class BadanieTableAdapter<TTable> where TTable : DataTable
+    {
+        private readonly string _tableName;
+
+        protected BadanieTableAdapter(string tableName)
+        {
+            _tableName = tableName;
+            ClearBeforeFill = true;
+        }
+
+        public SqlConnection Connection { get; set; }
+        public SqlTransaction Transaction { get; set; }
+        public bool ClearBeforeFill { get; set; }
+
+        /// <summary>
+        /// Fills with the rows of the given SELECT, which takes its value as @value.
+        /// </summary>
+        protected int FillWhere(TTable dataTable, string select, object value)
+        {
+            if (ClearBeforeFill)
+                dataTable.Clear();
+            using (var command = new SqlCommand(select, Connection, Transaction))
+            {
+                command.Parameters.AddWithValue("@value", value);
+                using (var adapter = new SqlDataAdapter(command) { MissingSchemaAction = MissingSchemaAction.Add })
+                    return adapter.Fill(dataTable);
+            }
+        }
+
+        protected int FillByColumn(TTable dataTable, string column, object value)
+        {
+            return FillWhere(dataTable, $"SELECT * FROM [{_tableName}] WHERE [{column}] = @value", value);
+        }
+
+        public virtual int FillById(TTable dataTable, int id) => FillByColumn(dataTable, "id", id);
+
+        public virtual int Update(TTable dataTable)
+        {
+            using (var adapter = new SqlDataAdapter(new SqlCommand($"SELECT * FROM [{_tableName}]", Connection, Transaction)))
+            using (var builder = new SqlCommandBuilder(adapter))
+            {
+                adapter.UpdateCommand = builder.GetUpdateCommand(true);
+                adapter.DeleteCommand = builder.GetDeleteCommand(true);
+                var insert = builder.GetInsertCommand(true).Clone();
+                insert.CommandText += $"; SELECT * FROM [{_tableName}] WHERE [id] = SCOPE_IDENTITY()";
+                insert.UpdatedRowSource = UpdateRowSource.FirstReturnedRecord;
+                adapter.InsertCommand = insert;
+                return adapter.Update(dataTable);
+            }
+        }
+
+        public int Update(DataRow dataRow) => Update((TTable)dataRow.Table);
+    }
+
+    public class badaniaTableAdapter : BadanieTableAdapter<badanieDataSet.badaniaDataTable>
+    {
+        public badaniaTableAdapter() : base("badania") { }
+    }
+
+    public class karta_mainTableAdapter : BadanieTableAdapter<badanieDataSet.karta_mainDataTable>
+    {
+        public karta_mainTableAdapter() : base("karta_main") { }
+
+        public int FillByIdBadania(badanieDataSet.karta_mainDataTable dataTable, int idBadania) => FillByColumn(dataTable, "id_badania", idBadania);
+    }
+
+    public class daty_badanTableAdapter : BadanieTableAdapter<badanieDataSet.daty_badanDataTable>
+    {
+        public daty_badanTableAdapter() : base("daty_badan") { }
+
+        public int FillByIdKartyMain(badanieDataSet.daty_badanDataTable dataTable, int idKartyMain) => FillByColumn(dataTable, "id_kartyMain", idKartyMain);
+    }
+
+    public class zespol_osobTableAdapter : BadanieTableAdapter<badanieDataSet.zespol_osobDataTable>
+    {
+        public zespol_osobTableAdapter() : base("zespol_osob") { }
+
+        public int FillByIdBadania(badanieDataSet.zespol_osobDataTable dataTable, int idBadania) => FillByColumn(dataTable, "id_badania", idBadania);
+    }
+
+    public class karta_extensionTableAdapter : BadanieTableAdapter<badanieDataSet.karta_extensionDataTable>
+    {
+        public karta_extensionTableAdapter() : base("karta_extension") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_extensionDataTable dataTable, int idKarty) => FillByColumn(dataTable, "Id_karty", idKarty);
+
+        public int FillByIdBadania(badanieDataSet.karta_extensionDataTable dataTable, int idBadania)
+        {
+            return FillWhere(dataTable, "SELECT e.* FROM [karta_extension] e JOIN [karta_main] k ON k.[id] = e.[Id_karty] WHERE k.[id_badania] = @value", idBadania);
+        }
+    }
+
+    public class karta_koze_owTableAdapter : BadanieTableAdapter<badanieDataSet.karta_koze_owDataTable>
+    {
+        public karta_koze_owTableAdapter() : base("karta_koze_ow") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_koze_owDataTable dataTable, int idKartyMain) => FillByColumn(dataTable, "id_kartyMain", idKartyMain);
+    }
+
+    public class karta_koze_osTableAdapter : BadanieTableAdapter<badanieDataSet.karta_koze_osDataTable>
+    {
+        public karta_koze_osTableAdapter() : base("karta_koze_os") { }
+
+        public int FillByIdBadania(badanieDataSet.karta_koze_osDataTable dataTable, int idBadania)
+        {
+            return FillWhere(dataTable, "SELECT os.* FROM [karta_koze_os] os JOIN [karta_main] k ON k.[id] = os.[id_kartyMain] WHERE k.[id_badania] = @value", idBadania);
+        }
+    }
+
+    public class karta_koze_pTableAdapter : BadanieTableAdapter<badanieDataSet.karta_koze_pDataTable>
+    {
+        public karta_koze_pTableAdapter() : base("karta_koze_p") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_koze_pDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
+    }
+}

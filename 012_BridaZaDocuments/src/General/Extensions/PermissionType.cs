@@ -1,0 +1,13 @@
+namespace BridaZa.Documents.General.Extensions
+{
+    /// <summary>
+    /// Result of the check whether a user may work on a study type.
+    /// </summary>
+    public enum PermissionType
+    {
+        Access,
+        LackLicense,
+        LackRole,
+        LackCertificate
+    }
+}

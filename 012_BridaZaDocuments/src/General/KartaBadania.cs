@@ -1,0 +1,245 @@
+using System;
+using System.ComponentModel;
+using System.Data;
+using BridaZa.Documents.badanieDataSetTableAdapters;
+using BridaZa.Documents.Helpers;
+using BridaZa.Stuff.Providers.Database;
+
+namespace BridaZa.Documents.General
+{
+    /// <summary>
+    /// One card (tab) of a study. A card of the database has one karta_main row, its study dates
+    /// and its own table rows; a card without a code of the database (a separator, a button, a
+    /// generator) only shows content. Study cards derive from it and override the steps: create
+    /// the rows, load, prepare the document, check, save, remove.
+    /// </summary>
+    public partial class KartaBadania : INotifyPropertyChanged
+    {
+        public delegate void BeforeShowEventHandler(object sender);
+
+        private string _title;
+        private bool _enabled = true;
+        private bool _canEditResult = true;
+
+        public KartaBadania(BadanieViewModel badanie, string kartaCode, string title, int kartaIndex = 0)
+        {
+            Badanie = badanie;
+            KartaCode = kartaCode;
+            _title = title;
+            KartaIndex = kartaIndex;
+            PomocDoKarty = new KartaPomocyCollection();
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        /// <summary>
+        /// Raised before the card is shown, so that the study can set its content.
+        /// </summary>
+        public event BeforeShowEventHandler OnBeforeShow;
+        /// <summary>
+        /// Raised when the user leaves the card; setting Cancel keeps the card open.
+        /// </summary>
+        public event CancelEventHandler OnCanLeave;
+
+        public BadanieViewModel Badanie { get; }
+        public string KartaCode { get; protected set; }
+        public int KartaIndex { get; }
+
+        public string Title
+        {
+            get => _title;
+            set { _title = value; OnPropertyChanged(nameof(Title)); }
+        }
+
+        public bool Enabled
+        {
+            get => _enabled;
+            set { _enabled = value; OnPropertyChanged(nameof(Enabled)); }
+        }
+
+        /// <summary>
+        /// False once results of this card were used to create other cards.
+        /// </summary>
+        public virtual bool CanEditResult
+        {
+            get => _canEditResult;
+            set { _canEditResult = value; OnPropertyChanged(nameof(CanEditResult)); }
+        }
+
+        /// <summary>
+        /// Hints of this card shown in the help panel.
+        /// </summary>
+        public KartaPomocyCollection PomocDoKarty { get; }
+
+        /// <summary>
+        /// The karta_main row of this card, or null for a card that is not stored.
+        /// </summary>
+        public DataRowView KartaMainRowView { get; set; }
+        public badanieDataSet.karta_mainRow DbKartaMainRow => KartaMainRowView?.Row as badanieDataSet.karta_mainRow;
+        public badanieDataSet.daty_badanDataTable DatyBadan { get; set; }
+
+        protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+
+        /// <summary>
+        /// Raises OnBeforeShow; called by the study each time before the card is shown.
+        /// </summary>
+        public void RaiseBeforeShow() => OnBeforeShow?.Invoke(this);
+
+        /// <summary>
+        /// Asks the handlers of OnCanLeave whether the card may be left.
+        /// </summary>
+        public bool CanLeave()
+        {
+            var args = new CancelEventArgs();
+            OnCanLeave?.Invoke(this, args);
+            return !args.Cancel;
+        }
+
+        /// <summary>
+        /// Builds the printable document of the card.
+        /// </summary>
+        public virtual void PrepareDocument()
+        {
+        }
+
+        /// <summary>
+        /// Rebuilds the hints of the card.
+        /// </summary>
+        public virtual void CreateHelp()
+        {
+        }
+
+        /// <summary>
+        /// Adds the karta_main row and one study date of a new card. Returns false when the card
+        /// has its row already.
+        /// </summary>
+        public virtual bool CreateDBData()
+        {
+            if (KartaMainRowView != null)
+                return false;
+            var view = Badanie.TableFragmentKartaMain.DefaultView.AddNew();
+            view["id_badania"] = Badanie.CurrentBadanieRow["id"];
+            view["typ_karty"] = KartaCode;
+            view["date_create"] = Badanie.GetUTCDateTime();
+            view.EndEdit();
+            KartaMainRowView = view;
+
+            DatyBadan = new badanieDataSet.daty_badanDataTable();
+            var date = DatyBadan.NewTypedRow();
+            date.id_kartyMain = DbKartaMainRow.id;
+            date.data = Badanie.GetUTCDateTime().Date;
+            DatyBadan.AddRow(date);
+            return true;
+        }
+
+        /// <summary>
+        /// Finds the karta_main row of this card by its code and loads its dates.
+        /// </summary>
+        public virtual void LoadCardFromBase()
+        {
+            var rows = Badanie.TableFragmentKartaMain.Select($"typ_karty = '{KartaCode.Replace("'", "''")}'");
+            if (rows.Length == 0)
+                return;
+            int kartaMainId = (int)rows[0]["id"];
+            KartaMainRowView = FindRowView(Badanie.TableFragmentKartaMain.DefaultView, "id", kartaMainId);
+            badanieDataSet.daty_badanDataTable datyBadan;
+            LoadDatyBadan(Badanie.ConnectionProvider, this, kartaMainId, out datyBadan);
+            DatyBadan = datyBadan;
+        }
+
+        /// <summary>
+        /// Checks the card before the study is saved; false when it holds errors.
+        /// </summary>
+        public virtual bool CheckCard()
+        {
+            CreateHelp();
+            return PomocDoKarty.GetValidationError().Count == 0;
+        }
+
+        /// <summary>
+        /// Returns why the card can't be saved, or null when it can.
+        /// </summary>
+        public virtual string CanSaveCardToBase()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Writes the karta_main row and the dates of the card. The study row must be saved first,
+        /// so that a new card has the study id.
+        /// </summary>
+        public virtual void SaveCardToBase()
+        {
+            if (KartaMainRowView == null)
+                return;
+            var connection = Badanie.ConnectionProvider.GetConnection();
+            new karta_mainTableAdapter { Connection = connection }.Update(Badanie.TableFragmentKartaMain);
+            if (DatyBadan == null)
+                return;
+            foreach (badanieDataSet.daty_badanRow row in DatyBadan.Rows)
+                if (row.RowState != DataRowState.Deleted && row.id_kartyMain != DbKartaMainRow.id)
+                    row.id_kartyMain = DbKartaMainRow.id;
+            new daty_badanTableAdapter { Connection = connection }.Update(DatyBadan);
+        }
+
+        /// <summary>
+        /// Takes the card out of its study: its karta_main row and dates are deleted at the next
+        /// save.
+        /// </summary>
+        public virtual void Remove()
+        {
+            if (DatyBadan != null)
+                foreach (DataRow row in DatyBadan.Rows)
+                    if (row.RowState != DataRowState.Deleted)
+                        row.Delete();
+            if (KartaMainRowView != null)
+            {
+                KartaMainRowView.Delete();
+                KartaMainRowView = null;
+            }
+        }
+
+        /// <summary>
+        /// Deletes the card's rows; cards with their own tables delete those too.
+        /// </summary>
+        public virtual void Delete()
+        {
+            Remove();
+        }
+
+        /// <summary>
+        /// Called when the card's tab is closed.
+        /// </summary>
+        public virtual void CloseKartaBadania()
+        {
+        }
+
+        /// <summary>
+        /// Fills the study dates of one card.
+        /// </summary>
+        public static void LoadDatyBadan(IConnectionProvider connectionProvider, KartaBadania karta, int kartaMainId, out badanieDataSet.daty_badanDataTable datyBadan)
+        {
+            datyBadan = new badanieDataSet.daty_badanDataTable();
+            new daty_badanTableAdapter { Connection = connectionProvider.GetConnection() }.FillByIdKartyMain(datyBadan, kartaMainId);
+        }
+
+        /// <summary>
+        /// Records a user (a row with "id", "imie" and "nazwisko") as the examiner of a card.
+        /// </summary>
+        public static void SetOperator(KartaBadania karta, DataRow user, badanieDataSet.karta_mainRow kartaMain)
+        {
+            kartaMain.osoba_badajaca = $"{user["imie"]} {user["nazwisko"]}".Trim();
+            kartaMain["id_osoby_badajacej"] = user["id"];
+        }
+
+        /// <summary>
+        /// The row of the view whose key column holds the value, or null.
+        /// </summary>
+        public static DataRowView FindRowView(DataView view, string keyColumn, int key)
+        {
+            foreach (DataRowView row in view)
+                if (row[keyColumn] is int value && value == key)
+                    return row;
+            return null;
+        }
+    }
+}

@@ -226,7 +226,7 @@ namespace BridaZa.Documents.General
             return CurrentBadanieRow == null ? "Brak danych badania." : null;
         }
 
-        public virtual bool HasChanges() => datasetBadanie.HasChanges();
+        public virtual bool HasChanges() => datasetBadanie.HasChanges() || _listKartyBadania.Any(x => x.HasChanges());
 
         /// <summary>
         /// Shows, hides and enables the cards for the study's state.

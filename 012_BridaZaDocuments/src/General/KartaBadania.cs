@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using BridaZa.Documents.badanieDataSetTableAdapters;
+using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Helpers;
 using BridaZa.Stuff.Providers.Database;
 
@@ -144,6 +145,41 @@ namespace BridaZa.Documents.General
             badanieDataSet.daty_badanDataTable datyBadan;
             LoadDatyBadan(Badanie.ConnectionProvider, this, kartaMainId, out datyBadan);
             DatyBadan = datyBadan;
+            if (this is IKartaExtensionData extension)
+            {
+                new karta_extensionTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection(), ClearBeforeFill = false }
+                    .FillByIdKarty(Badanie.datasetBadanie.karta_extension, kartaMainId);
+                var row = ExtensionRow();
+                if (row == null)
+                    extension.CreateExtensionData();
+                else
+                    extension.SetExtensionData(row.Field_1);
+            }
+        }
+
+        /// <summary>
+        /// The karta_extension row of this card, or null.
+        /// </summary>
+        protected badanieDataSet.karta_extensionRow ExtensionRow()
+        {
+            if (DbKartaMainRow == null)
+                return null;
+            foreach (badanieDataSet.karta_extensionRow row in Badanie.datasetBadanie.karta_extension.Rows)
+                if (row.RowState != DataRowState.Deleted && row.Id_karty == DbKartaMainRow.id)
+                    return row;
+            return null;
+        }
+
+        /// <summary>
+        /// True when the card's rows changed since they were loaded or saved.
+        /// </summary>
+        public virtual bool HasChanges()
+        {
+            if (KartaMainRowView != null && KartaMainRowView.Row.RowState != DataRowState.Unchanged)
+                return true;
+            if (DatyBadan != null && DatyBadan.GetChanges() != null)
+                return true;
+            return this is IKartaExtensionData extension && extension.ExtensionCardData != null && extension.ExtensionCardData.IsChanged;
         }
 
         /// <summary>
@@ -179,6 +215,18 @@ namespace BridaZa.Documents.General
                 if (row.RowState != DataRowState.Deleted && row.id_kartyMain != DbKartaMainRow.id)
                     row.id_kartyMain = DbKartaMainRow.id;
             new daty_badanTableAdapter { Connection = connection }.Update(DatyBadan);
+            if (this is IKartaExtensionData extension)
+            {
+                var row = ExtensionRow();
+                if (row == null)
+                {
+                    row = Badanie.datasetBadanie.karta_extension.NewTypedRow();
+                    row.Id_karty = DbKartaMainRow.id;
+                    Badanie.datasetBadanie.karta_extension.AddRow(row);
+                }
+                row.Field_1 = extension.GetExtensionData();
+                new karta_extensionTableAdapter { Connection = connection }.Update(Badanie.datasetBadanie.karta_extension);
+            }
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ namespace BridaZa.Documents.Studies.StudyKOJR.Cards.CardP
   public enum SummaryFieldTypeEnum
   {
     CorrectRegions,
+    FunctionalDificiencies = CorrectRegions,
     IncorrectRegions,
     IncorrectRegionsWithCorrectBehaviors
   }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using BridaZa.DataGov.KORP.Elementy.KORP_P;
 
 namespace BridaZa.Documents.Studies.StudyKOZE.v1.View
 {

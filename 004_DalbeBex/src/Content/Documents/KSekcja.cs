@@ -455,7 +455,7 @@ namespace DalbeBex.Content.Documents
         #region properties
 
         KSekcjaBoxControl _boxControl;
-        KSections _parentSections;
+        internal KSections _parentSections;
         bool _hiddenAndCollapsed;
         FrameworkElement _controlElement;
         int _optionsConnectNext;

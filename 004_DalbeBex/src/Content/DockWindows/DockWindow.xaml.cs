@@ -195,6 +195,9 @@ namespace DalbeBex.Content.DockWindows
                 }
                 // Content receives this window first, so it can keep a reference to its parent.
                 this.felContent.Child = _content.GetDockWindowContent(this);
+                // A controller's own view templates show its inner windows too.
+                if (_content is IDockWindowController controller)
+                    this.innerWindowHost.ContentTemplateSelector = controller.DataTemplateSelector;
                 this.BarMenu = _content.TopMenuBar;
                 this.BottomMenu = _content.BottomMenuBar;
             }

@@ -199,7 +199,7 @@ namespace DalbeBex.Content.DockWindows
                 Initialize();
             }
 
-            var host = new ContentControl { ContentTemplateSelector = new ContentHostSelector(), DataContext = this };
+            var host = new ContentControl { ContentTemplateSelector = DataTemplateSelector, DataContext = this };
             host.SetBinding(ContentControl.ContentProperty, new Binding(nameof(CurrentViewModel)));
             return host;
         }

@@ -199,9 +199,7 @@ namespace DalbeBex.Content.DockWindows
                 Initialize();
             }
 
-            var host = new ContentControl { ContentTemplateSelector = DataTemplateSelector, DataContext = this };
-            host.SetBinding(ContentControl.ContentProperty, new Binding(nameof(CurrentViewModel)));
-            return host;
+            return new View.DockWindowControllerView { DataContext = this };
         }
 
         private void DockWindow_CloseInnerWindow(object sender, EventCloseInnerWindowArgs e)

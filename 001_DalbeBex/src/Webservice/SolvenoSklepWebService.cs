@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using DalbeBex.Diagnostic;
-using trwam_Update;
 using System.IO;
 using System.Net;
 using DalbeBex.Common;

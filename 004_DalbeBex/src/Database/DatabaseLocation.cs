@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Data.SQLite;
 using DalbeBex.Webservice;
-using SattLabs;
 
 namespace DalbeBex.Database
 {

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Security.Cryptography;
 
 namespace DalbeBex.Encryption
@@ -21,7 +23,7 @@ namespace DalbeBex.Encryption
             var ivStringBytes = Generate128BitsOfRandomEntropy();
             using var password = new Rfc2898DeriveBytes(passPhrase, saltStringBytes, DerivationIterations);
             var keyBytes = password.GetBytes(Keysize / 8);
-            using var symmetricKey = new AesCng();
+            using var symmetricKey = Aes.Create();
             symmetricKey.BlockSize = BlockSize;
             symmetricKey.Mode = CipherMode.CBC;
             symmetricKey.Padding = PaddingMode.PKCS7;
@@ -77,7 +79,7 @@ namespace DalbeBex.Encryption
 
             using var password = new Rfc2898DeriveBytes(passPhrase, saltStringBytes, DerivationIterations);
             var keyBytes = password.GetBytes(Keysize / 8);
-            using var symmetricKey = new AesCng();
+            using var symmetricKey = Aes.Create();
             symmetricKey.BlockSize = BlockSize;
             symmetricKey.Mode = CipherMode.CBC;
             symmetricKey.Padding = PaddingMode.PKCS7;

@@ -1,3 +1,5 @@
+using System;
+
 namespace DalbeBex.Encryption
 {
     public static class StringEncryption

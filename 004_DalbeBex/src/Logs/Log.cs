@@ -1,5 +1,4 @@
 using DalbeBex.Language;
-using DalbeBex.Utilities;
 
 namespace DalbeBex.Logs
 {
@@ -9,5 +8,13 @@ namespace DalbeBex.Logs
         /// Language dictionary used when writing log text; may be unset.
         /// </summary>
         private ILanguageDict sa;
+
+        /// <summary>
+        /// The error code, message and source of a COM error, for the log's first line.
+        /// </summary>
+        private static (int errorCode, string message, string source) GetCOMExceptionMessage(System.Runtime.InteropServices.COMException ex)
+        {
+            return (ex.ErrorCode, ex.Message, ex.Source);
+        }
     }
 }

@@ -8,6 +8,10 @@ namespace DalbeBex.Webservice
         none, // default can't be changed without define errors
         non_imported_order,
         waiting_for_lic_agreement_order,
-        to_status_synchronize
+        to_status_synchronize,
+        // Kinds of order-server node, by its state: payment request, licence request.
+        TypeZgloszeniePlatnosci,
+        TypeZgloszenieLicencji,
+        TypeUnknown
     }
 }

@@ -13,6 +13,18 @@ namespace DalbeBex.Webservice
 
         private readonly int maxRedirectCount = 4;
 
+        /// <summary>
+        /// Given for a customer name that the order leaves empty.
+        /// </summary>
+        public const string NO_DATA = "Uzupełnij";
+
+        protected readonly ILogFile logFile;
+
+        protected WebService(ILogFile logFile)
+        {
+            this.logFile = logFile;
+        }
+
         protected string StringSend(Uri uri, string method, string contentType, byte[] postData, bool onlySecure)
         {
             using (var reader = new StreamReader(WebResponseSend(uri, method, contentType, postData, onlySecure).GetResponseStream()))
@@ -21,7 +33,7 @@ namespace DalbeBex.Webservice
             }
         }
 
-        protected WebResponse WebResponseSend(Uri uri, string method, string contentType, byte[] postData, bool onlySecurity)
+        protected HttpWebResponse WebResponseSend(Uri uri, string method, string contentType, byte[] postData, bool onlySecurity)
         {
             HttpWebRequest request;
             HttpWebResponse response = null;

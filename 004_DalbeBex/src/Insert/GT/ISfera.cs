@@ -88,7 +88,11 @@ namespace DalbeBex.Insert.GT
         cdkSame = 0,
         cdkDiff = 1,
         cdkAdd = 2,
-        cdkChange = 3
+        cdkChange = 3,
+        ICDK_OK = cdkSame,
+        ICDK_NipObcy = cdkDiff,
+        DKDopasowany = cdkSame,
+        DKNieDopasowany = cdkDiff
     }
     
     /**
@@ -134,7 +138,12 @@ namespace DalbeBex.Insert.GT
         gtaSubiektDokumentIW = -25,
         gtaSubiektDokumentFM = -135,
         gtaSubiektDokumentKFM = -140,
-        gtaSubiektDokumentKFMn = -141
+        gtaSubiektDokumentKFMn = -141,
+        // Kinds of Sfera object (ObiektId) that the export follows from document to document.
+        DokumentHandlowy = 1,
+        DokumentMagazynowy = 2,
+        Zamowienie = 3,
+        DokumentMagazynowyElementRozchodu = 4
     }
     
     /**
@@ -172,7 +181,8 @@ namespace DalbeBex.Insert.GT
         fpPrzelew21 = 4,
         fpPrzelew45 = 5,
         fpPrzelew30 = 6,
-        fpPrzelew28 = 7
+        fpPrzelew28 = 7,
+        sl_FormaPlatnosciKredyt = fpPrzelew14
     }
     
     /**
@@ -191,7 +201,13 @@ namespace DalbeBex.Insert.GT
     {
         gtaKontrahentTypDostOdb = 0,
         gtaKontrahentTypDostawca = 1,
-        gtaKontrahentTypOdbiorca = 2
+        gtaKontrahentTypOdbiorca = 2,
+        kontrahentTyp_Klient = gtaKontrahentTypOdbiorca,
+        kupiec = gtaKontrahentTypOdbiorca,
+        KontrahentReczny = gtaKontrahentTypOdbiorca,
+        // Values of the Osoba field: 0 a company, 1 a private person.
+        Firma = 0,
+        Osoba = 1
     }
     
     /**
@@ -205,7 +221,8 @@ namespace DalbeBex.Insert.GT
         gtaTowarRodzajTowar = 1,
         gtaTowarRodzajUsluga = 2,
         gtaTowarRodzajOpakowanie = 4,
-        gtaTowarRodzajKomplet = 8
+        gtaTowarRodzajKomplet = 8,
+        ETowarRodzaj_Towar = gtaTowarRodzajTowar
     }
     
     /**
@@ -242,7 +259,7 @@ namespace DalbeBex.Insert.GT
         object DodajZK();
         object Wczytaj(int id);
         object DodajPA();
-        object GetTowary();
+        dynamic GetTowary();
         object IsKontrahent(string ksym);
         bool IsKontrahentActive(object oKontrahent);
         object FindDokument_NO(string numerOryginalny);

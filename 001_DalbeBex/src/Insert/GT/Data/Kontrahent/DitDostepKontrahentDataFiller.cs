@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Xml;
 using DalbeBex.Common;
 using DalbeBex.Webservice;

@@ -4,7 +4,6 @@ using DalbeBex.Insert.GT.Helpers;
 using DalbeBex.Webservice;
 using System.Dynamic;
 using System.Linq.Expressions;
-using SubiektApiStatic;
 
 namespace DalbeBex.Insert.GT.Data.Kontrahent
 {

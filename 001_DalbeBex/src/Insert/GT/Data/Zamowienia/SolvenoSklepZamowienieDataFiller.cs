@@ -58,7 +58,7 @@ namespace DalbeBex.Insert.GT.Data.Zamowienia
 					dynamic towar = sfera.GetTowary();
 					if (!towar.Istnieje(symbol)) // jezeli nie ma towaru 
 					{
-						string nazwa = SubstringWE(xml_item["dl_Nazwa"].InnerXml, 0, 49);
+						string nazwa = Common.UniversalFunctions.SubstringWE(xml_item["dl_Nazwa"].InnerXml, 0, 49);
 						Log.Instance.ShowMessage(languageDict.GetText("txtImportProcessSolvenoWebserviceNoProduct", new string[] { nazwa }), true, true);
 
 						string cena = xml_item["dl_CenaNetto"].InnerXml.Replace(".", ",");
@@ -121,7 +121,7 @@ namespace DalbeBex.Insert.GT.Data.Zamowienia
 					text_dodatkowy = "UWAGA ! Adres dostawy: ";
 					text_dodatkowy += addr["dka_Nazwa"].InnerXml + " ";
 					text_dodatkowy += addr["dka_Ulica"].InnerXml + " ";
-					text_dodatkowy += SubstringWE(addr["dka_Kod"].InnerXml, 0, 8) + " ";
+					text_dodatkowy += Common.UniversalFunctions.SubstringWE(addr["dka_Kod"].InnerXml, 0, 8) + " ";
 					text_dodatkowy += addr["dka_Miasto"].InnerXml + " ";
 				}
 				else if (adr_type == "2")
@@ -134,7 +134,7 @@ namespace DalbeBex.Insert.GT.Data.Zamowienia
 						text_dodatkowy = "UWAGA ! Adres dostawy jak do faktury: ";
 						text_dodatkowy += addr["dka_Nazwa"].InnerXml + " ";
 						text_dodatkowy += addr["dka_Ulica"].InnerXml + " ";
-						text_dodatkowy += SubstringWE(addr["dka_Kod"].InnerXml, 0, 8) + " ";
+						text_dodatkowy += Common.UniversalFunctions.SubstringWE(addr["dka_Kod"].InnerXml, 0, 8) + " ";
 						text_dodatkowy += addr["dka_Miasto"].InnerXml + " ";
 					}
 				}

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DalbeBex.Basic.Enums.Subiekt.ZamowKlienta;
-using DalbeBex.BusinessHelpers.ZamowieniaDoSubiektu.Fillers;
 using DalbeBex.Common;
 using DalbeBex.Logs;
 using DalbeBex.Webservice;

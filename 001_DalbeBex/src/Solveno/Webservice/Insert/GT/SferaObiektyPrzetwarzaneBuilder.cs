@@ -7,7 +7,6 @@ using DalbeBex.Insert.GT;
 using DalbeBex.Insert.GT.Data.COMWrappers;
 using DalbeBex.Insert.GT.Helpers;
 using DalbeBex.Language;
-using DalbeBex.Sleep;
 
 namespace Solveno.Webservice.Insert.GT
 {

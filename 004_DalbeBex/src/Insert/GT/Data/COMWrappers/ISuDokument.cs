@@ -25,8 +25,8 @@ namespace DalbeBex.Insert.GT.Data.COMWrappers
         object DataWystawienia { get; set; }
         object DataZakonczeniaDostawy { get; set; }
         object DoDokumentuDataWystawienia { get; set; }
-        object DoDokumentuId { get; set; }
-        object DoDokumentuNumerPelny { get; set; }
+        dynamic DoDokumentuId { get; set; }
+        dynamic DoDokumentuNumerPelny { get; set; }
         object DokDostawyNumer { get; set; }
         object DokDostawyNumerPelny { get; set; }
         object DokDostawyNumerRozszerzenie { get; set; }
@@ -57,7 +57,7 @@ namespace DalbeBex.Insert.GT.Data.COMWrappers
         object NrIdentNabywcy { get; set; }
         object Numer { get; set; }
         object NumerOryginalny { get; set; }
-        object NumerPelny { get; set; }
+        dynamic NumerPelny { get; set; }
         object NumerRozszerzenie { get; set; }
         object ObiektId { get; set; }
         object ObslugaDokumentuDostawy { get; set; }
@@ -138,7 +138,7 @@ namespace DalbeBex.Insert.GT.Data.COMWrappers
         object ObiektNazwa { get; set; }
         object ObiektXml { get; set; }
         object Rodzic { get; set; }
-        object Identyfikator { get; set; }
+        dynamic Identyfikator { get; set; }
         /// <summary>
         /// Methods return object so implementations can forward results unchanged; no result shape
         /// is fixed by this contract.

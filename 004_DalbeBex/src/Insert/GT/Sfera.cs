@@ -289,7 +289,7 @@ namespace DalbeBex.Insert.GT
         /// Found documents as a Sfera collection: Liczba, and Element(i) or Element[i] counted
         /// from 1.
         /// </summary>
-        private class SuDokumentKolekcja : DynamicObject, IEnumerable
+        public class SuDokumentKolekcja : DynamicObject, IEnumerable
         {
             private readonly List<object> elementy;
 

@@ -1,0 +1,31 @@
+using System;
+using System.Security.Cryptography;
+using DalbeBex.Encryption;
+using Xunit;
+
+namespace BridaZa.Tests.DalbeBex
+{
+    public class EncryptionTests
+    {
+        [Fact]
+        public void TextComesBackOnlyWithItsPassphrase()
+        {
+            string secret = StringEncryption.Encrypt("Zażółć gęślą jaźń", "hasło");
+
+            Assert.Equal("Zażółć gęślą jaźń", StringEncryption.Decrypt(secret, "hasło"));
+            Assert.NotEqual(secret, StringEncryption.Encrypt("Zażółć gęślą jaźń", "hasło"));
+            Assert.ThrowsAny<CryptographicException>(() => StringEncryption.Decrypt(secret, "inne"));
+        }
+
+        [Fact]
+        public void BytesRoundTripAndShortDataIsRefused()
+        {
+            byte[] data = { 1, 2, 3, 4, 5 };
+            byte[] secret = BytesEncryption.Encrypt(data, "k");
+
+            Assert.Equal(48, secret.Length);
+            Assert.Equal(data, BytesEncryption.Decrypt(secret, "k"));
+            Assert.Throws<ArgumentException>(() => BytesEncryption.Decrypt(new byte[32], "k"));
+        }
+    }
+}

@@ -338,9 +338,9 @@ namespace DalbeBex.Webservice
             string response = string.Empty;
             try
             {
-                uri = new Uri(uri.AbsoluteUri + "&action=change_kluczobcy&dok_KluczObcy=" + dokument.Identyfikator + "&dok_Id=" + import_id);
+                Uri uriKluczObcy = new Uri(uri.AbsoluteUri + "&action=change_kluczobcy&dok_KluczObcy=" + dokument.Identyfikator + "&dok_Id=" + import_id);
 
-                response = StringSend(uri, "POST", "application/x-www-form-urlencoded", null, onlySecure);
+                response = StringSend(uriKluczObcy, "POST", "application/x-www-form-urlencoded", null, onlySecure);
             }
             catch (Exception er)
             {

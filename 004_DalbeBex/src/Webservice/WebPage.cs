@@ -3,13 +3,23 @@ using System.Diagnostics;
 namespace DalbeBex.Webservice
 {
     /// <summary>
-    /// Opens an address in the user's default web browser.
+    /// Opens web pages and mail links in the user's default program.
     /// </summary>
     public static class WebPage
     {
-        public static void OpenPage(string url)
+        /// <summary>
+        /// Set when the program runs in training mode (the /training argument).
+        /// </summary>
+        public static bool TrainingRunMode { get; set; }
+
+        public static void OpenPage(string address)
         {
-            Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+            if (string.IsNullOrWhiteSpace(address))
+            {
+                return;
+            }
+
+            Process.Start(new ProcessStartInfo(address) { UseShellExecute = true });
         }
     }
 }

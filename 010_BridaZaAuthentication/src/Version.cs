@@ -1,8 +1,6 @@
 using System;
 
-namespace BridaZa.Authentication;
-
-public class Version
+namespace BridaZa.Authentication.Version
 {
     public static class AuthenticationVersion
     {
@@ -29,6 +27,10 @@ public class Version
         /// <summary>
         /// Normal is zero, so a default-initialised mode counts as a full release.
         /// </summary>
-        Normal = 0
+        Normal = 0,
+        /// <summary>
+        /// The mode the launcher checks with at start: the release itself, so it passes as Normal.
+        /// </summary>
+        Info = Normal
     }
 }

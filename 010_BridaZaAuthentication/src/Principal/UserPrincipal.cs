@@ -4,7 +4,6 @@ using System.Linq;
 using System.Security.Principal;
 
 using BridaZa.Stuff.Providers.Users;
-using BridaZa.Documents.Features.Settings.StoredBarcodes;
 using BridaZa.Authentication.Data;
 using BridaZa.Authentication.Users;
 using Prism.Events;

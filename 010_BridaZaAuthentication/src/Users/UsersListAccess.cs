@@ -1,8 +1,6 @@
 using DalbeBex;
 using BridaZa.Authentication.Data;
-using BridaZa.Authentication.Service;
 using BridaZa.Database;
-using BridaZa.Database.Interface;
 using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Providers.Users;
@@ -12,7 +10,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
-using SqlExpressions = BridaZa.Stuff.Database.Expressions;
 using static System.Net.Mime.MediaTypeNames;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Authentication.Principal;
@@ -104,7 +101,7 @@ namespace BridaZa.Authentication.Users
                     UserPrincipal userPrincipal = Thread.CurrentPrincipal as UserPrincipal;
                     if (userPrincipal != null)
                     {
-                        if (userPrincipal.AllowedTo(Functionalities.Administration_ShowAllUsersFromAllUnits))
+                        if (userPrincipal.AllowedTo(Functionalities.UserListShowAllUsers))
                         {
                             patient = null; //Nie filtruj wyników po pacjencie.
                         }

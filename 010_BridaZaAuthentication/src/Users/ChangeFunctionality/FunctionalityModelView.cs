@@ -3,7 +3,6 @@ using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Data;
 using BridaZa.Authentication.Properties;
 using BridaZa.Stuff.Providers.Database;
-using BridaZa.Stuff.Providers.Services;
 using BridaZa.Stuff.Providers.Users;
 using Prism.Mvvm;
 using System;

@@ -2,10 +2,7 @@ using DalbeBex.MVVM;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Data;
 using BridaZa.Authentication.Properties;
-using BridaZa.Stuff.Data;
-using BridaZa.Stuff.Providers.Services;
 using BridaZa.Stuff.Providers.Users;
-using Prism.Ioc;
 using Prism.Mvvm;
 
 namespace BridaZa.Authentication.Users.ChangeRole

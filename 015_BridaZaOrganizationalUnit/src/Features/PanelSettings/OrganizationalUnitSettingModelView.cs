@@ -50,7 +50,7 @@ namespace BridaZa.OrganizationalUnit.Features.PanelSettings
             _controller = controller;
             // Without the permission no lock is taken, editing stays off and only a message is
             // shown.
-            if (_bridazaWindow.UserPrincipal.AllowedTo(Stuff.Providers.Users.Functionalities.DanePodstawoweUstawienia))
+            if (_bridazaWindow.UserPrincipal.AllowedTo(Stuff.Providers.Users.Functionalities.SystemOrganizationUnit))
             {
                 // Lock request for record 1 of "orgStruct"; the same key must be passed to
                 // UnBlockStudy in ReleaseSession.
@@ -149,6 +149,6 @@ namespace BridaZa.OrganizationalUnit.Features.PanelSettings
         }
 
         public void ReleaseSession() => _bridazaWindow.Session.UnBlockStudy(1, "orgStruct");
-        public FrameworkElement GetView() => new OrganitzationnalUnitSettingView();
+        public FrameworkElement GetView() => new OrganitzationnalUnitSettingView() { DataContext = this };
     }
 }

@@ -33,6 +33,7 @@ namespace BridaZa.Stuff.Providers.Users
         /// </summary>
         UserEmployeeTeamManage = (int)FunctionalitiesGroup.User + 10,
         UserListShowAllUsers,
+        UsersTemplatesSetting_DoctorWizard,
 
         SystemSettingEdit = (int)FunctionalitiesGroup.Settings + 1,
         SystemBackUpSetting,

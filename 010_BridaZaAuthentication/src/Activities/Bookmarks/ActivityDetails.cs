@@ -1,3 +1,4 @@
+using System;
 using DalbeBex.Collections;
 using Prism.Mvvm;
 

@@ -1,5 +1,4 @@
 using DalbeBex.Collections;
-using BridaZa.Authentication.Features.Employees.Services;
 using BridaZa.Authentication.Users.Elements;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Stuff.Providers.Database;

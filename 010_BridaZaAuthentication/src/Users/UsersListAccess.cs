@@ -101,7 +101,7 @@ namespace BridaZa.Authentication.Users
                     UserPrincipal userPrincipal = Thread.CurrentPrincipal as UserPrincipal;
                     if (userPrincipal != null)
                     {
-                        if (userPrincipal.AllowedTo(Functionalities.UserListShowAllUsers))
+                        if (userPrincipal.AllowedTo(Functionalities.Administration_ShowAllUsersFromAllUnits))
                         {
                             patient = null; //Nie filtruj wyników po pacjencie.
                         }

@@ -73,7 +73,7 @@ namespace BridaZa.Authentication.Users.ChangeFunctionality
 
 			var datatable = Enum.GetValues(typeof(Stuff.Providers.Users.Functionalities))
 				.Cast<Stuff.Providers.Users.Functionalities>()
-				.Where(x => x != 0).ToArray();
+				.Where(x => x != 0).Distinct().ToArray();
 			rowsEmpty = new List<DataRow>();
 			// The zero value of the enum gets no row.
 			foreach (Functionalities func in datatable.Where(x => x != 0))

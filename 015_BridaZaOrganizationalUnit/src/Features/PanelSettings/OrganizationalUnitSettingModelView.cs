@@ -50,7 +50,7 @@ namespace BridaZa.OrganizationalUnit.Features.PanelSettings
             _controller = controller;
             // Without the permission no lock is taken, editing stays off and only a message is
             // shown.
-            if (_bridazaWindow.UserPrincipal.AllowedTo(Stuff.Providers.Users.Functionalities.SystemOrganizationUnit))
+            if (_bridazaWindow.UserPrincipal.AllowedTo(Stuff.Providers.Users.Functionalities.DanePodstawoweUstawienia))
             {
                 // Lock request for record 1 of "orgStruct"; the same key must be passed to
                 // UnBlockStudy in ReleaseSession.

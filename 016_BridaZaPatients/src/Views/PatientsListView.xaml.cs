@@ -1,0 +1,25 @@
+using System.Windows.Controls;
+using System.Windows.Input;
+using BridaZa.Patients.Features.ListOfPatients.ViewModels;
+
+namespace BridaZa.Patients.Views
+{
+    /// <summary>
+    /// View of the patient and patient group list.
+    /// </summary>
+    public partial class PatientsListView : UserControl
+    {
+        public PatientsListView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// A double-click opens the selected row, as the list's preview command does.
+        /// </summary>
+        private void KDataGrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            (DataContext as PatientsListViewModel)?.OpenDocumentInPreviewMode();
+        }
+    }
+}

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using DalbeBex.Collections.Trees;
 using DalbeBex.Common.Arguments;
 using DalbeBex.Common.Interfaces;
@@ -6,7 +8,6 @@ using BridaZa.Documents.Features.Documents.Actions;
 using BridaZa.Documents.Features.Documents.ViewModels;
 using BridaZa.Documents.Features.Trees;
 using BridaZa.Documents.Features.Trees.Abstracts;
-using BridaZa.Patients.AbstractClasses;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Documents;

@@ -22,6 +22,9 @@ using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Services;
 using System.Security.Principal;
 using System.Threading;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 
 namespace BridaZa.Patients.Features.Groups.ViewModels
 {

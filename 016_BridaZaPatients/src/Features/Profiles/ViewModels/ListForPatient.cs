@@ -18,8 +18,6 @@ using BridaZa.Documents.ViewModels.Components;
 using BridaZa.Documents.ViewModels.Converters;
 using BridaZa.Documents.ViewModels.ListOfDocuments;
 using BridaZa.Patients.Controllers;
-using BridaZa.Patients.Features.DockWindows.Patients;
-using BridaZa.Patients.Features.Patient.ViewModels;
 using BridaZa.Patients.Resource.Language;
 using BridaZa.Stuff;
 using BridaZa.Stuff.Features.Lists.Interfaces;

@@ -103,7 +103,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
                             using (var databaseIn = dockWindowController.DatabaseProvider.DatabaseUseFactory.Use())
                             {
                                 Database.Patients.GetPacjenciTableAdapter(databaseIn).DeletePatient(true, reason, dockWindowController.PatientsListViewModel.CurrentSelectDocument.Id);
-                                controller.SessionService.Activity.LogActivity(EnumActivity.DeletePatient, dockWindowController.PatientsListViewModel.CurrentSelectDocument.Id);
+                                controller.SessionService.Activity.LogActivity(EnumActivity.PatientDeleted, dockWindowController.PatientsListViewModel.CurrentSelectDocument.Id);
                             }
                             // Released only after a successful delete; on other statuses or an
                             // exception this call is never reached.

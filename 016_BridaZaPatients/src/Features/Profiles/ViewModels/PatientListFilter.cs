@@ -1,5 +1,4 @@
 using BridaZa.Database.Schemas.Entities.Patients;
-using BridaZa.Patients.Features.PatientList.Constants;
 using BridaZa.Stuff.Features.Lists.ViewModels;
 using BridaZa.Stuff.Providers.Users;
 

@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Content.DockWindows.MenuBar;
+using DalbeBex.Data;
+using BridaZa.Authentication.Features.Teams.Interfaces;
+using BridaZa.Authentication.Features.Teams.Proxy;
+using BridaZa.Database.Schemas.Entities;
+using BridaZa.Database.Schemas.Entities.Interfaces;
+using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
+using BridaZa.Documents.ViewModels.Components;
+using Prism.Commands;
+using Prism.Mvvm;
+
+namespace BridaZa.Patients.Authentication.Groups.Teams.ViewModels
+{
+    /// <summary>
+    /// Profile bookmark shared by patient groups and employee teams: the record, its header, the
+    /// names to choose from (branches or teams), the date ranges already taken by the chosen name
+    /// and the members that have access. Subclasses load and save the record.
+    /// </summary>
+    public abstract class PrimaryProfileVM<T> : BindableBase, IControlContent, IBookmark, IControlDataLoadSave
+        where T : class, IEntityTeamAndGroupData
+    {
+        protected readonly IDockWindowControllerTeamsAndGroup _controller;
+        protected string _languagePrefix;
+        protected readonly List<DateTimeRange> _usedDates = new();
+
+        private T objectData;
+        private bool isActive = true;
+        private List<IDictionaryDefaultData> names;
+        private DocumentHeaderViewModel header;
+        private GlobalFinderProxy access;
+
+        public event IControlDataLoadSave.DataChangesChangedHandler DataChangesChanged;
+
+        public abstract string KartaCode { get; }
+        public abstract string Description { get; }
+        public abstract string HeaderName { get; }
+        public abstract bool CanEditActive { get; }
+
+        public string Title => HeaderName;
+        public bool BookmarkIsActive { get => isActive; set => SetProperty(ref isActive, value); }
+        public MenuBarModelView BottomMenuBar => null;
+        public MenuBarModelView TopMenuBar => null;
+        public IDockWindowControllerTeamsAndGroup Controller => _controller;
+        IDockWindowController IControlContent.Controller => _controller;
+
+        public T ObjectData
+        {
+            get => objectData;
+            set
+            {
+                if (objectData != null)
+                    objectData.PropertyChanged -= ObjectData_PropertyChanged;
+                SetProperty(ref objectData, value);
+                if (objectData != null)
+                    objectData.PropertyChanged += ObjectData_PropertyChanged;
+            }
+        }
+
+        public List<IDictionaryDefaultData> Names { get => names; private set => SetProperty(ref names, value); }
+        public DocumentHeaderViewModel Header { get => header; private set => SetProperty(ref header, value); }
+        public GlobalFinderProxy Access { get => access; private set => SetProperty(ref access, value); }
+        public IBranchAndTeamProfileView ProfileView { get; }
+        public DelegateCommand<IObjectFinderElement> DeleteElementCommand { get; }
+
+        public bool HasDataChanges => ObjectData?.IsStatusChanged ?? false;
+        public bool CanDataSave => CanEditActive && ObjectData != null && !ObjectData.HasErrors;
+        public bool IsReadOnly => !CanEditActive || _controller.IsReadOnly;
+
+        protected PrimaryProfileVM(IDockWindowControllerTeamsAndGroup controller)
+        {
+            _controller = controller;
+            ProfileView = GetProfileView();
+            DeleteElementCommand = new DelegateCommand<IObjectFinderElement>(DeleteElementExecute, CanDeleteElementExecute);
+        }
+
+        protected abstract Task LoadOrCreateDataFromDb();
+        protected abstract Task LoadUsedRangeDates();
+        protected abstract Task SaveDataToBase();
+        protected abstract bool CanDeleteElementExecute(IObjectFinderElement obj);
+        protected abstract DocumentHeaderViewModel GetDocumentHeaderViewModel();
+        protected abstract Task<List<IDictionaryDefaultData>> GetNames();
+        protected abstract IBranchAndTeamProfileView GetProfileView();
+        protected abstract GlobalFinderProxy GetFinderProxyForAccess();
+
+        /// <summary>
+        /// True when the record's period overlaps none of the periods already taken by its name;
+        /// an open end reaches to the start or end of time.
+        /// </summary>
+        public bool IsPeriodFree() => IsPeriodFree(ObjectData?.DateFrom, ObjectData?.DateTo, _usedDates);
+
+        public static bool IsPeriodFree(System.DateTime? from, System.DateTime? to, IEnumerable<DateTimeRange> used)
+        {
+            var start = from ?? System.DateTime.MinValue;
+            var end = to ?? System.DateTime.MaxValue;
+            return !used.Any(x => start <= (x.End ?? System.DateTime.MaxValue) && (x.Start ?? System.DateTime.MinValue) <= end);
+        }
+
+        public bool CheckDataToSave() => ObjectData == null || ObjectData.HasErrors || !IsPeriodFree();
+
+        public async Task LoadData()
+        {
+            await LoadOrCreateDataFromDb();
+            Names = await GetNames();
+            await LoadUsedRangeDates();
+            if (ObjectData != null)
+            {
+                Header = GetDocumentHeaderViewModel();
+                // Access is kept per stored record, so a new one gets its finder after the first save.
+                Access = ObjectData.Id >= 0 ? GetFinderProxyForAccess() : null;
+            }
+        }
+
+        public async Task SaveData()
+        {
+            await SaveDataToBase();
+            await LoadData();
+            DataChangesChanged?.Invoke(this);
+        }
+
+        public void RejectChanges()
+        {
+            ObjectData = null;
+            LoadData();
+        }
+
+        private void DeleteElementExecute(IObjectFinderElement element)
+        {
+            if (ObjectData?.Access != null && ObjectData.Access.Remove(element))
+                ObjectData.SetIsChanged();
+        }
+
+        /// <summary>
+        /// Choosing another name changes the periods the record must not overlap.
+        /// </summary>
+        private void ObjectData_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(IEntityTeamAndGroupData.Name))
+                LoadUsedRangeDates();
+            DataChangesChanged?.Invoke(this);
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using DalbeBex.Content.DockWindows;
+using DalbeBex.Content.DockWindows.Components;
+using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Content.DockWindows.Modules;
+using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Authentication.Features.Teams.Interfaces;
+using BridaZa.Documents.Enums;
+using BridaZa.Patients.Features.Groups.ViewModels;
+using BridaZa.Patients.Resource.Language;
+using BridaZa.Stuff.Features.Lists.Interfaces;
+using BridaZa.Stuff.Providers.Database;
+using BridaZa.Stuff.Services;
+
+namespace BridaZa.Patients.Controllers
+{
+    /// <summary>
+    /// Controller of one patient group's window: the group's documents, adding a document to the
+    /// group and the group profile (branch, date range, members and access).
+    /// </summary>
+    public class DWPatientGroupController : DockWindowBookmarksController, IDockWindowControllerTeamsAndGroup, IDockWindowControllerWithListOfDocument
+    {
+        private const string GROUP_LIST = "GroupList";
+        private const string GROUP_NEW_DOCUMENT = "GroupNewDocument";
+        private const string GROUP_PROFILE = "GroupProfile";
+
+        private int idData;
+
+        public int IdData { get => idData; set => SetProperty(ref idData, value); }
+        public OpenModeEnum OpenMode { get; }
+        public IBridaZaWindow BridaZaWindow { get; }
+        public IRequestServiceFactory RequestServiceFactory { get; }
+        public ISessionService SessionService { get; }
+        public IDatabaseProvider DatabaseProvider => BridaZaWindow.DatabaseProvider;
+
+        public DWPatientGroupController(IBridaZaWindow bridaZaWindow, OpenModeEnum openMode, int id)
+        {
+            BridaZaWindow = bridaZaWindow;
+            RequestServiceFactory = bridaZaWindow.RequestServiceFactory;
+            SessionService = bridaZaWindow.Session;
+            OpenMode = openMode;
+            IdData = id;
+            Title = LanguageDict.GetTextPath(PrefixResources.LANGUAGE_PREFIX_GROUP, "Title");
+
+            Modules.Add(new SaveModule(this));
+            Modules.Add(new MagnificationModule(this));
+
+            var profile = new GroupProfileVM(this);
+            StoreViewModels.Register(GROUP_LIST, new ListForPatientGroup(bridaZaWindow, this, DatabaseProvider, SessionService, SessionService.Principal, true, ListForPatientGroup.DefaultColumns));
+            StoreViewModels.Register(GROUP_NEW_DOCUMENT, new AddDocumentToGroupViewModel(bridaZaWindow, this, id));
+            StoreViewModels.Register(GROUP_PROFILE, profile);
+
+            var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
+            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(GROUP_LIST));
+            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(GROUP_NEW_DOCUMENT));
+            bookmark.AddBookmark(profile);
+            DataTemplateSelector.AddDataTemplate(typeof(AddDocumentToGroupViewModel), typeof(BridaZa.Documents.Features.Documents.Views.PrimaryDocumentView));
+
+            // A new group opens on its profile; a stored one on the list of its documents.
+            bookmark.CurrentBookmarkSelected = id < 0 ? profile : StoreViewModels.Resolve<IBookmark>(GROUP_LIST);
+        }
+
+        string IDockWindowControllerWithListOfDocument.Title => base.Title;
+    }
+}

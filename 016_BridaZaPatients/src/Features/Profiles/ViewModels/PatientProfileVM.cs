@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Content.DockWindows.MenuBar;
+using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Database.Schemas.Repositories;
+using BridaZa.Database.Schemas.Repositories.Enums;
+using BridaZa.Database.Schemas.Transfers.Contacts;
+using BridaZa.Database.Schemas.Transfers.Patients;
+using BridaZa.Patients.Controllers;
+using BridaZa.Patients.Resource.Language;
+using BridaZa.Stuff.Providers.Users;
+using BridaZa.Stuff.Services.Activity;
+using Prism.Mvvm;
+
+namespace BridaZa.Patients.Features.Profiles.ViewModels
+{
+    /// <summary>
+    /// Profile bookmark of one patient: loads the patient through the patient repository, keeps
+    /// the contact data wrappers and saves, checking a new patient against the stored ones by
+    /// name and PESEL first.
+    /// </summary>
+    public class PatientProfileVM : BindableBase, IControlContent, IBookmark, IControlDataLoadSave
+    {
+        private readonly DWPatientController controller;
+        private PatientData patient;
+        private bool isActive = true;
+
+        public event IControlDataLoadSave.DataChangesChangedHandler DataChangesChanged;
+
+        public PatientData Patient
+        {
+            get => patient;
+            private set => SetProperty(ref patient, value);
+        }
+
+        public string Title => LanguageDict.GetTextPath(PrefixResources.LANGUAGE_PREFIX_PATIENT_DATA, "Title");
+        public string Description => LanguageDict.GetTextPath(PrefixResources.LANGUAGE_PREFIX_PATIENT_DATA, "Description");
+        public bool BookmarkIsActive { get => isActive; set => SetProperty(ref isActive, value); }
+
+        public MenuBarModelView BottomMenuBar => null;
+        public MenuBarModelView TopMenuBar => null;
+        IDockWindowController IControlContent.Controller => controller;
+
+        internal PatientProfileContact ContactToMother { get; }
+        internal PatientProfileContact ContactToFather { get; }
+        internal PatientProfileContact ContactToTutor { get; }
+        internal PatientProfileContact Establishment { get; }
+        internal PatientProfileContact PernamentAddress { get; }
+
+        public bool HasDataChanges => Patient != null && (Patient.IsStatusNew || Patient.IsStatusChanged);
+        public bool CanDataSave => !IsReadOnly && Patient != null;
+        public bool IsReadOnly => controller.IsReadOnly;
+
+        public PatientProfileVM(DWPatientController controller)
+        {
+            this.controller = controller;
+            ContactToMother = new PatientProfileContact(this, nameof(PatientExtensionData.ContactToMother));
+            ContactToFather = new PatientProfileContact(this, nameof(PatientExtensionData.ContactToFather));
+            ContactToTutor = new PatientProfileContact(this, nameof(PatientExtensionData.ContactToTutor));
+            Establishment = new PatientProfileContact(this, nameof(PatientExtensionData.Establishment));
+            PernamentAddress = new PatientProfileContact(this, nameof(PatientExtensionData.PernamentAddress));
+        }
+
+        public bool CheckDataToSave() => Patient == null || Patient.HasErrors || ContactToMother.HasErrors || ContactToFather.HasErrors
+            || ContactToTutor.HasErrors || Establishment.HasErrors || PernamentAddress.HasErrors;
+
+        public async Task LoadData()
+        {
+            if (controller.IdData < 0)
+            {
+                Patient = new PatientData { ExtensionData = new PatientExtensionData() };
+                return;
+            }
+            var answer = await controller.RequestServiceFactory.Prepare().GetRepository<PatientRepository>().GetPatientById(controller.IdData);
+            if (answer.IsSuccessStatusCode)
+                Patient = answer.GetAnswerObject<PatientData>();
+            else
+                controller.ShowMessageBox(Title, answer.Message, MessageBoxButton.OK);
+        }
+
+        /// <summary>
+        /// A new patient whose name and PESEL are already stored is not saved again: a visible one
+        /// is reported, a deleted one is brought back (when the user may see it) and opened.
+        /// </summary>
+        public async Task SaveData()
+        {
+            var repository = controller.RequestServiceFactory.Prepare().GetRepository<PatientRepository>();
+            var userId = ((IUserIdentity)Thread.CurrentPrincipal.Identity).Id;
+            if (controller.IdData < 0)
+            {
+                var found = await repository.HasPatientByNameOrPESEL(Patient.Firstname, Patient.Lastname, Patient.PESEL, userId);
+                switch (found.Key)
+                {
+                    case PatientStateInDatabaseEnum.Occurs:
+                    case PatientStateInDatabaseEnum.OccursWithRestict:
+                        controller.ShowMessageBox(Title, LanguageDict.GetTextPath(PrefixResources.LANGUAGE_PRIMARY_DATA, "DoublePatientData",
+                            $"{Patient.Firstname} {Patient.Lastname} {Patient.PESEL}"), MessageBoxButton.OK);
+                        return;
+                    case PatientStateInDatabaseEnum.Deleted:
+                        await repository.UndeletePatient(Patient.Firstname, Patient.Lastname, Patient.PESEL, userId);
+                        controller.SessionService.Activity.LogActivity(EnumActivity.PatientUndeleted, found.Value);
+                        controller.IdData = found.Value;
+                        await LoadData();
+                        return;
+                    case PatientStateInDatabaseEnum.DeletedWithRestrict:
+                        controller.ShowMessageBox(Title, LanguageDict.GetTextPath(PrefixResources.LANGUAGE_PRIMARY_DATA, "DoublePatientData",
+                            $"{Patient.Firstname} {Patient.Lastname} {Patient.PESEL}"), MessageBoxButton.OK);
+                        return;
+                }
+            }
+            Patient = (PatientData)await repository.UpdatePatientData(Patient);
+            controller.SessionService.Activity.LogActivity(controller.IdData < 0 ? EnumActivity.PatientCreate : EnumActivity.PatientSave, Patient.Id);
+            controller.IdData = Patient.Id;
+            DataChangesChanged?.Invoke(this);
+        }
+
+        public void RejectChanges()
+        {
+            LoadData();
+        }
+    }
+}

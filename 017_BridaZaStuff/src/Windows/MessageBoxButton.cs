@@ -18,5 +18,9 @@ namespace BridaZa.Stuff.Windows
         Settings = 0x20,
         No = 0x4,
         Cancel = 0x8,
+        Reload = 0x40,
+        Exit = 0x80,
+        Close = 0x100,
+        RunAsAdministrator = 0x200,
     }
 }

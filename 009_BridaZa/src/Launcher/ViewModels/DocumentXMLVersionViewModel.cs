@@ -1,6 +1,4 @@
 using BridaZa.ElementySystemu.Database;
-using BridaZa.ElementySystemu.SystemConfiguration;
-using BridaZa.MainContentGov.Administracja.Aktualizations;
 
 namespace BridaZa.Launcher.ViewModels
 {

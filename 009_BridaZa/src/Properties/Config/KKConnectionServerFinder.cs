@@ -55,7 +55,8 @@ namespace BridaZa.Properties.Config
             }
             finally
             {
-                discovery.Stop(nameof(KKConnectionServerFinder));
+                // Some systems refuse to shut down a socket that never connected; it is closed anyway.
+                try { discovery.Stop(nameof(KKConnectionServerFinder)); } catch (System.Net.Sockets.SocketException) { }
             }
 
             FoundSQLServerAddress = handler.Address == null ? null : handler.Address + serverSuffix;

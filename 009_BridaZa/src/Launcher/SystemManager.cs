@@ -389,6 +389,15 @@ namespace BridaZa.Launcher
             {
                 Environment.Exit(0);
             }
+            else if (e == MessageBoxButton.Close)
+            {
+                Environment.Exit(SystemExitCode.ConfigurationFileError);
+            }
+            else if (e == MessageBoxButton.RunAsAdministrator)
+            {
+                App.RunBridaZaAnotherTime(asAdministrator: true);
+                Environment.Exit(0);
+            }
             else
                 throw new Exception("Nie obsługiwany przycisk.");
         }

@@ -35,11 +35,20 @@ namespace BridaZa.Properties.Config
         public static string GetLogFileDirectory() => Path.Combine(new ConfigPaths().ApplicationDataFolderPath, "Log");
 
         /// <summary>
-        /// Creates the folder of the machine configuration file when it is missing.
+        /// Creates the folder of the machine configuration file when it is missing; a folder that
+        /// may not be created without administrator rights gives AdminRightsRequireException.
         /// </summary>
         public void CheckAndCreateFolders()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(MachineConfigPath)!);
+            string folder = Path.GetDirectoryName(MachineConfigPath)!;
+            try
+            {
+                Directory.CreateDirectory(folder);
+            }
+            catch (UnauthorizedAccessException e)
+            {
+                throw new AdminRightsRequireException(folder, e);
+            }
         }
 
         /// <summary>

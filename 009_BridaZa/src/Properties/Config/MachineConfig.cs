@@ -39,6 +39,8 @@ public class MachineConfig : IEditableMachineConfig
     [EditorBrowsable(EditorBrowsableState.Never)]
     internal bool StandardSaveFailed = false;
 
+    private bool _isClonedForSave;
+
     /// <summary>
     /// Load must be called before the sections or Save are used; until then the section properties
     /// hold null.
@@ -335,7 +337,7 @@ public class MachineConfig : IEditableMachineConfig
         {
             _config!.Save(ConfigurationSaveMode.Modified, true);
         }
-        catch (Exception)
+        catch (Exception) when (!_isClonedForSave)
         {
             failedToSave = true;
         }
@@ -363,14 +365,14 @@ public class MachineConfig : IEditableMachineConfig
 
     /// <summary>
     /// Builds a fresh file through a temporary instance and copies the current elements into it.
-    /// The temporary Save normally succeeds on a fresh file; if it fails again, this runs again
-    /// through that Save.
+    /// The temporary Save normally succeeds on a fresh file; if it fails again, its error reaches
+    /// the caller.
     /// </summary>
     private void ResetFileAndSaveFromClonedConfig()
     {
         CreateEmptyConfigurationFile(Paths.MachineConfigPath);
 
-        MachineConfig tmptConfig = new MachineConfig(Paths);
+        MachineConfig tmptConfig = new MachineConfig(Paths) { _isClonedForSave = true };
         tmptConfig.Load(repareBrokenSections: false);
         CopySectionElementsTo(tmptConfig);
         tmptConfig.Save();

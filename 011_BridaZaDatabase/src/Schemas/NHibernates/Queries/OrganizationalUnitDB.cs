@@ -6,6 +6,9 @@ using System.Linq;
 
 namespace BridaZa.Database.Schemas.NHibernates.Queries
 {
+    // Inside the namespace, so that the entity wins over the namespace BridaZa.OrganizationalUnit.
+    using BridaZa.Database.Schemas.Entities.OrganizationalUnits;
+
     public class OrganizationalUnitDB
     {
         internal OrganizationalUnitData GetOrganizationUnit(ISession session)

@@ -1,7 +1,7 @@
-using BridaZa.Database.Schemas.Entities.OrganizationalUnits;
-
 namespace BridaZa.Database.Schemas.Transfers.OrganizationalUnits
 {
+    using BridaZa.Database.Schemas.Entities.OrganizationalUnits;
+
     /// <summary>
     /// Organizational unit (the practice's own name and address) transfer.
     /// </summary>

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using DalbeBex.Diagnostic;
-using trwam_Update;
 using System.IO;
 using System.Net;
 using DalbeBex.Common;
@@ -339,9 +338,9 @@ namespace DalbeBex.Webservice
             string response = string.Empty;
             try
             {
-                uri = new Uri(uri.AbsoluteUri + "&action=change_kluczobcy&dok_KluczObcy=" + dokument.Identyfikator + "&dok_Id=" + import_id);
+                Uri uriKluczObcy = new Uri(uri.AbsoluteUri + "&action=change_kluczobcy&dok_KluczObcy=" + dokument.Identyfikator + "&dok_Id=" + import_id);
 
-                response = StringSend(uri, "POST", "application/x-www-form-urlencoded", null, onlySecure);
+                response = StringSend(uriKluczObcy, "POST", "application/x-www-form-urlencoded", null, onlySecure);
             }
             catch (Exception er)
             {

@@ -1,8 +1,6 @@
 using DalbeBex;
 using BridaZa.Authentication.Data;
-using BridaZa.Authentication.Service;
 using BridaZa.Database;
-using BridaZa.Database.Interface;
 using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Providers.Users;
@@ -12,7 +10,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
-using SqlExpressions = BridaZa.Stuff.Database.Expressions;
 using static System.Net.Mime.MediaTypeNames;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Authentication.Principal;

@@ -1,4 +1,3 @@
-using DalbeBex.Resources.Annotations;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Stuff.Components;
 using Prism.Commands;

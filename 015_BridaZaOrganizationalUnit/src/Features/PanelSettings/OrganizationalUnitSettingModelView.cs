@@ -149,6 +149,6 @@ namespace BridaZa.OrganizationalUnit.Features.PanelSettings
         }
 
         public void ReleaseSession() => _bridazaWindow.Session.UnBlockStudy(1, "orgStruct");
-        public FrameworkElement GetView() => new OrganitzationnalUnitSettingView();
+        public FrameworkElement GetView() => new OrganitzationnalUnitSettingView() { DataContext = this };
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Data;
 using DalbeBex.Resources.Lang;
+using TextDict = DalbeBex.Resources.Lang.TextDict.LanguageDict;
 using BridaZa.Stuff.General.Data;
 using BridaZa.Stuff.Resources.Language;
 

@@ -2,6 +2,7 @@ using Prism.Events;
 using System.Windows.Threading;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Content.Windows;
 using DalbeBex.Language;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Providers.Users;

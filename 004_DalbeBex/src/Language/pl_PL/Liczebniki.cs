@@ -23,5 +23,7 @@ namespace DalbeBex.Language.pl_PL
 
         }
 
+
+        public string SyntaxOfNumber(int value, string one, string two, string other) => LiczebnikiOdmiana(value, one, two, other);
     }
 }

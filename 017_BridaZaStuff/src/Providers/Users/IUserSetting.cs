@@ -18,5 +18,9 @@ namespace BridaZa.Stuff.Providers.Users
         void SetValueWithoutDefaults<T>(string key, T value, bool hidden = false);
 
         IUserSettingData GetValueRow(string key);
+
+        /// <summary>Other names the list views use for the calls without defaults.</summary>
+        T GetValueWithOut<T>(string key) => GetValueWithoutDefaults<T>(key);
+        void SetValueWithOutProperties<T>(string key, T value, bool store = false) => SetValueWithoutDefaults(key, value, store);
     }
 }

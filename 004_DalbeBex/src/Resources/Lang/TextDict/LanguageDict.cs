@@ -13,6 +13,11 @@ namespace DalbeBex.Resources.Lang.TextDict
     {
         public static ILanguageDict Instance { get; } = new LanguageDict();
 
+        /// <summary>
+        /// The grammar of the current language (Polish): the form of a noun after a number.
+        /// </summary>
+        public static DalbeBex.Language.pl_PL.Liczebniki SyntaxDefinition { get; } = new DalbeBex.Language.pl_PL.Liczebniki();
+
         public static string GetText(string key, params string[] replace)
         {
             string result;

@@ -11,6 +11,7 @@ using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Controls.Primitive;
 using DalbeBex.Diagnostic;
 using DalbeBex.Resources.Lang;
+using TextDict = DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Stuff.Features.Lists.Interfaces;
 using BridaZa.Stuff.Providers.Users;
 using Prism.Commands;

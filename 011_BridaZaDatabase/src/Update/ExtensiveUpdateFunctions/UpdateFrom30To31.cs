@@ -3,10 +3,8 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Xml;
-using DalbeBex.Basic;
 using DalbeBex.Common;
 using Net.Sgoliver.NRtfTree.Util;
-using KDocuments.PlanTerapii;
 using DalbeBex.Common.Extensions;
 
 namespace BridaZa.Database.Update.ExtensiveUpdateFunctions

@@ -29,6 +29,22 @@ namespace DalbeBex.Common
     /// </summary>
     public static class WPFCommonFunctions
     {
+        #region Window
+
+        /// <summary>
+        /// Brings the application's main window to the front, restoring it when minimised; does
+        /// nothing without one.
+        /// </summary>
+        public static void SetForegroundMainWindow()
+        {
+            Window? mainWindow = Application.Current?.MainWindow;
+            if (mainWindow == null) return;
+            if (mainWindow.WindowState == WindowState.Minimized)
+                mainWindow.WindowState = WindowState.Normal;
+            mainWindow.Activate();
+        }
+        #endregion
+
         #region Style
 
         /// <summary>

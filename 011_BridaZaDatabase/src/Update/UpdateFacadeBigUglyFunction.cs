@@ -18,6 +18,8 @@ using System.Windows;
 
 namespace BridaZa.Database.Update
 {
+    using Resources = BridaZa.Database.Properties.Resources;
+
     public class UpdateFacadeBigUglyFunction
     {
         #region Public Constants

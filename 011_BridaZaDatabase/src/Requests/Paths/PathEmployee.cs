@@ -286,7 +286,7 @@ namespace BridaZa.Database.Requests.Paths
 						// expanded for already chosen employers
 						var usedIds = new List<long>();
 						if (rq.HasArgument("usedIds"))
-							usedIds = rq.GetArgument<IList<long>>("usedIds");
+							usedIds = rq.GetArgument<List<long>>("usedIds");
 
                         var data = BridaZa.Database.Schemas.NHibernates.Queries.CollectionsDB.GetList<Employee, EmployeeData>(session, start, count, filter, usedIds);
                         rfd.AddAnswer(data); //it has type : CollectionResolve<EmployeeData>

@@ -99,7 +99,20 @@ namespace BridaZa.Database.Schemas.Transfers
             return entity ?? (T)Activator.CreateInstance(typeof(T), true);
         }
 
-        protected internal abstract void FillToTransfer(T source, params object[] param);
+        /// <summary>
+        /// Loads this copy from the entity. The base copies every public property that both
+        /// have under the same name and type; copies of kinds with links override it.
+        /// </summary>
+        protected internal virtual void FillToTransfer(T source, params object[] param)
+        {
+            foreach (PropertyInfo property in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                PropertyInfo sourceProperty = typeof(T).GetProperty(property.Name, BindingFlags.Public | BindingFlags.Instance);
+                if (sourceProperty != null && property.CanWrite && property.GetSetMethod() != null && sourceProperty.CanRead
+                    && property.GetIndexParameters().Length == 0 && property.PropertyType.IsAssignableFrom(sourceProperty.PropertyType))
+                    property.SetValue(this, sourceProperty.GetValue(source));
+            }
+        }
 
         /// <summary>
         /// A new copy filled from the entity with its flags cleared, or null for no entity.

@@ -1,5 +1,6 @@
 using DalbeBex.Common;
 using DalbeBex.Common.Extensions;
+using DalbeBex.Common.Xml;
 using DalbeBex.Controls.ProgressBar;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Database.Update.ExtensiveUpdateFunctions.ClassesForUpdate44To45;

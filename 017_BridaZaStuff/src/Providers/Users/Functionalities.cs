@@ -103,6 +103,7 @@ namespace BridaZa.Stuff.Providers.Users
         PATIENTS_GROUP_NAVIGATION_SHOW_ADD = PatientsGroupCreate,
         ShowWithoutGroup = PatientIsVisibleWithoutGroup,
         Show = PatientIsVisibleForAllEmployess,
+        PATIENT_CAN_EDIT_ALL_PATIENTS = PatientIsVisibleForAllEmployess,
         Active = PatientChangeActive,
     }
 

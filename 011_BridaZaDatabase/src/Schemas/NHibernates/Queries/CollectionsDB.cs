@@ -29,7 +29,7 @@ namespace BridaZa.Database.Schemas.NHibernates.Queries
                 queryOver = queryOver.And( Restrictions.Not( Restrictions.In( "Id", usedIds.ToArray() ) ) );
 
             // start is one-based: start 1 skips no rows.
-            queryOver = queryOver.Skip( start - 1 ).Take( count );
+            queryOver = ( IQueryOver<ENTITY, ENTITY> )queryOver.Skip( start - 1 ).Take( count );
 
             List<DATA> items = new List<DATA>();
 

@@ -39,11 +39,11 @@ namespace BridaZa.Database.Schemas.NHibernates.Queries
             var queryPat = session.QueryOver<Patient>();
 
             if (usedIds != null)
-                queryPat = queryPat.And(Restrictions.Not(Restrictions.In(nameof(SimpleModel.Id), usedIds.ToArray())));
+                queryPat = queryPat.And(Restrictions.Not(Restrictions.In(nameof(Patient.Id), usedIds.ToArray())));
 
             // The start index is 1-based, so a start of 1 skips no rows and a start of 11 with a
             // count of 10 skips the first ten.
-            queryPat = queryPat.Skip(start - 1).Take(count);
+            queryPat = (IQueryOver<Patient, Patient>)queryPat.Skip(start - 1).Take(count);
 
             var collection = new List<PatientData>();
             foreach (var entity in queryPat.List())

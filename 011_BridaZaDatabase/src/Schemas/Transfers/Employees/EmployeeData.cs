@@ -6,6 +6,7 @@ using BridaZa.Stuff.Providers.Users;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using static DalbeBex.MVVM.Validator.ValidatorFunctions;
 
 namespace BridaZa.Database.Schemas.Transfers.Employees
@@ -169,16 +170,16 @@ namespace BridaZa.Database.Schemas.Transfers.Employees
         /// </summary>
         private void CreateValidators()
         {
-            AddRuleRequistNotEmpty(Validator, () => Username, PrefixName);
-            AddRuleRequistNotEmpty(Validator, () => Firstname, PrefixName);
-            AddRuleRequistNotEmpty(Validator, () => Lastname, PrefixName);
-            AddRuleRequistNotEmpty(Validator, () => Phone, PrefixName);
-            AddRuleRequistNotEmpty(Validator, () => Email, PrefixName);
-            AddRuleCorrectEmail(Validator, () => Email, PrefixName);
+            ValidatorFunctions.AddRuleRequistNotEmpty(Validator, () => Username, PrefixName);
+            ValidatorFunctions.AddRuleRequistNotEmpty(Validator, () => Firstname, PrefixName);
+            ValidatorFunctions.AddRuleRequistNotEmpty(Validator, () => Lastname, PrefixName);
+            ValidatorFunctions.AddRuleRequistNotEmpty(Validator, () => Phone, PrefixName);
+            ValidatorFunctions.AddRuleRequistNotEmpty(Validator, () => Email, PrefixName);
+            ValidatorFunctions.AddRuleCorrectEmail(Validator, () => Email, PrefixName);
             // The rule requiring a reason for hiding exists only while Hidden is true. On
             // construction Hidden is false, so the rule first appears when Hidden is set.
             if (Hidden)
-                AddRuleRequistNotEmpty(Validator, () => HiddenDescription, PrefixName);
+                ValidatorFunctions.AddRuleRequistNotEmpty(Validator, () => HiddenDescription, PrefixName);
         }
 
         /// <summary>

@@ -1,22 +1,12 @@
-using DalbeBex.Controls.AppSettingsCrossPlatform.ViewModel;
 using DalbeBex.Controls.ProgressBar;
-using DalbeBex.Extensions;
-using DalbeBex.Debug;
-using DalbeBex.Log;
-using DalbeBex.ProgressBarWindow.ViewModel;
 using DalbeBex.Resources.Lang.TextDict;
-using DalbeBex.WPF.Window;
-using KDocuments.Konwersja.XML;
 using BridaZa.Database.Connection;
 using BridaZa.Database.Functions;
 using BridaZa.Database.Properties;
 using BridaZa.Database.Update.ExtensiveUpdateFunctions;
 using BridaZa.Database.Update.ViewModel;
 using BridaZa.Stuff;
-using BridaZa.Stuff.Extensions.IO;
 using BridaZa.Stuff.Providers.Database;
-using BridaZa.Stuff.Security;
-using BridaZa.Stuff.Win32.Diagnostics;
 using Newtonsoft.Json;
 using NHibernate.Hql.Ast.ANTLR;
 using System;
@@ -28,6 +18,8 @@ using System.Windows;
 
 namespace BridaZa.Database.Update
 {
+    using Resources = BridaZa.Database.Properties.Resources;
+
     public class UpdateFacadeBigUglyFunction
     {
         #region Public Constants

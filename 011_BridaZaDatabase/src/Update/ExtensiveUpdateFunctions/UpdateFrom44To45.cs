@@ -1,10 +1,8 @@
 using DalbeBex.Common;
 using DalbeBex.Common.Extensions;
+using DalbeBex.Common.Xml;
 using DalbeBex.Controls.ProgressBar;
 using DalbeBex.Resources.Lang.TextDict;
-using Solveno.Networks.Serializations;
-using BridaZa.Database.InsertOrUpdate.Primitive;
-using BridaZa.Database.Model.StructuralModel;
 using BridaZa.Database.Update.ExtensiveUpdateFunctions.ClassesForUpdate44To45;
 using BridaZa.Database.Update.ExtensiveUpdateFunctions.Primitive;
 using BridaZa.Stuff.Providers.Database;

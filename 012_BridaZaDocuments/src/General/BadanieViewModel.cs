@@ -6,6 +6,7 @@ using System.Linq;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Providers.Database;
+using BridaZa.Stuff.Services.Documents;
 using DalbeBex.Common;
 
 namespace BridaZa.Documents.General
@@ -117,7 +118,7 @@ namespace BridaZa.Documents.General
             if (_currentKarta != null && _currentKarta != karta && !_currentKarta.CanLeave())
                 return;
             _currentKarta = karta;
-            karta.RaiseBeforeShow();
+            ChangeBadanieContent(karta.BeforeShowEvent());
             ShowKarta(karta);
             OnPropertyChanged(nameof(CurrentKarta));
         }
@@ -129,11 +130,31 @@ namespace BridaZa.Documents.General
         {
             if (_currentKarta == null)
                 return;
-            _currentKarta.RaiseBeforeShow();
+            ChangeBadanieContent(_currentKarta.BeforeShowEvent());
             ShowKarta(_currentKarta);
         }
 
         partial void ShowKarta(KartaBadania karta);
+
+        /// <summary>
+        /// The content shown for the current card.
+        /// </summary>
+        public IBadanieContentModelView BadanieContent { get; private set; }
+
+        /// <summary>
+        /// Replaces the content shown, e.g. after a card rebuilt its document.
+        /// </summary>
+        public virtual void ChangeBadanieContent(IBadanieContentModelView content)
+        {
+            BadanieContent = content;
+            OnPropertyChanged(nameof(BadanieContent));
+        }
+
+        /// <summary>
+        /// The type of this study; each study type returns its own.
+        /// </summary>
+        public virtual DocumentType TypBadania => null;
+        public string TypBadaniaString => TypBadania?.Code ?? "";
 
         /// <summary>
         /// What a card may do in the study's state: preview, a closed study, results used.

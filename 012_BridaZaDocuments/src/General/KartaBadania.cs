@@ -5,6 +5,7 @@ using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Helpers;
 using BridaZa.Stuff.Providers.Database;
+using BridaZa.Stuff.Services.Documents;
 
 namespace BridaZa.Documents.General
 {
@@ -81,9 +82,24 @@ namespace BridaZa.Documents.General
         protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
 
         /// <summary>
+        /// What the card shows: its document, or a message or other content set before it is shown.
+        /// </summary>
+        public IBadanieContentModelView BadanieContent { get; set; }
+
+        /// <summary>
         /// Raises OnBeforeShow; called by the study each time before the card is shown.
         /// </summary>
         public void RaiseBeforeShow() => OnBeforeShow?.Invoke(this);
+
+        /// <summary>
+        /// Called by the study before the card is shown; returns what to show. Cards with a
+        /// document override it; a plain card shows what its OnBeforeShow handlers set.
+        /// </summary>
+        public virtual IBadanieContentModelView BeforeShowEvent()
+        {
+            RaiseBeforeShow();
+            return BadanieContent;
+        }
 
         /// <summary>
         /// Asks the handlers of OnCanLeave whether the card may be left.

@@ -157,6 +157,11 @@ namespace BridaZa.Documents.General
         public string TypBadaniaString => TypBadania?.Code ?? "";
 
         /// <summary>
+        /// Prefix of the names of the study's sphere definition files; none by default.
+        /// </summary>
+        public virtual string PrefixForAllXMLResourceDocument() => null;
+
+        /// <summary>
         /// What a card may do in the study's state: preview, a closed study, results used.
         /// </summary>
         public virtual DocumentOpenStatus GetKartaBadaniaState(KartaBadania kb)

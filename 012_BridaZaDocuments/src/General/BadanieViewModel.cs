@@ -259,6 +259,8 @@ namespace BridaZa.Documents.General
         /// </summary>
         public virtual void UpdateViewControls()
         {
+            foreach (var karta in _listKartyBadania)
+                karta.UpdateViewControl();
             OnPropertyChanged(nameof(KartyBadania));
         }
 
@@ -274,7 +276,12 @@ namespace BridaZa.Documents.General
         /// <summary>
         /// Writes the study row, then every card, with no check.
         /// </summary>
-        public virtual bool SaveBadanieToBaseWithoutCheck()
+        public bool SaveBadanieToBaseWithoutCheck() => SaveBadanieToBaseOverride(false);
+
+        /// <summary>
+        /// The save itself; a study type overrides it to copy its data into the rows first.
+        /// </summary>
+        protected virtual bool SaveBadanieToBaseOverride(bool showMessage = true)
         {
             if (CurrentBadanieRow == null)
                 return false;

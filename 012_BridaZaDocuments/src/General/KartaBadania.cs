@@ -4,6 +4,7 @@ using System.Data;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Helpers;
+using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Services.Documents;
 
@@ -65,6 +66,26 @@ namespace BridaZa.Documents.General
         {
             get => _canEditResult;
             set { _canEditResult = value; OnPropertyChanged(nameof(CanEditResult)); }
+        }
+
+        /// <summary>
+        /// What the card may do in its study's state (preview, closed study, results used).
+        /// </summary>
+        public DocumentOpenStatus IsReadOnly => Badanie.GetKartaBadaniaState(this);
+
+        /// <summary>
+        /// The short code of the card shown in its header and in the study's tabs.
+        /// </summary>
+        public string TitleShortCardCode => GetTitleShordCardCode();
+
+        protected virtual string GetTitleShordCardCode() => Title;
+
+        /// <summary>
+        /// Refreshes what the card shows after the study's state changed.
+        /// </summary>
+        public virtual void UpdateViewControl()
+        {
+            OnPropertyChanged(nameof(IsReadOnly));
         }
 
         /// <summary>

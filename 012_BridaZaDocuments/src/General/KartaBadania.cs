@@ -1,12 +1,15 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Windows;
+using System.Windows.Controls;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Helpers;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Services.Documents;
+using DalbeBex.Content.Documents;
 
 namespace BridaZa.Documents.General
 {
@@ -16,7 +19,7 @@ namespace BridaZa.Documents.General
     /// generator) only shows content. Study cards derive from it and override the steps: create
     /// the rows, load, prepare the document, check, save, remove.
     /// </summary>
-    public partial class KartaBadania : INotifyPropertyChanged
+    public partial class KartaBadania : INotifyPropertyChanged, ICard, IDocumentMetadata
     {
         public delegate void BeforeShowEventHandler(object sender);
 
@@ -67,6 +70,23 @@ namespace BridaZa.Documents.General
             get => _canEditResult;
             set { _canEditResult = value; OnPropertyChanged(nameof(CanEditResult)); }
         }
+
+        /// <summary>
+        /// The card's printable document, made by PrepareDocument.
+        /// </summary>
+        public KDokument Dokument { get; set; }
+
+        /// <summary>
+        /// The header of the card's document: the card's title unless a card names it otherwise.
+        /// </summary>
+        public virtual string HeaderName => Title;
+        public virtual string HeaderLogoResourceName => Badanie.TypBadaniaString;
+        /// <summary>
+        /// The study's ordinal number, shown as the id of every card's document.
+        /// </summary>
+        public virtual string DocumentFullId => Badanie.CurrentBadanieRow?.ordinal_study_number ?? "";
+        public virtual Orientation Orientation => Orientation.Vertical;
+        public virtual Thickness Margin => KPageProperties.DefaultPageMargin;
 
         /// <summary>
         /// What the card may do in its study's state (preview, closed study, results used).

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using CSharpClasses.Controls;
-using BridaZa.MainContentGov.Badania;
+using DalbeBex.Content.Documents;
 
 namespace BridaZa.Documents.Views.Cards
 {

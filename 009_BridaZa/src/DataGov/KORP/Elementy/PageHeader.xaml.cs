@@ -2,7 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
-using BridaZa.MainContentGov.Badania;
+using DalbeBex.Content.Documents;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Documents.General.Interface;
 using BridaZa.Resources.Lang;
 
 namespace BridaZa.Documents.Views.Cards {
@@ -12,6 +14,17 @@ namespace BridaZa.Documents.Views.Cards {
 DependencyProperty.Register("SubTitleText", typeof(string), typeof(PageHeader), new PropertyMetadata("PRETEST"));
 		public PageHeader() {
 			InitializeComponent();
+		}
+		/// <summary>
+		/// A header for a card or document: its header name and logo, the page title (the card's
+		/// title unless given) and the document id; setting PageCode afterwards picks the study's.
+		/// </summary>
+		public PageHeader(ICard card, string pageTitle = null) : this() {
+			studyTitle.Text = card.HeaderName;
+			if (!string.IsNullOrEmpty(card.HeaderLogoResourceName))
+				studyLogo.SetResourceReference(Rectangle.FillProperty, "logo_" + card.HeaderLogoResourceName);
+			PageTitle = pageTitle ?? card.Title;
+			PageId = card.DocumentFullId ?? "";
 		}
 		public Visibility SubTitleVisible {
 			get { return (Visibility)GetValue(SubTitleVisibleProperty); }
@@ -40,24 +53,24 @@ DependencyProperty.Register("SubTitleText", typeof(string), typeof(PageHeader), 
 					// plus one more.
 					if (value.Substring(0, 3).ToUpper() == "DJ-")
 						s = "DJ";
-					switch (BadanieAllTypes.ConvertStrCodeToEnum(s)) {
-						case BadanieType.KORP :
+					switch (DocumentTypes.ConvertStrCodeToEnum(s).Code) {
+						case "KORP":
 							studyTitle.Text = "KARTY OCENY ROZWOJU PSYCHORUCHOWEGO";
 							studyLogo.SetResourceReference(Rectangle.FillProperty, "logo_KORP");
 							break;
-						case BadanieType.KOZE:
+						case "KOZE":
 							studyTitle.Text = "KARTY OCENY ZACHOWANIA I EMOCJI";
 							studyLogo.SetResourceReference(Rectangle.FillProperty, "logo_KOZE");
 							break;
-						case BadanieType.KOLD:
+						case "KOLD":
 							studyTitle.Text = "KARTY OCENY LOGOPEDYCZNEJ DZIECKA";
 							studyLogo.SetResourceReference(Rectangle.FillProperty, "logo_KOLD");
 							break;
-						case BadanieType.KOGS:
+						case "KOGS":
 							studyTitle.Text = "KARTY OCENY GOTOWOŚCI SZKOLNEJ";
 							studyLogo.SetResourceReference(Rectangle.FillProperty, "logo_KOGS");
 							break;
-						case BadanieType.KOSF:
+						case "KOSF":
 							// KOSF covers two cards: only the exact code "KOSF-PT" gets the
 							// therapy title and logo.
 							if (value.ToUpper() == "KOSF-PT") {
@@ -68,11 +81,11 @@ DependencyProperty.Register("SubTitleText", typeof(string), typeof(PageHeader), 
 								studyLogo.SetResourceReference(Rectangle.FillProperty, "logo_KOSF");
 							}
 							break; 
-						case BadanieType.DJ:
+						case "DJ":
 							studyTitle.Text = "DIAGNOZA JĄKANIA\nU DZIECI W WIEKU PRZEDSZKOLNYM";
 							studyLogo.SetResourceReference(Rectangle.FillProperty, "logo_DJ");
 							break;
-						case BadanieType.KOKW:
+						case "KOKW":
 							studyTitle.Text = "OGÓLNA KARTA WYWIADU";
 							studyLogo.SetResourceReference(Rectangle.FillProperty, "logo_KOKW");
 							break;

@@ -1,10 +1,8 @@
 using DalbeBex.Common;
-using DalbeBex.MVVM.Validator.Rules;
 using System;
 using System.Linq.Expressions;
 using System.Security;
 
-using KValidate = DalbeBex.MVVM.Validator.Validator;
 using IValidate = DalbeBex.MVVM.Validator.IValidatorHelper;
 
 

@@ -1,4 +1,3 @@
-using DalbeBex.MVVM.Converters;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Properties;
 using BridaZa.Authentication.Resources.Language;

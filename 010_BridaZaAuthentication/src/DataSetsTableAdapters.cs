@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
@@ -10,10 +9,13 @@ namespace BridaZa.Authentication.DataSetsTableAdapters
     /// Common part of the adapters of <see cref="DataSets"/>: they work on the caller's SQL Server
     /// connection and transaction, take every value as a parameter and clear a table before filling it.
     /// </summary>
-    public abstract class DataSetsTableAdapterBase : Component
+    public abstract class DataSetsTableAdapterBase : IDisposable
     {
         public SqlConnection Connection { get; set; }
         public SqlTransaction Transaction { get; set; }
+
+        /// <summary>The connection and transaction are the caller's: nothing of the adapter's own to free.</summary>
+        public void Dispose() { }
 
         /// <summary>Database table, its key columns (the first is an identity when <see cref="IdentityKey"/>) and the other columns.</summary>
         protected abstract string DbTable { get; }

@@ -1,6 +1,5 @@
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
-using DalbeBex.Content.DockWindows.WindowAnchorable.TreelikeWindow;
 using BridaZa.Database.Schemas.Entities.OrganizationalUnits;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.OrganizationalUnits;

@@ -6,6 +6,9 @@ using System.Linq;
 
 namespace BridaZa.Database.Schemas.NHibernates.Queries
 {
+    // The entity, not the namespace BridaZa.OrganizationalUnit (part 015) that the name meets first.
+    using OrganizationalUnit = BridaZa.Database.Schemas.Entities.OrganizationalUnits.OrganizationalUnit;
+
     public class OrganizationalUnitDB
     {
         internal OrganizationalUnitData GetOrganizationUnit(ISession session)

@@ -2,6 +2,9 @@ using BridaZa.Database.Schemas.Entities.OrganizationalUnits;
 
 namespace BridaZa.Database.Schemas.Transfers.OrganizationalUnits
 {
+    // The entity, not the namespace BridaZa.OrganizationalUnit (part 015) that the name meets first.
+    using OrganizationalUnit = BridaZa.Database.Schemas.Entities.OrganizationalUnits.OrganizationalUnit;
+
     /// <summary>
     /// Organizational unit (the practice's own name and address) transfer.
     /// </summary>

@@ -1,0 +1,132 @@
+using System;
+using BridaZa.Authentication;
+using BridaZa.Authentication.Data;
+using BridaZa.Authentication.Principal;
+using BridaZa.ElementySystemu.Authorization;
+using BridaZa.Stuff.Database;
+using BridaZa.Stuff.Providers.Database;
+using BridaZa.Stuff.Providers.Users;
+using Xunit;
+
+namespace BridaZa.Tests.Authentication
+{
+    public class PrincipalTests
+    {
+        /// <summary>Role values as the database would give them for the user's roles.</summary>
+        private class RoleValues : ServiceDataSet
+        {
+            private readonly (int Role, Functionalities Func, bool? Value, bool? Default)[] rows;
+
+            public RoleValues(params (int, Functionalities, bool?, bool?)[] rows) : base(null) { this.rows = rows; }
+
+            public override DataSets.UserPrincipalValueDataTable GetPermissionsDataByRoles(string roles)
+            {
+                var table = new DataSets.UserPrincipalValueDataTable();
+                foreach (var (role, func, value, def) in rows)
+                {
+                    var row = table.NewUserPrincipalValueRow();
+                    row.Ref_IdRole = role;
+                    row.Functionality = (int)func;
+                    if (value.HasValue) row.Value = value.Value;
+                    if (def.HasValue) row.Default = def.Value;
+                    table.AddUserPrincipalValueRow(row);
+                }
+                return table;
+            }
+        }
+
+        private class Clock : IDatabaseProvider
+        {
+            public DateTime Now = new DateTime(2026, 1, 10, 12, 0, 0, DateTimeKind.Utc);
+            public IDatabaseUseFactory DatabaseUseFactory => null;
+            public IDatabaseFunctions ComplexFunctions => null;
+            public IBridaZaWebService BridaZaWebService => null;
+            public DateTime GetUTCDateTime() => Now;
+        }
+
+        private static KomIdentity User(string login, string roles, DateTime? datePwdChange = null)
+        {
+            var table = new DataSets.uzytkownicyDataTable();
+            var row = table.NewuzytkownicyRow();
+            row.id = 7;
+            row.Nazwa = login;
+            row.Imie = "Anna";
+            row.Nazwisko = "Nowak";
+            row.Role = roles;
+            if (datePwdChange.HasValue) row.DatePwdChange = datePwdChange.Value;
+            table.AdduzytkownicyRow(row);
+            var identity = new KomIdentity(new Clock());
+            identity.LoadFromDBRow(row);
+            return identity;
+        }
+
+        [Fact]
+        public void DenyInAnyRoleBeatsGrant_DefaultGrants_UnsetDoesNot()
+        {
+            var service = new RoleValues(
+                (1, Functionalities.PatientEdit, true, null),
+                (2, Functionalities.PatientEdit, false, true),
+                (1, Functionalities.PatientPreview, null, true),
+                (2, Functionalities.PatientDelete, null, null),
+                (2, Functionalities.Print, true, false));
+            var principal = new UserPrincipal(User("anna", "User"));
+
+            principal.SetIdentity(User("anna", " User , HR"), service);
+
+            Assert.False(principal.AllowedTo(Functionalities.PatientEdit));
+            Assert.True(principal.AllowedTo(Functionalities.PatientPreview));
+            Assert.False(principal.AllowedTo(Functionalities.PatientDelete));
+            Assert.True(principal.AllowedTo((int)Functionalities.Print));
+            Assert.True(principal.AllowedTo(Functionalities.None));
+            Assert.True(principal.IsInRole("hr"));
+            Assert.False(principal.IsInRole("Administrator"));
+        }
+
+        [Fact]
+        public void WithoutServiceEveryPermissionIsDropped()
+        {
+            var principal = new UserPrincipal(User("anna", "User"));
+            principal.SetIdentity(User("anna", "User"), new RoleValues((1, Functionalities.Print, true, null)));
+            Assert.True(principal.AllowedTo(Functionalities.Print));
+
+            principal.SetIdentity(User("anna", "User"));
+
+            Assert.False(principal.AllowedTo(Functionalities.Print));
+        }
+
+        [Fact]
+        public void PasswordHashJoinsLoginAndPassword()
+        {
+            string hash = KomIdentity.GetPasswordHash("anna", "Tajne123!");
+
+            Assert.Equal(hash, KomIdentity.GetPasswordHash("ANNA", "Tajne123!"));
+            Assert.NotEqual(hash, KomIdentity.GetPasswordHash("ewa", "Tajne123!"));
+            Assert.NotEqual(hash, KomIdentity.GetPasswordHash("anna", "tajne123!"));
+            Assert.Matches("^[0-9a-f]{32}$", hash);
+        }
+
+        [Fact]
+        public void NewPasswordExpiresAfterItsDays()
+        {
+            var clock = new Clock();
+            var row = (DataSets.uzytkownicyRow)KomIdentity.CreateNewDBRowView(clock).Row;
+
+            KomIdentity.SetUserAndPassword(clock, row, "anna", "Tajne123!");
+            var identity = new KomIdentity(clock);
+            identity.LoadFromDBRow(row);
+
+            Assert.True(row.id < 0);
+            Assert.Equal(KomIdentity.GetPasswordHash("anna", "Tajne123!"), identity.PasswordHash);
+            Assert.False(identity.IsPasswordExpired(clock.Now.AddDays(KomIdentity.DaysToExpirePassword - 1)));
+            Assert.True(identity.IsPasswordExpired(clock.Now.AddDays(KomIdentity.DaysToExpirePassword)));
+            Assert.False(User("anna", "User").IsPasswordExpired(clock.Now));
+        }
+
+        [Fact]
+        public void SystemEditorRoleGivesExtendedEditorMode()
+        {
+            Assert.Equal(SpecyficAccessMode.ExtendedEditor, User("ed", "User,SYSTEM_EDITOR").GetSpecyficAccessMode);
+            Assert.Equal(SpecyficAccessMode.Normal, User("anna", "User").GetSpecyficAccessMode);
+        }
+    }
+}

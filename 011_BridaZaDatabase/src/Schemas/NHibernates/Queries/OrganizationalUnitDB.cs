@@ -6,8 +6,8 @@ using System.Linq;
 
 namespace BridaZa.Database.Schemas.NHibernates.Queries
 {
-    // The entity, not the namespace BridaZa.OrganizationalUnit (part 015) that the name meets first.
-    using OrganizationalUnit = BridaZa.Database.Schemas.Entities.OrganizationalUnits.OrganizationalUnit;
+    // Inside the namespace, so that the entity wins over the namespace BridaZa.OrganizationalUnit.
+    using BridaZa.Database.Schemas.Entities.OrganizationalUnits;
 
     public class OrganizationalUnitDB
     {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DalbeBex.Content.Documents;
 
 namespace BridaZa.Authentication.Features.Teams.Interfaces

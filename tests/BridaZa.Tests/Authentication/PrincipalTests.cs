@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using BridaZa.Authentication.Events;
+using CommonServiceLocator;
+using Prism.Events;
 using BridaZa.Authentication;
 using BridaZa.Authentication.Data;
 using BridaZa.Authentication.Principal;
@@ -15,14 +19,14 @@ namespace BridaZa.Tests.Authentication
         /// <summary>Role values as the database would give them for the user's roles.</summary>
         private class RoleValues : ServiceDataSet
         {
-            private readonly (int Role, Functionalities Func, bool? Value, bool? Default)[] rows;
+            public readonly (int Role, Functionalities Func, bool? Value, bool? Default)[] Rows;
 
-            public RoleValues(params (int, Functionalities, bool?, bool?)[] rows) : base(null) { this.rows = rows; }
+            public RoleValues(params (int, Functionalities, bool?, bool?)[] rows) : base(null) { Rows = rows; }
 
             public override DataSets.UserPrincipalValueDataTable GetPermissionsDataByRoles(string roles)
             {
                 var table = new DataSets.UserPrincipalValueDataTable();
-                foreach (var (role, func, value, def) in rows)
+                foreach (var (role, func, value, def) in Rows)
                 {
                     var row = table.NewUserPrincipalValueRow();
                     row.Ref_IdRole = role;
@@ -92,6 +96,37 @@ namespace BridaZa.Tests.Authentication
             principal.SetIdentity(User("anna", "User"));
 
             Assert.False(principal.AllowedTo(Functionalities.Print));
+        }
+
+        private class Locator : ServiceLocatorImplBase
+        {
+            public readonly IEventAggregator Events = new EventAggregator();
+            protected override object DoGetInstance(Type serviceType, string key) => serviceType == typeof(IEventAggregator) ? Events : null;
+            protected override IEnumerable<object> DoGetAllInstances(Type serviceType) => new object[0];
+        }
+
+        [Fact]
+        public void OutsidePermissionChangeReloadsThePrincipal()
+        {
+            var locator = new Locator();
+            ServiceLocator.SetLocatorProvider(() => locator);
+            try
+            {
+                var rows = new List<(int, Functionalities, bool?, bool?)> { (1, Functionalities.Print, true, null) };
+                var service = new RoleValues(rows.ToArray());
+                var principal = new UserPrincipal(User("anna", "User"));
+                principal.SetIdentity(User("anna", "User"), service);
+                Assert.True(principal.AllowedTo(Functionalities.Print));
+
+                service.Rows[0] = (1, Functionalities.Print, false, null);
+                locator.Events.GetEvent<FunctionalitiesPermissionsChangedOutsideEvent>().Publish();
+
+                Assert.False(principal.AllowedTo(Functionalities.Print));
+            }
+            finally
+            {
+                ServiceLocator.SetLocatorProvider(null);
+            }
         }
 
         [Fact]

@@ -1,0 +1,65 @@
+using DalbeBex.Content.DockWindows;
+using DalbeBex.Content.DockWindows.Components;
+using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Content.DockWindows.Modules;
+using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Authentication.Features.Teams.Interfaces;
+using BridaZa.Authentication.Features.Teams.ViewModels;
+using BridaZa.Authentication.Resources.Language;
+using BridaZa.Documents.Enums;
+using BridaZa.Patients.Features.Profiles.ViewModels;
+using BridaZa.Stuff.Features.Lists.Interfaces;
+using BridaZa.Stuff.Providers.Database;
+using BridaZa.Stuff.Services;
+
+namespace BridaZa.Authentication.Controllers
+{
+    /// <summary>
+    /// Controller of one employee team's window: the team's documents, adding a document to the
+    /// team and the team profile (name, period, members and access).
+    /// </summary>
+    public class DockWindowEmployeeTeamController : DockWindowBookmarksController, IDockWindowControllerTeamsAndGroup, IDockWindowControllerWithListOfDocument
+    {
+        private const string TEAM_LIST = "TeamList";
+        private const string TEAM_NEW_DOCUMENT = "TeamNewDocument";
+        private const string TEAM_PROFILE = "TeamProfile";
+
+        private int idData;
+
+        public int IdData { get => idData; set => SetProperty(ref idData, value); }
+        public OpenModeEnum OpenMode { get; }
+        public IBridaZaWindow BridaZaWindow { get; }
+        public IRequestServiceFactory RequestServiceFactory { get; }
+        public ISessionService SessionService { get; }
+        public IDatabaseProvider DatabaseProvider => BridaZaWindow.DatabaseProvider;
+
+        public DockWindowEmployeeTeamController(IBridaZaWindow bridaZaWindow, OpenModeEnum openMode, int id)
+        {
+            BridaZaWindow = bridaZaWindow;
+            RequestServiceFactory = bridaZaWindow.RequestServiceFactory;
+            SessionService = bridaZaWindow.Session;
+            OpenMode = openMode;
+            IdData = id;
+            Title = LanguageDict.GetTextPath(ResourcesPrefix.LANGUAGE_PREFIX_TEAMS, "Title");
+
+            Modules.Add(new SaveModule(this));
+            Modules.Add(new MagnificationModule(this));
+
+            var profile = new TeamProfileVM(this);
+            StoreViewModels.Register(TEAM_LIST, new ListForEmpoyeeTeam(bridaZaWindow, this, DatabaseProvider, SessionService, SessionService.Principal, true, ListForEmpoyeeTeam.DefaultColumns));
+            StoreViewModels.Register(TEAM_NEW_DOCUMENT, new AddDocumentToTeamViewModel(bridaZaWindow, this, id));
+            StoreViewModels.Register(TEAM_PROFILE, profile);
+
+            var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
+            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(TEAM_LIST));
+            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(TEAM_NEW_DOCUMENT));
+            bookmark.AddBookmark(profile);
+            DataTemplateSelector.AddDataTemplate(typeof(AddDocumentToTeamViewModel), typeof(BridaZa.Documents.Features.Documents.Views.PrimaryDocumentView));
+
+            // A new team opens on its profile; a stored one on the list of its documents.
+            bookmark.CurrentBookmarkSelected = id < 0 ? profile : StoreViewModels.Resolve<IBookmark>(TEAM_LIST);
+        }
+
+        string IDockWindowControllerWithListOfDocument.Title => base.Title;
+    }
+}

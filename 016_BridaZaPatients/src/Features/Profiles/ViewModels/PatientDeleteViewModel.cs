@@ -7,7 +7,6 @@ using BridaZa.Stuff.Services.Session;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
-using DalbeBex.MVVM.Builder;
 using DalbeBex.MVVM.Validator;
 using DalbeBex.Resources.Lang.TextDict;
 using Prism.Commands;

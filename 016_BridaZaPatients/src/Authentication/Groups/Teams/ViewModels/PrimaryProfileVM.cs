@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Data;
+using DalbeBex.MVVM.Validator;
 using BridaZa.Authentication.Features.Teams.Interfaces;
 using BridaZa.Authentication.Features.Teams.Proxy;
 using BridaZa.Database.Schemas.Entities;
@@ -56,7 +57,14 @@ namespace BridaZa.Patients.Authentication.Groups.Teams.ViewModels
                     objectData.PropertyChanged -= ObjectData_PropertyChanged;
                 SetProperty(ref objectData, value);
                 if (objectData != null)
+                {
                     objectData.PropertyChanged += ObjectData_PropertyChanged;
+                    // Neither date may fall in a period already taken by the chosen name; the
+                    // subclasses fill _usedDates and validate both dates again.
+                    var data = objectData;
+                    data.Validator.AddRuleRequistNotIntersectionRangeDate(() => data.DateFrom, () => data.DateFrom, () => data.DateTo, _usedDates, _languagePrefix);
+                    data.Validator.AddRuleRequistNotIntersectionRangeDate(() => data.DateTo, () => data.DateFrom, () => data.DateTo, _usedDates, _languagePrefix);
+                }
             }
         }
 
@@ -86,20 +94,7 @@ namespace BridaZa.Patients.Authentication.Groups.Teams.ViewModels
         protected abstract IBranchAndTeamProfileView GetProfileView();
         protected abstract GlobalFinderProxy GetFinderProxyForAccess();
 
-        /// <summary>
-        /// True when the record's period overlaps none of the periods already taken by its name;
-        /// an open end reaches to the start or end of time.
-        /// </summary>
-        public bool IsPeriodFree() => IsPeriodFree(ObjectData?.DateFrom, ObjectData?.DateTo, _usedDates);
-
-        public static bool IsPeriodFree(System.DateTime? from, System.DateTime? to, IEnumerable<DateTimeRange> used)
-        {
-            var start = from ?? System.DateTime.MinValue;
-            var end = to ?? System.DateTime.MaxValue;
-            return !used.Any(x => start <= (x.End ?? System.DateTime.MaxValue) && (x.Start ?? System.DateTime.MinValue) <= end);
-        }
-
-        public bool CheckDataToSave() => ObjectData == null || ObjectData.HasErrors || !IsPeriodFree();
+        public bool CheckDataToSave() => ObjectData == null || ObjectData.HasErrors;
 
         public async Task LoadData()
         {

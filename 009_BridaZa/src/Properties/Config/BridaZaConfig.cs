@@ -103,8 +103,8 @@ public class BridaZaConfig : IBridaZaConfig
 
     private IRequestServiceFactory PrepareRequestServiceFactory()
     {
-        // Uses the Default connection string type only.
-        string connString = DatabaseFacade.ConnectionStringFactory.GetConnectionString(ConnectionStringType.Default);
+        // Uses the Normal (default) connection string type only.
+        string connString = DatabaseFacade.ConnectionStringFactory.GetConnectionString(ConnectionStringType.Normal);
         return new Database.Requests.RequestServiceFactory(connString);
     }
 

@@ -4,7 +4,7 @@ using DalbeBex.Content.Documents;
 using DalbeBex.Diagnostic;
 using DalbeBex.Resources.Lang;
 using TextDict = DalbeBex.Resources.Lang.TextDict;
-using static BridaZa.Authentication.Version;
+using BridaZa.Authentication.Version;
 using BridaZa.Database;
 using BridaZa.Documents.Studies.StudyKOZE;
 using BridaZa.Documents.Studies.StudyKOJR;

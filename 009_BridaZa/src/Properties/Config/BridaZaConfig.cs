@@ -23,7 +23,7 @@ public class BridaZaConfig : IBridaZaConfig
     private IRequestServiceFactory? _requestServiceFactory;
 
     public ConfigPaths Paths => MachineConfig.Paths;
-    public ILanguageDict LanguageDict => DalbeBex.Resources.Lang.TextDict.LanguageDict;
+    public ILanguageDict LanguageDict => DalbeBex.Resources.Lang.TextDict.LanguageDict.Instance;
     public ILogFile Log => DalbeBex.Diagnostic.LogFile.Instance;
     public IConnectionConfigElement ConnectionConfig => MachineConfig.ConnectionConfig;
     public IProtectedConfigElement ProtectedConfig => MachineConfig.ProtectedConfig;

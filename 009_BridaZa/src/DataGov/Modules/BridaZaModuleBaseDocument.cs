@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services.Modules.Interfaces;
 
@@ -35,6 +36,10 @@ public abstract class BridaZaModuleBaseDocument : IBridaZaModule, IBridaZaModule
     {
         get => _name;
     }
+    /// <summary>
+    /// Gets the version of the module; a module registers once per code and version.
+    /// </summary>
+    public virtual int Version => 1;
 
     /// <summary>
     /// Constructor.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BridaZa.Stuff.General.Documents;
 
 namespace BridaZa.DataGov.Modules;

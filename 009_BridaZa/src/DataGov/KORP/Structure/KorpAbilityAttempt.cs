@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Xml.Serialization;
-using BridaZa.MainContentGov.Badania.Konwertery;
+using PoziomyWiekowe = BridaZa.MainContentGov.Badania.Konwertery.PoziomyWiekowe;
 using System.Data;
 
 namespace BridaZa.DataGov.KORP.Structure

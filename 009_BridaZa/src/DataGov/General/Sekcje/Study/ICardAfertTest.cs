@@ -1,4 +1,3 @@
-using DalbeBex.Content.Documents.Interface;
 using BridaZa.Documents;
 using BridaZa.Documents.General.Interface;
 

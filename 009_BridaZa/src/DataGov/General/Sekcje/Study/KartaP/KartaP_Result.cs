@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 
 
-namespace BridaZa.ValleLor.General.Sekcje.Study.KartaP
+namespace BridaZa.DataGov.General.Sekcje.Study.KartaP
 {
     /// <summary>
     /// One age row of the card. Points hold either a countdown of scores or the three high, normal

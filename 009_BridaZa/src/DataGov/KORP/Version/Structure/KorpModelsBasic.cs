@@ -3,8 +3,9 @@ using System.Data;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
+using BridaZa.MainContentGov.Badania.Konwertery.PoziomyWiekowe;
 
-namespace BridaZa.ValleLor.KORP.Version.Structure
+namespace BridaZa.DataGov.KORP.Version.Structure
 {
     [Serializable]
     public class Group

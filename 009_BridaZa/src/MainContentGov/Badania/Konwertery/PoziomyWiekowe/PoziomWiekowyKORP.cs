@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Data;
 
-namespace BridaZa.ValleLor.KORP.Version
+namespace BridaZa.MainContentGov.Badania.Konwertery.PoziomyWiekowe
 {
     public class PoziomWiekowyKORP : IValueConverter
     {

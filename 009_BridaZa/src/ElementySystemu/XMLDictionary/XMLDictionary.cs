@@ -1,0 +1,17 @@
+namespace BridaZa.ElementySystemu.XMLDictionary
+{
+    /// <summary>
+    /// Names of the card definition files that the program ships under Resources/DefinicjeKart.
+    /// </summary>
+    public class XMLDictionary
+    {
+        /// <summary>
+        /// File of one KORP sphere (A to G) in DefinicjeSferKartKORP_ABC/. The cards of every
+        /// version read the same definition.
+        /// </summary>
+        public string GetKorpXmlFilename(char sfera, int version)
+        {
+            return "Sfera_" + char.ToUpperInvariant(sfera) + ".xml";
+        }
+    }
+}

@@ -13,6 +13,9 @@ public class CommonTests
     [InlineData(12, "lat")]
     [InlineData(22, "lata")]
     [InlineData(25, "lat")]
+    [InlineData(31, "lat")]
+    [InlineData(112, "lat")]
+    [InlineData(122, "lata")]
     public void PolishNumeralPicksTheForm(int value, string expected)
     {
         Assert.Equal(expected, Liczebniki.LiczebnikiOdmiana(value, "rok", "lata", "lat"));

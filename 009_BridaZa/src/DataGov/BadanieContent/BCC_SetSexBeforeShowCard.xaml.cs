@@ -6,7 +6,7 @@ using System.Windows.Controls.Primitives;
 using BridaZa.Stuff.Services.Documents;
 using DalbeBex.Common;
 using BridaZa.Documents.General;
-using DalbeBex.Data.Enums;
+using BridaZa.Stuff.General.Data;
 using DalbeBex.MVVM; 
 using System.Windows.Input;
 using DalbeBex.Resources.Lang.TextDict;

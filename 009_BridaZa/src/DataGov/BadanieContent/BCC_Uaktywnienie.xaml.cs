@@ -3,7 +3,6 @@ using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Controls;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Stuff.Services.Documents;
-using BridaZa.Stuff.Services.BridaZaServer.LicenseManager;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,6 +1,5 @@
 using DalbeBex.Content.DockWindows.Interface;
 using BridaZa.Stuff.Services.Documents;
-using BridaZa.Stuff.ViewModel;
 using System;
 using System.Windows;
 using System.Windows.Controls;

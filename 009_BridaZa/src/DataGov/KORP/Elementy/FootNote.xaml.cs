@@ -56,9 +56,9 @@ namespace BridaZa.DataGov.KORP.Elementy
         /// <summary>
         /// Print section wrapping the footnote grid, joined to the preceding section.
         /// </summary>
-        public MainContentGov.Badania.KSekcja GetKSekcja()
+        public DalbeBex.Content.Documents.KSekcja GetKSekcja()
         {
-            return new MainContentGov.Badania.KSekcja(footNoteGrid, true)
+            return new DalbeBex.Content.Documents.KSekcja(footNoteGrid, true)
             {
                 OptionsConnectPrev = true
             };

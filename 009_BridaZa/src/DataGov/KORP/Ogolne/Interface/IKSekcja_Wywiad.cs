@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows;
 
-using BridaZa.MainContentGov.Badania;
+using BridaZa.Documents;
+using BridaZa.Documents.General;
 
 namespace BridaZa.DataGov.KORP.Ogolne.Interface
 {

@@ -4,9 +4,9 @@ using DalbeBex.Controls;
 using DalbeBex.Content.Documents;
 using DalbeBex.Support;
 using KDocuments.BridaZa.Schema.DocumentElements;
-using BridaZa.ValleLor.General.Study;
-using BridaZa.ValleLor.KORP.Version.Elementy;
-using BridaZa.ValleLor.KORP.Version.Sekcje;
+using BridaZa.DataGov.General.Study;
+using BridaZa.DataGov.KORP.Version.Elementy;
+using BridaZa.DataGov.KORP.Version.Sekcje;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.Common;
 using BridaZa.Documents.General;
@@ -19,7 +19,7 @@ using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff;
 using BridaZa.Documents.General.Interface;
 
-namespace BridaZa.ValleLor.KORP
+namespace BridaZa.DataGov.KORP
 {
     internal class KartaBadaniaKORPO : KartaBadania, IKartaGeneral
     {

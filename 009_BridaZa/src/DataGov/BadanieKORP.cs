@@ -21,13 +21,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Windows;
-using BridaZa.ValleLor.General.Study.Cards;
-using BridaZa.ValleLor.KORP;
+using BridaZa.DataGov.General.Study.Cards;
+using BridaZa.DataGov.KORP;
 using BridaZa.Documents.Studies.General.Cards.RecordMedicamentRap;
 using BridaZa.Documents.Views.Validation.Trees;
 using BridaZa.Documents.Views.Validation.Trees_typy_dok;
-using BridaZa.ValleLor.General;
-using BridaZa.ValleLor.General.Study;
+using BridaZa.DataGov.General;
+using BridaZa.DataGov.General.Study;
 using BridaZa.Documents.Studies.General.Cards.Recepcja;
 using BridaZa.Documents.General.WebServiceCalls;
 using DalbeBex.SchematronNS;
@@ -35,9 +35,9 @@ using System.Windows.Controls;
 using BridaZa.Documents.Studies.General.Cards.Decyzja;
 using BridaZa.Documents.Studies.General.Cards.Wskazania;
 
-namespace BridaZa.ValleLor
+namespace BridaZa.DataGov
 {
-	public class BadanieKORP : BridaZa.ValleLor.General.Study.BadanieAC
+	public class BadanieKORP : BridaZa.DataGov.General.Study.BadanieAC
 	{
 		public override BridaZa.Documents.General.KartaBadania CreateNewCard(StudyCardTypes type) {
 			switch (type) {
@@ -140,7 +140,7 @@ namespace BridaZa.ValleLor
 
 
 		public override DocumentType TypBadania => DocumentType.KORP;
-		internal BridaZa.ValleLor.KORP.KartaBadaniaKORPO KartaKORPO;
+		internal BridaZa.DataGov.KORP.KartaBadaniaKORPO KartaKORPO;
 
 		internal override void CreatePrimaryCard() {
 			base.CreatePrimaryCard();
@@ -152,7 +152,7 @@ namespace BridaZa.ValleLor
 			if (pos >= 0) {
 				// Inserting at KartaP's index puts the O card directly before the P card and
 				// shifts P one place later, so KartaKORPO stays null whenever KartaP is absent.
-				_listKartyBadania.Insert(pos, KartaKORPO = new BridaZa.ValleLor.KORP.KartaBadaniaKORPO(this));
+				_listKartyBadania.Insert(pos, KartaKORPO = new BridaZa.DataGov.KORP.KartaBadaniaKORPO(this));
 			}
 		}
 

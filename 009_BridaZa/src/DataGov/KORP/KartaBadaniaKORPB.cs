@@ -4,9 +4,9 @@ using System.Windows;
 using DalbeBex.Content.Documents;
 using DalbeBex.Support;
 using KDocuments.BridaZa.Schema.DocumentElements;
-using BridaZa.ValleLor.General.Study;
-using BridaZa.ValleLor.KORP.Version.Elementy;
-using BridaZa.ValleLor.KORP.Version.Sekcje;
+using BridaZa.DataGov.General.Study;
+using BridaZa.DataGov.KORP.Version.Elementy;
+using BridaZa.DataGov.KORP.Version.Sekcje;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Studies.General.Cards.Tests;
@@ -15,7 +15,7 @@ using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.Stuff.Services.Documents;
 using BridaZa.Common.Documents;
 
-namespace BridaZa.ValleLor.KORP
+namespace BridaZa.DataGov.KORP
 {
     internal class KartaBadaniaKORPB : KartaBadania
     {

@@ -11,10 +11,10 @@ using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Views.Cards;
-using BridaZa.ValleLor;
-using BridaZa.ValleLor.BadanieContent;
-using BridaZa.ValleLor.KORP.Version.Elementy;
-using BridaZa.ValleLor.KORP.Version.Sekcje;
+using BridaZa.DataGov;
+using BridaZa.DataGov.BadanieContent;
+using BridaZa.DataGov.KORP.Version.Elementy;
+using BridaZa.DataGov.KORP.Version.Sekcje;
 using BridaZa.Documents.Helpers;
 using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Services;
@@ -22,14 +22,14 @@ using BridaZa.Stuff.Services.Documents;
 using Newtonsoft.Json;
 using Unity;
 
-namespace BridaZa.ValleLor.KORP.Version
+namespace BridaZa.DataGov.KORP.Version
 {
     class KartaBadaniaKORPPREP : KartaBadania
     {
         private badanieDataSet.karta_korp_pre_pDataTable _tablePREP;
         private DataRowView _rowViewPREP;
-        private BridaZa.ValleLor.KORP.Version.Elementy.KORP_PRE_P_Wyniki _ucWyniki;
-        private BridaZa.ValleLor.KORP.Version.Sekcje.KSekcja_KORP_PRE_P _korpprep;
+        private BridaZa.DataGov.KORP.Version.Elementy.KORP_PRE_P_Wyniki _ucWyniki;
+        private BridaZa.DataGov.KORP.Version.Sekcje.KSekcja_KORP_PRE_P _korpprep;
         private KartaElementPomocy _podpowiedz_InfoND;
         public KartaBadaniaKORPPREP(BadanieKORP badanie) : base(badanie, "KP-PRE/P", "KORP-PRE/P", 0)
         {

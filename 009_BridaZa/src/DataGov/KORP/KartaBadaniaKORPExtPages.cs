@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using DalbeBex.Content.Documents;
-using BridaZa.ValleLor.General.Study;
-using BridaZa.ValleLor.KORP.Version.Elementy;
-using BridaZa.ValleLor.KORP.Version.Sekcje;
+using BridaZa.DataGov.General.Study;
+using BridaZa.DataGov.KORP.Version.Elementy;
+using BridaZa.DataGov.KORP.Version.Sekcje;
 using BridaZa.Documents.Common;
 using BridaZa.Documents.General;
 using BridaZa.Documents.Studies.General.Cards.Tests;
@@ -17,7 +17,7 @@ using BridaZa.Documents.General.Interface;
 using System.Windows.Controls;
 using KDocuments.BridaZa.Schema.DocumentElements;
 
-namespace BridaZa.ValleLor.KORP
+namespace BridaZa.DataGov.KORP
 {
     internal class KartaBadaniaKORPExtPages : KartaBadania, IKartaGeneral
     {

@@ -14,18 +14,18 @@ using DalbeBex.Resources.Lang.VBDict;
 using DalbeBex.Content.Documents;
 using BridaZa.Stuff.Services.Documents;
 using BridaZa.Documents.General;
-using BridaZa.ValleLor.BadanieContent;
+using BridaZa.DataGov.BadanieContent;
 using BridaZa.Documents.Phrases;
 using BridaZa.Documents;
 using DalbeBex.Resources.Lang.TextDict;
 using DalbeBex.Common.FontFormat;
 using BridaZa.Documents.Views.Cards.Elements;
-using BridaZa.ValleLor.KORP.Version.Elementy;
-using BridaZa.ValleLor.KORP.Version.Structure;
-using BridaZa.ValleLor.KORP.Version.Elementy.Constans;
-using BridaZa.ValleLor.KORP.Version.Sekcje;
+using BridaZa.DataGov.KORP.Version.Elementy;
+using BridaZa.DataGov.KORP.Version.Structure;
+using BridaZa.DataGov.KORP.Version.Elementy.Constans;
+using BridaZa.DataGov.KORP.Version.Sekcje;
 
-namespace BridaZa.ValleLor.KORP.Version
+namespace BridaZa.DataGov.KORP.Version
 {
     public class KartaBadaniaKORPPREAG : KartaBadania
     {

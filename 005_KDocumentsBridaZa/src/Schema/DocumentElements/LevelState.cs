@@ -8,6 +8,10 @@ namespace KDocuments.BridaZa.Schema.DocumentElements
         Fill,
         Empty,
         NoComplete,
-        NoContinue
+        NoContinue,
+        // States a card gives a level it scores itself: complete, without results, partly filled.
+        Normal,
+        Warning,
+        Error
     }
 }

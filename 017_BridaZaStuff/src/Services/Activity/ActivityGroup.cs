@@ -18,5 +18,10 @@ namespace BridaZa.Stuff.Services.Activity
         Unknown = 900, // Nieznane
 
         System = 2000,
+
+        // Other names the callers use.
+        Studies = Study,
+        Patients = Patient,
+        Documents = Document,
     }
 }

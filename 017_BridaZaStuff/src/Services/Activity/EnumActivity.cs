@@ -101,5 +101,38 @@ namespace BridaZa.Stuff.Services.Activity
         SystemRepairDataBase = 2005,
 
         #endregion
+        #region ====== Other names ======
+
+        // Activities the callers log or look up under other names: the same stored codes as above,
+        // and new codes where nothing above is meant.
+        Logged = UserLogged,
+        LoggedOut = UserLoggedOut,
+        SessionBrokken = UserSessionBroken,
+        REGISTER_USER = UserCreated,
+        EDIT_USER = UserOpenInEditMode,
+        UserModify = UserOpenInEditMode,
+        UzytkownicyModyfikacjaDanych = UserOpenInEditMode,
+        PasswordChanged = UserPasswordChanged,
+        CHANGE_USER_PASS = UserPasswordChanged,
+        CHANGE_USER_PASS_SETTINGS = 159,
+        DEFINE_REMEMBER_USER = UserPasswordRemember,
+        CLEAN_REMEMBER_USER_ON_OTHER_COMPUTER = UserPasswordUnremember,
+        ShowStudyListPatient = StudyListOpen,
+        OpenEmployeeStudiesList = StudyListOpen,
+        OpenPatientStudyGroup = 211,
+        EntryToEmployeeTeam = 212,
+        OpenStudyEdit = StudyOpenInEditMode,
+        OpenListOfDocuments = 609,
+        ADD_DOCUMENT_NOTE = DocumentCreate,
+        CreateDocumentByUser = DocumentCreate,
+        OpenDocumentNoteEdit = DocumentOpenInEditMode,
+        ViewDocument = DocumentOpenInPreviewMode,
+        MODIFY_DOCUMENT_NOTE = DocumentSave,
+        UpdateDocumentByUser = DocumentSave,
+        PrintDocument = DocumentPrint,
+        ReviewDocument = 610,
+        AcceptDocument = 611,
+
+        #endregion
     }
 }

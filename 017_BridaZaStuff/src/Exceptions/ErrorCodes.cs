@@ -43,6 +43,24 @@ namespace BridaZa.Stuff.Exceptions
         WebserveceReceivedUnknownLicenseType = 39,
         ConfigurationBroken = -100,
         BadValueInMachineConfing = 101,
-        TherapySchemaLoadError = 200
+        TherapySchemaLoadError = 200,
+
+        // Errors the licence and price-list screens raise; numbered after the ones above.
+        AnotherLicenseKeyExists = 40,
+        DatabaseSaveFail = 41,
+        DatabaseUpdateFail = 42,
+        GENERAL_FAK_ERROR = 43,
+        INCORRECT_SERVER_DATA = 44,
+        LS_E_011 = 45,
+        LS_E_012 = 46,
+        LS_E_014 = 47,
+        LicGenerateFromOrderError = 48,
+        LicGetLicensesVerificationError = 49,
+        LicOpenLicensesFileError = 50,
+        LicWrongGetDatabaseLocationFromLicCom = 51,
+        LicnsSystem_DBIdentyfierBroken = 52,
+        RestoredNewstFileDate = 53,
+        err_PriceList_NotExist = 54,
+        err_PriceList_ProcessRAW = 55
     }
 }

@@ -1,7 +1,7 @@
 namespace DalbeBex.Content.Printer
 {
     /// <summary>
-    /// Reads and stores the print-preview settings (as one text) for the printer module.
+    /// Keeps the print preview's settings (the printer chosen last) between runs.
     /// </summary>
     public interface IPrintPreviewConfigLoadSave
     {

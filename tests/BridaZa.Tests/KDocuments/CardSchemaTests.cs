@@ -58,5 +58,20 @@ namespace BridaZa.Tests.KDocuments
             level.Tests[2].Result = "-";
             Assert.Equal(Level.RESULT_PRE, level.ScoreClassification);
         }
+
+        [Fact]
+        public void AChangeMarksTheSphereAndAcceptingClearsTheTests()
+        {
+            var sphere = XmlSerialize.Load<Sphere>(Text(SphereXml));
+            sphere.AcceptChanged();
+            var test = sphere.Levels[1].Tests[0];
+            test.Description = "nowy";
+            Assert.True(sphere.Levels[1].IsChanged);
+            Assert.True(sphere.IsChanged);
+            Assert.False(sphere.Levels[0].IsChanged);
+
+            sphere.AcceptChanged();
+            Assert.False(test.IsChanged);
+        }
     }
 }

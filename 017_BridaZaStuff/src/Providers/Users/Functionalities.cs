@@ -106,6 +106,29 @@ namespace BridaZa.Stuff.Providers.Users
         Show = PatientIsVisibleForAllEmployess,
         PATIENT_CAN_EDIT_ALL_PATIENTS = PatientIsVisibleForAllEmployess,
         Active = PatientChangeActive,
+        KartyPoufneBlokada = PatientChangeActive, // uprawnienie 607
+        Groups_And_Teams_Profile_Add_Edit = PatientsGroupCreate,
+        Functionality8 = UserListUsersView,
+        Functionality9 = UserListUsersEdit,
+        DeleteEmployee = UserListUsersEdit,
+        Functionality16 = UserEmployeeTeamManage,
+        Bookmarks_Events_ViewInRead = UserListHistoryView,
+        ListOfDocument_OpenActivity = DocumentHistory,
+        ADD_PATH_SCHEDULE = DocumentCreate,
+        OPEN_SCHEDULE = DocumentView,
+        TherapyProgramModify = DocumentEdit,
+        BACK_STAWIENIA = SystemDBSetting,
+        DB_BackupConfig = SystemDBSetting,
+        ADD_LicensesOrder = SystemLicenceEdit,
+        PermissionToLicenseOrder = SystemLicenceEdit,
+
+        // Permissions the callers ask for that nothing above holds.
+        DocumentShowInactive = (int)FunctionalitiesGroup.Document + 8,
+        ListShowingInactiveStudies = DocumentShowInactive,
+        DisplayInactiveStudies = DocumentShowInactive,
+        Can_see_deleted_documents = DocumentShowInactive,
+        WybraneWidokiEdycja = (int)FunctionalitiesGroup.User + 13,
+        LicenceNumberUsingLast = (int)FunctionalitiesGroup.Settings + 14,
     }
 
     /// <summary>

@@ -57,6 +57,10 @@ namespace BridaZa.Tests.KDocuments
             level.Tests[0].Result = "-";
             level.Tests[2].Result = "-";
             Assert.Equal(Level.RESULT_PRE, level.ScoreClassification);
+
+            level.SetNewAnalisysFunction((Level l, out int score, out LevelState state) => { score = 5; state = LevelState.Normal; });
+            Assert.Equal(LevelState.Normal, level.State);
+            Assert.Equal(Level.RESULT_W, level.ScoreClassification);
         }
 
         [Fact]

@@ -43,6 +43,13 @@ public class Level : SchemaElementChanged
     private int score = -1;
     private string scoreClassification = "";
     private LevelState state;
+    private string titleForCardB;
+    private AnalisysFunction analisysFunction;
+
+    /// <summary>
+    /// A card's own rule for scoring a level: gives the score and the state.
+    /// </summary>
+    public delegate void AnalisysFunction(Level level, out int score, out LevelState state);
 
     /// <summary>Age code (see <see cref="DocumentElements.Age.AgeCodeName"/>) the tests refer to.</summary>
     [XmlAttribute]
@@ -89,6 +96,10 @@ public class Level : SchemaElementChanged
 
     [XmlAttribute]
     public int ResultHight { get => resultHight; set => SetPropertyWithChanged(ref resultHight, value); }
+
+    /// <summary>Title of the level on card B.</summary>
+    [XmlAttribute]
+    public string TitleForCardB { get => titleForCardB; set => SetPropertyWithChanged(ref titleForCardB, value); }
 
     /// <summary>Id of the test asked on the pre card (PRE) of this level; -1 when none.</summary>
     [XmlAttribute]
@@ -207,11 +218,19 @@ public class Level : SchemaElementChanged
     }
 
     /// <summary>
-    /// Scores the level: "+" counts towards the score, a blank result marks the level incomplete,
+    /// Scores the level (by the card's rule when one was set): "+" counts towards the score, a blank result marks the level incomplete,
     /// any other result counts as answered.
     /// </summary>
     public void AnalisysResult()
     {
+        if (analisysFunction != null && DataRowView != null)
+        {
+            analisysFunction(this, out var cardScore, out var cardState);
+            State = cardState;
+            Score = cardScore;
+            OnScoreChanged();
+            return;
+        }
         if (FindParent<Sphere>() == null)
         {
             State = LevelState.Empty;
@@ -259,6 +278,16 @@ public class Level : SchemaElementChanged
             Score = positive;
         }
         OnScoreChanged();
+    }
+
+    /// <summary>
+    /// Scores the level by the card's rule from now on, instead of counting "+" results.
+    /// </summary>
+    public void SetNewAnalisysFunction(AnalisysFunction function)
+    {
+        analisysFunction = function;
+        if (DataRowView != null)
+            AnalisysResult();
     }
 
     /// <summary>

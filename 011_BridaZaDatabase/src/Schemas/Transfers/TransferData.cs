@@ -17,7 +17,10 @@ namespace BridaZa.Database.Schemas.Transfers
     public abstract class TransferData<T> : BindableBase, ITransferData, IEntityId
         where T : class, IEntityId
     {
-        private int id;
+        /// <summary>
+        /// A new copy has no entity yet and starts at -1; ToEntity writes only ids of zero or more.
+        /// </summary>
+        private int id = -1;
         private bool isStatusChanged;
         private bool isStatusDeleted;
 
@@ -36,7 +39,7 @@ namespace BridaZa.Database.Schemas.Transfers
         /// A copy whose entity has no id yet.
         /// </summary>
         [JsonIgnore]
-        public bool IsStatusNew => Id <= 0;
+        public bool IsStatusNew => Id < 0;
 
         public void Delete()
         {

@@ -27,11 +27,10 @@ namespace BridaZa.Database.Schemas.Transfers
         {
             Validator = new ValidatorHelper();
             Validator.FoundError += RaiseErrorsChanged;
-            InitializeValidationRule();
         }
 
         /// <summary>
-        /// Adds the copy's validation rules; called once from the constructor.
+        /// Adds the copy's validation rules; the base has none.
         /// </summary>
         public virtual void InitializeValidationRule(string connectionString = null)
         {

@@ -1,0 +1,94 @@
+using BridaZa.Database.Requests;
+using BridaZa.Database.Schemas.Entities.Dictionaries;
+using BridaZa.Database.Schemas.Entities.Employees;
+using BridaZa.Database.Schemas.Transfers.Documents;
+using BridaZa.Database.Schemas.Transfers.Employees;
+using BridaZa.Database.Schemas.Transfers.Patients;
+using BridaZa.Database.Schemas.Transfers.Validators;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using BridaZa.Database.Schemas.Repositories;
+using BridaZa.Database.Schemas.Transfers.Dictionaries;
+using BridaZa.Database.Schemas.Transfers.OrganizationalUnits;
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace BridaZa.Tests.Database
+{
+    public class RepositoryTests
+    {
+        [Fact]
+        public async Task SettingRepositoryStoresAndReadsTheOrganizationalUnit()
+        {
+            using var db = new DatabaseFixture();
+            var repo = db.Repository<SettingRepository>();
+            Assert.Null(await repo.GetOranizationalUnit());
+            var saved = await repo.UpdateOrgranizationalUnit(new OrganizationalUnitData { Name = "Poradnia", Address = "Długa 1", PostalCode = "00-001", Place = "Gdańsk" });
+            Assert.True(saved.Id > 0);
+            var read = await db.Repository<SettingRepository>().GetOranizationalUnit();
+            Assert.Equal(("Poradnia", "Długa 1", "Gdańsk"), (read.Name, read.Address, read.Place));
+            Assert.False(read.IsStatusChanged);
+        }
+
+        [Fact]
+        public async Task DictionaryRepositoryListsTheRoomsOfTheDictionary()
+        {
+            using var db = new DatabaseFixture();
+            db.Save(new DictionaryRoom { Name = "Sala 1", Status = 1 }, new DictionaryRoom { Name = "Sala 2", Status = 0 });
+            var rooms = await db.Repository<DictionaryRepository>().GetDictionary<DictionaryRoomData>();
+            // A room with status 0 is switched off and not listed.
+            Assert.Equal(new[] { "Sala 1" }, rooms.Select(x => x.Name));
+        }
+
+        [Fact]
+        public async Task PatientRepositoryStoresThePatientAndReadsItBack()
+        {
+            using var db = new DatabaseFixture();
+            var repo = db.Repository<PatientRepository>();
+            var saved = (PatientData)await repo.UpdatePatientData(new PatientData { Firstname = "Jan", Lastname = "Kowalski", PESEL = "44051401359" });
+            Assert.True(saved.Id > 0);
+            var read = (await repo.GetPatientById(saved.Id)).GetAnswerObject<PatientData>();
+            Assert.Equal(("Jan", "Kowalski", "44051401359"), (read.Firstname, read.Lastname, read.PESEL));
+        }
+
+        [Fact]
+        public void EmployeeCertificateRuleRefusesANumberAnotherEmployeeHolds()
+        {
+            using var db = new DatabaseFixture();
+            var holder = new Employee { FirstName = "Anna", LastName = "Nowak", UserName = "anna", DateCreated = DateTime.UtcNow };
+            db.Save(holder, new EmployeeCertificate { Employee = holder, CertificateNumber = "12/2013/KOZE", DocumentType = "KOZE" });
+            var certificate = new EmployeeCertificateData();
+            EmployeeValidator.AddRuleCorrectCertyficateNumber(certificate.Validator, () => certificate.CertificateNumber, certificate, "KOZE", holder.Id + 1, db);
+            certificate.CertificateNumber = " 12/2013/koze ";
+            certificate.Validator.ValidateAll();
+            Assert.True(certificate.HasErrors);
+            certificate.CertificateNumber = "13/2013/KOZE";
+            certificate.Validator.ValidateAll();
+            Assert.False(certificate.HasErrors);
+        }
+
+        [Fact]
+        public async Task DocumentNoteRepositoryStoresTheNoteWithItsDocument()
+        {
+            using var db = new DatabaseFixture();
+            var repo = db.Repository<DocumentNoteRepository>();
+            var note = new DocumentNoteData { Description = "Wizyta", Content = "Notatka", Place = "Gdańsk", Date = new DateTime(2024, 3, 1),
+                Document = new DocumentData { DocumentType = "NOTE", DateCreate = new DateTime(2024, 3, 1) } };
+            var saved = await repo.UpdateDocumentNoteData(note);
+            Assert.True(saved.Id > 0);
+            var read = await db.Repository<DocumentNoteRepository>().GetDocumentNoteById(saved.Id);
+            Assert.Equal(("Wizyta", "Notatka", "NOTE"), (read.Description, read.Content, read.Document.DocumentType));
+            Assert.False(string.IsNullOrEmpty(read.Document.DocumentId));
+        }
+
+        [Fact]
+        public async Task UnknownPathIsAnsweredNotFound()
+        {
+            using var db = new DatabaseFixture();
+            var answer = await ((IRequestServiceExecute)db.Prepare()).ExecuteAsync(new RequestQuery(RequestQueryType.GET).AddPath("nothing"));
+            Assert.Equal(HttpStatusCode.NotFound, answer.Code);
+        }
+    }
+}

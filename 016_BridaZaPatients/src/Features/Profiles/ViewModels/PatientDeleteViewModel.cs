@@ -7,7 +7,6 @@ using BridaZa.Stuff.Services.Session;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
-using DalbeBex.MVVM.Builder;
 using DalbeBex.MVVM.Validator;
 using DalbeBex.Resources.Lang.TextDict;
 using Prism.Commands;
@@ -103,7 +102,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
                             using (var databaseIn = dockWindowController.DatabaseProvider.DatabaseUseFactory.Use())
                             {
                                 Database.Patients.GetPacjenciTableAdapter(databaseIn).DeletePatient(true, reason, dockWindowController.PatientsListViewModel.CurrentSelectDocument.Id);
-                                controller.SessionService.Activity.LogActivity(EnumActivity.DeletePatient, dockWindowController.PatientsListViewModel.CurrentSelectDocument.Id);
+                                controller.SessionService.Activity.LogActivity(EnumActivity.PatientDeleted, dockWindowController.PatientsListViewModel.CurrentSelectDocument.Id);
                             }
                             // Released only after a successful delete; on other statuses or an
                             // exception this call is never reached.

@@ -21,6 +21,7 @@ namespace BridaZa.Tests.Database
         private readonly SQLiteConnection keeper;
         public ISessionFactory SessionFactory { get; }
         public RequestToServiceCreator Creator { get; }
+        public NHibernate.Cfg.Configuration Configuration { get; private set; }
 
         public DatabaseFixture()
         {
@@ -34,7 +35,7 @@ namespace BridaZa.Tests.Database
             SessionFactory = Fluently.Configure()
                 .Database(SQLiteConfiguration.Standard.ConnectionString(cs).IsolationLevel(System.Data.IsolationLevel.ReadCommitted))
                 .Mappings(m => maps.ForEach(t => m.FluentMappings.Add(t)))
-                .ExposeConfiguration(cfg => new SchemaExport(cfg).Execute(false, true, false, keeper, null))
+                .ExposeConfiguration(cfg => { Configuration = cfg; new SchemaExport(cfg).Execute(false, true, false, keeper, null); })
                 .BuildSessionFactory();
             Creator = new RequestToServiceCreator(SessionFactory, this);
         }

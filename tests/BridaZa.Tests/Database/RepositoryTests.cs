@@ -90,5 +90,22 @@ namespace BridaZa.Tests.Database
             var answer = await ((IRequestServiceExecute)db.Prepare()).ExecuteAsync(new RequestQuery(RequestQueryType.GET).AddPath("nothing"));
             Assert.Equal(HttpStatusCode.NotFound, answer.Code);
         }
+
+        [Fact]
+        public async Task DocumentRepositoryUpdatesKnownLinksAndAddsNewOnes()
+        {
+            using var db = new DatabaseFixture();
+            var repo = db.Repository<DocumentRepository>();
+            var document = new DocumentData { DocumentType = "KOZE", DocumentPatients = new() { new DocumentPatientData { IdPatient = 5, Status = 1 } } };
+            var saved = (await repo.UpdateDocumentData(document)).GetAnswerObject<DocumentData>();
+            Assert.Equal(5, saved.DocumentPatients.Single().IdPatient);
+
+            saved.DocumentPatients[0].Status = 2;
+            saved.DocumentPatients.Add(new DocumentPatientData { IdPatient = 6 });
+            await repo.UpdateDocumentData(saved);
+            var read = (await db.Repository<DocumentRepository>().GetDocumentById(saved.Id)).GetAnswerObject<DocumentData>();
+            Assert.Equal(new[] { (5L, 2), (6L, 0) }, read.DocumentPatients.Select(x => (x.IdPatient, x.Status)).OrderBy(x => x));
+            Assert.Equal(saved.DocumentPatients[0].Id, read.DocumentPatients.Single(x => x.IdPatient == 5).Id);
+        }
     }
 }

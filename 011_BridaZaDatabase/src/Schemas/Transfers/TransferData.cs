@@ -152,7 +152,7 @@ namespace BridaZa.Database.Schemas.Transfers
                     continue;
                 }
                 if (entity == null)
-                    entities.Add(data.ToEntity(null, parameters));
+                    entities.Add(data.ToEntity((ENTITY)Activator.CreateInstance(typeof(ENTITY), true), parameters));
                 else
                     data.ToEntity(entity, parameters);
             }

@@ -1,0 +1,44 @@
+using BridaZa.Database.Requests;
+using BridaZa.Database.Update;
+using NHibernate.Cfg;
+using System.Linq;
+using System.Resources;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace BridaZa.Tests.Database
+{
+    public class SchemaTests
+    {
+        private static string Script(string name) =>
+            new ResourceManager("BridaZa.Database.Properties.Resources", typeof(RequestQuery).Assembly).GetString(name);
+
+        [Fact]
+        public void NewDatabaseScriptHoldsEveryTableAndColumnTheMappingsUse()
+        {
+            string script = Script("structure_full_v70");
+            var tables = Regex.Matches(script, @"create table (\w+) \((.*?)\n    \);", RegexOptions.Singleline)
+                .ToDictionary(m => m.Groups[1].Value.ToLower(), m => m.Groups[2].Value.ToLower());
+            using var db = new DatabaseFixture();
+            Configuration cfg = db.Configuration;
+            foreach (var table in cfg.ClassMappings.Select(c => c.Table).Concat(cfg.CollectionMappings.Select(c => c.CollectionTable)).Where(t => t != null))
+            {
+                Assert.True(tables.ContainsKey(table.Name.ToLower()), table.Name);
+                foreach (var column in table.ColumnIterator)
+                    Assert.Matches(@"\b" + column.Name.Trim('[', ']').ToLower() + @"\b", tables[table.Name.ToLower()]);
+            }
+            // The chain after v70 has nothing left to change, and the migrations below v70 are not shipped.
+            Assert.Equal("", Script("update_v99_to_v100"));
+            Assert.Null(Script("update_v64_to_v65"));
+        }
+
+        [Fact]
+        public void ScriptsSplitIntoBatchesAndRunCodeSegments()
+        {
+            string sep = UpdateFacadeBigUglyFunction.SQL_SEPARATOR, run = UpdateFacadeBigUglyFunction.SQL_RUN_CODE;
+            string script = sep + "A" + sep + "  " + sep + "B" + run + "C" + run;
+            Assert.Equal(new[] { "A", "B" + run + "C" + run }, UpdateFacadeBigUglyFunction.SplitBatchSqlScript(script));
+            Assert.Equal(new[] { sep + "A" + sep + "  " + sep + "B", "C" }, UpdateFacadeBigUglyFunction.SplitBatchSqlScriptToRunCode(script));
+        }
+    }
+}

@@ -96,7 +96,7 @@ namespace BridaZa.Documents.General
         /// <summary>
         /// The short code of the card shown in its header and in the study's tabs.
         /// </summary>
-        public string TitleShortCardCode => GetTitleShordCardCode();
+        public string TitleShortCode => GetTitleShordCardCode();
 
         protected virtual string GetTitleShordCardCode() => Title;
 

@@ -21,6 +21,7 @@ namespace BridaZa.Documents
             Tables.Add(new karta_koze_owDataTable());
             Tables.Add(new karta_koze_osDataTable());
             Tables.Add(new karta_koze_pDataTable());
+            Tables.Add(new karta_korp_pDataTable());
         }
 
         public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
@@ -31,6 +32,7 @@ namespace BridaZa.Documents
         public karta_koze_owDataTable karta_koze_ow => (karta_koze_owDataTable)Tables["karta_koze_ow"];
         public karta_koze_osDataTable karta_koze_os => (karta_koze_osDataTable)Tables["karta_koze_os"];
         public karta_koze_pDataTable karta_koze_p => (karta_koze_pDataTable)Tables["karta_koze_p"];
+        public karta_korp_pDataTable karta_korp_p => (karta_korp_pDataTable)Tables["karta_korp_p"];
 
         /// <summary>
         /// A table of this data set: an "id" key that new rows number from -1 downwards until the
@@ -243,6 +245,24 @@ namespace BridaZa.Documents
         public class karta_koze_pRow : BadanieRow
         {
             internal karta_koze_pRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// The summary card (P) of a study: its descriptive fields.
+        /// </summary>
+        public class karta_korp_pDataTable : BadanieTable<karta_korp_pRow>
+        {
+            public karta_korp_pDataTable() : base("karta_korp_p", b => new karta_korp_pRow(b),
+                ("id_karty", typeof(int)), ("swr", typeof(string)), ("spr", typeof(string)), ("sorlf", typeof(string)),
+                ("sorsf", typeof(string)), ("wn1", typeof(string)), ("wn2", typeof(string)))
+            { }
+        }
+
+        public class karta_korp_pRow : BadanieRow
+        {
+            internal karta_korp_pRow(DataRowBuilder builder) : base(builder) { }
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
         }

@@ -123,4 +123,11 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
 
         public int FillByIdKarty(badanieDataSet.karta_koze_pDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
     }
+
+    public class karta_korp_pTableAdapter : BadanieTableAdapter<badanieDataSet.karta_korp_pDataTable>
+    {
+        public karta_korp_pTableAdapter() : base("karta_korp_p") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_korp_pDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
+    }
 }

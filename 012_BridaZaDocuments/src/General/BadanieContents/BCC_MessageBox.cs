@@ -1,0 +1,33 @@
+using System.Windows;
+using System.Windows.Controls;
+using BridaZa.Stuff.Services.Documents;
+using DalbeBex.Common;
+using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Controls;
+
+namespace BridaZa.Documents.General.BadanieContents
+{
+    /// <summary>
+    /// Content of a card that shows only a message (BBCode: [b], [i], [/br]) in place of the card,
+    /// e.g. why the card can't be shown yet.
+    /// </summary>
+    public class BCC_MessageBox : UserControl, IBadanieContentModelView, IContentView
+    {
+        public BCC_MessageBox(string message)
+        {
+            Message = message;
+            var text = new TextBlock { TextWrapping = TextWrapping.Wrap, MaxWidth = 500, Margin = new Thickness(20) };
+            BBCode.ConvertBBCodeToInline(text.Inlines, message ?? "");
+            Content = new Border
+            {
+                Child = text,
+                HorizontalAlignment = HorizontalAlignment.Center,
+                VerticalAlignment = VerticalAlignment.Center
+            };
+        }
+
+        public string Message { get; }
+        public StyleResources StyleDefinition => null;
+        public FrameworkElement GetViewControl() => this;
+    }
+}

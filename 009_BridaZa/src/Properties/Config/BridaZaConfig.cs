@@ -23,7 +23,7 @@ public class BridaZaConfig : IBridaZaConfig
     private IRequestServiceFactory? _requestServiceFactory;
 
     public ConfigPaths Paths => MachineConfig.Paths;
-    public ILanguageDict LanguageDict => DalbeBex.Resources.Lang.TextDict.LanguageDict;
+    public ILanguageDict LanguageDict => DalbeBex.Resources.Lang.TextDict.LanguageDict.Instance;
     public ILogFile Log => DalbeBex.Diagnostic.LogFile.Instance;
     public IConnectionConfigElement ConnectionConfig => MachineConfig.ConnectionConfig;
     public IProtectedConfigElement ProtectedConfig => MachineConfig.ProtectedConfig;
@@ -103,8 +103,8 @@ public class BridaZaConfig : IBridaZaConfig
 
     private IRequestServiceFactory PrepareRequestServiceFactory()
     {
-        // Uses the Default connection string type only.
-        string connString = DatabaseFacade.ConnectionStringFactory.GetConnectionString(ConnectionStringType.Default);
+        // Uses the Normal (default) connection string type only.
+        string connString = DatabaseFacade.ConnectionStringFactory.GetConnectionString(ConnectionStringType.Normal);
         return new Database.Requests.RequestServiceFactory(connString);
     }
 

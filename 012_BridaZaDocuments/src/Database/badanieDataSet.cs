@@ -92,7 +92,7 @@ namespace BridaZa.Documents
                 ("data_badania", typeof(DateTime)), ("przyczynaZakonczenia", typeof(string)), ("ordinal_study_number", typeof(string)),
                 ("id_BadanieParent", typeof(int)), ("badanie_wersja", typeof(int)), ("date_create", typeof(DateTime)),
                 ("parameters", typeof(string)), ("imie", typeof(string)), ("nazwisko", typeof(string)),
-                ("pesel", typeof(string)), ("data_urodzenia", typeof(DateTime)), ("plec", typeof(string)),
+                ("pesel", typeof(string)), ("data_urodzenia", typeof(DateTime)), ("Sex", typeof(byte)),
                 ("deleted", typeof(bool)), ("is_protected", typeof(bool)))
             { }
         }

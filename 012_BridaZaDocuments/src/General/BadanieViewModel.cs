@@ -148,6 +148,7 @@ namespace BridaZa.Documents.General
         {
             BadanieContent = content;
             OnPropertyChanged(nameof(BadanieContent));
+            ShowKarta(_currentKarta);
         }
 
         /// <summary>

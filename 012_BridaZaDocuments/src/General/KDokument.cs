@@ -10,7 +10,7 @@ namespace BridaZa.Documents.General
     /// The program's paged document (DalbeBex's KDocument) shown as a card's content and printed.
     /// Made without metadata it has an empty id and the given orientation.
     /// </summary>
-    public class KDokument : KDocument, IBadanieContentModelView
+    public class KDokument : KDocument, IKDocument
     {
         public const string DEFINICJE_STYLE_DEFAULT_PATH = "pack://application:,,,/BridaZa;component/Resources/Style/Default/";
         public static readonly Size PageSizeA4 = KPageProperties.PageSizeA4;

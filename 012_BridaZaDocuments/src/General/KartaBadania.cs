@@ -19,7 +19,7 @@ namespace BridaZa.Documents.General
     /// generator) only shows content. Study cards derive from it and override the steps: create
     /// the rows, load, prepare the document, check, save, remove.
     /// </summary>
-    public partial class KartaBadania : INotifyPropertyChanged, ICard, IDocumentMetadata
+    public partial class KartaBadania : INotifyPropertyChanged, ICard, IDocumentMetadata, IKartaBadania
     {
         public delegate void BeforeShowEventHandler(object sender);
 
@@ -75,6 +75,7 @@ namespace BridaZa.Documents.General
         /// The card's printable document, made by PrepareDocument.
         /// </summary>
         public KDokument Dokument { get; set; }
+        IKDocument IKartaBadania.Dokument => Dokument;
 
         /// <summary>
         /// The header of the card's document: the card's title unless a card names it otherwise.

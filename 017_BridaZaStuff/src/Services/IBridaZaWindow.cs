@@ -21,6 +21,7 @@ namespace BridaZa.Stuff.Services
         IUserIdentity UserIdentity { get; }
         IBridaZaPrincipal UserPrincipal { get; }
         IDatabaseProvider DatabaseProvider { get; }
+        IConnectionProvider ConnectionProvider { get; }
         ILanguageDict LanguageDictionary { get; }
         IBridaZaModuleManager ModuleManager { get; }
         DockWindowManager DockWindowManager { get; }

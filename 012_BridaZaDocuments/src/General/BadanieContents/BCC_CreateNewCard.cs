@@ -12,7 +12,7 @@ namespace BridaZa.Documents.General.BadanieContents
     /// Content of a generating card: a question and a button that runs the study's command to
     /// create the next cards. LastAnalysisCardName names the card that is locked by it.
     /// </summary>
-    public class BCC_CreateNewCard : UserControl, IBadanieContentModelView, IContentView
+    public class BCC_CreateNewCard : UserControl, IBadanieContent
     {
         private readonly TextBlock _locked = new TextBlock { TextWrapping = TextWrapping.Wrap, FontStyle = FontStyles.Italic, Margin = new Thickness(0, 10, 0, 0) };
         private string _lastAnalysisCardName;

@@ -11,7 +11,7 @@ namespace BridaZa.Documents.General.BadanieContents
     /// Content of a card that shows only a message (BBCode: [b], [i], [/br]) in place of the card,
     /// e.g. why the card can't be shown yet.
     /// </summary>
-    public class BCC_MessageBox : UserControl, IBadanieContentModelView, IContentView
+    public class BCC_MessageBox : UserControl, IBadanieContent
     {
         public BCC_MessageBox(string message)
         {

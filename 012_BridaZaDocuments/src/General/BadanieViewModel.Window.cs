@@ -1,0 +1,135 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using BridaZa.Stuff.General.Data;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Services;
+using BridaZa.Stuff.Services.Activity;
+using BridaZa.Stuff.Services.Documents;
+using DalbeBex.Content.DockWindows;
+using DalbeBex.Content.DockWindows.MenuBar;
+
+namespace BridaZa.Documents.General
+{
+    /// <summary>
+    /// The study as the main window opens it: the window, its database, the stored study loaded
+    /// when an id is given, the dock window content (the list of cards beside the card shown),
+    /// and saving with messages.
+    /// </summary>
+    public partial class BadanieViewModel : IBadanieViewModel
+    {
+        private ContentControl _contentHost;
+
+        public BadanieViewModel(IBridaZaWindow mainWindow, DocumentOpenMode openMode)
+        {
+            MainWindowRef = mainWindow;
+            ConnectionProvider = mainWindow.ConnectionProvider;
+            DatabaseProvider = mainWindow.DatabaseProvider;
+            OpenMode = openMode;
+        }
+
+        public BadanieViewModel(IBridaZaWindow mainWindow, int? idBadania, DocumentOpenMode openMode)
+            : this(mainWindow, openMode)
+        {
+            if (idBadania.HasValue)
+                LoadBadanieRowView(idBadania.Value);
+        }
+
+        public IBridaZaWindow MainWindowRef { get; }
+
+        DataRow IBadanieViewModel.CurrentBadanieRow => CurrentBadanieRow;
+
+        public SexEnum Sex => CurrentBadanieRow == null || !CurrentBadanieRow.Table.Columns.Contains("Sex") || CurrentBadanieRow["Sex"] is DBNull
+            ? SexEnum.Unknown : (SexEnum)Convert.ToByte(CurrentBadanieRow["Sex"]);
+
+        public bool CanSave => !IsPreviewMode && BadanieState == BadanieStatus.W_TOKU;
+        public bool CanCreatePDF => CurrentBadanieRow != null;
+
+        bool IBadanieViewModel.SelectPatient(long idPatient) => SelectPatient((int)idPatient);
+
+        /// <summary>
+        /// Called once the study has its patient: the cards take their state and the first card
+        /// is shown.
+        /// </summary>
+        public virtual void AfterCreationAfterSelectPatient()
+        {
+            UpdateViewControls();
+            if (_currentKarta == null && _listKartyBadania.Count > 0)
+                ShowKartaBadania(_listKartyBadania.First());
+        }
+
+        public bool CheckAndSaveBadanieWithMessages() => CheckAndSaveBadanieWithMessages(EnumActivity.StudySave);
+
+        /// <summary>
+        /// Checks the cards, tells the user why the study can't be saved, else saves it and logs
+        /// the given activity.
+        /// </summary>
+        public bool CheckAndSaveBadanieWithMessages(EnumActivity activity)
+        {
+            if (!CanSave)
+                return false;
+            string reason = CanSaveBadanieToBase();
+            if (reason != null)
+            {
+                MessageBox.Show(reason, TypBadaniaString, MessageBoxButton.OK, MessageBoxImage.Warning);
+                return false;
+            }
+            if (!SaveBadanieToBaseOverride(true))
+                return false;
+            MainWindowRef.Session?.Activity?.LogActivity(activity, IdBadania, datasetBadanie);
+            return true;
+        }
+
+        #region IDockWindowContent
+
+        public MenuBarModelView TopMenuBar { get; } = new MenuBarModelView(Dock.Top);
+        public MenuBarModelView BottomMenuBar { get; } = new MenuBarModelView(Dock.Bottom);
+        public IDockWindowContent OwnerDockWindow => null;
+        public DockWindow DockWindow { get; private set; }
+
+        /// <summary>
+        /// The study's window: the cards to choose from on the left, the card shown on the right.
+        /// </summary>
+        public UIElement GetDockWindowContent(DockWindow parentOfContent)
+        {
+            DockWindow = parentOfContent;
+            var cards = new ListBox { DisplayMemberPath = nameof(KartaBadania.Title), MinWidth = 150 };
+            cards.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(KartyBadania)) { Source = this });
+            cards.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(CurrentKarta)) { Source = this, Mode = BindingMode.OneWay });
+            cards.SelectionChanged += (s, e) =>
+            {
+                if (cards.SelectedItem is KartaBadania karta && karta != _currentKarta && karta.Enabled)
+                    ShowKartaBadania(karta);
+            };
+            _contentHost = new ContentControl();
+            ShowContent();
+            var panel = new DockPanel();
+            DockPanel.SetDock(cards, Dock.Left);
+            panel.Children.Add(cards);
+            panel.Children.Add(_contentHost);
+            return panel;
+        }
+
+        public void CloseContent()
+        {
+            _currentKarta?.CloseKartaBadania();
+            DockWindow?.Close(this);
+        }
+
+        partial void ShowKarta(KartaBadania karta) => ShowContent();
+
+        private void ShowContent()
+        {
+            if (_contentHost == null)
+                return;
+            _contentHost.Content = BadanieContent is IBadanieContent content ? content.GetViewControl()
+                : BadanieContent is IKDocument document ? document.GetViewControl() : BadanieContent;
+        }
+
+        #endregion
+    }
+}

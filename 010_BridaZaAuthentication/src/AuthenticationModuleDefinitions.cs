@@ -4,7 +4,6 @@ using BridaZa.Documents.Features.Documents.Controllers;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Modules.Interfaces;
 using System.Collections.Generic;
-using BridaZa.Authentication.Services;
 using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Services.Modules.EventAggregatorTypes;
 
@@ -45,18 +44,18 @@ namespace BridaZa.Authentication
                 case "BridaZa.Documents.Show.Employee":
                     {
                         DocumentLibrary.OpenDocument(new DockWindowDocumentLibrary(typeof(DockWindowEmployeeProfileController), "IconEmployee", obj,
-                                Functionalities.Functionality9, Functionalities.Functionality9,
-                                Functionalities.Functionality8),
+                                Functionalities.UserListUsersEdit, Functionalities.UserListUsersEdit,
+                                Functionalities.UserListUsersView),
                             obj.DockWindow.GetWindow() as IBridaZaWindow, obj.OpenMode);
                         break;
                     }
                 case "BridaZa.Documents.Show.EmployeeTeam":
                     {
-                        // Team profiles require Functionality16 where employee profiles require
-                        // Functionality9; both share Functionality8 as the third argument.
+                        // Team profiles require the team right where employee profiles require the
+                        // user edit right; both are viewed with the user list right.
                         DocumentLibrary.OpenDocument(new DockWindowDocumentLibrary(typeof(DockWindowEmployeeTeamController), "IconEmployeeTeam", obj,
-                                Functionalities.Functionality16, Functionalities.Functionality16,
-                                Functionalities.Functionality8),
+                                Functionalities.UserEmployeeTeamManage, Functionalities.UserEmployeeTeamManage,
+                                Functionalities.UserListUsersView),
                             obj.DockWindow.GetWindow() as IBridaZaWindow);
                         break;
                     }

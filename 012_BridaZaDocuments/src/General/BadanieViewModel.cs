@@ -6,6 +6,7 @@ using System.Linq;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Providers.Database;
+using BridaZa.Stuff.Services.Documents;
 using DalbeBex.Common;
 
 namespace BridaZa.Documents.General
@@ -117,7 +118,7 @@ namespace BridaZa.Documents.General
             if (_currentKarta != null && _currentKarta != karta && !_currentKarta.CanLeave())
                 return;
             _currentKarta = karta;
-            karta.RaiseBeforeShow();
+            ChangeBadanieContent(karta.BeforeShowEvent());
             ShowKarta(karta);
             OnPropertyChanged(nameof(CurrentKarta));
         }
@@ -129,11 +130,36 @@ namespace BridaZa.Documents.General
         {
             if (_currentKarta == null)
                 return;
-            _currentKarta.RaiseBeforeShow();
+            ChangeBadanieContent(_currentKarta.BeforeShowEvent());
             ShowKarta(_currentKarta);
         }
 
         partial void ShowKarta(KartaBadania karta);
+
+        /// <summary>
+        /// The content shown for the current card.
+        /// </summary>
+        public IBadanieContentModelView BadanieContent { get; private set; }
+
+        /// <summary>
+        /// Replaces the content shown, e.g. after a card rebuilt its document.
+        /// </summary>
+        public virtual void ChangeBadanieContent(IBadanieContentModelView content)
+        {
+            BadanieContent = content;
+            OnPropertyChanged(nameof(BadanieContent));
+        }
+
+        /// <summary>
+        /// The type of this study; each study type returns its own.
+        /// </summary>
+        public virtual DocumentType TypBadania => null;
+        public string TypBadaniaString => TypBadania?.Code ?? "";
+
+        /// <summary>
+        /// Prefix of the names of the study's sphere definition files; none by default.
+        /// </summary>
+        public virtual string PrefixForAllXMLResourceDocument() => null;
 
         /// <summary>
         /// What a card may do in the study's state: preview, a closed study, results used.
@@ -233,6 +259,8 @@ namespace BridaZa.Documents.General
         /// </summary>
         public virtual void UpdateViewControls()
         {
+            foreach (var karta in _listKartyBadania)
+                karta.UpdateViewControl();
             OnPropertyChanged(nameof(KartyBadania));
         }
 
@@ -248,7 +276,12 @@ namespace BridaZa.Documents.General
         /// <summary>
         /// Writes the study row, then every card, with no check.
         /// </summary>
-        public virtual bool SaveBadanieToBaseWithoutCheck()
+        public bool SaveBadanieToBaseWithoutCheck() => SaveBadanieToBaseOverride(false);
+
+        /// <summary>
+        /// The save itself; a study type overrides it to copy its data into the rows first.
+        /// </summary>
+        protected virtual bool SaveBadanieToBaseOverride(bool showMessage = true)
         {
             if (CurrentBadanieRow == null)
                 return false;

@@ -1,10 +1,15 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Windows;
+using System.Windows.Controls;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Helpers;
+using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Providers.Database;
+using BridaZa.Stuff.Services.Documents;
+using DalbeBex.Content.Documents;
 
 namespace BridaZa.Documents.General
 {
@@ -14,7 +19,7 @@ namespace BridaZa.Documents.General
     /// generator) only shows content. Study cards derive from it and override the steps: create
     /// the rows, load, prepare the document, check, save, remove.
     /// </summary>
-    public partial class KartaBadania : INotifyPropertyChanged
+    public partial class KartaBadania : INotifyPropertyChanged, ICard, IDocumentMetadata
     {
         public delegate void BeforeShowEventHandler(object sender);
 
@@ -67,6 +72,43 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
+        /// The card's printable document, made by PrepareDocument.
+        /// </summary>
+        public KDokument Dokument { get; set; }
+
+        /// <summary>
+        /// The header of the card's document: the card's title unless a card names it otherwise.
+        /// </summary>
+        public virtual string HeaderName => Title;
+        public virtual string HeaderLogoResourceName => Badanie.TypBadaniaString;
+        /// <summary>
+        /// The study's ordinal number, shown as the id of every card's document.
+        /// </summary>
+        public virtual string DocumentFullId => Badanie.CurrentBadanieRow?.ordinal_study_number ?? "";
+        public virtual Orientation Orientation => Orientation.Vertical;
+        public virtual Thickness Margin => KPageProperties.DefaultPageMargin;
+
+        /// <summary>
+        /// What the card may do in its study's state (preview, closed study, results used).
+        /// </summary>
+        public DocumentOpenStatus IsReadOnly => Badanie.GetKartaBadaniaState(this);
+
+        /// <summary>
+        /// The short code of the card shown in its header and in the study's tabs.
+        /// </summary>
+        public string TitleShortCardCode => GetTitleShordCardCode();
+
+        protected virtual string GetTitleShordCardCode() => Title;
+
+        /// <summary>
+        /// Refreshes what the card shows after the study's state changed.
+        /// </summary>
+        public virtual void UpdateViewControl()
+        {
+            OnPropertyChanged(nameof(IsReadOnly));
+        }
+
+        /// <summary>
         /// Hints of this card shown in the help panel.
         /// </summary>
         public KartaPomocyCollection PomocDoKarty { get; }
@@ -81,9 +123,24 @@ namespace BridaZa.Documents.General
         protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
 
         /// <summary>
+        /// What the card shows: its document, or a message or other content set before it is shown.
+        /// </summary>
+        public IBadanieContentModelView BadanieContent { get; set; }
+
+        /// <summary>
         /// Raises OnBeforeShow; called by the study each time before the card is shown.
         /// </summary>
         public void RaiseBeforeShow() => OnBeforeShow?.Invoke(this);
+
+        /// <summary>
+        /// Called by the study before the card is shown; returns what to show. Cards with a
+        /// document override it; a plain card shows what its OnBeforeShow handlers set.
+        /// </summary>
+        public virtual IBadanieContentModelView BeforeShowEvent()
+        {
+            RaiseBeforeShow();
+            return BadanieContent;
+        }
 
         /// <summary>
         /// Asks the handlers of OnCanLeave whether the card may be left.

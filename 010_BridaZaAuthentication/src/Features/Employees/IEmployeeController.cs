@@ -1,8 +1,6 @@
 using DalbeBex.Content.DockWindows.Interface;
-using BridaZa.Database.Schemas.Transfers.Users;
 using BridaZa.Documents.Enums;
 using BridaZa.Stuff.Features.Lists.Interfaces;
-using BridaZa.Stuff.Features.Messengers.Messages.Database;
 using BridaZa.Stuff.Services;
 
 namespace BridaZa.Authentication.Features.Employees

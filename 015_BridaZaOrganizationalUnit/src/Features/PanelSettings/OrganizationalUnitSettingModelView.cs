@@ -93,8 +93,8 @@ namespace BridaZa.OrganizationalUnit.Features.PanelSettings
             SaveCommand = new DelegateCommand(SaveData, CanSaveData);
             CancelCommand = new DelegateCommand(CancelEditData);
 
-            controller.BottomMenuBar.AddItem(new ButtonItem() { Command = SaveCommand, Text = "ZAPISZ" }, DalbeBex.Content.DockWindows.MenuBar.MenuPositionEnum.RIGHT);
-            controller.BottomMenuBar.AddItem(new ButtonItem() { Command = CancelCommand, Text = "ANULUJ" }, DalbeBex.Content.DockWindows.MenuBar.MenuPositionEnum.RIGHT);
+            controller.BottomMenuBar.AddItem(new ButtonItem() { Command = SaveCommand, Text = "ZAPISZ" }, DalbeBex.Content.DockWindows.MenuBar.MenuPositionEnum.Right);
+            controller.BottomMenuBar.AddItem(new ButtonItem() { Command = CancelCommand, Text = "ANULUJ" }, DalbeBex.Content.DockWindows.MenuBar.MenuPositionEnum.Right);
         }
 
         /// <summary>

@@ -24,8 +24,6 @@ namespace BridaZa.Patients.Controllers
     /// </summary>
     public class DockWindowPatientsController : DalbeBex.Content.DockWindows.DockWindowController, IDockWindowPatientController, IDockWindowProviderController
     {
-        private const string listPatients = "listPatients";
-
         public IRequestServiceFactory RequestServiceFactory => BridaZaWindow.RequestServiceFactory;
         public IDatabaseProvider DatabaseProvider => BridaZaWindow.DatabaseProvider;
         public ISessionService SessionService { get; }
@@ -43,7 +41,6 @@ namespace BridaZa.Patients.Controllers
             CancelCommand = new DelegateCommand(() => InnerWindow = null);
 
             PatientsListViewModel = new PatientsListViewModel(this, Thread.CurrentPrincipal as UserPrincipal);
-            StoreViewModels.Register(listPatients, PatientsListViewModel);
             ComponentsManager.GetComponent<CurrentViewModelComponent>().CurrentViewModel = PatientsListViewModel;
         }
 

@@ -2,7 +2,6 @@ using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
 using DalbeBex.Controls.Primitives.GridViews;
-using DalbeBex.Resources.Lang.Controller.Interface;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Principal;
 using BridaZa.Documents.Features.ListOfDocuments.Interfaces;

@@ -1,0 +1,12 @@
+namespace BridaZa.Documents.Features.ListOfDocuments.Interfaces
+{
+    /// <summary>
+    /// List a row hands its actions back to; each acts on the list's current row.
+    /// </summary>
+    public interface IListViewModel
+    {
+        void OpenDocumentInPreviewMode();
+        void OpenDocumentInEditMode();
+        void DeleteDocument();
+    }
+}

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Data;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.Linq;
+using System.Security.Principal;
+using System.Windows.Threading;
+using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Content.DockWindows.MenuBar;
+using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
+using DalbeBex.Controls.Primitives.GridViews;
+using DalbeBex.Diagnostic;
+using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
+using BridaZa.Documents.Features.ListOfDocuments.Interfaces;
+using BridaZa.Stuff.Features.Lists.Interfaces;
+using BridaZa.Stuff.Features.Lists.ViewModels;
+using BridaZa.Stuff.Providers.Database;
+using BridaZa.Stuff.Providers.Users;
+using Prism.Commands;
+using Prism.Mvvm;
+
+namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
+{
+    /// <summary>
+    /// A list filled from one SQL query that the subclass builds from its filter (PrepareSqlCommand
+    /// sets SqlCommand and SqlParameter). The query is counted, sorted by the chosen column and
+    /// cut to the filter's limit, one page more each time the next result is asked for.
+    /// </summary>
+    public abstract class ListViewModel<T> : BindableBase, IControlContent, IListViewModel where T : class, IListElement
+    {
+        private readonly IPrincipal principal;
+        private IListFilter filter;
+        private T currentSelectDocument;
+        private string title;
+        private bool isRefreshing;
+        private string showNextResultText = string.Empty;
+        private int nextShowResult;
+
+        protected readonly ObservableCollection<T> documents = new ObservableCollection<T>();
+        protected readonly ObservableCollection<GridViewColumnData> columnNames = new ObservableCollection<GridViewColumnData>();
+        protected SqlCommand SqlCommand;
+        protected Dictionary<string, object> SqlParameter;
+
+        public IDockWindowController Controller { get; }
+        public IDatabaseProvider DatabaseProvider { get; }
+        public IBridaZaPrincipal Principal => principal as IBridaZaPrincipal;
+        public IUserIdentity Identity => principal?.Identity as IUserIdentity;
+
+        public virtual string Title { get => title; protected set => SetProperty(ref title, value); }
+        public MenuBarModelView BottomMenuBar => null;
+        public MenuBarModelView TopMenuBar => null;
+
+        public ReadOnlyObservableCollection<T> Documents { get; }
+        public ReadOnlyObservableCollection<GridViewColumnData> ColumnsCollection { get; }
+        public ObservableCollection<ButtonItem> ListButtonActions { get; } = new ObservableCollection<ButtonItem>();
+        public ListPin ListPin { get; set; }
+
+        public object SortColumnHeader { get; set; }
+        public ListSortDirection SortColumnDirection { get; set; }
+        public DelegateCommand ChangeSortCommand { get; }
+        public DelegateCommand ShowNextResultCommand { get; }
+
+        public IListFilter Filter
+        {
+            get => filter;
+            set
+            {
+                if (filter != null)
+                    filter.PropertyChanged -= Filter_PropertyChanged;
+                SetProperty(ref filter, value);
+                if (filter != null)
+                    filter.PropertyChanged += Filter_PropertyChanged;
+                nextShowResult = 0;
+                RefreshData();
+            }
+        }
+
+        public T CurrentSelectDocument
+        {
+            get => currentSelectDocument;
+            set
+            {
+                if (SetProperty(ref currentSelectDocument, value))
+                    OnCurrentSelectDocumentChanged();
+            }
+        }
+
+        public bool IsRefreshing { get => isRefreshing; private set => SetProperty(ref isRefreshing, value); }
+        public string ShowNextResultText { get => showNextResultText; private set => SetProperty(ref showNextResultText, value); }
+
+        protected virtual IEnumerable<Type> SupportTypeOfFinder => Enumerable.Empty<Type>();
+
+        protected ListViewModel(IDockWindowController controller, IPrincipal principal, IDatabaseProvider databaseProvider)
+        {
+            Controller = controller;
+            this.principal = principal;
+            DatabaseProvider = databaseProvider;
+            Documents = new ReadOnlyObservableCollection<T>(documents);
+            ColumnsCollection = new ReadOnlyObservableCollection<GridViewColumnData>(columnNames);
+            ChangeSortCommand = new DelegateCommand(RefreshData);
+            ShowNextResultCommand = new DelegateCommand(() => { nextShowResult++; RefreshData(); });
+        }
+
+        protected abstract IEnumerable<GridViewColumnData> GetColumnsData();
+        protected abstract string GetDefaultSortColumnName();
+        /// <summary>
+        /// Sets SqlCommand (its text) and SqlParameter; false when there is nothing to query.
+        /// </summary>
+        protected abstract bool PrepareSqlCommand();
+        protected abstract T CreateRow(DataRow row);
+
+        protected virtual void FillButtonActions() { }
+        protected virtual void OnCurrentSelectDocumentChanged() { }
+        public virtual void AddElementToList(IObjectFinderElement element) { }
+        public virtual void OpenDocumentInEditMode() { }
+        public virtual void OpenDocumentInPreviewMode() { }
+        public virtual void DeleteDocument() { }
+
+        public virtual void Initialize()
+        {
+            columnNames.Clear();
+            foreach (var column in GetColumnsData())
+                columnNames.Add(column);
+            FillButtonActions();
+        }
+
+        public virtual void RefreshContent() => RefreshData();
+
+        /// <summary>
+        /// Queued at background priority; a refresh asked for while one is waiting joins it.
+        /// </summary>
+        public virtual void RefreshData()
+        {
+            if (IsRefreshing)
+                return;
+            IsRefreshing = true;
+            Dispatcher.CurrentDispatcher.InvokeAsync(RefreshQuerySqlExecute, DispatcherPriority.Background);
+        }
+
+        /// <summary>
+        /// The prepared query is wrapped whole, so a query with subqueries or UNIONs is counted and
+        /// sorted as one table: SELECT COUNT(*) FROM (query), SELECT TOP(n) * FROM (query) ORDER BY.
+        /// </summary>
+        private void RefreshQuerySqlExecute()
+        {
+            DataTable dt = null;
+            try
+            {
+                if (PrepareSqlCommand() && !string.IsNullOrWhiteSpace(SqlCommand?.CommandText))
+                {
+                    using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+                    {
+                        var body = SqlCommand.CommandText;
+                        var count = CreateCommand($"SELECT COUNT(*) FROM ({body}) AS listCount", use);
+                        var rowCount = Convert.ToInt32(count.ExecuteScalar());
+
+                        var sortColumn = columnNames.FirstOrDefault(x => SortColumnHeader != null && Equals(x.HeaderText, SortColumnHeader))?.Header?.ToString()
+                            ?? GetDefaultSortColumnName();
+                        var direction = SortColumnDirection == ListSortDirection.Ascending ? "ASC" : "DESC";
+                        var limit = Filter != null && Filter.LimitSearch > 0 ? $"TOP({Filter.LimitSearch * (nextShowResult + 1)}) " : string.Empty;
+                        var select = CreateCommand($"SELECT {limit}* FROM ({body}) AS list ORDER BY [{sortColumn}] {direction}", use);
+                        using (var reader = select.ExecuteReader())
+                        {
+                            dt = new DataTable();
+                            dt.Load(reader);
+                        }
+
+                        ShowNextResultText = rowCount > dt.Rows.Count && Filter != null && Filter.LimitSearch > 0
+                            ? LanguageDict.GetText("txt.DalbeBex.Control.DataGrid.ShowMoreInfo", dt.Rows.Count.ToString(), rowCount.ToString(),
+                                Math.Min(Filter.LimitSearch, rowCount - dt.Rows.Count).ToString())
+                            : string.Empty;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LogFile.Report(TraceEventType.Error, ex);
+            }
+            finally
+            {
+                FillList(dt);
+                IsRefreshing = false;
+            }
+        }
+
+        private SqlCommand CreateCommand(string text, IConnectionParameters use)
+        {
+            var command = new SqlCommand(text, use.Connection, use.Transaction);
+            if (SqlParameter != null)
+                foreach (var param in SqlParameter)
+                    command.Parameters.Add(new SqlParameter(param.Key.StartsWith("@") ? param.Key : "@" + param.Key, param.Value ?? DBNull.Value));
+            return command;
+        }
+
+        /// <summary>
+        /// The selected row is kept when it comes back from the query (matched by type and id).
+        /// </summary>
+        private void FillList(DataTable dt)
+        {
+            var selected = CurrentSelectDocument;
+            documents.Clear();
+            if (dt != null)
+                foreach (DataRow row in dt.Rows)
+                    documents.Add(CreateRow(row));
+            CurrentSelectDocument = selected == null ? null : documents.FirstOrDefault(x => x.Id == selected.Id && x.Type == selected.Type);
+        }
+
+        private void Filter_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            nextShowResult = 0;
+            RefreshData();
+        }
+    }
+}

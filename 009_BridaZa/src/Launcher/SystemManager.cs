@@ -133,7 +133,7 @@ namespace BridaZa.Launcher
         /// </summary>
         public void Start()
         {
-            DalbeBex.Diagnostic.LogFile.Instance.OpenLogFile(ConfigPaths.GetLogFileDirectory(), "BridaZa");
+            DalbeBex.Diagnostic.LogFile.Instance.CreateLogFile(ConfigPaths.GetLogFileDirectory());
             DalbeBex.Diagnostic.LogFile.Report(TraceEventType.Information, 0, "Application Start");
 
             AppCrashHandler.Init();

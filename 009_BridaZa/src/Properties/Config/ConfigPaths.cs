@@ -32,7 +32,10 @@ namespace BridaZa.Properties.Config
             IsAlternativeConfigurationFile = !string.Equals(MachineConfigPath, defaultMachineConfigPath, StringComparison.OrdinalIgnoreCase);
         }
 
-        public static string GetLogFileDirectory() => Path.Combine(new ConfigPaths().ApplicationDataFolderPath, "Log");
+        /// <summary>
+        /// The folder the log goes to (LogFile puts it in its "logs" subfolder, named after the program).
+        /// </summary>
+        public static string GetLogFileDirectory() => new ConfigPaths().ApplicationDataFolderPath;
 
         /// <summary>
         /// Creates the folder of the machine configuration file when it is missing; a folder that

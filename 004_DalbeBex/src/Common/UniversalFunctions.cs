@@ -103,7 +103,8 @@ namespace DalbeBex.Common {
 
 		public static string GetAppExe()
 		{
-			var r = Assembly.GetEntryAssembly().Location;
+			// Under .NET the entry assembly is the .dll; the program's executable is the process itself.
+			var r = Environment.ProcessPath ?? Assembly.GetEntryAssembly().Location;
 		
 			return r;
 		}

@@ -152,7 +152,7 @@ namespace CSharpClasses.Common
                 if (child == null) continue;
                 // Only user controls and the named section control lose their resources; the
                 // recursion still continues into every child.
-                if (child is UserControl || child is BridaZa.MainContentGov.Badania.KSekcjaBoxControl)
+                if (child is UserControl || child.GetType().Name == "KSekcjaBoxControl")
                 {
                     ClearResources(child as FrameworkElement);
                 }

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using DalbeBex.Controls.Events;
+using CSharpClasses.Controls.Events;
 using System.Windows.Documents;
 
 namespace CSharpClasses.Controls
@@ -24,10 +24,10 @@ namespace CSharpClasses.Controls
         public static readonly RoutedEvent PreviewTextChangedEvent = EventManager.RegisterRoutedEvent(
                             "PreviewTextChanged",
                             RoutingStrategy.Tunnel,
-                            typeof(DalbeBex.Controls.Events.ExtendedTextChangedEventHandler),
+                            typeof(CSharpClasses.Controls.Events.ExtendedTextChangedEventHandler),
                             typeof(ExtendedTextBox));
 
-        public event DalbeBex.Controls.Events.ExtendedTextChangedEventHandler PreviewTextChanged
+        public event CSharpClasses.Controls.Events.ExtendedTextChangedEventHandler PreviewTextChanged
         {
             add { AddHandler(PreviewTextChangedEvent, value); }
             remove { RemoveHandler(PreviewTextChangedEvent, value); }
@@ -145,7 +145,7 @@ namespace CSharpClasses.Controls
             {
                 if (e.PreviousSize.Height == 0 && e.PreviousSize.Width == 0)
                 {
-                    var TextArgs = new ExtendedTextChangedEventArgs(PreviewTextChangedEvent, this, DalbeBex.Controls.Primitive.Enums.TextChangedType.SetData, Text);
+                    var TextArgs = new ExtendedTextChangedEventArgs(PreviewTextChangedEvent, this, DalbeBex.Controls.Primitive.Enums.TextChangedType.SetData, Text, null);
                     defaultPreviewTextChanged(this, TextArgs);
                 }
             }
@@ -364,7 +364,7 @@ namespace CSharpClasses.Controls
         /// MaxFontSize; with AllowOverflow false it blocks text that would not fit even at
         /// MinFontSize.
         /// </summary>
-        private void defaultPreviewTextChanged(object sender, DalbeBex.Controls.Events.ExtendedTextChangedEventArgs e)
+        private void defaultPreviewTextChanged(object sender, CSharpClasses.Controls.Events.ExtendedTextChangedEventArgs e)
         {
             try
             {
@@ -519,7 +519,7 @@ namespace CSharpClasses.Controls
             {
                 // Runs after the text changed, including text set from code, so programmatic
                 // values are also checked and fitted.
-                var textArgs = new ExtendedTextChangedEventArgs(PreviewTextChangedEvent, this, DalbeBex.Controls.Primitive.Enums.TextChangedType.SetData, tbSender.Text);
+                var textArgs = new ExtendedTextChangedEventArgs(PreviewTextChangedEvent, this, DalbeBex.Controls.Primitive.Enums.TextChangedType.SetData, tbSender.Text, null);
                 RegexPreviewTextChanged(this, textArgs);
                 // Fitting is skipped before layout; OnSizeChanged fits the text once a size
                 // exists.

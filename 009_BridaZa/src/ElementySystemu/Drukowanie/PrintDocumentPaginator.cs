@@ -6,6 +6,7 @@ using System.Windows.Documents;
 using System.Windows.Controls;
 using DalbeBex.MVVM;
 using BridaZa.MainContentGov.Badania;
+using DalbeBex.Content.Documents;
 
 namespace BridaZa.ElementySystemu.Drukowanie
 {
@@ -23,14 +24,14 @@ namespace BridaZa.ElementySystemu.Drukowanie
         // Constructor.
         public PrintDocumentPaginator() : base()
         {
-            _pageSize = KDokument.PageSizeA4;
+            _pageSize = KPageProperties.PageSizeA4;
         }
 
         public void SetPageSize(PrintDialog pDialog)
         {
             if (pDialog == null)
             {
-                _pageSize = KDokument.PageSizeA4;
+                _pageSize = KPageProperties.PageSizeA4;
                 return;
             }
 
@@ -39,7 +40,7 @@ namespace BridaZa.ElementySystemu.Drukowanie
             _capabilities = pDialog.PrintQueue.GetPrintCapabilities(pDialog.PrintTicket);
             _pageSize = new Size(_capabilities.PageImageableArea.ExtentWidth, _capabilities.PageImageableArea.ExtentHeight);
             // The page size always ends as A4 here, whatever the imageable area is.
-            _pageSize = KDokument.PageSizeA4;
+            _pageSize = KPageProperties.PageSizeA4;
         }
 
         // Add-a-page method.

@@ -16,6 +16,8 @@ using BridaZa.Properties;
 using BridaZa.Resources.Lang;
 using PdfSharp.Xps;
 using PdfXps = System.IO.Packaging.Package;
+using BridaZa.Documents.General;
+using DalbeBex.Content.Documents;
 
 namespace BridaZa.ElementySystemu.Drukowanie
 {
@@ -102,13 +104,6 @@ namespace BridaZa.ElementySystemu.Drukowanie
 
                     string filePDF = saveFileDialog.FileName;
                     XpsConverter.Convert(xpsDocument, filePDF, PDF_PLIKWYJSIOWY);
-
-                    using (StreamWriter strW = new StreamWriter("D:\\test.xps"))
-                    {
-                        xpsStream.Position = 0;
-                        xpsStream.CopyTo(strW.BaseStream);
-                        strW.Close();
-                    }
                 }
                 catch (IOException ioException)
                 {
@@ -121,9 +116,9 @@ namespace BridaZa.ElementySystemu.Drukowanie
             }
         }
 
-        public void PrintClearDocument(KDokument dok)
+        public void PrintClearDocument(KDocument dok)
         {
-            dok.CurrentStyleType = StyleResourcesType.Clear;
+            dok.CurrentStyleType = DalbeBex.Common.StyleResourcesType.Clear;
 
             var paginatorWithPages = new PrintDocumentPaginator();
             foreach (FrameworkElement p in dok.GetPagesA4ForPrint_tmp())

@@ -1,0 +1,21 @@
+using System.Configuration;
+
+namespace BridaZa.Properties
+{
+    /// <summary>
+    /// The user's settings of the program, kept between runs in the user's configuration file.
+    /// </summary>
+    internal sealed partial class Settings : ApplicationSettingsBase
+    {
+        public static Settings Default { get; } = (Settings)Synchronized(new Settings());
+
+        /// <summary>The folder the last PDF was saved to, offered for the next one.</summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string DefaultSavePDFPath
+        {
+            get => (string)this[nameof(DefaultSavePDFPath)];
+            set => this[nameof(DefaultSavePDFPath)] = value;
+        }
+    }
+}

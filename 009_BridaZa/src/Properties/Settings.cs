@@ -17,5 +17,23 @@ namespace BridaZa.Properties
             get => (string)this[nameof(DefaultSavePDFPath)];
             set => this[nameof(DefaultSavePDFPath)] = value;
         }
+
+        /// <summary>The application id the licence server gave the program.</summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string WSAppId
+        {
+            get => (string)this[nameof(WSAppId)];
+            set => this[nameof(WSAppId)] = value;
+        }
+
+        /// <summary>The application key the licence server gave the program.</summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string WSAppKey
+        {
+            get => (string)this[nameof(WSAppKey)];
+            set => this[nameof(WSAppKey)] = value;
+        }
     }
 }

@@ -3,6 +3,10 @@ using System.Data;
 using BridaZa;
 using BridaZa.WebserviceManager.Additives;
 using CSharpClasses.Common;
+using BridaZa.WebserviceManager.Workers;
+using DalbeBex.Diagnostic;
+using LicenceServer;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace BridaZa.Tests.ProgramHelpers
@@ -61,6 +65,16 @@ namespace BridaZa.Tests.ProgramHelpers
             long stamp = WebserviceDateTimeConverter.DateTimeToTimestamp(time);
             Assert.Equal(1709294400, stamp);
             Assert.Equal(time, WebserviceDateTimeConverter.TimestampToDateTimeUTC(stamp));
+        }
+
+        [Fact]
+        public void ProgramWithoutTheMakersCertificatesGetsNoLicence()
+        {
+            using var server = new LicenceServerStandIn();
+            var ws = new BridazaWebservice(null, new LogFileObject(), null, false);
+
+            Assert.Throws<ArgumentException>(() => ws.SendJO(server.Address + "/wskk/lic/licord", new JObject { ["DBIdentifier"] = "db" }, false));
+            Assert.Empty(server.Paths);
         }
     }
 }

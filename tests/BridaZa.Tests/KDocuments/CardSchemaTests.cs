@@ -57,6 +57,25 @@ namespace BridaZa.Tests.KDocuments
             level.Tests[0].Result = "-";
             level.Tests[2].Result = "-";
             Assert.Equal(Level.RESULT_PRE, level.ScoreClassification);
+
+            level.SetNewAnalisysFunction((Level l, out int score, out LevelState state) => { score = 5; state = LevelState.Normal; });
+            Assert.Equal(LevelState.Normal, level.State);
+            Assert.Equal(Level.RESULT_W, level.ScoreClassification);
+        }
+
+        [Fact]
+        public void AChangeMarksTheSphereAndAcceptingClearsTheTests()
+        {
+            var sphere = XmlSerialize.Load<Sphere>(Text(SphereXml));
+            sphere.AcceptChanged();
+            var test = sphere.Levels[1].Tests[0];
+            test.Description = "nowy";
+            Assert.True(sphere.Levels[1].IsChanged);
+            Assert.True(sphere.IsChanged);
+            Assert.False(sphere.Levels[0].IsChanged);
+
+            sphere.AcceptChanged();
+            Assert.False(test.IsChanged);
         }
     }
 }

@@ -1,10 +1,11 @@
 using CSharpClasses.Controls;
 using DalbeBex.Controls.Visual.TreeHelper;
-using BridaZa.badanieDataSetTableAdapters;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.bridazaDataSetTableAdapters;
 using BridaZa.MainContentGov.Badania;
-using BridaZa.MainContentGov.Config;
+using BridaZa.Documents;
+using BridaZa.Documents.General;
+using DalbeBex.Content.Documents;
 using BridaZa.Resources.Lang;
 using System;
 using System.ComponentModel;

@@ -7,6 +7,9 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using CSharpClasses.Controls;
 using BridaZa.MainContentGov.Badania;
+using BridaZa.Documents;
+using BridaZa.Documents.General;
+using DalbeBex.Content.Documents;
 
 namespace BridaZa.Documents.Views.Cards.Elements
 {

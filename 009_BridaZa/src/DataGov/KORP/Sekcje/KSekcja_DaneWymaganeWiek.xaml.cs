@@ -1,4 +1,5 @@
 using BridaZa.MainContentGov.Badania;
+using BridaZa.Documents.General;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -17,8 +18,8 @@ namespace BridaZa.DataGov.KORP.Sekcje
         /// </summary>
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged = delegate { };
         private BadanieViewModel _badanie = null;
-        private CSharpClasses.Common.WiekMetrykalny __wiekMetrykalny = null;
-        public CSharpClasses.Common.WiekMetrykalny _wiekMetrykalny
+        private DalbeBex.Common.WiekMetrykalny __wiekMetrykalny = null;
+        public DalbeBex.Common.WiekMetrykalny _wiekMetrykalny
         {
             get { return __wiekMetrykalny; }
             private set
@@ -30,7 +31,6 @@ namespace BridaZa.DataGov.KORP.Sekcje
                 RaisePropertyChanged("_wiekMetrykalny");
             }
         }
-        private KSekcja_DaneWymaganeWiek _this = null;
         public KSekcja_DaneWymaganeWiek()
         {
             InitializeComponent();
@@ -158,8 +158,8 @@ namespace BridaZa.DataGov.KORP.Sekcje
         {
             // Only changes to the birth date or the examination date alter the age, so other
             // properties are ignored.
-            if (e.PropertyName == CSharpClasses.Common.WiekMetrykalny.BIRD_DATE 
-                || e.PropertyName == CSharpClasses.Common.WiekMetrykalny.STUDY_DATE)
+            if (e.PropertyName == DalbeBex.Common.WiekMetrykalny.BIRD_DATE 
+                || e.PropertyName == DalbeBex.Common.WiekMetrykalny.STUDY_DATE)
             {
                 upDateViews();
             }

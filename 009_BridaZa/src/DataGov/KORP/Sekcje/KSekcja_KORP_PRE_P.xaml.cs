@@ -7,6 +7,9 @@ using CSharpClasses;
 using CSharpClasses.Controls;
 using BridaZa.DataGov.KORP.Ogolne.Interface;
 using BridaZa.MainContentGov.Badania;
+using BridaZa.Documents;
+using BridaZa.Documents.General;
+using DalbeBex.Content.Documents;
 
 namespace BridaZa.DataGov.KORP.Sekcje
 {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace BridaZa.ValleLor.General.Sekcje.Study.KartaP
+namespace BridaZa.DataGov.General.Sekcje.Study.KartaP
 {
     public partial class Card_Element_Age : UserControl
     {

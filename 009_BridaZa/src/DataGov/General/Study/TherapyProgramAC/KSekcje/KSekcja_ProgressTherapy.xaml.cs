@@ -1,8 +1,8 @@
 using DalbeBex.Controls;
-using BridaZa.ValleLor.General.Sekcje.Study.KartaP;
-using BridaZa.ValleLor.General.Study.TherapyProgramAC.ProgressTherapy;
-using BridaZa.ValleLor.TherapyProgram.KartaTerapiiPostep;
-using BridaZa.ValleLor.TherapyProgram.KartaTerapiiPostep.View;
+using BridaZa.DataGov.General.Sekcje.Study.KartaP;
+using BridaZa.DataGov.General.Study.TherapyProgramAC.ProgressTherapy;
+using BridaZa.DataGov.TherapyProgram.KartaTerapiiPostep;
+using BridaZa.DataGov.TherapyProgram.KartaTerapiiPostep.View;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-namespace BridaZa.ValleLor.General.Study.TherapyProgramAC.KSekcje
+namespace BridaZa.DataGov.General.Study.TherapyProgramAC.KSekcje
 {
     public partial class KSekcja_ProgressTherapy : UserControl
     {

@@ -3,9 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using DalbeBex.Controls;
-using BridaZa.ValleLor.KOSF;
+using BridaZa.DataGov.KOSF;
 
-namespace BridaZa.ValleLor.KOSF.Elementy
+namespace BridaZa.DataGov.KOSF.Elementy
 {
     /// <summary>
     /// Interaction logic for KO_SF_RowQuestion.xaml

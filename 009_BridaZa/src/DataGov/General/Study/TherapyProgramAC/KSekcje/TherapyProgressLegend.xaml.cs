@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace BridaZa.ValleLor.General.Study.TherapyProgramAC.KSekcje
+namespace BridaZa.DataGov.General.Study.TherapyProgramAC.KSekcje
 {
     public partial class TherapyProgressLegend : UserControl
     {

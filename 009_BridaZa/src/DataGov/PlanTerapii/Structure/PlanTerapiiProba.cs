@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using BridaZa.ValleLor.PlanTerapii.Framework;
-using BridaZa.ValleLor.PlanTerapii.Structure.XmlStructDict;
+using BridaZa.DataGov.PlanTerapii.Framework;
+using BridaZa.DataGov.PlanTerapii.Structure.XmlStructDict;
 
-namespace BridaZa.ValleLor.PlanTerapii.Structure
+namespace BridaZa.DataGov.PlanTerapii.Structure
 {
 	/// <summary>
 	/// One attempt inside a detailed goal. It owns its skills, and the Parent links and change

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
-using BridaZa.ValleLor.PlanTerapii.Framework;
-using BridaZa.ValleLor.PlanTerapii.Structure.XmlStructDict;
+using BridaZa.DataGov.PlanTerapii.Framework;
+using BridaZa.DataGov.PlanTerapii.Structure.XmlStructDict;
 
-namespace BridaZa.ValleLor.PlanTerapii.Structure
+namespace BridaZa.DataGov.PlanTerapii.Structure
 {
 	/// <summary>
 	/// A detailed goal in the therapy plan. It owns its Proba items, resolves Category and Age from

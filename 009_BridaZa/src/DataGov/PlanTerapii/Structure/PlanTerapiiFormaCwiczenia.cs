@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using DalbeBex.MVVM;
-using BridaZa.ValleLor.PlanTerapii.Framework;
+using BridaZa.DataGov.PlanTerapii.Framework;
 
-namespace BridaZa.ValleLor.PlanTerapii.Structure
+namespace BridaZa.DataGov.PlanTerapii.Structure
 {
 	/// <summary>
 	/// One exercise form under a PlanTerapiiUmiejetnosc. Changes are reported upward through

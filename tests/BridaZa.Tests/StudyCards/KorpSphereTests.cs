@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
+using System.Xml.Linq;
 using BridaZa.DataGov.KORP.Structure;
 using BridaZa.DataGov.Modules;
 using BridaZa.Documents.General;
@@ -73,6 +74,21 @@ namespace BridaZa.Tests.StudyCards
             Assert.Equal(-1, Result(ability, Row('C', "MSC_6_8", "", "", "", "", "", "")));
             Assert.Equal(-2, Result(ability, Row('C', "MSC_6_8", "+", "-", "", "", "", "")));
             Assert.Equal(-3, Result(ability, null));
+        }
+
+        [Fact]
+        public void EveryPreCardRowNamesAnAttemptOfItsSphereAtThatAge()
+        {
+            XElement root;
+            using (var stream = DocumentVersions.StreamFromResource("Resources/DefinicjeKart/DefinicjeKartKORP_PRE/DefinicjeKartKORP_PRE.xml", typeof(KorpSfera)))
+                root = XDocument.Load(stream).Root;
+            foreach (char sphere in "ABCDEFG")
+            {
+                var sfera = LoadSphere(sphere);
+                var rows = root.Element("PRE-" + sphere).Elements("row").ToList();
+                Assert.Equal(13, rows.Count);
+                Assert.All(rows, row => Assert.NotNull(sfera.GetAbility(row.Attribute("age").Value).GetAttempt(row.Attribute("attempt").Value)));
+            }
         }
 
         [Fact]

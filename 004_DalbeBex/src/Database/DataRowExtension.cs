@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace DalbeBex.Database {
 	public static class DataRowExtension {
-		public static DataRowView GetDataRowView(DataRow dataRow)
+		public static DataRowView GetDataRowView(this DataRow dataRow)
 		{
 			if (dataRow == null)
 				return null;

@@ -6,6 +6,10 @@ namespace BridaZa.Database.Connection
     public enum ConnectionStringType
     {
         Normal,
+        /// <summary>
+        /// The connection string of the program's database, as Normal.
+        /// </summary>
+        Default = Normal,
         Session,
         WithoutDB
     }

@@ -27,6 +27,9 @@ namespace BridaZa.Tests.Database
                 foreach (var column in table.ColumnIterator)
                     Assert.Matches(@"\b" + column.Name.Trim('[', ']').ToLower() + @"\b", tables[table.Name.ToLower()]);
             }
+            foreach (System.Data.DataTable table in new BridaZa.Database.Patients().Tables.Cast<System.Data.DataTable>().Concat(new BridaZa.Database.Documents().Tables.Cast<System.Data.DataTable>()))
+                foreach (System.Data.DataColumn column in table.Columns)
+                    Assert.Matches(@"\b" + column.ColumnName.ToLower() + @"\b", tables[table.TableName]);
             // The chain after v70 has nothing left to change, and the migrations below v70 are not shipped.
             Assert.Equal("", Script("update_v99_to_v100"));
             Assert.Null(Script("update_v64_to_v65"));

@@ -1,5 +1,4 @@
 using BridaZa.Documents;
-using BridaZa.Stuff.Providers.Database;
 using System;
 using System.Data;
 
@@ -35,14 +34,6 @@ namespace BridaZa.Database
         public pacjenciDataTable pacjenci => (pacjenciDataTable)Tables["pacjenci"];
         public contactsDataTable contacts => (contactsDataTable)Tables["contacts"];
         public patients_extensionDataTable patients_extension => (patients_extensionDataTable)Tables["patients_extension"];
-
-        /// <summary>
-        /// The patients adapter working on the caller's connection and transaction.
-        /// </summary>
-        public static PatientsTableAdapters.pacjenciTableAdapter GetPacjenciTableAdapter(IConnectionParameters cp)
-        {
-            return new PatientsTableAdapters.pacjenciTableAdapter { Connection = cp.Connection, Transaction = cp.Transaction };
-        }
 
         public class pacjenciDataTable : badanieDataSet.BadanieTable<pacjenciRow>
         {

@@ -13,11 +13,11 @@ namespace BridaZa.Database.PatientsTableAdapters
         /// <summary>
         /// Hides the patient (or shows it again) with the reason given; the row stays.
         /// </summary>
-        public int DeletePatient(bool hidden, string reason, long id)
+        public int DeletePatient(bool? hidden, string reason, long id)
         {
             using (var command = new SqlCommand("UPDATE [pacjenci] SET [hidden] = @hidden, [przyczynaUsuniecia] = @reason WHERE [id] = @id", Connection, Transaction))
             {
-                command.Parameters.AddWithValue("@hidden", hidden);
+                command.Parameters.AddWithValue("@hidden", (object)hidden ?? System.DBNull.Value);
                 command.Parameters.AddWithValue("@reason", (object)reason ?? System.DBNull.Value);
                 command.Parameters.AddWithValue("@id", id);
                 return command.ExecuteNonQuery();

@@ -1,6 +1,8 @@
 using BridaZa.Database.Requests;
 using BridaZa.Database.Schemas.Entities.Dictionaries;
 using BridaZa.Database.Schemas.Entities.Employees;
+using BridaZa.Database.Schemas.Entities.Patients;
+using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 using BridaZa.Database.Schemas.Transfers.Documents;
 using BridaZa.Database.Schemas.Transfers.Employees;
 using BridaZa.Database.Schemas.Transfers.Patients;
@@ -106,6 +108,20 @@ namespace BridaZa.Tests.Database
             var read = (await db.Repository<DocumentRepository>().GetDocumentById(saved.Id)).GetAnswerObject<DocumentData>();
             Assert.Equal(new[] { (5L, 2), (6L, 0) }, read.DocumentPatients.Select(x => (x.IdPatient, x.Status)).OrderBy(x => x));
             Assert.Equal(saved.DocumentPatients[0].Id, read.DocumentPatients.Single(x => x.IdPatient == 5).Id);
+        }
+
+        [Fact]
+        public async Task MemberRepositoryListsTheEmployeesNotYetInTheGroup()
+        {
+            using var db = new DatabaseFixture();
+            var inGroup = new Employee { FirstName = "Anna", LastName = "Nowak", UserName = "anna", DateCreated = DateTime.UtcNow };
+            var other = new Employee { FirstName = "Jan", LastName = "Kos", UserName = "jan", DateCreated = DateTime.UtcNow };
+            var group = new PatientGroup { Status = 1, Employees = new HashSet<Employee> { inGroup } };
+            db.Save(inGroup, other, group);
+            var result = await db.Repository<MemberRepository>().GetCollection(null, new List<string> { nameof(ObjectFinderEmployee) },
+                new ObjectFinderPatientGroup { Id = group.Id }, 0, 10);
+            Assert.Equal(new[] { "Jan Kos" }, result.Items.Select(x => x.Name));
+            Assert.IsType<ObjectFinderEmployee>(result.Items[0]);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using CSharpClasses.Controls.Events;
+using DalbeBex.Controls.Events;
 
 namespace CSharpClasses.Controls.WeakEvents
 {

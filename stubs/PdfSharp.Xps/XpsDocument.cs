@@ -63,6 +63,10 @@ namespace PdfSharp.Xps.XpsModel
         /// <summary>Part name of a reference made from the given part.</summary>
         internal static string Resolve(string fromPart, string reference)
         {
+            // A font reference may name a face of a collection after '#'; the part is the same.
+            int fragment = reference.IndexOf('#');
+            if (fragment >= 0)
+                reference = reference.Substring(0, fragment);
             if (reference.StartsWith("/"))
                 return Uri.UnescapeDataString(reference);
             var baseUri = new Uri(new Uri("pack://x"), fromPart);

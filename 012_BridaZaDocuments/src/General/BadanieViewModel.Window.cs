@@ -49,8 +49,6 @@ namespace BridaZa.Documents.General
         public bool CanSave => !IsPreviewMode && BadanieState == BadanieStatus.W_TOKU;
         public bool CanCreatePDF => CurrentBadanieRow != null;
 
-        bool IBadanieViewModel.SelectPatient(long idPatient) => SelectPatient((int)idPatient);
-
         /// <summary>
         /// Called once the study has its patient: the cards take their state and the first card
         /// is shown.

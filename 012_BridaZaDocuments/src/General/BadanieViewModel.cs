@@ -216,17 +216,19 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
-        /// Adds the row of a new study for the given patient, in progress from now.
+        /// Adds the row of a new study, for the given patient when one is given, in progress from now.
         /// </summary>
-        public virtual DataRowView CreateNewBadanieRow(int idPatient)
+        public virtual DataRowView CreateNewBadanieRow(long? idPatient = null)
         {
             if (BadanieRowView != null)
             {
-                CurrentBadanieRow.id_pacjenta = idPatient;
+                if (idPatient.HasValue)
+                    CurrentBadanieRow.id_pacjenta = (int)idPatient.Value;
                 return BadanieRowView;
             }
             var view = datasetBadanie.badania.DefaultView.AddNew();
-            view["id_pacjenta"] = idPatient;
+            if (idPatient.HasValue)
+                view["id_pacjenta"] = (int)idPatient.Value;
             view["status"] = StatusWToku;
             view["date_create"] = GetUTCDateTime();
             view["data_badania"] = GetUTCDateTime().Date;
@@ -236,8 +238,10 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
-        /// Binds the study to a patient.
+        /// Binds the study to a patient. A study type overrides either form; the other leads to it.
         /// </summary>
+        public virtual bool SelectPatient(long idPatient) => SelectPatient((int)idPatient);
+
         public virtual bool SelectPatient(int idPatient)
         {
             CreateNewBadanieRow(idPatient);

@@ -87,11 +87,10 @@ namespace BridaZa.Documents.General.Extensions {
         public static bool FindAnyLicenceByBit(this UserPrincipal principal, DocumentType badanieType) {
 
             bool altCodeWasValid = false;
-            foreach (LicenseModuleCode cde in Enum.GetValues(typeof(LicenseModuleCode))) { //używa enuma - listy wszystkich licencji w systemie
+            foreach (LicenseModuleCode cde in LicenseModuleCode.List) { //lista wszystkich licencji w systemie
 
-                // A code matches when it contains every bit of the type's flag. E.g. type 0x4
-                // matches code 0x6 but not 0x2; a type of 0 matches every code.
-                if (((int)cde & (int)badanieType) == (int)badanieType) {
+                // A code matches when its list of document types holds the type.
+                if (LicenseModuleCode.HasDocumentType(cde, badanieType)) {
 
                     if (((IUserIdentity)principal.Identity).LicenseStatusH.FindActiveLicense(cde) != null) {
 

@@ -21,7 +21,7 @@ namespace BridaZa.Authentication
     public class KomIdentity : IUserIdentity
     {
         /// <summary>Days a newly set password stays valid.</summary>
-        public const int DaysToExpirePassword = 90;
+        public const int DaysToExpirePassword = 30;
 
         private readonly IDatabaseProvider databaseProvider;
         private Dictionary<string, string> certificates = new Dictionary<string, string>();

@@ -1,12 +1,8 @@
 using DalbeBex.MVVM.Validator;
 using BridaZa.Authentication.Resources.Language;
-using BridaZa.Database.Schemas.Context;
 using BridaZa.Database.Schemas.Entities.Employees;
 using BridaZa.Database.Schemas.Transfers.Employees;
-using BridaZa.Database.Schemas.Transfers.Universal;
-using BridaZa.Database.Schemas.Transfers.Validator;
 using BridaZa.Stuff.General.Documents;
-using BridaZa.Stuff.General.Profiles.Interfaces;
 using BridaZa.Stuff.Providers.Database;
 using Prism.Commands;
 using Prism.Mvvm;
@@ -15,7 +11,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using static DalbeBex.MVVM.Validator.Equality.Helpers.ValidationExpressionHelper;
 using DalbeBex.Resources.Lang.TextDict;
 
 namespace BridaZa.Authentication.Features.Employees.ViewModels

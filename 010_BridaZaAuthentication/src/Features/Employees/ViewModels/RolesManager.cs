@@ -1,3 +1,4 @@
+using DalbeBex.Common;
 using BridaZa.Authentication.Users;
 using BridaZa.Authentication.Users.Elements;
 using Prism.Commands;

@@ -1,5 +1,4 @@
 using DalbeBex.Content.Documents;
-using BridaZa.Documents.Data.Documents;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -44,6 +44,15 @@ namespace BridaZa.Patients.Controllers
             ComponentsManager.GetComponent<CurrentViewModelComponent>().CurrentViewModel = PatientsListViewModel;
         }
 
+        /// <summary>
+        /// The list builds its filter, commands and view when the window starts.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+            PatientsListViewModel.Initialize();
+        }
+
         public override void Response(string type, params object[] value)
         {
             var selected = PatientsListViewModel.CurrentSelectDocument;

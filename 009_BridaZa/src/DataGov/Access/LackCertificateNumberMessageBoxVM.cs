@@ -9,15 +9,10 @@ using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.MVVM.Validator;
 using DalbeBex.Resources.Lang.TextDict;
-using DalbeBex.Unrelated.Strings.Splitter.DbData;
-using DalbeBex.Unrelated.Strings.Splitter.DomainValues;
 using DalbeBex.Webservice;
-using BridaZa.Database.Actions;
 using BridaZa.Database.Schemas.Transfers;
 using BridaZa.Database.Schemas.Transfers.Validators;
 using BridaZa.ElementySystemu.Authorization;
-using BridaZa.Stuff.Environments;
-using BridaZa.Stuff.General.Documents.Groups;
 using BridaZa.Stuff.Providers;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Providers.Users;
@@ -27,10 +22,8 @@ using Prism.Commands;
 using BridaZa.Stuff.Services.Session;
 using BridaZa.Database.Schemas;
 using BridaZa.Documents;
-using BridaZa.Documents.Interfaces;
 using BridaZa.Documents.Studies;
 using BridaZa.Stuff.General.Documents;
-using BridaZa.MainContentGov.Ustawienia.Model;
 
 namespace BridaZa.DataGov.Access;
 

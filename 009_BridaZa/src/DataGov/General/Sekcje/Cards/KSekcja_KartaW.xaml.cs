@@ -8,12 +8,8 @@ using System.Windows.Documents;
 
 using BridaZa.Documents;
 using BridaZa.Documents.General;
-using BridaZa.Documents.GlobalStuff.Methods;
-using BridaZa.Documents.Sekcje;
-using BridaZa.Documents.GlobalStuff;
 using BridaZa.Documents.Views.Cards;
 using DalbeBex.Resources.Lang.TextDict;
-using BridaZa.Documents.Services;
 
 namespace BridaZa.DataGov.General.Sekcje.Cards
 {

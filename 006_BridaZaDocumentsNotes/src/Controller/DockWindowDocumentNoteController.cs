@@ -217,7 +217,7 @@ namespace BridaZa.Documents.Notes.Controller
             // Removes every existing author relation first, so that the document keeps at most one
             // author.
             this.DocumentData.DocumentEmployees.RemoveAll(x => x.RelationType == (long)DocumentPersonRelationTypeEnum.Author);
-            this.SetEmployeeRelation(id, DocumentPersonRelationTypeEnum.Author);
+            this.SetEmployeeRelation(id, DocumentPersonRelationTypeEnum.Author, name);
         }
     }
 }

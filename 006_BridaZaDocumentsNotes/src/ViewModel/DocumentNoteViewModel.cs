@@ -1,9 +1,7 @@
 using DalbeBex.Common;
-using DalbeBex.Common.Utilities.ValidationData;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.Documents;
 using DalbeBex.Content.Documents.Section;
-using DalbeBex.Resources.Lang.DateText;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Database.Extensions;
 using BridaZa.Database.Schemas.Repositories;
@@ -16,7 +14,6 @@ using BridaZa.Documents.Notes.Enums;
 using BridaZa.Documents.Notes.View;
 using BridaZa.Documents.Notes.ViewModel.Components;
 using BridaZa.Documents.ViewModels.Components;
-using BridaZa.Stuff.Extension;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Providers.Users;
 using Prism.Mvvm;
@@ -30,7 +27,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using KA = DalbeBex.Resources.Lang.TextDict.LanguageDict;
-using static BridaZa.Stuff.Providers.Database.IRequestServiceFactory;
 using BridaZa.Documents.General.Interface;
 
 namespace BridaZa.Documents.Notes.ViewModel

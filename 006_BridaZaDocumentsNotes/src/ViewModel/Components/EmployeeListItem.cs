@@ -1,4 +1,3 @@
-using DalbeBex.Common.ListCore;
 
 namespace BridaZa.Documents.Notes.ViewModel.Components
 {

@@ -16,18 +16,13 @@ using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Controls.Primitive;
 using DalbeBex.Diagnostic;
 using DalbeBex.Resources.Lang;
-using static DalbeBex.Resources.Lang.TextDict;
+using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Principal;
 using BridaZa.Database;
-using BridaZa.Database.Basics;
-using BridaZa.Database.Patients;
-using BridaZa.Database.Users;
+using static BridaZa.Database.Patients;
 using BridaZa.Documents.General;
-using BridaZa.Documents.General.Database;
 using BridaZa.Documents.General.Extensions;
 using BridaZa.Documents.ViewModels.ListOfDocuments;
-using BridaZa.Documents.Views.ListOfDocument;
-using BridaZa.Patient;
 using BridaZa.Stuff.Defaults;
 using BridaZa.Stuff.Features.Lists.Interfaces;
 using BridaZa.Stuff.General.Data;
@@ -272,6 +267,7 @@ namespace BridaZa.Documents.ViewModels
             get => isActive;
             set => SetProperty(ref isActive, value);
         }
+        public bool BookmarkIsActive => IsActive;
 
         public static IEnumerable<GridViewColumnData> DefaultColumns {
             get {

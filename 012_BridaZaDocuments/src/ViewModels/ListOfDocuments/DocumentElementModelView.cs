@@ -5,7 +5,7 @@ using Prism.Commands;
 using Prism.Mvvm;
 using BridaZa.Authentication.Principal;
 using BridaZa.Stuff.Providers.Users;
-using static BridaZa.Authentication.Principal.Functionalities;
+using static BridaZa.Stuff.Providers.Users.Functionalities;
 
 namespace BridaZa.Documents.ViewModels.ListOfDocuments
 {

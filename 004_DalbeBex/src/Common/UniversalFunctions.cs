@@ -212,5 +212,36 @@ namespace DalbeBex.Common {
 		public static bool IsNullAssignableType(Type type) {
 			return !type.IsValueType || Nullable.GetUnderlyingType(type) != null;
 		}
+
+		/// <summary>True when both secure strings hold the same characters; two nulls are equal.</summary>
+		public static bool EqualString(System.Security.SecureString first, System.Security.SecureString second) {
+			if (first == null || second == null)
+				return first == second;
+			if (first.Length != second.Length)
+				return false;
+			IntPtr a = IntPtr.Zero, b = IntPtr.Zero;
+			try {
+				a = System.Runtime.InteropServices.Marshal.SecureStringToGlobalAllocUnicode(first);
+				b = System.Runtime.InteropServices.Marshal.SecureStringToGlobalAllocUnicode(second);
+				for (int i = 0; i < first.Length; i++)
+					if (System.Runtime.InteropServices.Marshal.ReadInt16(a, i * 2) != System.Runtime.InteropServices.Marshal.ReadInt16(b, i * 2))
+						return false;
+				return true;
+			}
+			finally {
+				if (a != IntPtr.Zero) System.Runtime.InteropServices.Marshal.ZeroFreeGlobalAllocUnicode(a);
+				if (b != IntPtr.Zero) System.Runtime.InteropServices.Marshal.ZeroFreeGlobalAllocUnicode(b);
+			}
+		}
+
+		/// <summary>The value (a JSON token read from stored settings, or a plain value) as the given type.</summary>
+		public static object ConvertType(object value, Type type) {
+			if (value is Newtonsoft.Json.Linq.JToken token)
+				return token.Type == Newtonsoft.Json.Linq.JTokenType.Null ? null : token.ToObject(type);
+			if (value == null || type.IsInstanceOfType(value))
+				return value;
+			Type target = Nullable.GetUnderlyingType(type) ?? type;
+			return target.IsEnum ? Enum.ToObject(target, value) : System.Convert.ChangeType(value, target, CultureInfo.InvariantCulture);
+		}
 }
 }

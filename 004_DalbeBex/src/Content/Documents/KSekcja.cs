@@ -110,6 +110,12 @@ namespace DalbeBex.Content.Documents
         }
 
         /// <summary>
+        /// Name of a placeholder section with no element: the area (a border of that name) the
+        /// profile fills in itself.
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
         /// Options are read from substrings of the Tag text. "ConnectNextStrong" is checked before
         /// "ConnectNext" because the longer word contains the shorter one.
         /// </summary>

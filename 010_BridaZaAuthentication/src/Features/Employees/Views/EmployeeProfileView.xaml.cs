@@ -1,8 +1,6 @@
 using DalbeBex.Content;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.Documents;
-using DalbeBex.Content.Documents.Elements;
-using DalbeBex.Content.Documents.Interface;
 using BridaZa.Authentication.Features.Employees.ViewModels;
 using BridaZa.Authentication.Users.Elements;
 using BridaZa.Database.Schemas.Entities.Employees;

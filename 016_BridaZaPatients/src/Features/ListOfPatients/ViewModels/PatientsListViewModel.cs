@@ -433,7 +433,7 @@ namespace BridaZa.Patients.Features.ListOfPatients.ViewModels
             // hidden condition.
             if (CurrentSelectDocument != null && CurrentSelectDocument.Id >= 0)
             {
-                sqlQueryPatient += " (id = @id) OR ";
+                sqlQueryPatient += " (pacjenci.id = @id) OR ";
                 sqlParameters.Add("@id", CurrentSelectDocument.Id);
             }
 

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace BridaZa.Patients.Features.Profiles.Views
+{
+    /// <summary>
+    /// View of PatientDeleteViewModel (found by name): the patient, the reason and the menu.
+    /// </summary>
+    public partial class PatientDeleteView : UserControl
+    {
+        public PatientDeleteView()
+        {
+            InitializeComponent();
+        }
+    }
+}

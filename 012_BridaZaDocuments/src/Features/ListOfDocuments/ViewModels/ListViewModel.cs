@@ -46,6 +46,10 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         protected Dictionary<string, object> SqlParameter;
 
         public IDockWindowController Controller { get; }
+        /// <summary>
+        /// The controller as a window with a database, for lists that read more than their query.
+        /// </summary>
+        protected BridaZa.Stuff.Database.IDatabaseForController CurrentController => Controller as BridaZa.Stuff.Database.IDatabaseForController;
         public IDatabaseProvider DatabaseProvider { get; }
         public IBridaZaPrincipal Principal => principal as IBridaZaPrincipal;
         public IUserIdentity Identity => principal?.Identity as IUserIdentity;

@@ -19,8 +19,6 @@ namespace BridaZa.Stuff.Features.Lists.ViewModels
         private readonly IUserSetting setting;
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        [JsonIgnore]
-        [System.Text.Json.Serialization.JsonIgnore]
         public string TextFilterHint { get; set; }
 
         public string TextFilter

@@ -7,7 +7,7 @@ namespace KDictionaries.ViewModels
     using EntityVM;
     using DalbeBex.MVVM;
     using DalbeBex.Resources.Lang.TextDict;
-    using KDictionaries.Database.KDictionariesDataSet;
+    using static KDictionaries.Database.KDictionariesDataSet;
     using KDictionaries.Models;
     using BridaZa.Stuff.Providers.Database;
     using Prism.Commands;
@@ -69,6 +69,10 @@ namespace KDictionaries.ViewModels
             // The handler is attached after the first fill, so ItemsCount is only updated on later
             // collection changes.
             this.Items.CollectionChanged += GridData_CollectionChanged;
+        }
+
+        protected KDictionaryEditViewModel(IEventAggregator eventAggregator, KDictionaryModel<TEntity> model) : this(model)
+        {
         }
 
         public static string GetHeaderTextResourceKey(IDictionaryModel dictionaryModel)

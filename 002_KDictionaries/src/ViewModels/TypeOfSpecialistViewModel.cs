@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace KDictionaries.ViewModels
 {
     using EntityVM;
-    using KDictionaries.Database.KDictionariesDataSet;
+    using static KDictionaries.Database.KDictionariesDataSet;
     using KDictionaries.Models;
 
     public class TypeOfSpecialistViewModel : KDictionaryEditViewModel<dict_specialistsRow>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -98,8 +100,8 @@ public partial class KDictionariesEditView : IKDictionariesEditView
         if (errors.Count > 0) return false;
         var errorCount = 0;
         // ReSharper disable once TooWideLocalVariableScope
-        var dataGrids = tabControl
-            .EnumerableChildrenTree()
+        var dataGrids = WPFCommonFunctions
+            .EnumerableChildrenTree(tabControl)
             .Where(x => x is DataGrid)
             .Cast<DataGrid>();
         foreach (var dataGrid in dataGrids)

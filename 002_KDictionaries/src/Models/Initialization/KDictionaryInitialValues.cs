@@ -150,5 +150,38 @@ namespace KDictionaries.Models.Initialization
                 dest.Adddict_job_titleRow(row);
             }
         }
+
+        /// <summary>
+        /// Help to add rows to DB
+        /// </summary>
+        public static void AddRowsTo(DictPatientGroupDataTable dest, InitialDataGroupsPackage source)
+        {
+            if (source.PatientGroups == null) return;
+
+            foreach (var item in source.PatientGroups)
+            {
+                var row = dest.NewDictPatientGroupRow();
+                row.name = item.Name;
+                // A group with no Enabled value in the file starts enabled, as a new group does.
+                row.enabled = item.Enabled ?? true;
+                row.create_time = DateTime.Now;
+                dest.AddDictPatientGroupRow(row);
+            }
+        }
+
+        /// <summary>
+        /// Help to add rows to DB
+        /// </summary>
+        public static void AddRowsTo(DictSpecialityDataTable dest, InitialDataGroupsPackage source)
+        {
+            if (source.Specialities == null) return;
+
+            foreach (var item in source.Specialities)
+            {
+                var row = dest.NewDictSpecialityRow();
+                row.name = item.Name;
+                dest.AddDictSpecialityRow(row);
+            }
+        }
     }
 }

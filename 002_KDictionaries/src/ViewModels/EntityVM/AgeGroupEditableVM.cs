@@ -2,7 +2,7 @@ using DalbeBex.Common.Extensions;
 
 namespace KDictionaries.ViewModels.EntityVM
 {
-    using KDictionaries.Database.KDictionariesDataSet;
+    using static KDictionaries.Database.KDictionariesDataSet;
 
     /// <summary>
     /// Age bounds are stored as int columns age_from and age_to. The checks here match

@@ -5,7 +5,7 @@ using System;
 
 namespace KDictionaries.ViewModels.EntityVM
 {
-    using KDictionaries.Database.KDictionariesDataSet;
+    using static KDictionaries.Database.KDictionariesDataSet;
 
     public class BranchEditableVM : EditableEntityVM<dict_branchRow>
     {

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 
 namespace KDictionaries.ViewModels.EntityVM
 {
-    using KDictionaries.Database.KDictionariesDataSet;
+    using static KDictionaries.Database.KDictionariesDataSet;
     using Prism.Mvvm;
 
     /// <summary>

@@ -5,7 +5,7 @@ using System;
 
 namespace KDictionaries.ViewModels.EntityVM
 {
-    using KDictionaries.Database.KDictionariesDataSet;
+    using static KDictionaries.Database.KDictionariesDataSet;
 
     /// <summary>
     /// The rules and the short-name generation are the same as for branches; only the messages

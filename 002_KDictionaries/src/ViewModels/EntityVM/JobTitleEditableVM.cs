@@ -1,6 +1,6 @@
 using DalbeBex.Common.Extensions;
 using System;
-using KDictionaries.Database.KDictionariesDataSet;
+using static KDictionaries.Database.KDictionariesDataSet;
 
 namespace KDictionaries.ViewModels.EntityVM
 {

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Controls;
 using Microsoft.Xaml.Behaviors;
 using KDictionaries.ViewModels.EntityVM;

@@ -5,15 +5,14 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using BridaZa.MainContentGov.Ustawienia.Dictionaries;
-using BridaZa.MainContentGov.Ustawienia.Dictionaries.DialogsOkCancel;
 using BridaZa.Stuff.PrismStuff.PayloadBases;
-using BridaZa.Stuff.UserNotAuthorized;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.MenuBar;
 using System.Windows.Media.Effects;
 using Prism.Events;
 using System.ComponentModel;
 using KDictionaries.Services;
+using KDictionaries.ViewModels;
 using Unity;
 
 namespace BridaZa.MainContentGov.Ustawienia.Dictionaries
@@ -97,6 +96,8 @@ namespace BridaZa.MainContentGov.Ustawienia.Dictionaries
                 showWorkListMenu);
             _mainWindow = mainWindow;
             _mainContent = mainContent;
+            // Save errors of the editor are shown here.
+            eventAggregator.GetEvent<DictionariesErrorEvent>().Subscribe(ShowErrorPopup, ThreadOption.PublisherThread);
             InitializeComponent();
 
             // Queued on the dispatcher so that loading starts only after the constructor returns.

@@ -35,5 +35,27 @@ namespace BridaZa.Properties
             get => (string)this[nameof(WSAppKey)];
             set => this[nameof(WSAppKey)] = value;
         }
+    
+
+        /// <summary>
+        /// The users remembered on this computer: "configuration%key" per machine configuration, joined by ';'
+        /// (the key of the UserAutoLogin row that signs the user in without a password).
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string SystemUserPasswordGUID
+        {
+            get => (string)this[nameof(SystemUserPasswordGUID)];
+            set => this[nameof(SystemUserPasswordGUID)] = value;
+        }
+
+        /// <summary>The school year (its first calendar year) from which the study list shows studies.</summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("0")]
+        public int StudyListYearSchoolFrom
+        {
+            get => (int)this[nameof(StudyListYearSchoolFrom)];
+            set => this[nameof(StudyListYearSchoolFrom)] = value;
+        }
     }
 }

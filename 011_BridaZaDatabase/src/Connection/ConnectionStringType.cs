@@ -11,6 +11,12 @@ namespace BridaZa.Database.Connection
         /// </summary>
         Default = Normal,
         Session,
-        WithoutDB
+        WithoutDB,
+        /// <summary>
+        /// The connections for the server-wide options and the dictionaries' first load: the program's
+        /// configuration holds one account, so they are the Normal connection string.
+        /// </summary>
+        AsAdministrator = Normal,
+        AsOwner = Normal
     }
 }

@@ -1,10 +1,7 @@
 using System.Windows.Threading;
 using BridaZa.Launcher;
 using BridaZa.Properties.Config;
-using BridaZa.Stuff.Services.AccessControl;
 using BridaZa.Stuff.Services.Session;
-using BridaZa.Stuff.Services.AccessControl.Implementation;
-using KDatabase.Connection;
 using BridaZa.Database.Main;
 
 namespace BridaZa.ElementySystemu.Authorization

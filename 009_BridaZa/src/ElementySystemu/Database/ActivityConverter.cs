@@ -1,4 +1,5 @@
 using System;
+using BridaZa.Stuff.Services.Activity;
 
 namespace BridaZa.ElementySystemu.Database
 {

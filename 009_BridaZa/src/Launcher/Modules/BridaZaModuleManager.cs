@@ -45,7 +45,11 @@ namespace BridaZa.Launcher.Modules
             Assembly targetAss = Assembly.GetExecutingAssembly();
 
             List<string> loaded = new List<string>();
-            foreach (var item in targetAss.GetReferencedAssemblies().Where(x => x.FullName.StartsWith("BridaZa")))
+            // Every part of the program is built into this assembly, so its own definitions come first.
+            loaded.Add(targetAss.GetName().Name);
+            LogFile.WriteAndReport(TraceEventType.Start, 0, $"BridaZa: Loading module: {targetAss.GetName().Name}");
+            LoadAssembly(targetAss.GetName());
+            foreach (var item in targetAss.GetReferencedAssemblies().Where(x => x.FullName.StartsWith("BridaZa") && !loaded.Contains(x.Name)))
             {
                 loaded.Add(item.Name);
                 LogFile.WriteAndReport(TraceEventType.Start, 0, $"BridaZa: Loading module: {item.Name}");

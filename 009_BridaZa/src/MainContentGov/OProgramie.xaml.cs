@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
-using DalbeBex.Communication;
 using DalbeBex.Common;
 using DalbeBex.Configuration;
 using DalbeBex.Content.DockWindows;

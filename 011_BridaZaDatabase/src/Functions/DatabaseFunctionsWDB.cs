@@ -69,5 +69,25 @@ namespace BridaZa.Database.Functions
                 return cmd.ExecuteScalar() is string mode ? mode == nameof(DatabaseRawFunctions.UserAccessMode.MULTI_USER) : (bool?)null;
             }
         }
+
+        /// <summary>
+        /// The server's edition and version (major.minor.build; with considerHotfixVersion also the
+        /// revision of the installed hotfix).
+        /// </summary>
+        public string GetEngineVersion(bool considerHotfixVersion)
+        {
+            using (SqlConnection connection = OpenWDB())
+            {
+                SqlCommand cmd = new SqlCommand("SELECT CAST(SERVERPROPERTY('Edition') AS nvarchar(128)), CAST(SERVERPROPERTY('ProductVersion') AS nvarchar(128))", connection);
+                using (SqlDataReader reader = cmd.ExecuteReader())
+                {
+                    reader.Read();
+                    string version = reader.GetString(1);
+                    if (!considerHotfixVersion && Version.TryParse(version, out Version v))
+                        version = v.ToString(3);
+                    return reader.GetString(0) + " " + version;
+                }
+            }
+        }
     }
 }

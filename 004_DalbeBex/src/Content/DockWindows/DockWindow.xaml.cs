@@ -203,6 +203,14 @@ namespace DalbeBex.Content.DockWindows
             }
         }
 
+        /// <summary>
+        /// Shows the content's current element and bars again, after the content changed them.
+        /// </summary>
+        public void RefreshContent()
+        {
+            Content = _content;
+        }
+
         public bool IsDocked
         {
             get

@@ -9,6 +9,8 @@ using CSharpClasses.Controls;
 using CSharpClasses.Controls.Wizard;
 
 using CSharpClasses.Common;
+using DalbeBex.Content.DockWindows;
+using BridaZa.Documents;
 
 namespace BridaZa.MainContentGov.Badania
 {

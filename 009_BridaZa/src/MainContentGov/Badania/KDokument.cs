@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using System.ComponentModel;
 using DalbeBex;
 using DalbeBex.Controls;
-using BridaZa.MainContentGov.Badania.Parameters;
 using CSharpClasses.Common;
 
 namespace BridaZa.MainContentGov.Badania

@@ -1,8 +1,4 @@
 using DalbeBex.Content.DockWindows;
-using KDocuments.KotlinModel;
-using BridaZa.Documents.Elements.PARS.Structure.PArs;
-using BridaZa.MainContentGov.DataWindow;
-using BridaZa.MainContentGov.Ustawienia.Setting;
 using BridaZa.Stuff.General.Documents;
 
 namespace BridaZa.MainContentGov.Ustawienia

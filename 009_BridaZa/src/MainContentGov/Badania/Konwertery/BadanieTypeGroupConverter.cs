@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using BridaZa.Stuff;
 using BridaZa.Stuff.General.Documents;
-using BridaZa.Applications;
 using BridaZa.Stuff.Services;
-using DalbeBex.Resources.Res.Pictures;
 
 namespace BridaZa.MainContentGov.Badania.Konwertery
 {
@@ -52,7 +50,7 @@ namespace BridaZa.MainContentGov.Badania.Konwertery
 
         public BadanieTypeGroupConverter()
         {
-            LanguageDict = DalbeBex.Resources.Lang.TextDict.LanguageDict;
+            LanguageDict = DalbeBex.Resources.Lang.TextDict.LanguageDict.Instance;
         }
 
         /// <summary>

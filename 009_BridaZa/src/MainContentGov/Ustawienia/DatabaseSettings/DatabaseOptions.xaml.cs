@@ -229,7 +229,7 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseSettings
             var validationResult = ViewModel.ValidateFieldsFill();
             if (validationResult != null)
             {
-                MessageBox.Show(validationResult, TextDict.LanguageDict.GetText("txtSettingsHead", Array.Empty<string>()), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show(validationResult, LanguageDict.GetText("txtSettingsHead", Array.Empty<string>()), MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return false;
             }
 
@@ -250,7 +250,7 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseSettings
 
             try
             {
-                machineConfig.Load(throwException: true);
+                machineConfig.Load(repareBrokenSections: false);
                 ViewModel.SaveTo(machineConfig, PasswordFromField);
                 // SaveTo has just stored whatever the field holds. If that is still the
                 // placeholder, the stored password is written back so the test does not run with
@@ -296,7 +296,7 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseSettings
                 string? message = DatabaseOptionsVM.RunFindServer(config.ConnectionServerFinder);
                 if (message != null)
                 {
-                    MessageBox.Show(message, TextDict.LanguageDict.GetText("txtMBCaptionError"), MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(message, LanguageDict.GetText("txtMBCaptionError"), MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
                 }
 
@@ -305,7 +305,7 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseSettings
                 {
                     if (!checker.CheckConnectionToServer())
                     {
-                        MessageBox.Show(TextDict.LanguageDict.GetText("txtDBCantConnectToServer", checker.ErrorMessage), TextDict.LanguageDict.GetText("txtMBCaptionError"), MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show(LanguageDict.GetText("txtDBCantConnectToServer", checker.ErrorMessage), LanguageDict.GetText("txtMBCaptionError"), MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
                     string engineVersion = config.DatabaseFacade.FunctionsWDB.GetEngineVersion(considerHotfixVersion: false);
@@ -421,7 +421,7 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseSettings
             string? message = ViewModel.LoadOrRegenerateMachineConfigBeforeSave();
             if (message != null)
             {
-                MessageBox.Show(message, TextDict.LanguageDict.GetText("txtMBCaptionError"), MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(message, LanguageDict.GetText("txtMBCaptionError"), MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
 
@@ -451,7 +451,7 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseSettings
                 {
                     // Lets the host react to the failure before the message is shown.
                     ConnectionFaultAction?.Invoke();
-                    MessageBox.Show(messageError, TextDict.LanguageDict.GetText("txtMBCaptionError"), MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(messageError, LanguageDict.GetText("txtMBCaptionError"), MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
                 }
             }
@@ -461,7 +461,7 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseSettings
             string? message3 = ViewModel.SaveMachineConfig();
             if (message3 != null)
             {
-                MessageBox.Show(message3, TextDict.LanguageDict.GetText("txtMBCaptionError"), MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(message3, LanguageDict.GetText("txtMBCaptionError"), MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
 

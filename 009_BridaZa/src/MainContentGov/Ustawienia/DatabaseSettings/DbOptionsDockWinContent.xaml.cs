@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using DalbeBex.Common;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.MenuBar;
-using DalbeBex.Content.DockWindows.Utilities;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Properties.Config;
 

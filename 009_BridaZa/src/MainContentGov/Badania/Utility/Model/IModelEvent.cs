@@ -1,7 +1,5 @@
-using DalbeBex.Serialize;
 using KDocuments.BridaZa.Schema.DocumentElements.CollectionManager;
 using BridaZa.Documents;
-using BridaZa.Documents.BadaniaControl;
 using BridaZa.MainContentGov.Badania.Utility.Model;
 
 namespace BridaZa.MainContentGov.Badania.Utility.Model

@@ -2,7 +2,6 @@ using DalbeBex.Common;
 using BridaZa.Documents;
 using BridaZa.Documents.General.Interface;
 using BridaZa.MainContentGov.Badania.Utility;
-using BridaZa.MainContentGov.Badania.Utility.Manager;
 using BridaZa.MainContentGov.Badania.Utility.Model.Manager;
 using BridaZa.Stuff.Components;
 using System.Collections.Generic;

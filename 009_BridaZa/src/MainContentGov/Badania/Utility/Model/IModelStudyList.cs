@@ -1,7 +1,5 @@
 using DalbeBex.Common;
-using DalbeBex.WPF.Extensions.Sizing;
 using BridaZa.Documents;
-using BridaZa.Documents.BadaniaControl;
 using BridaZa.Documents.General.Interface;
 using BridaZa.MainContentGov.Badania.Utility;
 using System.Windows.Input;

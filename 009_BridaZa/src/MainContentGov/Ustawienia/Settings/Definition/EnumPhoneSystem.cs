@@ -1,4 +1,3 @@
-using BridaZa.Stuff.Services.TOJD;
 
 namespace BridaZa.MainContentGov.Ustawienia.Settings.Definition
 {

@@ -1,5 +1,4 @@
 using DalbeBex.Common;
-using BridaZa.MainContentGov.Ustawienia.Definition;
 using System;
 using System.Windows;
 

@@ -4,11 +4,7 @@ using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
 using BridaZa.Database;
-using BridaZa.Stuff.Drawings;
 using BridaZa.Stuff.Services;
-using BridaZa.Stuff.General.Badania.Collections;
-using BridaZa.Stuff.General.Badania.Models.Dictionaries;
-using BridaZa.Stuff.General.Badania.Models;
 using BridaZa.Stuff.General.Documents;
 using System;
 using System.Collections.Concurrent;
@@ -18,8 +14,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using BridaZa.MainContentGov.Badania.Model;
-using BridaZa.MainContentGov.Badania.Wedkarze;
 
 namespace BridaZa.MainContentGov.Badania.Utility.Model.Manager
 {

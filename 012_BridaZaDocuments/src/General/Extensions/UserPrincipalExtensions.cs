@@ -121,7 +121,7 @@ namespace BridaZa.Documents.General.Extensions {
         /// <param name="identity">Właściowość locale certyfikatu z identity</param>
         /// <param name="typ">Typ doc</param>
         /// <returns></returns>
-        public static string GetUserCertyfikat(IUserIdentity identity,DocumentType typ) {
+        public static string GetUserCertyfikat(this IUserIdentity identity,DocumentType typ) {
             
             // Here the name comes from ConvertEnumToStrCode, not the enum's ToString, so it may
             // differ from the name built in HasPermissionForBadanie. Returns null when the

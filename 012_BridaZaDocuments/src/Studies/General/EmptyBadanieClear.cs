@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Prism.Mvvm;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.General.Documents;
-using BridaZa.Stuff.General.Notification;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Extensions;
 using BridaZa.Stuff.Providers.Users;

@@ -6,7 +6,17 @@ namespace BridaZa.Database.Connection
     public enum ConnectionStringType
     {
         Normal,
+        /// <summary>
+        /// The connection string of the program's database, as Normal.
+        /// </summary>
+        Default = Normal,
         Session,
-        WithoutDB
+        WithoutDB,
+        /// <summary>
+        /// The connections for the server-wide options and the dictionaries' first load: the program's
+        /// configuration holds one account, so they are the Normal connection string.
+        /// </summary>
+        AsAdministrator = Normal,
+        AsOwner = Normal
     }
 }

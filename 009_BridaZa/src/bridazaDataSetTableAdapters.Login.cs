@@ -45,3 +45,34 @@ namespace BridaZa.bridazaDataSetTableAdapters
             => FillWith(table, SelectAll + " WHERE [UserId] = @userId", ("@userId", userId));
     }
 }
+
+namespace BridaZa.bridazaDataSetTableAdapters
+{
+    /// <summary>
+    /// The single queries of the dataset: the history of a changed document (the history table the activity
+    /// log of schema 45 is rebuilt from), on a connection of the program's configuration.
+    /// </summary>
+    public class QueriesTableAdapter
+    {
+        /// <summary>
+        /// Writes the compressed snapshot of a document as changed (operation "U") in this session, by the
+        /// signed-in user of the thread, at the server's time.
+        /// </summary>
+        public int DataChanged(string sessionUid, int docId, string docType, string content)
+        {
+            var user = (System.Threading.Thread.CurrentPrincipal as BridaZa.Stuff.Providers.Users.IBridaZaPrincipal)?.UserIdentity;
+            using var connection = new System.Data.SqlClient.SqlConnection(BridaZa.Properties.Config.GlobalConfig.Current.ConnectionStringFactory.GetConnectionString(BridaZa.Database.Connection.ConnectionStringType.Normal));
+            connection.Open();
+            using var command = new System.Data.SqlClient.SqlCommand("INSERT INTO history (UserId, UserFirstname, UserSurname, UserSessionUid, DocId, DocType, OperationType, Content, DateChanged) "
+                + "VALUES (@userId, @firstname, @surname, @uid, @docId, @docType, 'U', @content, GETDATE())", connection);
+            command.Parameters.AddWithValue("@userId", user == null ? System.DBNull.Value : user.Id);
+            command.Parameters.AddWithValue("@firstname", (object)user?.Firstname ?? System.DBNull.Value);
+            command.Parameters.AddWithValue("@surname", (object)user?.Surname ?? System.DBNull.Value);
+            command.Parameters.AddWithValue("@uid", (object)sessionUid ?? System.DBNull.Value);
+            command.Parameters.AddWithValue("@docId", docId);
+            command.Parameters.AddWithValue("@docType", docType);
+            command.Parameters.AddWithValue("@content", (object)content ?? System.DBNull.Value);
+            return command.ExecuteNonQuery();
+        }
+    }
+}

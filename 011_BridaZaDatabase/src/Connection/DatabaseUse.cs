@@ -1,5 +1,7 @@
 using BridaZa.Database.Functions;
 using BridaZa.Stuff.Database;
+using BridaZa.Stuff.Providers.Database;
+using System;
 using System.Data.SqlClient;
 
 namespace BridaZa.Database.Connection
@@ -8,12 +10,14 @@ namespace BridaZa.Database.Connection
     /// One use of the program's database: a lazily opened connection to the Normal connection
     /// string, the database functions over it, and the connection itself for transactions.
     /// </summary>
-    public class DatabaseUse : IDatabaseUse
+    public class DatabaseUse : IDatabaseUse, IConnectionProvider
     {
         private readonly LazyConnection _connection;
+        private readonly IConnectionStringFactory _connectionStringFactory;
 
         public DatabaseUse(IConnectionStringFactory connectionStringFactory)
         {
+            _connectionStringFactory = connectionStringFactory;
             _connection = new LazyConnection(connectionStringFactory.GetConnectionString(ConnectionStringType.Normal));
             Functions = new DatabaseFunctions(_connection);
         }
@@ -22,6 +26,12 @@ namespace BridaZa.Database.Connection
         public SqlTransaction Transaction => _connection.Transaction;
         public IDatabaseFunctions Functions { get; }
         public ILazyConnection Advanced => _connection;
+
+        // As the connection provider of a window: the same lazily opened connection, and a new use for a new connection.
+        public SqlConnection GetConnection() => Connection;
+        public DateTime GetUTCDateTime() => Functions.GetUTCDateTime();
+        public IDatabaseFunctions DatabaseFunctions => Functions;
+        public IConnectionProvider CreateNewConnection() => new DatabaseUse(_connectionStringFactory);
 
         public void Dispose()
         {

@@ -136,7 +136,7 @@ namespace BridaZa.ElementySystemu.Authorization {
                         MessageBoxImage.Error);
                     return;
                 }
-                if (mdPass1.Equals(mdPass2, StringComparison.Ordinal) == false) {
+                if (mdPass1.Equals(kIdentity.PasswordHash, StringComparison.Ordinal)) {
                     MessageBox.Show(
                         DalbeBex.Resources.Lang.TextDict.LanguageDict.GetText("txtLoginPasswordMustBeOther"),
                         DalbeBex.Resources.Lang.TextDict.LanguageDict.GetText("txtLoginTitle"),

@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Timers;
 using System.ComponentModel;
 using System.Windows;
-using BridaZa.Resources.Lang;
+using DalbeBex.Resources.Lang.TextDict;
 using System.Security.Principal;
 using System.Threading;
 using CSharpClasses.Common;
@@ -32,11 +32,11 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
     /// under the same uid; a timer refreshes waznosc so other clients can tell live locks from
     /// stale ones.
     /// </summary>
-    public class Session : INotifyPropertyChanged
+    public partial class Session : INotifyPropertyChanged
     {
         private string uid;
         private SqlConnection _connection = null;
-        private Properties.BridaZaConfiguration.ConnectionConfigElement _config = null;
+        private BridaZa.Stuff.Services.Configs.IConnectionConfigElement _config = null;
         private bool sessionIsReconnect = false;
         private System.Timers.Timer timerForUpdate = null;
         private ElementySystemu.Authorization.AuthenticationViewModel _authenticationViewModel;
@@ -47,7 +47,7 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
         {
             _authenticationViewModel = authentication;
 
-            _config = Properties.BridaZaConfiguration.GetConnectionConfiguration();
+            _config = Properties.Config.GlobalConfig.Current.ConnectionConfig;
             // Until a state change resets it, the first tick fires after ConnectTimeout.
             timerForUpdate = new System.Timers.Timer() { Interval = _config.ConnectTimeout };
         }
@@ -136,7 +136,7 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
                 return SessionReturnState.IsNotAuthenticated;
             }
 
-            string connectionString = BridaZa.Properties.BridaZaConfiguration.BuildConnectionString(Properties.BridaZaConfiguration.ConnectionStringType.Session);
+            string connectionString = Properties.Config.GlobalConfig.Current.ConnectionStringFactory.GetConnectionString(BridaZa.Database.Connection.ConnectionStringType.Session);
             _connection = new SqlConnection(connectionString);
             _connection.StateChange += connection_StateChange;
 
@@ -481,7 +481,7 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
                 {
                     // A missing UserSetting counts as history enabled; without a KomPrincipal or
                     // with history off, an empty snapshot is still logged.
-                    if (principal.UserSetting == null || (bool)principal.UserSetting.GetValue("HistorySave") == true)
+                    if (principal.Identity.Settings == null || principal.Identity.Settings.GetValue<bool>("HistorySave") == true)
                     {
                         switch (docType)
                         {
@@ -500,7 +500,7 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
             }
             catch (Exception e)
             {
-                MessageBox.Show(e.Message, TextDict.GetText("txtHistoryTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(e.Message, LanguageDict.GetText("txtHistoryTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

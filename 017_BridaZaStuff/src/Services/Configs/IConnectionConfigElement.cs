@@ -14,6 +14,7 @@ namespace BridaZa.Stuff.Services.Configs
         /// </summary>
         int DbConnectSessionTimeOut { get; }
         int DbConnectSessionTimeUpdate { get; }
+        int DbConnectSessionTimeToRetry { get; }
         bool IntegratedSecurity { get; }
         bool LocalDB { get; }
         string ServerLdb { get; }

@@ -80,6 +80,14 @@ public class ConnectionConfigElement : ConfigurationElement, IConnectionConfigEl
         set => base["dbconnectsessiontimeupdate"] = value;
     }
 
+    /// <summary>Milliseconds the session waits before it tries again to reach a server it lost.</summary>
+    [ConfigurationProperty("dbconnectsessiontimetoretry", DefaultValue = 5000, IsRequired = false)]
+    public int DbConnectSessionTimeToRetry
+    {
+        get => (int)base["dbconnectsessiontimetoretry"];
+        set => base["dbconnectsessiontimetoretry"] = value;
+    }
+
     /// <summary>
     /// A detached copy that belongs to no section.
     /// </summary>
@@ -94,6 +102,7 @@ public class ConnectionConfigElement : ConfigurationElement, IConnectionConfigEl
         IntegratedSecurity = IntegratedSecurity,
         ConnectTimeout = ConnectTimeout,
         DbConnectSessionTimeOut = DbConnectSessionTimeOut,
-        DbConnectSessionTimeUpdate = DbConnectSessionTimeUpdate
+        DbConnectSessionTimeUpdate = DbConnectSessionTimeUpdate,
+        DbConnectSessionTimeToRetry = DbConnectSessionTimeToRetry
     };
 }

@@ -1,0 +1,63 @@
+using System.Windows;
+
+namespace BridaZa.ElementySystemu.Authorization
+{
+    /// <summary>
+    /// The login window the launcher opens: signs in the user remembered on this computer at once, else asks
+    /// for the login and password; an expired password must be changed (LoginChangePassword) before the main
+    /// window opens. Closing it without a sign-in ends the program.
+    /// </summary>
+    public partial class LoginWindow : Window
+    {
+        public AuthenticationViewModel ViewModel { get; }
+
+        public LoginWindow(AuthenticationViewModel viewModel)
+        {
+            ViewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+        }
+
+        /// <summary>The title names the version of the database the program works on.</summary>
+        public void UpdateTitleWIthDbVer()
+        {
+            Title = DalbeBex.Resources.Lang.TextDict.LanguageDict.GetText("txtLoginTitle") + " (baza danych v" + ViewModel.DatabaseProvider.ComplexFunctions.GetDatabaseVersion() + ")";
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            ViewModel.Init();
+            if (ViewModel.UserName != null && ViewModel.LoginRemembered() != AuthenticationViewModel.LoginResult.Failed)
+                OpenMainWindow();
+        }
+
+        private void btLogin_Click(object sender, RoutedEventArgs e)
+        {
+            AuthenticationViewModel.LoginResult result = ViewModel.Login(passwordBox.GetPlainPassword());
+            if (result == AuthenticationViewModel.LoginResult.Failed)
+                return;
+            if (result == AuthenticationViewModel.LoginResult.PasswordExpired
+                && new LoginChangePassword(ViewModel, ViewModel.Service, false, true) { Owner = this }.ShowDialog() != true)
+            {
+                ViewModel.Logout();
+                return;
+            }
+            if (result == AuthenticationViewModel.LoginResult.Authenticated)
+                ViewModel.ApplySavePassword();
+            OpenMainWindow();
+        }
+
+        private void OpenMainWindow()
+        {
+            var mainWindow = new MainWindow(ViewModel);
+            Application.Current.MainWindow = mainWindow;
+            mainWindow.Show();
+            Close();
+        }
+
+        private void btCancel_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+    }
+}

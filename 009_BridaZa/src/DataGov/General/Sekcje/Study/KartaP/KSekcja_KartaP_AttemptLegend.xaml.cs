@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace BridaZa.DataGov.General.Sekcje.Study.KartaP
+{
+    public partial class KSekcja_KartaP_AttemptLegend : UserControl
+    {
+
+        /// <summary>
+        /// Only loads the markup for the attempt legend.
+        /// </summary>
+        public KSekcja_KartaP_AttemptLegend()
+        {
+            InitializeComponent();
+        }
+
+    }
+}

@@ -49,6 +49,9 @@ namespace DalbeBex.Content.DockWindows
 
         public List<IDockWindowModule> Modules { get; } = new List<IDockWindowModule>();
 
+        /// <summary>The window's view models (its bookmarks and panels) by name.</summary>
+        public DalbeBex.Collections.StoreViewModels StoreViewModels { get; } = new DalbeBex.Collections.StoreViewModels();
+
         public T GetModule<T>()
         {
             return Modules.OfType<T>().FirstOrDefault();

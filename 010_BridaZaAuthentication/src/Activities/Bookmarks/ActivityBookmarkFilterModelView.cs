@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using DalbeBex.Collections;
 using BridaZa.Stuff.Defaults;
 using BridaZa.Stuff.Features.Lists.ViewModels;

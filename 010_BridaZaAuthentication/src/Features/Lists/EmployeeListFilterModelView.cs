@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 
 using BridaZa.Stuff.Defaults;
 using Newtonsoft.Json;
-using BridaZa.Stuff.Extensions;
 
 namespace BridaZa.Authentication.Features.Lists
 {

@@ -12,7 +12,6 @@ using BridaZa.Documents.Features.ListOfDocuments.ViewModels;
 using BridaZa.Stuff.Features.Lists.Interfaces;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Providers.Users;
-using BridaZa.Stuff.Resources.Languages.TextDict;
 
 using Prism.Commands;
 

@@ -22,6 +22,7 @@ namespace BridaZa.Documents
             Tables.Add(new karta_koze_osDataTable());
             Tables.Add(new karta_koze_pDataTable());
             Tables.Add(new karta_korp_pDataTable());
+            Tables.Add(new pacjenciDataTable());
         }
 
         public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
@@ -33,6 +34,7 @@ namespace BridaZa.Documents
         public karta_koze_osDataTable karta_koze_os => (karta_koze_osDataTable)Tables["karta_koze_os"];
         public karta_koze_pDataTable karta_koze_p => (karta_koze_pDataTable)Tables["karta_koze_p"];
         public karta_korp_pDataTable karta_korp_p => (karta_korp_pDataTable)Tables["karta_korp_p"];
+        public pacjenciDataTable pacjenci => (pacjenciDataTable)Tables["pacjenci"];
 
         /// <summary>
         /// A table of this data set: an "id" key that new rows number from -1 downwards until the
@@ -265,6 +267,26 @@ namespace BridaZa.Documents
             internal karta_korp_pRow(DataRowBuilder builder) : base(builder) { }
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+    
+        /// <summary>
+        /// The patient of a study as the opening checks read it.
+        /// </summary>
+        public class pacjenciDataTable : BadanieTable<pacjenciRow>
+        {
+            public pacjenciDataTable() : base("pacjenci", b => new pacjenciRow(b),
+                ("imie", typeof(string)), ("nazwisko", typeof(string)), ("pesel", typeof(string)),
+                ("data_urodzenia", typeof(DateTime)), ("hidden", typeof(bool)))
+            { }
+        }
+
+        public class pacjenciRow : BadanieRow
+        {
+            internal pacjenciRow(DataRowBuilder builder) : base(builder) { }
+
+            public string imie { get => GetString("imie"); set => this["imie"] = value; }
+            public string nazwisko { get => GetString("nazwisko"); set => this["nazwisko"] = value; }
+            public bool hidden { get => !(this["hidden"] is DBNull) && (bool)this["hidden"]; set => this["hidden"] = value; }
         }
     }
 }

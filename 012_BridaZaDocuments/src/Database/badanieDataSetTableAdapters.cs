@@ -65,6 +65,49 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
     public class badaniaTableAdapter : BadanieTableAdapter<badanieDataSet.badaniaDataTable>
     {
         public badaniaTableAdapter() : base("badania") { }
+
+        public int FillByIdBadania(badanieDataSet.badaniaDataTable dataTable, int idBadania) => FillById(dataTable, idBadania);
+
+        /// <summary>
+        /// The patient's studies of the type that are still in progress.
+        /// </summary>
+        public int FillByIdPatientStudyIsWToku(badanieDataSet.badaniaDataTable dataTable, int idPatient, string typBadania)
+        {
+            if (ClearBeforeFill)
+                dataTable.Clear();
+            using (var command = new SqlCommand("SELECT * FROM [badania] WHERE [id_pacjenta] = @idPatient AND [typ_badania] = @typ AND [status] = @status", Connection, Transaction))
+            {
+                command.Parameters.AddWithValue("@idPatient", idPatient);
+                command.Parameters.AddWithValue("@typ", typBadania);
+                command.Parameters.AddWithValue("@status", General.BadanieViewModel.StatusWToku);
+                using (var adapter = new SqlDataAdapter(command) { MissingSchemaAction = MissingSchemaAction.Add })
+                    return adapter.Fill(dataTable);
+            }
+        }
+
+        /// <summary>
+        /// The type code of a stored study, or null.
+        /// </summary>
+        public object GetTypBadania(int idBadania)
+        {
+            using (var command = new SqlCommand("SELECT [typ_badania] FROM [badania] WHERE [id] = @id", Connection, Transaction))
+            {
+                command.Parameters.AddWithValue("@id", idBadania);
+                return command.ExecuteScalar();
+            }
+        }
+    }
+
+    public class pacjenciTableAdapter : BadanieTableAdapter<badanieDataSet.pacjenciDataTable>
+    {
+        public pacjenciTableAdapter() : base("pacjenci") { }
+
+        public badanieDataSet.pacjenciDataTable GetDataById(int id)
+        {
+            var table = new badanieDataSet.pacjenciDataTable();
+            FillById(table, id);
+            return table;
+        }
     }
 
     public class karta_mainTableAdapter : BadanieTableAdapter<badanieDataSet.karta_mainDataTable>

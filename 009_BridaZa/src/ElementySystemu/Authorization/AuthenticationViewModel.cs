@@ -36,7 +36,11 @@ namespace BridaZa.ElementySystemu.Authorization
         public AuthenticationViewModel(AuthenticationService service)
         {
             Service = service;
+            userPrincipal = NotSignedIn();
         }
+
+        /// <summary>The principal before a sign-in: an identity with no user (Id -1), so the windows can ask for its data.</summary>
+        private KomPrincipal NotSignedIn() => new KomPrincipal(new KomIdentity(DatabaseProvider));
 
         private string userName;
         public string UserName
@@ -76,10 +80,10 @@ namespace BridaZa.ElementySystemu.Authorization
             }
         }
 
-        public bool IsAuthenticated => UserPrincipal != null && UserPrincipal.Identity.IsAuthenticated;
+        public bool IsAuthenticated => UserPrincipal.Identity.IsAuthenticated;
 
         /// <summary>"Firstname Surname (login)" of the signed-in user.</summary>
-        public string UserFirstSurNameLogin => UserPrincipal == null ? string.Empty
+        public string UserFirstSurNameLogin => !IsAuthenticated ? string.Empty
             : $"{UserPrincipal.Identity.Firstname} {UserPrincipal.Identity.Surname} ({UserPrincipal.Identity.Name})".Trim();
 
         /// <summary>Raised (as a property change) when the login a user is saved under is another user's.</summary>
@@ -170,10 +174,10 @@ namespace BridaZa.ElementySystemu.Authorization
 
         public void Logout()
         {
-            if (UserPrincipal == null)
+            if (!IsAuthenticated)
                 return;
             new Activity(DatabaseProvider.DatabaseUseFactory).LogActivity(EnumActivity.LoggedOut);
-            UserPrincipal = null;
+            UserPrincipal = NotSignedIn();
             Thread.CurrentPrincipal = null;
         }
 

@@ -27,6 +27,12 @@ namespace BridaZa.ElementySystemu.Authorization
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             ViewModel.Init();
+            // A database without users: the first administrator is created before anyone can sign in.
+            if (!ViewModel.UsersExist() && new LoginCreateAdminWindow(ViewModel) { Owner = this }.ShowDialog() != true)
+            {
+                Close();
+                return;
+            }
             if (ViewModel.UserName != null && ViewModel.LoginRemembered() != AuthenticationViewModel.LoginResult.Failed)
                 OpenMainWindow();
         }

@@ -11,6 +11,26 @@ using System.Windows.Threading;
 
 namespace DalbeBex.Common {
 	public static class UniversalFunctions {
+		/// <summary>Runs a program, waits for it and returns what it wrote to its output and error streams.</summary>
+		/// <param name="codePage">Code page of the program's console output (e.g. 852 for cmd.exe in Polish Windows).</param>
+		public static int RunProcessAndReadOutput(string fileName, string arguments, out string output, out string error, int codePage)
+		{
+			var startInfo = new ProcessStartInfo(fileName, arguments) {
+				UseShellExecute = false, CreateNoWindow = true,
+				RedirectStandardOutput = true, RedirectStandardError = true
+			};
+			try {
+				startInfo.StandardOutputEncoding = startInfo.StandardErrorEncoding = System.Text.Encoding.GetEncoding(codePage);
+			} catch (ArgumentException) { } catch (NotSupportedException) { }
+			using (Process process = Process.Start(startInfo)) {
+				var errorTask = process.StandardError.ReadToEndAsync();
+				output = process.StandardOutput.ReadToEnd();
+				error = errorTask.Result;
+				process.WaitForExit();
+				return process.ExitCode;
+			}
+		}
+
 		/// <summary>Returns a part of a string.</summary>
 		/// <param name="str">The string.</param>
 		/// <param name="startIndex">Int. The index of the starting character to be copied.</param>

@@ -42,6 +42,7 @@ namespace DalbeBex.Diagnostic
             {
                 // A failure to create the folder is only shown; the listener below is still
                 // created and may then fail on the missing path.
+                Error = ex.Message;
                 MessageBox.Show("Wystąpił błąd przy próbie tworzenia plików loga aplikacji.\n\n" + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
             // Picks the first name in the sequence Name.log, Name_1.log, Name_2.log… that is
@@ -61,6 +62,7 @@ namespace DalbeBex.Diagnostic
                 traceSource.TraceData(TraceEventType.Stop, -1, "Ponowne tworzenie pliku logu na ścieżce: " + logFilePath);
             }
 
+            FilePath = logFilePath;
             var t = new TextWriterTraceListener(logFilePath);
             /* Here you can create as many Listeners as you want, diferent levels, etc.
 			 * For simplicity in this template only one listener is defined with the 
@@ -86,6 +88,16 @@ namespace DalbeBex.Diagnostic
 
             /* *************************** */
         }
+        /// <summary>
+        /// Path of the log file that CreateLogFile chose.
+        /// </summary>
+        public string FilePath { get; private set; }
+
+        /// <summary>
+        /// Message of the error met while creating the log folder, null when there was none.
+        /// </summary>
+        public string Error { get; private set; }
+
         /// <summary>
         /// Property to enable or disable the log to file behaviours.
         /// </summary>

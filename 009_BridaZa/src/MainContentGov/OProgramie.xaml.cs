@@ -20,6 +20,8 @@ using DalbeBex.Webservice;
 using BridaZa.Database;
 using BridaZa.Database.Connection;
 using BridaZa.Database.Main;
+using BridaZa.Authentication;
+using BridaZa.Authentication.Principal;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.Session;
 using BridaZa.MainContentGov.Ustawienia;
@@ -112,7 +114,7 @@ namespace BridaZa.MainContentGov
             // btShowActiveSessions exists only after InitializeComponent. The button stays
             // collapsed, as set in XAML, unless the thread principal is a KomPrincipal in the
             // Administrator role.
-            KomPrincipal komPrincipal = Thread.CurrentPrincipal as KomPrincipal;
+            UserPrincipal komPrincipal = Thread.CurrentPrincipal as UserPrincipal;
             if (komPrincipal != null)
                 if (komPrincipal.IsInRole("Administrator"))
                     btShowActiveSessions.Visibility = Visibility.Visible;

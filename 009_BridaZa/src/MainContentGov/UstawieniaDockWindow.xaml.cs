@@ -3,24 +3,20 @@ using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
 using DalbeBex.MVVM;
-using DalbeBex.PresentatioComponents.WPFControllers;
 using DalbeBex.Resources.Lang.TextDict;
-using DalbeBex.Unrelated.Dictionaries;
+using BridaZa.Authentication.Principal;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.MainContentGov.Badania.Utility.Model;
 using BridaZa.MainContentGov.Ustawienia;
-using BridaZa.MainContentGov.Ustawienia.Backup;
 using BridaZa.MainContentGov.Ustawienia.DatabaseBackup;
 using BridaZa.MainContentGov.Ustawienia.DatabaseSettings;
 using BridaZa.MainContentGov.Ustawienia.Dictionaries;
 using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller;
 using BridaZa.MainContentGov.Ustawienia.Models;
-using BridaZa.MainContentGov.Ustawienia.Settings;
 using BridaZa.MainContentGov.Ustawienia.SystemSetting;
+using BridaZa.MainContentGov.Ustawienia.Settings;
 using BridaZa.MainContentGov.Ustawienia.UstTherapyProgram;
-using BridaZa.Parameters;
 using BridaZa.Properties.Config;
-using BridaZa.Stuff.CheckDatabase;
 using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Services.Modules.Interfaces;
@@ -472,7 +468,7 @@ namespace BridaZa.MainContentGov
         {
             // The cast assumes the thread principal is a KomPrincipal; any other principal throws
             // here.
-            KomPrincipal gp = (KomPrincipal)System.Threading.Thread.CurrentPrincipal;
+            UserPrincipal gp = (UserPrincipal)System.Threading.Thread.CurrentPrincipal;
             return gp.AllowedTo(Functionalities.SYSMODUL_BADANIA_ZMIENPROGRAM) || gp.IsInRole("SYSTEM_EDITOR");
         }
 
@@ -483,14 +479,14 @@ namespace BridaZa.MainContentGov
 
         private bool CanShowDatabaseExecute()
         {
-            KomPrincipal gp = (KomPrincipal)System.Threading.Thread.CurrentPrincipal;
+            UserPrincipal gp = (UserPrincipal)System.Threading.Thread.CurrentPrincipal;
             // Database settings need the settings right and are refused to SYSTEM_EDITOR even when
             // that right is held.
             return gp.AllowedTo(Functionalities.BACK_STAWIENIA) && !gp.IsInRole("SYSTEM_EDITOR");
         }
         private bool CanShowUserSettingExecute()
         {
-            return !((KomPrincipal)System.Threading.Thread.CurrentPrincipal).IsInRole("SYSTEM_EDITOR");
+            return !((UserPrincipal)System.Threading.Thread.CurrentPrincipal).IsInRole("SYSTEM_EDITOR");
         }
 
         private void ShowSystemSettingExecute()

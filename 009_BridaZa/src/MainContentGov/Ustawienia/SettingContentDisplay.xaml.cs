@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.MenuBar;
-using DalbeBex.Content.DockWindows.SetOfSettingsButtons;
 using BridaZa.Stuff;
 using BridaZa.Stuff.Services.Modules.Interfaces;
 

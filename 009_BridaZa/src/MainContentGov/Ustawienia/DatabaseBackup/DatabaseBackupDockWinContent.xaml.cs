@@ -7,6 +7,7 @@ using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.Session;
 using BridaZa.MainContentGov.Ustawienia.DatabaseSettings;
 using BridaZa.Properties.Config;
+using BridaZa.Authentication;
 using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Features.Configuration;
 using Microsoft.Win32;
@@ -48,7 +49,6 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseBackup
         private string _lastArchiving;
         private string _backupReminderDays;
         private bool _backupReminder;
-        internal DatabaseBackupDockWinContent _this;
 
         public DockWindow DockWindow { get; private set; }
 

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
+using System.Windows.Input;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
@@ -18,7 +19,7 @@ namespace BridaZa.MainContentGov.Ustawienia
     /// </summary>
     public partial class DockSettingPermission : UserControl, IDockWindowContentSetting
     {
-        private readonly IDockWindowContentSetting _mainContent;
+        private readonly UstawieniaDockWindow _mainContent;
 
         public FunctionalityModelView ViewModel { get; }
         public bool CanChange => true;
@@ -30,13 +31,14 @@ namespace BridaZa.MainContentGov.Ustawienia
         public IDockWindowContent OwnerDockWindow => _mainContent;
         public DockWindow DockWindow { get; private set; }
 
-        public DockSettingPermission(IBridaZaWindow bridaZaWindow, IDockWindowContentSetting mainContent)
+        public DockSettingPermission(IBridaZaWindow bridaZaWindow, UstawieniaDockWindow mainContent)
         {
             _mainContent = mainContent;
             ViewModel = new FunctionalityModelView(bridaZaWindow.DatabaseProvider);
             ViewModel.LoadData();
             DataContext = ViewModel;
             BottomMenuBar.AddItem(new ButtonItem() { Command = ViewModel.SaveCommand, Text = "ZAPISZ" }, MenuPositionEnum.Right);
+            BottomMenuBar.AddItem(new ButtonItem() { Command = mainContent.BtBackMenu, Text = "ANULUJ" }, MenuPositionEnum.Right);
             InitializeComponent();
         }
 

@@ -137,6 +137,7 @@ namespace BridaZa.ElementySystemu.Authorization
 
         private LoginResult SignIn(KomIdentity identity)
         {
+            identity.Settings = new Authentication.Users.UserSetting(DatabaseProvider.DatabaseUseFactory, identity.Id);
             var principal = new KomPrincipal(identity);
             principal.SetIdentity(identity, new ServiceDataSet(DatabaseProvider));
             UserPrincipal = principal;

@@ -47,7 +47,7 @@ namespace BridaZa.Authentication.Users
 		/// <param name="func">funkcjonalność do pobrania danych</param>
 		/// <param name="patient">identyfikator pacjenta</param>
 		/// <param name="mergePrevious">Czy dodać dane do istniejących czy zastąpić</param>
-		public void FillDataFromDB(Functionalities func, IDatabaseProvider databaseProvider, int? patient, bool mergePrevious)
+		public void FillDataFromDB(Functionalities func, IDatabaseProvider databaseProvider, int? patient, bool mergePrevious = false)
 			=> FillDataFromDB(func, null, databaseProvider, patient, mergePrevious);
 
 

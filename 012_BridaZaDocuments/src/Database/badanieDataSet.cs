@@ -22,6 +22,7 @@ namespace BridaZa.Documents
             Tables.Add(new karta_koze_osDataTable());
             Tables.Add(new karta_koze_pDataTable());
             Tables.Add(new karta_korp_pDataTable());
+            Tables.Add(new karta_orzeczenia_opinieDataTable());
         }
 
         public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
@@ -33,6 +34,7 @@ namespace BridaZa.Documents
         public karta_koze_osDataTable karta_koze_os => (karta_koze_osDataTable)Tables["karta_koze_os"];
         public karta_koze_pDataTable karta_koze_p => (karta_koze_pDataTable)Tables["karta_koze_p"];
         public karta_korp_pDataTable karta_korp_p => (karta_korp_pDataTable)Tables["karta_korp_p"];
+        public karta_orzeczenia_opinieDataTable karta_orzeczenia_opinie => (karta_orzeczenia_opinieDataTable)Tables["karta_orzeczenia_opinie"];
 
         /// <summary>
         /// A table of this data set: an "id" key that new rows number from -1 downwards until the
@@ -167,7 +169,8 @@ namespace BridaZa.Documents
         public class zespol_osobDataTable : BadanieTable<zespol_osobRow>
         {
             public zespol_osobDataTable() : base("zespol_osob", b => new zespol_osobRow(b),
-                ("id_badania", typeof(int)), ("id_uzytkownika", typeof(int)), ("imie_nazwisko", typeof(string)))
+                ("id_badania", typeof(int)), ("id_uzytkownika", typeof(int)), ("imie_nazwisko", typeof(string)),
+                ("id_karty", typeof(int)), ("funkcja", typeof(string)))
             { }
         }
 
@@ -178,6 +181,8 @@ namespace BridaZa.Documents
             public int id_badania { get => Get<int>("id_badania"); set => this["id_badania"] = value; }
             public int id_uzytkownika { get => Get<int>("id_uzytkownika"); set => this["id_uzytkownika"] = value; }
             public string imie_nazwisko { get => GetString("imie_nazwisko"); set => this["imie_nazwisko"] = value; }
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+            public string funkcja { get => GetString("funkcja"); set => this["funkcja"] = value; }
         }
 
         public class karta_extensionDataTable : BadanieTable<karta_extensionRow>
@@ -266,5 +271,22 @@ namespace BridaZa.Documents
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
         }
-    }
+    
+        /// <summary>
+        /// The card of a ruling or opinion (OrzeczenieOpinia): its fields, keyed by the card.
+        /// </summary>
+        public class karta_orzeczenia_opinieDataTable : BadanieTable<karta_orzeczenia_opinieRow>
+        {
+            public karta_orzeczenia_opinieDataTable() : base("karta_orzeczenia_opinie", b => new karta_orzeczenia_opinieRow(b),
+                ("id_karty", typeof(int)))
+            { }
+        }
+
+        public class karta_orzeczenia_opinieRow : BadanieRow
+        {
+            internal karta_orzeczenia_opinieRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+}
 }

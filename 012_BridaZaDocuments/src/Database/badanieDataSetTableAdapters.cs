@@ -86,6 +86,19 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
         public zespol_osobTableAdapter() : base("zespol_osob") { }
 
         public int FillByIdBadania(badanieDataSet.zespol_osobDataTable dataTable, int idBadania) => FillByColumn(dataTable, "id_badania", idBadania);
+
+        public int FillByIdKartyAndFunkcja(badanieDataSet.zespol_osobDataTable dataTable, int idKarty, string funkcja)
+        {
+            if (ClearBeforeFill)
+                dataTable.Clear();
+            using (var command = new SqlCommand("SELECT * FROM [zespol_osob] WHERE [id_karty] = @idKarty AND [funkcja] = @funkcja", Connection, Transaction))
+            {
+                command.Parameters.AddWithValue("@idKarty", idKarty);
+                command.Parameters.AddWithValue("@funkcja", funkcja);
+                using (var adapter = new SqlDataAdapter(command) { MissingSchemaAction = MissingSchemaAction.Add })
+                    return adapter.Fill(dataTable);
+            }
+        }
     }
 
     public class karta_extensionTableAdapter : BadanieTableAdapter<badanieDataSet.karta_extensionDataTable>
@@ -129,5 +142,12 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
         public karta_korp_pTableAdapter() : base("karta_korp_p") { }
 
         public int FillByIdKarty(badanieDataSet.karta_korp_pDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
+    }
+
+    public class karta_orzeczenia_opinieTableAdapter : BadanieTableAdapter<badanieDataSet.karta_orzeczenia_opinieDataTable>
+    {
+        public karta_orzeczenia_opinieTableAdapter() : base("karta_orzeczenia_opinie") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_orzeczenia_opinieDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
     }
 }

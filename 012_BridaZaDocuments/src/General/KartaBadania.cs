@@ -121,7 +121,7 @@ namespace BridaZa.Documents.General
         public badanieDataSet.karta_mainRow DbKartaMainRow => KartaMainRowView?.Row as badanieDataSet.karta_mainRow;
         public badanieDataSet.daty_badanDataTable DatyBadan { get; set; }
 
-        protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
 
         /// <summary>
         /// What the card shows: its document, or a message or other content set before it is shown.

@@ -13,6 +13,7 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using badanieDataSetTableAdapters = BridaZa.Documents.badanieDataSetTableAdapters;
 
 namespace BridaZa.DataGov.OrzeczeniaOpinie
 {

@@ -129,6 +129,8 @@ namespace BridaZa.Stuff.Providers.Users
         Can_see_deleted_documents = DocumentShowInactive,
         WybraneWidokiEdycja = (int)FunctionalitiesGroup.User + 13,
         LicenceNumberUsingLast = (int)FunctionalitiesGroup.Settings + 14,
+        // The members of a ruling's team are the users who may edit documents.
+        CzlonkowieZespoluOrzeczeniaOpinii = DocumentEdit,
     }
 
     /// <summary>

@@ -22,7 +22,6 @@ using BridaZa.Stuff.Services.Resources;
 using BridaZa.Stuff.ViewModels;
 using Prism.Commands;
 using Prism.Ioc;
-using GongSolutions.Wpf.DragDrop;
 using PropertyChanged;
 
 namespace BridaZa.DataGov.TherapyProgram.BadanieContent

@@ -1,0 +1,40 @@
+using BridaZa.DataGov.OrzeczeniaOpinie;
+using BridaZa.Documents.General;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Services;
+using BridaZa.Stuff.Services.Documents;
+using DalbeBex.Resources.Lang.TextDict;
+
+namespace BridaZa.DataGov
+{
+    /// <summary>
+    /// A ruling or opinion (orzeczenie / opinia): one document of the type chosen when it is
+    /// created, held in a single card whose layout follows that type.
+    /// </summary>
+    public class OrzeczenieOpinia : BadanieViewModel
+    {
+        private readonly DocumentType _typBadania;
+
+        public override DocumentType TypBadania => _typBadania;
+
+        internal KartaOrzeczeniaOpinii KartaOrzeczeniaOpinii { get; private set; }
+
+        public OrzeczenieOpinia(LanguageDict languageDict, IBridaZaWindow mainWindow, DocumentOpenMode openMode,
+            DocumentType documentType, int? idBadania = null)
+            : base(mainWindow, openMode)
+        {
+            _typBadania = documentType;
+            // The card reads the document type, so the cards are made before the stored study loads.
+            KartaOrzeczeniaOpinii = new KartaOrzeczeniaOpinii(this, documentType.Name, LanguageDict.GetText("txt" + documentType.Name));
+            _listKartyBadania.Add(KartaOrzeczeniaOpinii);
+
+            if (idBadania.HasValue)
+            {
+                LoadBadanieRowView(idBadania.Value);
+                LoadKartyFromBase();
+            }
+            ShowKartaBadania(KartaOrzeczeniaOpinii);
+            UpdateViewControls();
+        }
+    }
+}

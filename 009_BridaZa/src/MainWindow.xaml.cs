@@ -84,9 +84,14 @@ namespace BridaZa
             OpenDockWindow("PatientsList", () => new DockWindowPatientsController(this, Session, UserIdentity.Settings), "Pacjenci");
         }
 
+        private bool logoutRequested;
+
+        /// <summary>Signs out: the window closes as on exit, then the login window opens for the next user.</summary>
         private void miLogout_Click(object sender, RoutedEventArgs e)
         {
+            logoutRequested = true;
             Close();
+            logoutRequested = false;
         }
 
         /// <summary>Shows the dock window of this name, opening it first when it is not open yet.</summary>
@@ -147,6 +152,13 @@ namespace BridaZa
             _moduleManager.Unload();
             Session.DeactiveSession();
             _authentication.Logout();
+            if (logoutRequested)
+            {
+                var loginWindow = new LoginWindow(new AuthenticationViewModel(new AuthenticationService()));
+                loginWindow.UpdateTitleWIthDbVer();
+                Application.Current.MainWindow = loginWindow;
+                loginWindow.Show();
+            }
         }
 
         #region IBridaZaWindow

@@ -4,7 +4,6 @@ using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
 using DalbeBex.MVVM;
 using DalbeBex.Resources.Lang.TextDict;
-using BridaZa.Authentication.Principal;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.MainContentGov.Badania.Utility.Model;
 using BridaZa.MainContentGov.Ustawienia;
@@ -13,8 +12,8 @@ using BridaZa.MainContentGov.Ustawienia.DatabaseSettings;
 using BridaZa.MainContentGov.Ustawienia.Dictionaries;
 using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller;
 using BridaZa.MainContentGov.Ustawienia.Models;
-using BridaZa.MainContentGov.Ustawienia.SystemSetting;
 using BridaZa.MainContentGov.Ustawienia.Settings;
+using BridaZa.MainContentGov.Ustawienia.SystemSetting;
 using BridaZa.MainContentGov.Ustawienia.UstTherapyProgram;
 using BridaZa.Properties.Config;
 using BridaZa.Stuff.Database;
@@ -468,7 +467,7 @@ namespace BridaZa.MainContentGov
         {
             // The cast assumes the thread principal is a KomPrincipal; any other principal throws
             // here.
-            UserPrincipal gp = (UserPrincipal)System.Threading.Thread.CurrentPrincipal;
+            KomPrincipal gp = (KomPrincipal)System.Threading.Thread.CurrentPrincipal;
             return gp.AllowedTo(Functionalities.SYSMODUL_BADANIA_ZMIENPROGRAM) || gp.IsInRole("SYSTEM_EDITOR");
         }
 
@@ -479,14 +478,14 @@ namespace BridaZa.MainContentGov
 
         private bool CanShowDatabaseExecute()
         {
-            UserPrincipal gp = (UserPrincipal)System.Threading.Thread.CurrentPrincipal;
+            KomPrincipal gp = (KomPrincipal)System.Threading.Thread.CurrentPrincipal;
             // Database settings need the settings right and are refused to SYSTEM_EDITOR even when
             // that right is held.
             return gp.AllowedTo(Functionalities.BACK_STAWIENIA) && !gp.IsInRole("SYSTEM_EDITOR");
         }
         private bool CanShowUserSettingExecute()
         {
-            return !((UserPrincipal)System.Threading.Thread.CurrentPrincipal).IsInRole("SYSTEM_EDITOR");
+            return !((KomPrincipal)System.Threading.Thread.CurrentPrincipal).IsInRole("SYSTEM_EDITOR");
         }
 
         private void ShowSystemSettingExecute()

@@ -23,6 +23,7 @@ namespace BridaZa.Documents
             Tables.Add(new karta_koze_pDataTable());
             Tables.Add(new karta_korp_pDataTable());
             Tables.Add(new karta_orzeczenia_opinieDataTable());
+            Tables.Add(new karta_kosf_aDataTable());
         }
 
         public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
@@ -35,6 +36,7 @@ namespace BridaZa.Documents
         public karta_koze_pDataTable karta_koze_p => (karta_koze_pDataTable)Tables["karta_koze_p"];
         public karta_korp_pDataTable karta_korp_p => (karta_korp_pDataTable)Tables["karta_korp_p"];
         public karta_orzeczenia_opinieDataTable karta_orzeczenia_opinie => (karta_orzeczenia_opinieDataTable)Tables["karta_orzeczenia_opinie"];
+        public karta_kosf_aDataTable karta_kosf_a => (karta_kosf_aDataTable)Tables["karta_kosf_a"];
 
         /// <summary>
         /// A table of this data set: an "id" key that new rows number from -1 downwards until the
@@ -285,6 +287,23 @@ namespace BridaZa.Documents
         public class karta_orzeczenia_opinieRow : BadanieRow
         {
             internal karta_orzeczenia_opinieRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// The KOSF-A card: its answers and remarks, keyed by the card.
+        /// </summary>
+        public class karta_kosf_aDataTable : BadanieTable<karta_kosf_aRow>
+        {
+            public karta_kosf_aDataTable() : base("karta_kosf_a", b => new karta_kosf_aRow(b),
+                ("id_karty", typeof(int)))
+            { }
+        }
+
+        public class karta_kosf_aRow : BadanieRow
+        {
+            internal karta_kosf_aRow(DataRowBuilder builder) : base(builder) { }
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
         }

@@ -150,4 +150,11 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
 
         public int FillByIdKarty(badanieDataSet.karta_orzeczenia_opinieDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
     }
+
+    public class karta_kosf_aTableAdapter : BadanieTableAdapter<badanieDataSet.karta_kosf_aDataTable>
+    {
+        public karta_kosf_aTableAdapter() : base("karta_kosf_a") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_kosf_aDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
+    }
 }

@@ -81,6 +81,11 @@ namespace BridaZa.Documents.General
         /// The header of the card's document: the card's title unless a card names it otherwise.
         /// </summary>
         public virtual string HeaderName => Title;
+
+        /// <summary>
+        /// The footer of each printed page of the card, carrying the card's code.
+        /// </summary>
+        public FrameworkElement FooterCreator() => new BridaZa.Documents.Views.Cards.PageFooter { PageCode = KartaCode };
         public virtual string HeaderLogoResourceName => Badanie.TypBadaniaString;
         /// <summary>
         /// The study's ordinal number, shown as the id of every card's document.

@@ -2,6 +2,9 @@ using BridaZa.DataGov.BadaniaCalc;
 using BridaZa.DataGov.KOSF.Sekcje;
 using BridaZa.Documents;
 using BridaZa.Documents.General;
+using BridaZa.Documents.General.BadanieContents;
+using DalbeBex.Content.Documents;
+using badanieDataSetTableAdapters = BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.Helpers;
 using BridaZa.Documents.Views.Cards;
 using BridaZa.Stuff.Services.Documents;
@@ -50,7 +53,7 @@ namespace BridaZa.DataGov.KOSF
             // the header is not enforced here.
             if (this.Badanie.WiekMetryka.WiekMetrykalnyRok < 3)
             {
-                return new BadanieContent.BCC_MessageBox("Badanie KOSF jest dostępne dla dzieci w wieku powyżej 3;0 lat.");
+                return new BCC_MessageBox("Badanie KOSF jest dostępne dla dzieci w wieku powyżej 3;0 lat.");
             }
 
             if (this.Dokument == null)

@@ -1,6 +1,3 @@
-using KComLib;
-using KComLib.Stuff;
-using KDocuments.BridaZa.KDocuments.Administrations;
 using BridaZa.DataGov.KOSF.Elementy;
 using BridaZa.Documents.Views.Cards.Elements;
 using System.Runtime.CompilerServices;

@@ -1,0 +1,10 @@
+namespace BridaZa.DataGov.BadaniaCalc
+{
+    /// <summary>
+    /// Names of the study results that the cards raise change notifications for.
+    /// </summary>
+    public static class ns
+    {
+        public const string KOSFWynik = "KOSFWynik";
+    }
+}

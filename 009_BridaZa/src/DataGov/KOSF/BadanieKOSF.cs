@@ -1,0 +1,41 @@
+using BridaZa.DataGov.KOSF;
+using BridaZa.Documents.General;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Services;
+
+namespace BridaZa.DataGov
+{
+    /// <summary>
+    /// The KOSF study (phonemic hearing, ages 3;0 to 7;6): one card, KOSF-A, whose answers give
+    /// the points and the hearing level for the child's age.
+    /// </summary>
+    public class BadanieKOSF : BadanieViewModel
+    {
+        public override DocumentType TypBadania => DocumentType.KOSF;
+
+        internal KartaBadaniaKOSF KartaKOSF { get; private set; }
+
+        public BadanieKOSF(IBridaZaWindow mainWindow,
+            DocumentOpenMode openMode = DocumentOpenMode.Edition,
+            int? idBadania = null)
+            : base(mainWindow, idBadania, openMode)
+        {
+            KartaKOSF = new KartaBadaniaKOSF(this);
+            _listKartyBadania.Add(KartaKOSF);
+
+            if (idBadania.HasValue)
+                LoadKartyFromBase();
+            ShowKartaBadania(KartaKOSF);
+            UpdateViewControls();
+        }
+
+        /// <summary>
+        /// The age level decides the result, so a changed birth or study date recounts it.
+        /// </summary>
+        public override void WiekMetrykalnyAccept()
+        {
+            base.WiekMetrykalnyAccept();
+            KartaKOSF?.NotifyDateChanged();
+        }
+    }
+}

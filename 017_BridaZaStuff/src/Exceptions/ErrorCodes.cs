@@ -61,6 +61,7 @@ namespace BridaZa.Stuff.Exceptions
         LicnsSystem_DBIdentyfierBroken = 52,
         RestoredNewstFileDate = 53,
         err_PriceList_NotExist = 54,
-        err_PriceList_ProcessRAW = 55
+        err_PriceList_ProcessRAW = 55,
+        LICENSE_IDENTIFIER_NOTGENERATED = 56
     }
 }

@@ -1,10 +1,10 @@
 using BridaZa.Database.Functions;
 using DalbeBex.Diagnostic;
 using DalbeBex.Resources;
-using BridaZa.ElementySystemu.Authorization;
+using BridaZa.Authentication;
 using BridaZa.ElementySystemu.License.Order;
 using BridaZa.ElementySystemu.License.Status;
-using BridaZa.ElementySystemu.License.Status.OrdersHistory;
+using static BridaZa.ElementySystemu.License.Status.OrdersHistory;
 using BridaZa.Stuff;
 using BridaZa.Stuff.Exceptions;
 using Newtonsoft.Json.Linq;
@@ -44,7 +44,7 @@ namespace BridaZa.ElementySystemu.License.Com
                 bool wysWersja = iden.Settings.GetValue<bool>("SystemOnlySecureHttpConnect");
                 // The secure-only setting comes from the current principal, which must be a
                 // KomIdentity or the cast throws and is reported as an error below.
-                var joLicEnvelope = new BridaZa.WebserviceManager.Workers.BridazaWebservice(LS.KKConfig, LogFile.Instance, Lang.TextDict.LanguageDict, true).SendJO(LS.KKConfig.WebPageBridaZaWsOrder, JObject.FromObject(data), wysWersja);
+                var joLicEnvelope = new BridaZa.WebserviceManager.Workers.BridazaWebservice(LS.KKConfig, LogFile.Instance, DalbeBex.Resources.Lang.TextDict.LanguageDict.Instance, true).SendJO(LS.KKConfig.WebPageBridaZaWsOrder, JObject.FromObject(data), wysWersja);
                 if (joLicEnvelope["status"] != null)
                 {
                     var jStatus = joLicEnvelope["status"];
@@ -102,7 +102,7 @@ namespace BridaZa.ElementySystemu.License.Com
             LicComSendOrderData data = new LicComSendOrderData();
             data.OrderData = orderData;
             data.SendTime = Status.LicenseDatabaseCom.UpdateLastServerDateTimeUTC(LS.KKConfig.ConnectionStringFactory);
-            var wsom = new BridaZa.WebserviceManager.Workers.BridazaWebservice(LS.KKConfig, LogFile.Instance, Lang.TextDict.LanguageDict, false);
+            var wsom = new BridaZa.WebserviceManager.Workers.BridazaWebservice(LS.KKConfig, LogFile.Instance, DalbeBex.Resources.Lang.TextDict.LanguageDict.Instance, false);
             // The 'O' argument is passed to SaveToFile together with the order payload.
             wsom.SaveToFile(filePath, JObject.FromObject(data), 'O');
         }
@@ -113,7 +113,7 @@ namespace BridaZa.ElementySystemu.License.Com
         /// </summary>
         internal static void LoadLicenses(Status.LicenseStatus? LS, string filePath, out LicComLicensesDataJson outLicDataJson)
         {
-            var wsom = new BridaZa.WebserviceManager.Workers.BridazaWebservice(LS.KKConfig, LogFile.Instance, Lang.TextDict.LanguageDict, false);
+            var wsom = new BridaZa.WebserviceManager.Workers.BridazaWebservice(LS.KKConfig, LogFile.Instance, DalbeBex.Resources.Lang.TextDict.LanguageDict.Instance, false);
             JObject joLicEnvelope;
             wsom.LoadFromFile(filePath, out joLicEnvelope);
             try
@@ -133,7 +133,7 @@ namespace BridaZa.ElementySystemu.License.Com
         internal static string CheckLicense(Status.LicenseStatus? LS, out LicComLicensesDataJson outLicDataJson)
         {
             outLicDataJson = null;
-            var wsom = new BridaZa.WebserviceManager.Workers.BridazaWebservice(LS.KKConfig, LogFile.Instance, Lang.TextDict.LanguageDict, true);
+            var wsom = new BridaZa.WebserviceManager.Workers.BridazaWebservice(LS.KKConfig, LogFile.Instance, DalbeBex.Resources.Lang.TextDict.LanguageDict.Instance, true);
 
             List<string> GUIDs = new List<string>();
             foreach(var OOJ in LS.OrdersHistoryM.Orders)

@@ -1,5 +1,4 @@
 using BridaZa.WebserviceManager.Additives;
-using BridaZa.WebserviceManager.Webservices;
 using BridaZa.WebserviceManager.Workers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -12,7 +11,6 @@ using JsonSerializer = Newtonsoft.Json.JsonSerializer;
 using ArrayList = System.Collections.ArrayList;
 using Hashtable = System.Collections.Hashtable;
 using System.Web.Script.Serialization;
-using CSharpClasses.Extensions;
 using BridaZa.ElementySystemu.License.Order;
 
 namespace BridaZa.ElementySystemu.License.Com

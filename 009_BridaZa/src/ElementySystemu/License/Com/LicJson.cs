@@ -1,9 +1,7 @@
-using DalbeBex.Common.Licensing;
 using DalbeBex.Database;
 using DalbeBex.Webservice.Additives;
-using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.License.Status;
-using BridaZa.ElementySystemu.License.Status.OrdersHistory;
+using static BridaZa.ElementySystemu.License.Status.OrdersHistory;
 using BridaZa.Stuff.Exceptions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -62,7 +60,7 @@ namespace BridaZa.ElementySystemu.License.Com
                     return DatabaseLocation.Local;
                 case "U": //Użytkowy / User
                 case "S": //Szkoleniowy / Training
-                    return DatabaseLocation.Station;
+                    return DatabaseLocation.Server;
                 default:
                     throw new KException(ErrorCodes.LicWrongGetDatabaseLocationFromLicCom);
             }

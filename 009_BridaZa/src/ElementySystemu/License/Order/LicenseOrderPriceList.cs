@@ -109,8 +109,8 @@ namespace BridaZa.ElementySystemu.License.Order
 		{
 			get
 			{
-				// Only "S" maps to SERVER. Any other value, including null, counts as LOCAL.
-				return licenseType == "S" ? DatabaseLocation.SERVER : DatabaseLocation.LOCAL;
+				// Only "S" maps to Server. Any other value, including null, counts as Local.
+				return licenseType == "S" ? DatabaseLocation.Server : DatabaseLocation.Local;
 			}
 		}
 

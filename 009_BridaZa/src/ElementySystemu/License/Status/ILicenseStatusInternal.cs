@@ -1,4 +1,3 @@
-using BridaZa.Stuff.Services.Licensing.Object;
 
 namespace BridaZa.ElementySystemu.License.Status
 {

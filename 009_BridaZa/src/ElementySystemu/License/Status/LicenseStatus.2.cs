@@ -7,6 +7,7 @@ using System.Windows.Threading;
 using DalbeBex;
 using DalbeBex.Common;
 using DalbeBex.Controls.Events;
+using CSharpClasses.Controls.Events;
 using DalbeBex.Diagnostic;
 using BridaZa.Database.Functions;
 using BridaZa.ElementySystemu.License.Com;
@@ -133,7 +134,7 @@ namespace BridaZa.ElementySystemu.License.Status
             return ut?.Wait(TimeSpan.FromMilliseconds(timeout_ms)) ?? true;
         }
 
-        internal void UpdateStatusThread(Session.Session? session = null, LicenseJobCallback? jobCallback = null, bool forceUpdate = false, bool removeLicensesBefore = false)
+        internal void UpdateStatusThread(KlasaPomocnicze.Session? session = null, LicenseJobCallback? jobCallback = null, bool forceUpdate = false, bool removeLicensesBefore = false)
         {
 
             if (session != null)
@@ -248,7 +249,7 @@ namespace BridaZa.ElementySystemu.License.Status
                 _updateTask = null;
                 jobCallback?.NotifyJobNotify(new LicenseJobCallback.JobResultEventArg(
                     this, LicenseStatusJobNotify.TaskEnd, null, null,
-                    success ? LicenseStatusJobResult.OperationSuccessful : LicenseStatusJobResult.OperationFailed
+                    success ? LicenseStatusJobResult.Finished : LicenseStatusJobResult.Interrupted
                     ));
             }
         }

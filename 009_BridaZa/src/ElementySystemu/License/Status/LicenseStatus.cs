@@ -7,19 +7,12 @@ using System.Windows;
 using DalbeBex.Common;
 using DalbeBex.Common.Extensions;
 using DalbeBex.Controls.Events;
+using CSharpClasses.Controls.Events;
 using BridaZa.ElementySystemu.License.Com;
-using BridaZa.ElementySystemu.License.Revision;
-using BridaZa.ElementySystemu.License.Server;
-using BridaZa.ElementySystemu.License.Status.BasicData;
-using BridaZa.ElementySystemu.License.Synch;
-using BridaZa.ElementySystemu.License.WhichKind;
 using BridaZa.Database.Functions;
-using BridaZa.Settings.Control;
 using BridaZa.Stuff;
-using BridaZa.Stuff.Classes.SecurityAndPatients;
 using BridaZa.Stuff.Exceptions;
 using BridaZa.Stuff.Services;
-using SolraTia.LicenseDownload;
 using Newtonsoft.Json;
 
 namespace BridaZa.ElementySystemu.License.Status

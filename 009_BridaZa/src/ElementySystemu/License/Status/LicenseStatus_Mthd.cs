@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using KComKODWebServiceLibrary.LicenseOrdersHistory;
 using BridaZa.Stuff.Exceptions;
 using Newtonsoft.Json;
 
@@ -67,7 +66,7 @@ namespace BridaZa.ElementySystemu.License.Status
                 // RepeatableRead keeps rows read during the save from changing before commit.
                 dbcom.BeginTransaction(System.Data.IsolationLevel.RepeatableRead);
 
-                OrdersHistory.AddToDB(dbcom, OrderServerState.Created, jsonData);
+                OrdersHistory.AddToDB(dbcom, (byte)OrdersHistory.RowType.LoadLicense, jsonData);
 
                 this.SaveToDatabase(locker, dbcom, false);
             }
@@ -293,7 +292,7 @@ namespace BridaZa.ElementySystemu.License.Status
                 // once.
                 _updateTask = null;
                 jobCallback?.NotifyJobNotify(new LicenseJobCallback.JobResultEventArg(this, LicenseStatusJobNotify.TaskEnd,
-                    null, null, success ? LicenseStatusJobResult.Success : LicenseStatusJobResult.Failure));
+                    null, null, success ? LicenseStatusJobResult.Finished : LicenseStatusJobResult.Interrupted));
             }
         }
 

@@ -25,6 +25,10 @@ namespace BridaZa.ElementySystemu.License.Status
         /// <summary>
         /// Processing the order failed.
         /// </summary>
-        ErrorProcessing = 14
+        ErrorProcessing = 14,
+        /// <summary>
+        /// A state the server reported that this program does not know.
+        /// </summary>
+        Undefined = 255
     }
 }

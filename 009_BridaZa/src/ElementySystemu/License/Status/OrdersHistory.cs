@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using DalbeBex.Controls.Events;
+using CSharpClasses.Controls.Events;
 using DalbeBex.Encryption;
 using BridaZa.Database.Functions;
 using BridaZa.ElementySystemu.License.Com;

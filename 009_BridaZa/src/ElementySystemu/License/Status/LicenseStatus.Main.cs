@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using DalbeBex.Common.Extensions;
+using DalbeBex.Controls.Events;
+using CSharpClasses.Controls.Events;
+using BridaZa.Database.Functions;
+using BridaZa.ElementySystemu.License.Com;
+using BridaZa.Properties.Config;
+using BridaZa.Stuff.Exceptions;
+using BridaZa.Stuff.General.Licenses;
+using BridaZa.Stuff.Services;
+using Newtonsoft.Json;
+
+namespace BridaZa.ElementySystemu.License.Status
+{
+    /// <summary>
+    /// The main part of the licence status: its fields, loading from the database and the active licences.
+    /// </summary>
+    internal partial class LicenseStatus
+    {
+        public const string NOTIFY_PROCESSNOTICE = "ProcessNotice";
+        public const string NOTIFY_LICENSESCHANGED = "LicensesChanged";
+
+        public event ModelChangedEventHandler ModelChanged;
+
+        internal IBridaZaConfig KKConfig;
+        private KlasaPomocnicze.Session? _session;
+        private StatusSecureDataJson _statusData = new StatusSecureDataJson();
+        private readonly OrdersHistory _ordersHistory = new OrdersHistory();
+        private bool _dataLoaded;
+        private Task? _updateTask;
+        private readonly object updateTask_lock = new object();
+        internal int _clearLicOpt;
+        private LicenseStatusCurrentJob _currintJob = LicenseStatusCurrentJob.Idle;
+
+        internal OrdersHistory.OneOrderJson? CurrentSavedOrder;
+
+        public LicenseStatus(IBridaZaConfig kkConfig, KlasaPomocnicze.Session? session = null)
+        {
+            KKConfig = kkConfig;
+            _session = session;
+            _statusData.ActiveModules = new Dictionary<string, ModuleLicense>();
+        }
+
+        internal OrdersHistory OrdersHistoryM => _ordersHistory;
+
+        public LicenseStatusCurrentJob CurrentJob => _currintJob;
+
+        public bool DataLoaded => _dataLoaded;
+
+        public string DBIdentifier => _statusData.DBIdentifier;
+
+        public string DBIdentifierForPeople => _statusData.DBIdentifier;
+
+        internal IEnumerable<ModuleLicense> ModulesLicenses => _statusData.ModulesLicenses;
+
+        public ModuleLicense FindLicense(int iD)
+        {
+            return _statusData.ModulesLicenses.Find(m => m.ID == iD);
+        }
+
+        public IModuleLicense FindActiveLicense(LicenseModuleCode moduleCode)
+        {
+            if (!_dataLoaded || moduleCode == null)
+                return null;
+            return _statusData.ActiveModules.TryGetValue(moduleCode.Code, out var ml) ? ml : null;
+        }
+
+        public IModuleLicense GetAnyActiveLicense()
+        {
+            if (!_dataLoaded)
+                return null;
+            return _statusData.ActiveModules.Values.FirstOrDefault();
+        }
+
+        private object p2(Func<string, uint, string> t)
+        {
+            return BuildKeyValue(t);
+        }
+
+        /// <summary>
+        /// Reads the status written by SaveToDatabase; with no status stored it starts empty.
+        /// </summary>
+        internal void LoadFromDatabase(DatabaseCom dbcom)
+        {
+            var s = LicenseDatabaseCom.GetLicenseSecData(dbcom);
+            StatusSecureDataJson statusData;
+            if (string.IsNullOrEmpty(s))
+            {
+                statusData = new StatusSecureDataJson();
+            }
+            else
+            {
+                try
+                {
+                    // The letter SaveToDatabase put at index 10 is taken out before Base64 decoding.
+                    s = s.Length > 10 ? s.Remove(10, 1) : s.Remove(s.Length - 1);
+                    var jsonbytes = Convert.FromBase64String(s).Decrypt((string)p2(FAK.LSCH)).DecompressDeflate();
+                    statusData = JsonConvert.DeserializeObject<StatusSecureDataJson>(Encoding.UTF8.GetString(jsonbytes));
+                }
+                catch (Exception ex)
+                {
+                    throw new KException(ErrorCodes.LicnsSystem_DBIdentyfierBroken, ex);
+                }
+            }
+            statusData.ActiveModules = new Dictionary<string, ModuleLicense>();
+            _statusData = statusData;
+            _dataLoaded = true;
+            UpdateLicenseState(dbcom);
+        }
+
+        /// <summary>
+        /// Rebuilds the active licences: not blocked, granted for this database, valid at the forward time
+        /// (which never goes back with the database or system clock). Per module the one valid longest counts.
+        /// </summary>
+        internal void UpdateLicenseState(DatabaseCom dbcom)
+        {
+            UpdateLicenseState(LicenseDatabaseCom.UpdateLastServerDateTimeUTC(dbcom));
+        }
+
+        internal void UpdateLicenseState(DateTime serverUtc)
+        {
+            var now = _statusData.UpdateLastForwardDateTime(serverUtc);
+            var active = new Dictionary<string, ModuleLicense>();
+            foreach (var ml in _statusData.ModulesLicenses)
+            {
+                if (!ml.IsActive(now) || ml.ModuleSymbol == null)
+                    continue;
+                if (ml.DBIdentifier != null && ml.DBIdentifier != _statusData.DBIdentifier)
+                    continue;
+                if (!active.TryGetValue(ml.ModuleSymbol, out var other) || other.ValidTo < ml.ValidTo)
+                    active[ml.ModuleSymbol] = ml;
+            }
+            _statusData.ActiveModules = active;
+        }
+    }
+}

@@ -6,14 +6,14 @@ using BridaZa.Stuff.General.Licenses;
 namespace BridaZa.ElementySystemu.License.Order
 {
     /// <summary>
-    /// One licence order (or identifiers order) as it is kept in the order history and sent to the server.
+    /// One licence order (or identifiers order) as it is kept in the order history and sent to the server,
+    /// with the institution, owner and invoice details of LicenseOrderDetails.
     /// </summary>
-    public class LicenseOrderData
+    public class LicenseOrderData : LicenseOrderDetails
     {
         public int version = 1;
         public string orderGUID = Guid.NewGuid().ToString();
         public string dbIdentifier;
-        public string institutionName;
         public DateTime date;
         public DateTime dateLocal;
         public bool offline;
@@ -25,7 +25,6 @@ namespace BridaZa.ElementySystemu.License.Order
         public DateTime? agreementDateTerms;
         public DateTime? agreementDatePolicyPrivacy;
         public DateTime? agreementDateMarketing;
-        public LicenseOrderDetails details = new LicenseOrderDetails();
         public List<SendOrderItem> orderItems = new List<SendOrderItem>();
         public List<SendIdentifierItem> identifierItems = new List<SendIdentifierItem>();
 

@@ -76,6 +76,14 @@ namespace BridaZa.ElementySystemu.License.Status
             return _statusData.ActiveModules.Values.FirstOrDefault();
         }
 
+        /// <summary>
+        /// Whether the licence is one of the active ones (see UpdateLicenseState).
+        /// </summary>
+        internal bool IsActive(ModuleLicense ml)
+        {
+            return ml.ModuleSymbol != null && _statusData.ActiveModules.TryGetValue(ml.ModuleSymbol, out var active) && active == ml;
+        }
+
         private object p2(Func<string, uint, string> t)
         {
             return BuildKeyValue(t);

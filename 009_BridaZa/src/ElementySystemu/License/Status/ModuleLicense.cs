@@ -23,7 +23,7 @@ namespace BridaZa.ElementySystemu.License.Status
         public string DocSignature { get; set; }
         public string DBIdentifier;
         public bool Blocked;
-        internal BasicOrderData order;
+        public BasicOrderData order;
 
         internal static ModuleLicense FromJson(LicComModuleLicense l)
         {

@@ -6,7 +6,6 @@ using BridaZa.ElementySystemu.License.Pages;
 using BridaZa.ElementySystemu.License.Status;
 using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller;
 using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel;
-using BridaZa.Stuff.Consts;
 using BridaZa.Stuff.Exceptions;
 using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Services;

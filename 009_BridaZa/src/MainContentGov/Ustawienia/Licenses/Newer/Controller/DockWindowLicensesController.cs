@@ -86,8 +86,8 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller
 
             // Needs the notices bookmark, so it is created only after that bookmark exists.
             LicenseMethods = new LicenseWindowMethods(bridaZaWindow, ls, NoticesBookmark);
-            // Refreshes message box information but leaves the smart card untouched.
-            LicenseMethods.UpdateLicenseStatus(refreshMsgBoxInfos: true, updateSmartCard: false);
+            // Refreshes the licences from the server when the screen opens.
+            LicenseMethods.UpdateLicenseStatus(forceCallWebservice: true);
 
             // Selected last, after all bookmarks and modules are in place.
             bookmarksComponent.CurrentBookmarkSelected = licensesOverview;

@@ -7,7 +7,7 @@ using System;
 using DalbeBex.Common;
 using BridaZa.ElementySystemu.License.Status;
 using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller;
-using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.View.NoPermisionInformationView;
+using static BridaZa.MainContentGov.Ustawienia.Licenses.Newer.View.NoPermisionInformationView;
 using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Extra;
 using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Document;
 

@@ -19,10 +19,12 @@ using DalbeBex.Resources.Lang;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Principal;
 using BridaZa.Database;
+using BridaZa.Database.Basics;
 using static BridaZa.Database.Patients;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Extensions;
 using BridaZa.Documents.ViewModels.ListOfDocuments;
+using BridaZa.Documents.Views.ListOfDocument;
 using BridaZa.Stuff.Defaults;
 using BridaZa.Stuff.Features.Lists.Interfaces;
 using BridaZa.Stuff.General.Data;
@@ -376,7 +378,7 @@ namespace BridaZa.Documents.ViewModels
             listOfStatus.Clear();
             List<KeyValuePair<string, string>> template = new List<KeyValuePair<string, string>>
             {
-                new KeyValuePair<string, string>("", TextDict.Get_DONT_USE_THIS_FUNCTION2("txtAny", null, false))
+                new KeyValuePair<string, string>("", LanguageDict.GetText("txtAny", null))
             };
             foreach (BadanieStatus status in Enum.GetValues(typeof(BadanieStatus)))
             {
@@ -411,7 +413,7 @@ namespace BridaZa.Documents.ViewModels
             if (Controler is IListDocumentPatientInfo docPatientInfo)
             {
                 AddToQuery(ref query, "pacjenci.id = @idPatient");
-                sqlCommand.Parameters.AddWithValue("idPatient", docPatientInfo.IdPatient);
+                sqlCommand.Parameters.AddWithValue("idPatient", docPatientInfo.IdData);
             }
 
             if (Controler is IListDocumentStaffInfo docStaffInfo)
@@ -710,7 +712,7 @@ namespace BridaZa.Documents.ViewModels
             // This permission is checked against the thread principal, not the injected principal.
             if (!((UserPrincipal)Thread.CurrentPrincipal).AllowedTo(Functionalities.ListOfDocument_OpenActivity))
             {
-                MessageBoxModelView mbm = new MessageBoxModelView(text: LanguageDict.GetText("txtOpenStudyLackRoleForActivity"), title: TextDict.GetText("txtOpenStudyTitle"));
+                MessageBoxModelView mbm = new MessageBoxModelView(text: LanguageDict.GetText("txtOpenStudyLackRoleForActivity"), caption: LanguageDict.GetText("txtOpenStudyTitle"));
                 mbm.ButtonAction += MbmvAcceptOK;
                 Controler.Response("ShwInnerWindow", mbm);
                 return;
@@ -925,7 +927,7 @@ namespace BridaZa.Documents.ViewModels
 
         private void ShowMessageBoxWithOK(string text, string title)
         {
-            MessageBoxModelView mbmv = new MessageBoxModelView(text: text, title: title);
+            MessageBoxModelView mbmv = new MessageBoxModelView(text: text, caption: title);
             mbmv.ButtonAction += MbmvAcceptOK;
             Controler.Response("ShwInnerWindow", mbmv);
         }

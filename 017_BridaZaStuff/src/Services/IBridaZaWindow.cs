@@ -52,5 +52,11 @@ namespace BridaZa.Stuff.Services
         /// Creates a document factory bound to the given dock window.
         /// </summary>
         IDocumentFactory DocumentManager(IDockWindowWithInnerWindow dockWindow);
+        /// <summary>
+        /// Opens the study of this id in the given mode through the window's document factory
+        /// (which tells the user when the study can't be opened in that mode).
+        /// </summary>
+        void TaskOpenBadanieAlertWrongMode(int idBadania, BridaZa.Stuff.General.Documents.DocumentOpenMode openMode = BridaZa.Stuff.General.Documents.DocumentOpenMode.Preview)
+            => DocumentManager(this).OpenDocument(openMode, idBadania);
     }
 }

@@ -47,6 +47,8 @@ namespace DalbeBex.Content.DockWindows
 
         public DockWindowContentSelector DataTemplateSelector { get; }
 
+        public void AddDataTemplate(Type data, Type view) => DataTemplateSelector.AddDataTemplate(data, view);
+
         public List<IDockWindowModule> Modules { get; } = new List<IDockWindowModule>();
 
         /// <summary>The window's view models (its bookmarks and panels) by name.</summary>

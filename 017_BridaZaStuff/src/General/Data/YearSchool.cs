@@ -18,15 +18,25 @@ namespace BridaZa.Stuff.General.Data
         /// </summary>
         public static Dictionary<int, string> CreateWithAny(IDatabaseProvider databaseProvider)
         {
-            var result = new Dictionary<int, string> { { 0, LanguageDict.GetText("txtAny", null) } };
-            var now = GetSchoolYear(databaseProvider.GetUTCDateTime());
-            var first = now;
             using (var use = databaseProvider.DatabaseUseFactory.Use())
-            {
-                var oldest = new SqlCommand("SELECT MIN(data_badania) FROM badania", use.Connection, use.Transaction).ExecuteScalar();
-                if (oldest is DateTime date)
-                    first = Math.Min(GetSchoolYear(date), now);
-            }
+                return CreateWithAny(databaseProvider.GetUTCDateTime(), new SqlCommand("SELECT MIN(data_badania) FROM badania", use.Connection, use.Transaction).ExecuteScalar());
+        }
+
+        /// <summary>
+        /// The same over a connection provider (the lists of documents and patients hold one).
+        /// </summary>
+        public static Dictionary<int, string> CreateWithAny(IConnectionProvider connectionProvider)
+        {
+            return CreateWithAny(connectionProvider.GetUTCDateTime(), new SqlCommand("SELECT MIN(data_badania) FROM badania", connectionProvider.GetConnection()).ExecuteScalar());
+        }
+
+        private static Dictionary<int, string> CreateWithAny(DateTime utcNow, object oldest)
+        {
+            var result = new Dictionary<int, string> { { 0, LanguageDict.GetText("txtAny", null) } };
+            var now = GetSchoolYear(utcNow);
+            var first = now;
+            if (oldest is DateTime date)
+                first = Math.Min(GetSchoolYear(date), now);
             for (int year = now; year >= first; year--)
                 result.Add(year, $"{year}/{year + 1}");
             return result;

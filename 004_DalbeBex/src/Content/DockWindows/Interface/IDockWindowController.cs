@@ -37,6 +37,11 @@ public interface IDockWindowController : INotifyPropertyChanged, IControlCommand
     ///   Content is the view/class to be shown
     /// </summary>
     DockWindowContentSelector DataTemplateSelector { get; }
+
+    /// <summary>
+    /// Shows a view model of this type with the given view in this window.
+    /// </summary>
+    void AddDataTemplate(System.Type data, System.Type view);
   
   #endregion 
 

@@ -151,6 +151,7 @@ namespace BridaZa
         {
             _moduleManager.Unload();
             Session.DeactiveSession();
+            ((IDisposable)ConnectionProvider).Dispose();
             _authentication.Logout();
             if (logoutRequested)
             {

@@ -21,6 +21,7 @@ using BridaZa.Database;
 using BridaZa.Database.Connection;
 using BridaZa.Database.Main;
 using BridaZa.Authentication;
+using BridaZa.ElementySystemu.KlasaPomocnicze;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.Session;
 using BridaZa.MainContentGov.Ustawienia;

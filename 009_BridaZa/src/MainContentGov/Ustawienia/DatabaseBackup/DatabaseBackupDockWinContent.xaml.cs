@@ -8,6 +8,7 @@ using BridaZa.ElementySystemu.Session;
 using BridaZa.MainContentGov.Ustawienia.DatabaseSettings;
 using BridaZa.Properties.Config;
 using BridaZa.Authentication;
+using BridaZa.ElementySystemu.KlasaPomocnicze;
 using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Features.Configuration;
 using Microsoft.Win32;

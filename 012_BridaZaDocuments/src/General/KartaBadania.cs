@@ -85,7 +85,7 @@ namespace BridaZa.Documents.General
         /// <summary>
         /// The footer of each printed page of the card, carrying the card's code.
         /// </summary>
-        public FrameworkElement FooterCreator() => new BridaZa.Documents.Views.Cards.PageFooter { PageCode = KartaCode };
+        protected virtual FrameworkElement FooterCreator() => new BridaZa.Documents.Views.Cards.PageFooter { PageCode = KartaCode };
         public virtual string HeaderLogoResourceName => Badanie.TypBadaniaString;
         /// <summary>
         /// The study's ordinal number, shown as the id of every card's document.

@@ -6,8 +6,6 @@ using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Providers;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Services.Documents;
-using BridaZa.Stuff.Utils;
-using BridaZa.DocumentsServices;
 using System;
 using System.Linq;
 using System.Windows;

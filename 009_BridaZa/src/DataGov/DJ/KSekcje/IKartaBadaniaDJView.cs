@@ -1,12 +1,6 @@
 using DalbeBex.Content.Documents;
-using DalbeBex.Content.Documents.Base;
 using BridaZa.Database;
-using BridaZa.DataGov.DJ.Primitives;
 using BridaZa.Documents;
-using BridaZa.Documents.KartaBadaniaView;
-using BridaZa.Documents.Views.Cards.Situations;
-using BridaZa.Documents.Views.Cards.Situations.Chart;
-using BridaZa.Documents.Views.Cards.Situations.Question;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -20,6 +20,8 @@ using DalbeBex.Webservice;
 using BridaZa.Database;
 using BridaZa.Database.Connection;
 using BridaZa.Database.Main;
+using BridaZa.Authentication;
+using BridaZa.ElementySystemu.KlasaPomocnicze;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.Session;
 using BridaZa.MainContentGov.Ustawienia;

@@ -22,6 +22,7 @@ namespace BridaZa.Documents
             Tables.Add(new karta_koze_osDataTable());
             Tables.Add(new karta_koze_pDataTable());
             Tables.Add(new karta_korp_pDataTable());
+            Tables.Add(new pacjenciDataTable());
             Tables.Add(new karta_orzeczenia_opinieDataTable());
             Tables.Add(new karta_kosf_aDataTable());
         }
@@ -35,6 +36,7 @@ namespace BridaZa.Documents
         public karta_koze_osDataTable karta_koze_os => (karta_koze_osDataTable)Tables["karta_koze_os"];
         public karta_koze_pDataTable karta_koze_p => (karta_koze_pDataTable)Tables["karta_koze_p"];
         public karta_korp_pDataTable karta_korp_p => (karta_korp_pDataTable)Tables["karta_korp_p"];
+        public pacjenciDataTable pacjenci => (pacjenciDataTable)Tables["pacjenci"];
         public karta_orzeczenia_opinieDataTable karta_orzeczenia_opinie => (karta_orzeczenia_opinieDataTable)Tables["karta_orzeczenia_opinie"];
         public karta_kosf_aDataTable karta_kosf_a => (karta_kosf_aDataTable)Tables["karta_kosf_a"];
 
@@ -275,6 +277,26 @@ namespace BridaZa.Documents
         }
     
         /// <summary>
+        /// The patient of a study as the opening checks read it.
+        /// </summary>
+        public class pacjenciDataTable : BadanieTable<pacjenciRow>
+        {
+            public pacjenciDataTable() : base("pacjenci", b => new pacjenciRow(b),
+                ("imie", typeof(string)), ("nazwisko", typeof(string)), ("pesel", typeof(string)),
+                ("data_urodzenia", typeof(DateTime)), ("hidden", typeof(bool)))
+            { }
+        }
+
+        public class pacjenciRow : BadanieRow
+        {
+            internal pacjenciRow(DataRowBuilder builder) : base(builder) { }
+
+            public string imie { get => GetString("imie"); set => this["imie"] = value; }
+            public string nazwisko { get => GetString("nazwisko"); set => this["nazwisko"] = value; }
+            public bool hidden { get => !(this["hidden"] is DBNull) && (bool)this["hidden"]; set => this["hidden"] = value; }
+        }
+
+        /// <summary>
         /// The card of a ruling or opinion (OrzeczenieOpinia): its fields, keyed by the card.
         /// </summary>
         public class karta_orzeczenia_opinieDataTable : BadanieTable<karta_orzeczenia_opinieRow>
@@ -307,5 +329,5 @@ namespace BridaZa.Documents
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
         }
-}
+    }
 }

@@ -3,7 +3,7 @@ using BridaZa.Documents.General;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Documents;
-using DalbeBex.Resources.Lang.TextDict;
+using DalbeBex.Language;
 
 namespace BridaZa.DataGov
 {
@@ -19,13 +19,13 @@ namespace BridaZa.DataGov
 
         internal KartaOrzeczeniaOpinii KartaOrzeczeniaOpinii { get; private set; }
 
-        public OrzeczenieOpinia(LanguageDict languageDict, IBridaZaWindow mainWindow, DocumentOpenMode openMode,
+        public OrzeczenieOpinia(ILanguageDict languageDict, IBridaZaWindow mainWindow, DocumentOpenMode openMode,
             DocumentType documentType, int? idBadania = null)
             : base(mainWindow, openMode)
         {
             _typBadania = documentType;
             // The card reads the document type, so the cards are made before the stored study loads.
-            KartaOrzeczeniaOpinii = new KartaOrzeczeniaOpinii(this, documentType.Name, LanguageDict.GetText("txt" + documentType.Name));
+            KartaOrzeczeniaOpinii = new KartaOrzeczeniaOpinii(this, documentType.Name, languageDict.GetText("txt" + documentType.Name));
             _listKartyBadania.Add(KartaOrzeczeniaOpinii);
 
             if (idBadania.HasValue)

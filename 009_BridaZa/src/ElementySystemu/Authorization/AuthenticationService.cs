@@ -66,6 +66,10 @@ namespace BridaZa.ElementySystemu.Authorization
                 KomIdentity komIdentity = new KomIdentity(DatabaseProvider);
                 SetSpecialRole(userData[0], specialRole);
                 komIdentity.LoadFromDBRow(userData[0], dtCertificates);
+                // The licence status of the database: loaded and refreshed in the background.
+                var licenseStatus = new BridaZa.ElementySystemu.License.Status.LicenseStatus(KKConfig);
+                komIdentity.LicenseStatusH = licenseStatus;
+                licenseStatus.UpdateStatusThread();
                 return komIdentity;
             }
         }

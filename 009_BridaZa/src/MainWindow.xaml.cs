@@ -165,6 +165,9 @@ namespace BridaZa
 
         public object Request(string requestType, params object[] parameters)
         {
+            foreach (var module in _moduleManager.MainModules.OfType<IBridaZaModuleRequest>())
+                if (module.TryRequest(requestType, parameters, out object answer))
+                    return answer;
             throw new NotSupportedException("Nieobsługiwane żądanie " + requestType);
         }
 

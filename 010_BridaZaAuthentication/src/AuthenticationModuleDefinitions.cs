@@ -1,6 +1,5 @@
 using BridaZa.Authentication.Controllers;
 using BridaZa.Documents.Features.Documents;
-using BridaZa.Documents.Features.Documents.Controllers;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Modules.Interfaces;
 using System.Collections.Generic;

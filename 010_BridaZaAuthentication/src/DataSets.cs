@@ -14,6 +14,7 @@ namespace BridaZa.Authentication
         public UserPrincipalRoleDataTable UserPrincipalRole { get; } = new UserPrincipalRoleDataTable();
         public UserPrincipalValueDataTable UserPrincipalValue { get; } = new UserPrincipalValueDataTable();
         public EmployeeCertificatesDataTable EmployeeCertificates { get; } = new EmployeeCertificatesDataTable();
+        public ActivityDataTable Activity { get; } = new ActivityDataTable();
 
         public DataSets()
         {
@@ -23,6 +24,7 @@ namespace BridaZa.Authentication
             Tables.Add(UserPrincipalRole);
             Tables.Add(UserPrincipalValue);
             Tables.Add(EmployeeCertificates);
+            Tables.Add(Activity);
             Relations.Add(new DataRelation("FK_UserPrincipalValue_UserPrincipalRole", UserPrincipalRole.Columns["Id"], UserPrincipalValue.Columns["Ref_IdRole"], false));
         }
 
@@ -212,5 +214,25 @@ namespace BridaZa.Authentication
 
             public bool Iscertificate_numberNull() => IsNull(nameof(certificate_number));
         }
-    }
+    
+        public class ActivityDataTable : TypedTable<ActivityRow>
+        {
+            public ActivityDataTable() : base("Activity",
+                ("Id", typeof(int), true), ("IdUser", typeof(int), false), ("IdDocument", typeof(long), false),
+                ("ActivityType", typeof(int), false), ("Date", typeof(DateTime), false), ("FirstName", typeof(string), false),
+                ("SurName", typeof(string), false), ("History", typeof(byte[]), false))
+            { }
+
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new ActivityRow(builder);
+        }
+
+        public class ActivityRow : TypedRow
+        {
+            internal ActivityRow(DataRowBuilder builder) : base(builder) { }
+
+            public byte[] History { get => Get<byte[]>(nameof(History)); set => this[nameof(History)] = value; }
+
+            public bool IsHistoryNull() => IsNull(nameof(History));
+        }
+}
 }

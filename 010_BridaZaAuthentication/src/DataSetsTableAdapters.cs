@@ -175,4 +175,13 @@ namespace BridaZa.Authentication.DataSetsTableAdapters
         public int FillByEmployeeId(DataSets.EmployeeCertificatesDataTable table, int employeeId)
             => FillWith(table, SelectAll + " WHERE [ref_employee] = @id", ("@id", employeeId));
     }
+
+    public class ActivityTableAdapter : DataSetsTableAdapterBase
+    {
+        protected override string DbTable => "Activity";
+        protected override string[] KeyColumns => new[] { "Id" };
+        protected override string[] DataColumns => new[] { "IdUser", "IdDocument", "ActivityType", "Date", "FirstName", "SurName", "History" };
+
+        public int FillById(DataSets.ActivityDataTable table, int id) => FillWith(table, SelectAll + " WHERE [Id] = @id", ("@id", id));
+    }
 }

@@ -14,19 +14,9 @@ using BridaZa.Authentication.Principal;
 using BridaZa.Authentication.Resources.Language;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
-using BridaZa.Database.Schemas.Views;
-using BridaZa.Database.SqlView.Views;
 using BridaZa.Documents.Enums;
-using BridaZa.Documents.Features.AddDocument;
 using BridaZa.Documents.Features.ObjectsFinder.Interfaces;
-using BridaZa.Documents.Features.TemplateGroups;
-using BridaZa.Documents.Features.TemplateGroups.Principal;
-using BridaZa.Documents.Features.TemplateGroups.Proxies;
-using BridaZa.Documents.Features.Templates;
-using BridaZa.Documents.Features.Templates.Proxies;
-using BridaZa.Documents.Features.Templates.Views;
 using BridaZa.Documents.General;
-using BridaZa.Documents.ProxyControler;
 using BridaZa.Documents.ViewModels;
 using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Features.Lists.Interfaces;
@@ -34,10 +24,7 @@ using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Configs;
-using BridaZa.Stuff.Services.ConnectionHealthChecks;
-using BridaZa.Stuff.Services.ConnectionHealthChecks.HealthChecks;
 using BridaZa.Stuff.Services.Modules.EventAggregators.EventTypes;
-using BridaZa.Stuff.Services.OpenElementResponse;
 using System;
 using System.Linq;
 using System.Threading;
@@ -366,5 +353,8 @@ namespace BridaZa.Authentication.Controllers
         }
 
         string IDockWindowControllerWithListOfDocument.Title => base.Title;
+
+        /// <summary>The window's name as DockWindowDocumentLibrary gives it, so a second request finds this window.</summary>
+        private static string CreateWindowName(int id) => $"{nameof(DockWindowEmployeeProfileController)}_{(id < 0 ? "new" : id.ToString())}";
     }
 }

@@ -2,8 +2,6 @@ using DalbeBex.Common.Extensions;
 using DalbeBex.Content.Documents;
 using DalbeBex.Controls.Primitives.GridViews;
 using BridaZa.Authentication.Activities;
-using BridaZa.Authentication.Features.Users.ViewModels;
-using BridaZa.Database.Schemas.Selectors;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 using BridaZa.Documents.Features.ListOfDocuments.ViewModels;
 using BridaZa.Stuff.Defaults;
@@ -12,9 +10,13 @@ using BridaZa.Stuff.Features.Lists.ViewModels;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Services.Activity;
-using Solveno.Networks.Serializations;
+using DalbeBex.Common.Xml;
 using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
+using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using System.Text;
@@ -27,7 +29,7 @@ namespace BridaZa.Authentication.Activities.Bookmarks
     /// <summary>
     /// Bookmark list of recorded activities with a detail panel for the selected row.
     /// </summary>
-    public class ActivityListViewModel : ListViewModel<ActivityBookmarkElement>
+    public class ActivityListViewModel : ListViewModel<ActivityBookmarkElement>, DalbeBex.Content.DockWindows.Interface.IBookmark
     {
         ActivityListViewType _listViewType;
 
@@ -112,7 +114,7 @@ namespace BridaZa.Authentication.Activities.Bookmarks
             // The -1 "any" entry is added before real users so it matches the filter default
             // meaning.
             filter.Users.Add(-1, CurrentController.LanguageDict.GetText("txtAny"));
-            foreach (Data.uzytkownicyRow item in userTable.Rows)
+            foreach (DataSets.uzytkownicyRow item in userTable.Rows)
             {
                 string txt = $"{item.Imie} {item.Nazwisko} - {item.Nazwa}";
                 // Hidden users are still listed, with their inactive state appended to the name.
@@ -256,7 +258,7 @@ namespace BridaZa.Authentication.Activities.Bookmarks
 
         ActivityHistory? GetActivityHistory(int id)
         {
-            var dataTable = new Data.ActivityDataTable();
+            var dataTable = new DataSets.ActivityDataTable();
 
             using (var dbUse = CurrentController.DatabaseProvider.DatabaseUseFactory.Use())
             {
@@ -266,7 +268,7 @@ namespace BridaZa.Authentication.Activities.Bookmarks
 
             if (dataTable.Count > 0)
             {
-                var row = (Data.ActivityRow)dataTable.Rows[0];
+                var row = (DataSets.ActivityRow)dataTable.Rows[0];
                 if (!row.IsHistoryNull())
                 {
                     return GetHistoryFromDataFromHistory(row.History);

@@ -103,7 +103,7 @@ public class LackCertificateViewModel : ValidationBindableBase, IEmployeeCertifi
         this.action = action;
         // Null is suppressed here, so a window that is not an IBridaZaWindow fails at first use
         // rather than in the constructor.
-        bridaZaWindow = ((idwc as IKDockWindow).GetWindow() as IBridaZaWindow)!;
+        bridaZaWindow = (idwc.GetWindow() as IBridaZaWindow)!;
         documentTypeCode = DocumentType.GetCode(dt);
         documentTypeName = DocumentType.GetName(dt);
 
@@ -172,7 +172,7 @@ public class LackCertificateViewModel : ValidationBindableBase, IEmployeeCertifi
         }
 
         // Save runs under a record block for the user's own entry.
-        bridaZaWindow.Session.DocumentBlock(Controller, ((IUserIdentity)bridaZaWindow.UserPrincipal.Identity!).Id, "uzytkownic", Save, LanguageDict.GetText("txt.Authentication.Employees.Profile.Me"));
+        bridaZaWindow.Session.DocumentBlock(Controller, ((IUserIdentity)bridaZaWindow.UserPrincipal.Identity!).Id, "uzytkownic", Save, LanguageDict.GetText("txt.Authentication.Employees.Profile.Me"), 0);
     }
 
     private void Mbox_ButtonActionError(object? sender, MessageBoxResultReturn e)

@@ -21,7 +21,6 @@ using BridaZa.Database;
 using BridaZa.Database.Connection;
 using BridaZa.Database.Main;
 using BridaZa.Authentication;
-using BridaZa.Authentication.Principal;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.Session;
 using BridaZa.MainContentGov.Ustawienia;
@@ -114,7 +113,7 @@ namespace BridaZa.MainContentGov
             // btShowActiveSessions exists only after InitializeComponent. The button stays
             // collapsed, as set in XAML, unless the thread principal is a KomPrincipal in the
             // Administrator role.
-            UserPrincipal komPrincipal = Thread.CurrentPrincipal as UserPrincipal;
+            KomPrincipal komPrincipal = Thread.CurrentPrincipal as KomPrincipal;
             if (komPrincipal != null)
                 if (komPrincipal.IsInRole("Administrator"))
                     btShowActiveSessions.Visibility = Visibility.Visible;

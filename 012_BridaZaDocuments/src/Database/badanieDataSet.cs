@@ -24,6 +24,7 @@ namespace BridaZa.Documents
             Tables.Add(new karta_korp_pDataTable());
             Tables.Add(new pacjenciDataTable());
             Tables.Add(new karta_orzeczenia_opinieDataTable());
+            Tables.Add(new karta_kosf_aDataTable());
         }
 
         public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
@@ -37,6 +38,7 @@ namespace BridaZa.Documents
         public karta_korp_pDataTable karta_korp_p => (karta_korp_pDataTable)Tables["karta_korp_p"];
         public pacjenciDataTable pacjenci => (pacjenciDataTable)Tables["pacjenci"];
         public karta_orzeczenia_opinieDataTable karta_orzeczenia_opinie => (karta_orzeczenia_opinieDataTable)Tables["karta_orzeczenia_opinie"];
+        public karta_kosf_aDataTable karta_kosf_a => (karta_kosf_aDataTable)Tables["karta_kosf_a"];
 
         /// <summary>
         /// A table of this data set: an "id" key that new rows number from -1 downwards until the
@@ -307,6 +309,23 @@ namespace BridaZa.Documents
         public class karta_orzeczenia_opinieRow : BadanieRow
         {
             internal karta_orzeczenia_opinieRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// The KOSF-A card: its answers and remarks, keyed by the card.
+        /// </summary>
+        public class karta_kosf_aDataTable : BadanieTable<karta_kosf_aRow>
+        {
+            public karta_kosf_aDataTable() : base("karta_kosf_a", b => new karta_kosf_aRow(b),
+                ("id_karty", typeof(int)))
+            { }
+        }
+
+        public class karta_kosf_aRow : BadanieRow
+        {
+            internal karta_kosf_aRow(DataRowBuilder builder) : base(builder) { }
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
         }

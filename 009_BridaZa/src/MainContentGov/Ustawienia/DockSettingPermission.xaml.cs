@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
-using System.Windows.Input;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
@@ -19,7 +18,7 @@ namespace BridaZa.MainContentGov.Ustawienia
     /// </summary>
     public partial class DockSettingPermission : UserControl, IDockWindowContentSetting
     {
-        private readonly UstawieniaDockWindow _mainContent;
+        private readonly IDockWindowContentSetting _mainContent;
 
         public FunctionalityModelView ViewModel { get; }
         public bool CanChange => true;
@@ -31,14 +30,13 @@ namespace BridaZa.MainContentGov.Ustawienia
         public IDockWindowContent OwnerDockWindow => _mainContent;
         public DockWindow DockWindow { get; private set; }
 
-        public DockSettingPermission(IBridaZaWindow bridaZaWindow, UstawieniaDockWindow mainContent)
+        public DockSettingPermission(IBridaZaWindow bridaZaWindow, IDockWindowContentSetting mainContent)
         {
             _mainContent = mainContent;
             ViewModel = new FunctionalityModelView(bridaZaWindow.DatabaseProvider);
             ViewModel.LoadData();
             DataContext = ViewModel;
             BottomMenuBar.AddItem(new ButtonItem() { Command = ViewModel.SaveCommand, Text = "ZAPISZ" }, MenuPositionEnum.Right);
-            BottomMenuBar.AddItem(new ButtonItem() { Command = mainContent.BtBackMenu, Text = "ANULUJ" }, MenuPositionEnum.Right);
             InitializeComponent();
         }
 

@@ -7,7 +7,6 @@ using BridaZa.Authentication.Features.Teams.Interfaces;
 using BridaZa.Authentication.Features.Teams.ViewModels;
 using BridaZa.Authentication.Resources.Language;
 using BridaZa.Documents.Enums;
-using BridaZa.Patients.Features.Profiles.ViewModels;
 using BridaZa.Stuff.Features.Lists.Interfaces;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Services;
@@ -46,18 +45,17 @@ namespace BridaZa.Authentication.Controllers
             Modules.Add(new MagnificationModule(this));
 
             var profile = new TeamProfileVM(this);
-            StoreViewModels.Register(TEAM_LIST, new ListForEmpoyeeTeam(bridaZaWindow, this, DatabaseProvider, SessionService, SessionService.Principal, true, ListForEmpoyeeTeam.DefaultColumns));
-            StoreViewModels.Register(TEAM_NEW_DOCUMENT, new AddDocumentToTeamViewModel(bridaZaWindow, this, id));
             StoreViewModels.Register(TEAM_PROFILE, profile);
 
+            // The team's list of documents (ListForEmpoyeeTeam) and adding a document to the team
+            // (AddDocumentToTeamViewModel) are registered under TEAM_LIST / TEAM_NEW_DOCUMENT once
+            // the Documents list and document tree they stand on build.
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
-            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(TEAM_LIST));
-            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(TEAM_NEW_DOCUMENT));
             bookmark.AddBookmark(profile);
-            DataTemplateSelector.AddDataTemplate(typeof(AddDocumentToTeamViewModel), typeof(BridaZa.Documents.Features.Documents.Views.PrimaryDocumentView));
+            DataTemplateSelector.AddDataTemplate(typeof(TeamProfileVM), typeof(BridaZa.Authentication.Features.Teams.Views.EmployeeTeamProfileView));
 
-            // A new team opens on its profile; a stored one on the list of its documents.
-            bookmark.CurrentBookmarkSelected = id < 0 ? profile : StoreViewModels.Resolve<IBookmark>(TEAM_LIST);
+            bookmark.CurrentBookmarkSelected = profile;
+            profile.LoadData();
         }
 
         string IDockWindowControllerWithListOfDocument.Title => base.Title;

@@ -82,7 +82,7 @@ namespace BridaZa.Authentication.Features.Teams.ViewModels
                 }
                 else
                 {
-                    DockWindowController.ShowMessageBox(Controller, "Błąd ładowania danych", $"Wystąpił błąd przy pobieraniu danych. Kod błędu {resultQuery.Code}", MessageBoxButton.OK);
+                    Controller.ShowMessageBox("Błąd ładowania danych", $"Wystąpił błąd przy pobieraniu danych. Kod błędu {resultQuery.Code}", MessageBoxButton.OK);
                     // On failure ObjectData becomes null, so callers must handle a missing team
                     // after this returns.
                     ObjectData = null;

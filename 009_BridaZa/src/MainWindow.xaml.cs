@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using CommonServiceLocator;
@@ -9,7 +10,11 @@ using DalbeBex.Content.DockWindows.Events;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.Windows;
 using DalbeBex.Language;
+using BridaZa.Authentication.Controllers;
+using BridaZa.Authentication.Principal;
 using BridaZa.Database.Connection;
+using BridaZa.Documents.Controlers;
+using BridaZa.Documents.ViewModels;
 using BridaZa.Database.Main;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.KlasaPomocnicze;
@@ -82,6 +87,22 @@ namespace BridaZa
         private void miPatients_Click(object sender, RoutedEventArgs e)
         {
             OpenDockWindow("PatientsList", () => new DockWindowPatientsController(this, Session, UserIdentity.Settings), "Pacjenci");
+        }
+
+        private void miEmployees_Click(object sender, RoutedEventArgs e)
+        {
+            OpenDockWindow("EmployeesList", () => new DockWindowEmployeeController(this, Session, UserIdentity.Settings), "Pracownicy");
+        }
+
+        /// <summary>The list of documents: an empty request shows the list (ListOfDocumentsControler.Response).</summary>
+        private void miDocuments_Click(object sender, RoutedEventArgs e)
+        {
+            OpenDockWindow("DocumentsList", () =>
+            {
+                var list = new ListOfDocumentsControler(this, ConnectionProvider, Session);
+                list.Response(string.Empty);
+                return list;
+            }, "Lista badań");
         }
 
         private bool logoutRequested;
@@ -178,6 +199,15 @@ namespace BridaZa
 
         public object Request(string requestType, params object[] parameters)
         {
+            // The list of studies of the asking dock window (its controller narrows the list, as IListDocumentPatientInfo
+            // or IListDocumentStaffInfo), built as ListOfDocumentsControler builds its own.
+            if (requestType == ListOfDocumentsControler.LIST_STUDY)
+            {
+                var list = new ListOfDocumentViewModel(this, (IDockWindowController)parameters[0], (IConnectionProvider)parameters[1],
+                    (ISessionService)parameters[2], (UserPrincipal)Thread.CurrentPrincipal);
+                list.Initialize();
+                return list;
+            }
             throw new NotSupportedException("Nieobsługiwane żądanie " + requestType);
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using CommonServiceLocator;
@@ -11,10 +10,8 @@ using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.Windows;
 using DalbeBex.Language;
 using BridaZa.Authentication.Controllers;
-using BridaZa.Authentication.Principal;
 using BridaZa.Database.Connection;
-using BridaZa.Documents.Controlers;
-using BridaZa.Documents.ViewModels;
+using BridaZa.Documents;
 using BridaZa.Database.Main;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.KlasaPomocnicze;
@@ -26,6 +23,8 @@ using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Documents;
 using BridaZa.Stuff.Services.Modules.Interfaces;
+using BridaZa.Stuff.Services.Modules.EventAggregatorTypes;
+using BridaZa.Stuff.Services.Modules.EventAggregators.EventTypes;
 using Prism.Events;
 
 namespace BridaZa
@@ -94,15 +93,10 @@ namespace BridaZa
             OpenDockWindow("EmployeesList", () => new DockWindowEmployeeController(this, Session, UserIdentity.Settings), "Pracownicy");
         }
 
-        /// <summary>The list of documents: an empty request shows the list (ListOfDocumentsControler.Response).</summary>
+        /// <summary>The list of documents: the Documents module opens (or brings forward) its list window.</summary>
         private void miDocuments_Click(object sender, RoutedEventArgs e)
         {
-            OpenDockWindow("DocumentsList", () =>
-            {
-                var list = new ListOfDocumentsControler(this, ConnectionProvider, Session);
-                list.Response(string.Empty);
-                return list;
-            }, "Lista badań");
+            EventAggregator.GetEvent<OpenElementEvent>().Publish(new OpenElement(DocumentsModuleDefinitions.LIST_DOCUMENTS, this, 0));
         }
 
         private bool logoutRequested;

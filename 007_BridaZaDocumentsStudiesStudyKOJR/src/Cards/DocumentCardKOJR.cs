@@ -1,6 +1,4 @@
 using DalbeBex.Content.Documents;
-using DalbeBex.Content.Documents.IndependentElements;
-using DalbeBex.WPF.Content.Documents;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Studies.StudyKOJR.Cards.CardP;
@@ -12,7 +10,6 @@ using BridaZa.Documents.Views.Cards;
 using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Services.Documents;
-using Solveno.Networks.Serializations;
 using System;
 using System.Collections.Generic;
 using System.Data;

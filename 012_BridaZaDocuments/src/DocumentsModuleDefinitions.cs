@@ -70,14 +70,16 @@ namespace BridaZa.Documents
         }
 
         /// <summary>
-        /// The list inside another window: parameters are that window's controller, its database
+        /// The list of studies inside another window: parameters are that window's controller, its database
         /// (a connection provider, else the main window's is used) and its session. Inside a
         /// patient's window the list shows the patient's columns.
         /// </summary>
         public bool TryRequest(string requestType, object[] parameters, out object answer)
         {
             answer = null;
-            if (requestType != ListOfDocumentsControler.LIST_STUDY && requestType != LIST_DOCUMENTS)
+            // LIST_DOCUMENTS with an employee's id (the employee profile's list) is 010's
+            // ListForEmployee, which this list does not filter by.
+            if (requestType != ListOfDocumentsControler.LIST_STUDY)
                 return false;
             var controller = (IDockWindowController)parameters[0];
             var provider = parameters.ElementAtOrDefault(1) as IConnectionProvider ?? _bridaZaWindow.ConnectionProvider;

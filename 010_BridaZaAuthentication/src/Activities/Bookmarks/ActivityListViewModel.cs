@@ -376,7 +376,7 @@ namespace BridaZa.Authentication.Activities.Bookmarks
         {
             return new ActivityBookmarkElement(
                 (int)row["Id"],
-                GetValueFromDataRow<int?>(row, "IdDocument"),
+                (int?)GetValueFromDataRow<long?>(row, "IdDocument"),
                 (long)row["Lp"],
                 (int)row["ActivityType"],
                 (DateTime)row["Date"],

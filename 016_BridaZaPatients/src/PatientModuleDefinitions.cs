@@ -7,6 +7,7 @@ using BridaZa.Stuff.Services.Modules.EventAggregators.EventTypes;
 using BridaZa.Stuff.Services.Modules.Interfaces;
 using BridaZa.Documents.Features.Documents;
 using BridaZa.Documents.Enums;
+using EventAggregatorTypes = BridaZa.Stuff.Services.Modules.EventAggregatorTypes;
 
 namespace BridaZa.Patients
 {

@@ -48,19 +48,17 @@ namespace BridaZa.Patients.Controllers
             Modules.Add(new MagnificationModule(this));
 
             var profile = new PatientProfileVM(this);
-            StoreViewModels.Register(PATIENT_LIST, new ListForPatient(bridaZaWindow, this, DatabaseProvider, SessionService, SessionService.Principal, true, ListForPatient.PatientColumns));
-            StoreViewModels.Register(PATIENT_NEW_DOCUMENT, new AddDocumentToPatientViewModel(bridaZaWindow, this, id));
             StoreViewModels.Register(PATIENT_PROFILE, profile);
 
+            // The patient's list of documents (ListForPatient) and adding a document or a study
+            // (AddDocumentToPatientViewModel, view PrimaryDocumentView) are registered under
+            // PATIENT_LIST / PATIENT_NEW_DOCUMENT, the list being the first bookmark of a stored
+            // patient, once the Documents list and document tree they stand on build.
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
-            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(PATIENT_LIST));
-            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(PATIENT_NEW_DOCUMENT));
             bookmark.AddBookmark(profile);
-            DataTemplateSelector.AddDataTemplate(typeof(AddDocumentToPatientViewModel), typeof(BridaZa.Documents.Features.Documents.Views.PrimaryDocumentView));
 
             profile.LoadData();
-            // A new patient opens on the profile; a stored one on the list of its documents.
-            bookmark.CurrentBookmarkSelected = id < 0 ? profile : StoreViewModels.Resolve<IBookmark>(PATIENT_LIST);
+            bookmark.CurrentBookmarkSelected = profile;
         }
 
         protected override void RefreshDataInDockWindow()

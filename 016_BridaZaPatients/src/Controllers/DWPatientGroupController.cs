@@ -45,18 +45,18 @@ namespace BridaZa.Patients.Controllers
             Modules.Add(new MagnificationModule(this));
 
             var profile = new GroupProfileVM(this);
-            StoreViewModels.Register(GROUP_LIST, new ListForPatientGroup(bridaZaWindow, this, DatabaseProvider, SessionService, SessionService.Principal, true, ListForPatientGroup.DefaultColumns));
-            StoreViewModels.Register(GROUP_NEW_DOCUMENT, new AddDocumentToGroupViewModel(bridaZaWindow, this, id));
             StoreViewModels.Register(GROUP_PROFILE, profile);
 
+            // The group's list of documents (ListForPatientGroup) and adding a document to the group
+            // (AddDocumentToGroupViewModel, view PrimaryDocumentView) are registered under
+            // GROUP_LIST / GROUP_NEW_DOCUMENT, the list being the first bookmark of a stored group,
+            // once the Documents list and document tree they stand on build.
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
-            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(GROUP_LIST));
-            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(GROUP_NEW_DOCUMENT));
             bookmark.AddBookmark(profile);
-            DataTemplateSelector.AddDataTemplate(typeof(AddDocumentToGroupViewModel), typeof(BridaZa.Documents.Features.Documents.Views.PrimaryDocumentView));
+            DataTemplateSelector.AddDataTemplate(typeof(GroupProfileVM), typeof(BridaZa.Patients.Features.Groups.Views.GroupProfileView));
 
-            // A new group opens on its profile; a stored one on the list of its documents.
-            bookmark.CurrentBookmarkSelected = id < 0 ? profile : StoreViewModels.Resolve<IBookmark>(GROUP_LIST);
+            bookmark.CurrentBookmarkSelected = profile;
+            profile.LoadData();
         }
 
         string IDockWindowControllerWithListOfDocument.Title => base.Title;

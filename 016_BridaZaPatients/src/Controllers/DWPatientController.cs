@@ -56,6 +56,7 @@ namespace BridaZa.Patients.Controllers
             // patient, once the Documents list and document tree they stand on build.
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
             bookmark.AddBookmark(profile);
+            DataTemplateSelector.AddDataTemplate(typeof(PatientProfileVM), typeof(BridaZa.Patients.Features.Profiles.Views.PatientProfileView));
 
             profile.LoadData();
             bookmark.CurrentBookmarkSelected = profile;

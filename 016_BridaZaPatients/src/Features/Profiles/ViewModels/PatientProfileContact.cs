@@ -17,7 +17,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
     /// to the one named by objName, while address fields go to either that one or the extension's
     /// OtherAddress, chosen by AssignedToAddress.
     /// </summary>
-    class PatientProfileContact : BindableBase, INotifyDataErrorInfo
+    public class PatientProfileContact : BindableBase, INotifyDataErrorInfo
     {
         public event EventHandler<DataErrorsChangedEventArgs>? ErrorsChanged;
 

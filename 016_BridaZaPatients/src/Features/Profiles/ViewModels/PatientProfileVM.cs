@@ -44,11 +44,11 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
         public MenuBarModelView TopMenuBar => null;
         IDockWindowController IControlContent.Controller => controller;
 
-        internal PatientProfileContact ContactToMother { get; }
-        internal PatientProfileContact ContactToFather { get; }
-        internal PatientProfileContact ContactToTutor { get; }
-        internal PatientProfileContact Establishment { get; }
-        internal PatientProfileContact PernamentAddress { get; }
+        public PatientProfileContact ContactToMother { get; }
+        public PatientProfileContact ContactToFather { get; }
+        public PatientProfileContact ContactToTutor { get; }
+        public PatientProfileContact Establishment { get; }
+        public PatientProfileContact PernamentAddress { get; }
 
         public bool HasDataChanges => Patient != null && (Patient.IsStatusNew || Patient.IsStatusChanged);
         public bool CanDataSave => !IsReadOnly && Patient != null;

@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using BridaZa.Database.Schemas.Entities.Dictionaries;
+using BridaZa.Database.Schemas.Entities.Employees;
+using BridaZa.Database.Schemas.Repositories;
+using BridaZa.Database.Schemas.Transfers.Dictionaries;
+using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
+using BridaZa.Database.Schemas.Transfers.Patients;
+using BridaZa.Tests.Database;
+using DalbeBex.Data;
+using Xunit;
+
+namespace BridaZa.Tests.Patients
+{
+    /// <summary>
+    /// The patient repository calls the group profile (GroupProfileVM) makes: save a group of a branch with a member,
+    /// load it by id, and the periods of the same branch other than its own (the group period rule).
+    /// </summary>
+    public class PatientGroupDbTests
+    {
+        [Fact]
+        public async Task GroupIsSavedWithItsMemberAndItsOwnPeriodIsLeftOutOfTheUsedOnes()
+        {
+            using var db = new DatabaseFixture();
+            var branch = new DictionaryBranch { Name = "Jąkanie", Status = 1 };
+            var therapist = new Employee { FirstName = "Anna", LastName = "Nowak", UserName = "anna", Role = "Terapeuta", DateCreated = DateTime.UtcNow };
+            db.Save(branch, therapist);
+            var name = new DictionaryBranchData();
+            name.FillToTransfer(branch);
+            var group = new PatientGroupData { Name = name, DateFrom = new DateTime(2024, 9, 1), DateTo = new DateTime(2025, 6, 30), Status = 1, Priority = 4,
+                Access = new ObservableCollection<IObjectFinderElement> { new ObjectFinderEmployee(therapist) } };
+            PatientRepository repo() => db.Repository<PatientRepository>();
+
+            var saved = await repo().UpdateGroupPatientData(group);
+            Assert.NotNull(saved);
+            long id = saved.Id;
+
+            var loaded = (await repo().GetGroupPatientById(id)).GetAnswerObject<PatientGroupData>();
+            Assert.Equal("Jąkanie", ((DictionaryBranchData)loaded.Name).Name);
+            Assert.Equal(therapist.Id, loaded.Access.OfType<ObjectFinderEmployee>().Single().Id);
+
+            Assert.Empty(await repo().GetGroupPatientRangeDateByBranchId(branch.Id, id));
+            Assert.Equal(new DateTime(2024, 9, 1), Assert.Single(await repo().GetGroupPatientRangeDateByBranchId(branch.Id, -1)).Start);
+        }
+    }
+}

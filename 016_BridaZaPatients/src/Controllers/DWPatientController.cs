@@ -48,18 +48,21 @@ namespace BridaZa.Patients.Controllers
             Modules.Add(new MagnificationModule(this));
 
             var profile = new PatientProfileVM(this);
+            // The patient's documents: the Documents module's list for a patient's window (this
+            // controller's IdData), until ListForPatient and adding a document or a study
+            // (AddDocumentToPatientViewModel under PATIENT_NEW_DOCUMENT, view PrimaryDocumentView)
+            // build on the Documents list framework and document tree.
+            StoreViewModels.Register(PATIENT_LIST, bridaZaWindow.Request<IControl>("BridaZa.Documents.ShowListStudy", this, bridaZaWindow.ConnectionProvider, SessionService));
             StoreViewModels.Register(PATIENT_PROFILE, profile);
 
-            // The patient's list of documents (ListForPatient) and adding a document or a study
-            // (AddDocumentToPatientViewModel, view PrimaryDocumentView) are registered under
-            // PATIENT_LIST / PATIENT_NEW_DOCUMENT, the list being the first bookmark of a stored
-            // patient, once the Documents list and document tree they stand on build.
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
+            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(PATIENT_LIST));
             bookmark.AddBookmark(profile);
             DataTemplateSelector.AddDataTemplate(typeof(PatientProfileVM), typeof(BridaZa.Patients.Features.Profiles.Views.PatientProfileView));
 
             profile.LoadData();
-            bookmark.CurrentBookmarkSelected = profile;
+            // A new patient opens on the profile; a stored one on the list of its documents.
+            bookmark.CurrentBookmarkSelected = id < 0 ? profile : StoreViewModels.Resolve<IBookmark>(PATIENT_LIST);
         }
 
         protected override void RefreshDataInDockWindow()

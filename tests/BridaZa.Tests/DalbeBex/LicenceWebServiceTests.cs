@@ -92,5 +92,14 @@ namespace BridaZa.Tests.DalbeBex
             var e = Assert.Throws<WebserviceException>(() => ws.send(notJson.Address, null, false));
             Assert.Contains("nieczytelna", e.Message);
         }
+        [Fact]
+        public void IdentifierSymbolsAndImportIdsAreShapedForTheServer()
+        {
+            var ws = Build("http://127.0.0.1:9");
+
+            Assert.Equal("mAtBpC", ws.PrepareSymbolForGenerateIdentifier("A|B|C"));
+            Assert.Null(ws.PrepareSymbolForGenerateIdentifier("A|B"));
+            Assert.Equal("123", ws.RemoveSuffixFromImportId("123/L/DIT"));
+        }
     }
 }

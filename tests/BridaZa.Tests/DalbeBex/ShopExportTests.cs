@@ -17,7 +17,7 @@ namespace BridaZa.Tests.DalbeBex
     public class ShopExportTests
     {
         private const string Zamowienie = @"<dokument><node_type>1</node_type><dok_Id>501</dok_Id><dok_Numer>123</dok_Numer>
-<dok_Status>10</dok_Status><f_TypDokumentu>faktura</f_TypDokumentu><f_Nazwa>Logo &amp;amp; Spółka</f_Nazwa>
+<dok_Status>10</dok_Status><order_status>11</order_status><f_TypDokumentu>faktura</f_TypDokumentu><f_Nazwa>Logo &amp;amp; Spółka</f_Nazwa>
 <f_NIP>123-456-78-90</f_NIP><f_REGON>1</f_REGON><f_Telefon>600100200</f_Telefon><f_Telefon2/><f_Faks/>
 <f_Mail>biuro@logo.example</f_Mail><f_odb_LikeNab>1</f_odb_LikeNab><dok_Platnosc>1</dok_Platnosc>
 <dok_PlatnoscTekst>Przelew</dok_PlatnoscTekst><dok_Suma>99.50</dok_Suma><dok_Uwaga/>
@@ -52,8 +52,9 @@ namespace BridaZa.Tests.DalbeBex
             using var server = new SklepServerStandIn(Zamowienie, Zamowienie.Replace("<dok_Numer>123", "<dok_Numer>124"));
             var ws = Shop(server);
 
-            ((IOrdersWebService)ws).FetchNodes(false);
+            ((IStatusSynchronizeWebService)ws).FetchNodes(7, new List<string> { "user" }, false);
             Assert.Equal(2, ws.NodesCount());
+            Assert.Equal("11", ws.StatusVM());
 
             ws.FetchNode("124", false);
             ws.SetActiveNode(0);

@@ -47,10 +47,14 @@ namespace BridaZa.Authentication.Controllers
             var profile = new TeamProfileVM(this);
             StoreViewModels.Register(TEAM_PROFILE, profile);
 
-            // The team's list of documents (ListForEmpoyeeTeam) and adding a document to the team
-            // (AddDocumentToTeamViewModel) are registered under TEAM_LIST / TEAM_NEW_DOCUMENT once
-            // the Documents list and document tree they stand on build.
+            // The team's list of documents; adding a document to the team (AddDocumentToTeamViewModel)
+            // is registered under TEAM_NEW_DOCUMENT once the document tree it stands on builds.
+            var list = new ListForEmpoyeeTeam(bridaZaWindow, this, DatabaseProvider, SessionService,
+                (BridaZa.Stuff.Providers.Users.IBridaZaPrincipal)System.Threading.Thread.CurrentPrincipal, true, ListForEmpoyeeTeam.EmployeeTeamColumns);
+            StoreViewModels.Register(TEAM_LIST, list);
+            list.Initialize();
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
+            bookmark.AddBookmark(list);
             bookmark.AddBookmark(profile);
             DataTemplateSelector.AddDataTemplate(typeof(TeamProfileVM), typeof(BridaZa.Authentication.Features.Teams.Views.EmployeeTeamProfileView));
 

@@ -6,7 +6,7 @@ namespace DalbeBex.Content.DockWindows {
 	/// labelled by TextForDescription, and while NeedFillDescription is set, Yes and OK stay
 	/// disabled until a text is written.
 	/// </summary>
-	public class MessageBoxWithTextFieldModelView : MessageBoxModelView {
+	public class MessageBoxWithTextFieldModelView : MessageBoxVM {
 		private string textForDescription;
 		public string TextForDescription { get => textForDescription; set => SetProperty(ref textForDescription, value); }
 

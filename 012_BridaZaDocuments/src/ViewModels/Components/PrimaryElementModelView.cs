@@ -18,10 +18,10 @@ namespace BridaZa.Documents.ViewModels.Components
 
         protected IListViewModel ParentViewModel { get; }
 
-        public int Id { get; }
-        public string Number { get; }
+        public int Id { get; protected set; }
+        public string Number { get; protected set; }
         public string Description { get; set; }
-        public string Type { get; }
+        public string Type { get; set; }
         public string Status { get; }
         public string Priority { get; }
         public bool IsPin { get; }

@@ -1,17 +1,13 @@
 using DalbeBex.Common;
-using DalbeBex.Common.ExtensionMethods;
 using DalbeBex.Common.Extensions;
-using DalbeBex.Common.Threads;
 using DalbeBex.Controls.Primitives.GridViews;
 using DalbeBex.Resources.Lang.TextDict;
-using DalbeBex.Unrelated;
 using BridaZa.Authentication.Controllers;
 using BridaZa.Authentication.Features.Teams.Interfaces;
 using BridaZa.Database.Basics;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 using BridaZa.Documents.Features.ListOfDocuments.Interfaces;
 using BridaZa.Documents.Features.Trees.Metadatas;
-using BridaZa.Documents.Utility.Controllers;
 using BridaZa.Documents.ViewModels.Components;
 using BridaZa.Documents.ViewModels.Converters;
 using BridaZa.Documents.ViewModels.ListOfDocuments;

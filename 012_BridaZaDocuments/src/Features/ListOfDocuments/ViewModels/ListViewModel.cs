@@ -97,6 +97,8 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         public string ShowNextResultText { get => showNextResultText; private set => SetProperty(ref showNextResultText, value); }
 
         protected virtual IEnumerable<Type> SupportTypeOfFinder => Enumerable.Empty<Type>();
+        /// <summary>The pages shown after the first.</summary>
+        protected int NextShowResult { get => nextShowResult; set => nextShowResult = value; }
 
         protected ListViewModel(IDockWindowController controller, IPrincipal principal, IDatabaseProvider databaseProvider)
         {

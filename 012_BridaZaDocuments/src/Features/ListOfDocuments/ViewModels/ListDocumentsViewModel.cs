@@ -1,0 +1,139 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Threading;
+using System.Windows;
+using DalbeBex.Content.DockWindows;
+using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
+using BridaZa.Documents.Features.ListOfDocuments.Interfaces;
+using BridaZa.Documents.Features.Trees.Metadatas;
+using BridaZa.Documents.ViewModels.ListOfDocuments;
+using BridaZa.Stuff.Features.Lists.Interfaces;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Services;
+
+namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
+{
+    /// <summary>
+    /// The list of documents inside a patient's, group's, employee's or team's window: the list
+    /// query of ListViewModel with the window's bookmark, header, members button, the protect and
+    /// delete checks and opening the selected row through the window's document factory.
+    /// </summary>
+    public abstract class ListDocumentsViewModel<T> : ListViewModel<T>, IListViewModel where T : PrimaryElementStudyModelView
+    {
+        protected readonly IBridaZaWindow bridaZaWindow;
+        protected readonly ISessionService sessionService;
+        protected string _prefix;
+        private object header;
+        private MemberRelationButton membersButton;
+
+        public object Header { get => header; set => SetProperty(ref header, value); }
+        public MemberRelationButton MembersButton { get => membersButton; set => SetProperty(ref membersButton, value); }
+        protected LanguageDict LanguageDict => (LanguageDict)LanguageDict.Instance;
+        /// <summary>The rows; a list puts a member it has just added at the top.</summary>
+        public new System.Collections.ObjectModel.ObservableCollection<T> Documents => documents;
+
+        /// <summary>The page shown, counted from 1 (ListViewModel counts the pages after the first).</summary>
+        protected int showNextResult { get => NextShowResult + 1; set => NextShowResult = value - 1; }
+
+        protected ListDocumentsViewModel(IBridaZaWindow bridaZaWindow, ISessionService session, IDockWindowControllerWithListOfDocument controller)
+            : base(controller, Thread.CurrentPrincipal, bridaZaWindow.DatabaseProvider)
+        {
+            this.bridaZaWindow = bridaZaWindow;
+            sessionService = session;
+        }
+
+        /// <summary>The window's own element (patient, group, employee, team) the members button adds to.</summary>
+        protected virtual IObjectFinderElement GetObjectFinderPrimary() => null;
+
+        /// <summary>The selected row's record, read again before it is protected or deleted.</summary>
+        protected abstract DataRow GetRow(int id);
+
+        /// <summary>
+        /// Locks the selected document for this session and hands the user who protected it
+        /// (0: nobody) to the check. The id comes back when the check passes; otherwise the
+        /// check has told the user why (and unlocked it) and null comes back.
+        /// </summary>
+        protected int? CheckBlockAndAskQuestion(Func<int, bool> check, bool logActivity)
+        {
+            if (CurrentSelectDocument == null)
+                return null;
+            var status = sessionService.CheckDocumentAndBlockIt(CurrentSelectDocument.Id, CurrentSelectDocument.Type, !logActivity);
+            if (status != null && status.Status != BridaZa.Stuff.Services.Session.SessionDataStatusEnum.Free)
+            {
+                ShowMessage(status.GetMessage(CurrentSelectDocument.Type));
+                return null;
+            }
+            var row = GetRow(CurrentSelectDocument.Id);
+            int idUserProtected = 0;
+            if (row != null && row.Table.Columns.Contains("id_user_protected") && !row.IsNull("id_user_protected"))
+                idUserProtected = Convert.ToInt32(row["id_user_protected"]);
+            if (!check(idUserProtected))
+                return null;
+            return idUserProtected;
+        }
+
+        /// <summary>
+        /// The answer of the delete question: Yes/OK hides the document (a study keeps the reason
+        /// typed), anything else only unlocks it; the list is read again after a delete.
+        /// </summary>
+        protected void Mbmv_ButtonActionDelete(object sender, MessageBoxResultReturn e)
+        {
+            var doc = CurrentSelectDocument;
+            if (doc == null)
+                return;
+            if (e.Result == MessageBoxResult.Yes || e.Result == MessageBoxResult.OK)
+            {
+                using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+                {
+                    var reason = (sender as MessageBoxWithTextFieldModelView)?.Description;
+                    var command = doc.Type == "badania"
+                        ? new SqlCommand("UPDATE badania SET hidden = 1, przyczynaUsuniecia = @reason WHERE id = @id", use.Connection, use.Transaction)
+                        : new SqlCommand("UPDATE document SET hidden = 1 WHERE id = @id", use.Connection, use.Transaction);
+                    command.Parameters.AddWithValue("@id", doc.Id);
+                    if (doc.Type == "badania")
+                        command.Parameters.AddWithValue("@reason", (object)reason ?? DBNull.Value);
+                    command.ExecuteNonQuery();
+                }
+            }
+            sessionService.UnBlockStudy(doc.Id, doc.Type);
+            Controller.Response("ShowInnerWindow", null);
+            RefreshData();
+        }
+
+        /// <summary>
+        /// Protects an unprotected document for the current user, or takes the protection off.
+        /// </summary>
+        public virtual void ProtectUnprotect(T elem)
+        {
+            if (elem == null)
+                return;
+            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+            {
+                var table = elem.Type == "badania" ? "badania" : "document";
+                var command = new SqlCommand($"UPDATE {table} SET id_user_protected = @user WHERE id = @id", use.Connection, use.Transaction);
+                command.Parameters.AddWithValue("@user", elem.IsProtected ? DBNull.Value : (object)Identity.Id);
+                command.Parameters.AddWithValue("@id", elem.Id);
+                command.ExecuteNonQuery();
+            }
+            RefreshData();
+        }
+
+        /// <summary>Opens the selected row's document through the window's document factory.</summary>
+        protected void OpenDocumentFromSelectedItem(DocumentOpenMode mode, PatientDocumentMetadata metadata)
+        {
+            if (metadata == null)
+                return;
+            bridaZaWindow.TaskOpenBadanieAlertWrongMode(metadata.Id, mode);
+        }
+
+        private void ShowMessage(string text)
+        {
+            var mbmv = new MessageBoxVM(text, Title, MessageBoxButton.OK);
+            mbmv.ButtonAction += (s, e) => Controller.Response("ShowInnerWindow", null);
+            Controller.Response("ShowInnerWindow", new object[] { mbmv });
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using BridaZa.Stuff.Defaults;
+using BridaZa.Stuff.Features.Lists.ViewModels;
+using BridaZa.Stuff.Providers.Database;
+using BridaZa.Stuff.Providers.Users;
+
+namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
+{
+    /// <summary>
+    /// Filter of a list of documents, kept in the user's setting named by the list: status, type,
+    /// and the time interval (EnumTimeIntervalStudyList) or the range of dates the user gives.
+    /// </summary>
+    public class ListOfDocumentFilterViewModel : ListViewFilterViewModel
+    {
+        protected IDatabaseProvider DatabaseProvider { get; }
+
+        public string StudySearchDocumentStatus { get => GetProperty<string>(); set => SetProperty(value); }
+        public string StudySearchDocumentType { get => GetProperty<string>(); set => SetProperty(value); }
+        public int StudyListDateInterval { get => GetProperty<int>(); set => SetProperty(value); }
+        public DateTime? StudySearchDateFrom
+        {
+            get => GetProperty<DateTime?>();
+            set { SetProperty(value); if (value.HasValue) StudyListDateInterval = (int)EnumTimeIntervalStudyList.RangeDate; }
+        }
+        public DateTime? StudySearchDateTo
+        {
+            get => GetProperty<DateTime?>();
+            set { SetProperty(value); if (value.HasValue) StudyListDateInterval = (int)EnumTimeIntervalStudyList.RangeDate; }
+        }
+
+        public ListOfDocumentFilterViewModel(string settingName, IUserSetting setting, IDatabaseProvider databaseProvider) : base(settingName, setting)
+        {
+            DatabaseProvider = databaseProvider;
+        }
+
+        public virtual void Initialize() { }
+
+        /// <summary>
+        /// The dates the list is limited to (either may be null: no bound): this calendar year,
+        /// the last seven days, today, or the range given.
+        /// </summary>
+        public Tuple<DateTime?, DateTime?> GetDateRange()
+        {
+            var today = DateTime.Today;
+            switch ((EnumTimeIntervalStudyList)StudyListDateInterval)
+            {
+                case EnumTimeIntervalStudyList.CurYear:
+                    return Tuple.Create<DateTime?, DateTime?>(new DateTime(today.Year, 1, 1), null);
+                case EnumTimeIntervalStudyList.Week:
+                    return Tuple.Create<DateTime?, DateTime?>(today.AddDays(-7), null);
+                case EnumTimeIntervalStudyList.Day:
+                    return Tuple.Create<DateTime?, DateTime?>(today, null);
+                case EnumTimeIntervalStudyList.RangeDate:
+                    return Tuple.Create(StudySearchDateFrom, StudySearchDateTo?.AddDays(1));
+                default:
+                    return Tuple.Create<DateTime?, DateTime?>(null, null);
+            }
+        }
+    }
+}

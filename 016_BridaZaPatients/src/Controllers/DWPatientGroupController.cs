@@ -47,15 +47,19 @@ namespace BridaZa.Patients.Controllers
             var profile = new GroupProfileVM(this);
             StoreViewModels.Register(GROUP_PROFILE, profile);
 
-            // The group's list of documents (ListForPatientGroup) and adding a document to the group
-            // (AddDocumentToGroupViewModel, view PrimaryDocumentView) are registered under
-            // GROUP_LIST / GROUP_NEW_DOCUMENT, the list being the first bookmark of a stored group,
-            // once the Documents list and document tree they stand on build.
+            // The group's list of documents, the first bookmark of a stored group; adding a document
+            // to the group (AddDocumentToGroupViewModel, view PrimaryDocumentView) is registered under
+            // GROUP_NEW_DOCUMENT once the document tree it stands on builds.
+            var list = new ListForPatientGroup(bridaZaWindow, this, DatabaseProvider, SessionService,
+                (BridaZa.Stuff.Providers.Users.IBridaZaPrincipal)System.Threading.Thread.CurrentPrincipal, true, ListForPatientGroup.PatientGroupColumns);
+            StoreViewModels.Register(GROUP_LIST, list);
+            list.Initialize();
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
+            bookmark.AddBookmark(list);
             bookmark.AddBookmark(profile);
             DataTemplateSelector.AddDataTemplate(typeof(GroupProfileVM), typeof(BridaZa.Patients.Features.Groups.Views.GroupProfileView));
 
-            bookmark.CurrentBookmarkSelected = profile;
+            bookmark.CurrentBookmarkSelected = id > 0 ? list : profile;
             profile.LoadData();
         }
 

@@ -1,5 +1,5 @@
 using System.Data;
-using DalbeBex.Resources.Lang.TextDict;
+using DalbeBex.Language;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 using BridaZa.Documents.Features.ListOfDocuments.Interfaces;
 
@@ -26,7 +26,7 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
         /// A member found in the object finder: its id, number and name; the type is the finder
         /// class's name without "ObjectFinder", in snake case (ObjectFinderEmployee -> employee).
         /// </summary>
-        public StudyElementModelView(IListViewModel parentViewModel, IObjectFinderElement element, LanguageDict languageDict) : base(parentViewModel, null)
+        public StudyElementModelView(IListViewModel parentViewModel, IObjectFinderElement element, ILanguageDict languageDict) : base(parentViewModel, null)
         {
             Id = (int)element.Id;
             Number = element.DocumentId;

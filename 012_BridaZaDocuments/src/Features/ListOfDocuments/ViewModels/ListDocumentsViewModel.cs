@@ -68,8 +68,9 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
             }
             var row = GetRow(CurrentSelectDocument.Id);
             int idUserProtected = 0;
-            if (row != null && row.Table.Columns.Contains("id_user_protected") && !row.IsNull("id_user_protected"))
-                idUserProtected = Convert.ToInt32(row["id_user_protected"]);
+            foreach (var column in new[] { "id_user_protected", "id_userProtected" })
+                if (row != null && row.Table.Columns.Contains(column) && !row.IsNull(column))
+                    idUserProtected = Convert.ToInt32(row[column]);
             if (!check(idUserProtected))
                 return null;
             return idUserProtected;
@@ -104,20 +105,62 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         }
 
         /// <summary>
-        /// Protects an unprotected document for the current user, or takes the protection off.
+        /// Protects the row's document against changes, or takes the protection off: the document
+        /// is locked for the session, the check lets only its protector (or anyone, when nobody
+        /// protects it) go on, and the user is asked first.
         /// </summary>
         public virtual void ProtectUnprotect(T elem)
         {
-            if (elem == null)
+            CurrentSelectDocument = elem;
+            if (CurrentSelectDocument == null)
                 return;
-            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+            var idUserProtected = CheckBlockAndAskQuestion(CheckProtectedUser, false);
+            if (!idUserProtected.HasValue)
+                return;
+            var mbmv = new MessageBoxVM(LanguageDict.GetTextPath(Resource.Language.Dic.LANGUAGE_PREFIX_LIST_DOC,
+                    idUserProtected.Value > 0 ? "Protect.Message.UnProtectQuestion" : "Protect.Message.ProtectQuestion"),
+                LanguageDict.GetTextPath(Resource.Language.Dic.LANGUAGE_PREFIX_LIST_DOC, "Title"), MessageBoxButton.YesNo);
+            mbmv.ButtonAction += Mbmv_ButtonActionProtected;
+            Controller.Response("ShowInnerWindow", new object[] { mbmv });
+        }
+
+        /// <summary>
+        /// A document protected by another user is not changed: the user is told who protects it
+        /// and the document is unlocked.
+        /// </summary>
+        protected bool CheckProtectedUser(int idUserProtected)
+        {
+            if (idUserProtected > 0 && idUserProtected != Identity.Id)
             {
-                var table = elem.Type == "badania" ? "badania" : "document";
-                var command = new SqlCommand($"UPDATE {table} SET id_user_protected = @user WHERE id = @id", use.Connection, use.Transaction);
-                command.Parameters.AddWithValue("@user", elem.IsProtected ? DBNull.Value : (object)Identity.Id);
-                command.Parameters.AddWithValue("@id", elem.Id);
-                command.ExecuteNonQuery();
+                ShowMessage(LanguageDict.GetTextPath(Resource.Language.Dic.LANGUAGE_PREFIX_LIST_DOC, "Protect.Message.IsProtectBy", Principal.GetUsernameById(idUserProtected)));
+                sessionService.UnBlockStudy(CurrentSelectDocument.Id, CurrentSelectDocument.Type);
+                return false;
             }
+            return true;
+        }
+
+        /// <summary>
+        /// Yes toggles the protection as the database holds it now (a study keeps it in
+        /// id_userProtected, a document in id_user_protected); the document is unlocked either way.
+        /// </summary>
+        protected void Mbmv_ButtonActionProtected(object sender, MessageBoxResultReturn e)
+        {
+            var doc = CurrentSelectDocument;
+            if (doc == null)
+                return;
+            if (e.Result == MessageBoxResult.Yes)
+            {
+                var (table, column) = doc.Type == "badania" ? ("badania", "id_userProtected") : ("document", "id_user_protected");
+                using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+                {
+                    var command = new SqlCommand($"UPDATE {table} SET {column} = CASE WHEN {column} IS NULL THEN @user ELSE NULL END WHERE id = @id", use.Connection, use.Transaction);
+                    command.Parameters.AddWithValue("@user", Identity.Id);
+                    command.Parameters.AddWithValue("@id", doc.Id);
+                    command.ExecuteNonQuery();
+                }
+            }
+            Controller.Response("ShowInnerWindow", null);
+            sessionService.UnBlockStudy(doc.Id, doc.Type);
             RefreshData();
         }
 

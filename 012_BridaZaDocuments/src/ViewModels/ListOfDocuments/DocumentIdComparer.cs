@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace BridaZa.Documents.ViewModels.Converters
+namespace BridaZa.Documents.ViewModels.ListOfDocuments
 {
     /// <summary>
     /// Sorts document numbers such as "12/2023" or "7": by the numbers they hold, from the

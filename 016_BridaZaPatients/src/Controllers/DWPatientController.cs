@@ -48,11 +48,12 @@ namespace BridaZa.Patients.Controllers
             Modules.Add(new MagnificationModule(this));
 
             var profile = new PatientProfileVM(this);
-            // The patient's documents: the Documents module's list for a patient's window (this
-            // controller's IdData), until ListForPatient and adding a document or a study
-            // (AddDocumentToPatientViewModel under PATIENT_NEW_DOCUMENT, view PrimaryDocumentView)
-            // build on the Documents list framework and document tree.
-            StoreViewModels.Register(PATIENT_LIST, bridaZaWindow.Request<IControl>("BridaZa.Documents.ShowListStudy", this, bridaZaWindow.ConnectionProvider, SessionService));
+            // The patient's documents; adding a document or a study (AddDocumentToPatientViewModel
+            // under PATIENT_NEW_DOCUMENT, view PrimaryDocumentView) waits for the document tree.
+            var list = new ListForPatient(bridaZaWindow, this, DatabaseProvider, SessionService,
+                (BridaZa.Stuff.Providers.Users.IBridaZaPrincipal)System.Threading.Thread.CurrentPrincipal, true, ListForPatient.PatientColumns);
+            StoreViewModels.Register(PATIENT_LIST, list);
+            list.Initialize();
             StoreViewModels.Register(PATIENT_PROFILE, profile);
 
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();

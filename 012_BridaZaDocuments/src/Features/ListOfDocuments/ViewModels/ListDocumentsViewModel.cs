@@ -29,6 +29,8 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         private object header;
         private MemberRelationButton membersButton;
 
+        /// <summary>The window the list is in (a patient's, group's, employee's or team's).</summary>
+        public new IDockWindowControllerWithListOfDocument Controller => (IDockWindowControllerWithListOfDocument)base.Controller;
         public object Header { get => header; set => SetProperty(ref header, value); }
         public MemberRelationButton MembersButton { get => membersButton; set => SetProperty(ref membersButton, value); }
         protected LanguageDict LanguageDict => (LanguageDict)LanguageDict.Instance;
@@ -48,8 +50,23 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         /// <summary>The window's own element (patient, group, employee, team) the members button adds to.</summary>
         protected virtual IObjectFinderElement GetObjectFinderPrimary() => null;
 
-        /// <summary>The selected row's record, read again before it is protected or deleted.</summary>
-        protected abstract DataRow GetRow(int id);
+        /// <summary>
+        /// The selected row's record, read again before it is protected or deleted: the study
+        /// (badania) or the document of that id.
+        /// </summary>
+        protected virtual DataRow GetRow(int id)
+        {
+            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+            {
+                var table = CurrentSelectDocument?.Type == "badania" ? "badania" : "document";
+                var command = new SqlCommand($"SELECT * FROM {table} WHERE id = @id", use.Connection, use.Transaction);
+                command.Parameters.AddWithValue("@id", id);
+                var dt = new DataTable();
+                using (var reader = command.ExecuteReader())
+                    dt.Load(reader);
+                return dt.Rows.Count == 0 ? null : dt.Rows[0];
+            }
+        }
 
         /// <summary>
         /// Locks the selected document for this session and hands the user who protected it

@@ -12,7 +12,11 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
     /// </summary>
     public class ListOfDocumentFilterViewModel : ListViewFilterViewModel
     {
+        private System.Windows.Visibility showTextFilterField = System.Windows.Visibility.Visible;
+
         protected IDatabaseProvider DatabaseProvider { get; }
+        /// <summary>The text filter is hidden in a window of one patient.</summary>
+        public System.Windows.Visibility ShowTextFilterField { get => showTextFilterField; set => SetProperty(ref showTextFilterField, value); }
 
         public string StudySearchDocumentStatus { get => GetProperty<string>(); set => SetProperty(value); }
         public string StudySearchDocumentType { get => GetProperty<string>(); set => SetProperty(value); }

@@ -9,7 +9,6 @@ using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.Documents;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 using BridaZa.Database.Schemas.Transfers.Patients;
-using BridaZa.Database.Schemas.Transfers.Studies;
 using BridaZa.Documents.Features.ListOfDocuments.Interfaces;
 using BridaZa.Documents.Features.ListOfDocuments.ViewModels;
 using BridaZa.Documents.Features.Trees.Metadatas;

@@ -25,6 +25,8 @@ namespace BridaZa.Documents
             Tables.Add(new pacjenciDataTable());
             Tables.Add(new karta_orzeczenia_opinieDataTable());
             Tables.Add(new karta_kosf_aDataTable());
+            Tables.Add(new karta_plan_terapii_schematDataTable());
+            Tables.Add(new karta_plan_terapiiDataTable());
         }
 
         public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
@@ -39,6 +41,8 @@ namespace BridaZa.Documents
         public pacjenciDataTable pacjenci => (pacjenciDataTable)Tables["pacjenci"];
         public karta_orzeczenia_opinieDataTable karta_orzeczenia_opinie => (karta_orzeczenia_opinieDataTable)Tables["karta_orzeczenia_opinie"];
         public karta_kosf_aDataTable karta_kosf_a => (karta_kosf_aDataTable)Tables["karta_kosf_a"];
+        public karta_plan_terapii_schematDataTable karta_plan_terapii_schemat => (karta_plan_terapii_schematDataTable)Tables["karta_plan_terapii_schemat"];
+        public karta_plan_terapiiDataTable karta_plan_terapii => (karta_plan_terapiiDataTable)Tables["karta_plan_terapii"];
 
         /// <summary>
         /// A table of this data set: an "id" key that new rows number from -1 downwards until the
@@ -328,6 +332,55 @@ namespace BridaZa.Documents
             internal karta_kosf_aRow(DataRowBuilder builder) : base(builder) { }
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// The schema of a therapy programme or plan: its whole tree, serialized and compressed in
+        /// Xml, keyed by the document (Id_kartyMain).
+        /// </summary>
+        public class karta_plan_terapii_schematDataTable : BadanieTable<karta_plan_terapii_schematRow>
+        {
+            public karta_plan_terapii_schematDataTable() : base("karta_plan_terapii_schemat", b => new karta_plan_terapii_schematRow(b),
+                ("Id_kartyMain", typeof(int)), ("Version", typeof(int)), ("Xml", typeof(string)))
+            { }
+
+            public karta_plan_terapii_schematRow Newkarta_plan_terapii_schematRow() => NewTypedRow();
+            public void Addkarta_plan_terapii_schematRow(karta_plan_terapii_schematRow row) => AddRow(row);
+        }
+
+        public class karta_plan_terapii_schematRow : BadanieRow
+        {
+            internal karta_plan_terapii_schematRow(DataRowBuilder builder) : base(builder) { }
+
+            public int Id_kartyMain { get => Get<int>("Id_kartyMain"); set => this["Id_kartyMain"] = value; }
+            public int Version { get => Get<int>("Version"); set => this["Version"] = value; }
+            public string Xml { get => Get<string>("Xml"); set => this["Xml"] = value; }
+        }
+
+        /// <summary>
+        /// The results of a therapy programme or plan: one row per exercise form in use, by its
+        /// number in the schema (Id_incResult).
+        /// </summary>
+        public class karta_plan_terapiiDataTable : BadanieTable<karta_plan_terapiiRow>
+        {
+            public karta_plan_terapiiDataTable() : base("karta_plan_terapii", b => new karta_plan_terapiiRow(b),
+                ("Id_kartyMain", typeof(int)), ("Id_incResult", typeof(int)), ("Wynik", typeof(string)), ("Data", typeof(DateTime)))
+            { }
+
+            public karta_plan_terapiiRow Newkarta_plan_terapiiRow() => NewTypedRow();
+            public void Addkarta_plan_terapiiRow(karta_plan_terapiiRow row) => AddRow(row);
+        }
+
+        public class karta_plan_terapiiRow : BadanieRow
+        {
+            internal karta_plan_terapiiRow(DataRowBuilder builder) : base(builder) { }
+
+            public int Id_kartyMain { get => Get<int>("Id_kartyMain"); set => this["Id_kartyMain"] = value; }
+            public int Id_incResult { get => Get<int>("Id_incResult"); set => this["Id_incResult"] = value; }
+            public string Wynik { get => GetString("Wynik"); set => this["Wynik"] = value; }
+            public DateTime Data { get => Get<DateTime>("Data"); set => this["Data"] = value; }
+
+            public bool IsDataNull() => IsNull("Data");
         }
     }
 }

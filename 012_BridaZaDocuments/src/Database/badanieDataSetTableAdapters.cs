@@ -200,4 +200,18 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
 
         public int FillByIdKarty(badanieDataSet.karta_kosf_aDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
     }
+
+    public class karta_plan_terapii_schematTableAdapter : BadanieTableAdapter<badanieDataSet.karta_plan_terapii_schematDataTable>
+    {
+        public karta_plan_terapii_schematTableAdapter() : base("karta_plan_terapii_schemat") { }
+
+        public int FillByIdKartaMain(badanieDataSet.karta_plan_terapii_schematDataTable dataTable, int idKartaMain) => FillByColumn(dataTable, "Id_kartyMain", idKartaMain);
+    }
+
+    public class karta_plan_terapiiTableAdapter : BadanieTableAdapter<badanieDataSet.karta_plan_terapiiDataTable>
+    {
+        public karta_plan_terapiiTableAdapter() : base("karta_plan_terapii") { }
+
+        public int FillByIdKartaMain(badanieDataSet.karta_plan_terapiiDataTable dataTable, int idKartaMain) => FillByColumn(dataTable, "Id_kartyMain", idKartaMain);
+    }
 }

@@ -1,0 +1,38 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using BridaZa.DataGov.TherapyProgram.Models;
+using DalbeBex.Common.Xml;
+using KDocuments.BridaZa.Schema.DocumentElements;
+using Xunit;
+
+namespace BridaZa.Tests.StudyCards2
+{
+    // The programme's own tree (TherapyProgramCelSzczegolowy holds a WPF Visibility) can't load
+    // here; what a study hands to a new programme, its failed attempts as therapy cards, can.
+    public class TherapyProgramTests
+    {
+        private const string SphereXml =
+            @"<Sphere Type=""G"" Title=""Głoski"">
+                <Level Age=""MSC_1"">
+                  <Test Id=""1"" IdCategory=""0"" /><Test Id=""2"" IdCategory=""1"" /><Test Id=""3"" IdCategory=""1"" />
+                </Level>
+                <Level Age=""MSC_4""><Test Id=""4"" IdCategory=""1"" /></Level>
+              </Sphere>";
+
+        [Fact]
+        public void StudyAttemptsBecomeOneTherapyCardPerSphereAgeAndCategory()
+        {
+            var sphere = XmlSerialize.Load<Sphere>(new MemoryStream(Encoding.UTF8.GetBytes(SphereXml)));
+            var list = new TherapyCardsList();
+            foreach (var test in sphere.Levels.SelectMany(x => x.Tests))
+                list.AddTest(test);
+            list.AddTest(sphere.Levels[0].Tests[2]);
+
+            Assert.Equal(new[] { ("MSC_1", 0), ("MSC_1", 1), ("MSC_4", 1) },
+                list.CardSpecyfications.Select(x => (x.CodeAge, x.IdCategory)));
+            Assert.All(list.CardSpecyfications, x => Assert.Equal("G", x.SphereType));
+            Assert.Equal(new[] { "G2", "G3" }, list.CardSpecyfications[1].Attempts);
+        }
+    }
+}

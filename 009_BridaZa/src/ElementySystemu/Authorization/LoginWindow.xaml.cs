@@ -33,6 +33,13 @@ namespace BridaZa.ElementySystemu.Authorization
                 Close();
                 return;
             }
+            // Dictionaries still empty (first run): the initial package is chosen before anyone signs in.
+            var databaseInitialize = new BridaZa.ElementySystemu.Database.Initialization.DatabaseInitializeModel(BridaZa.Properties.Config.GlobalConfig.Current.ConnectionStringFactory);
+            if (!databaseInitialize.CheckInitializeStatus() && !databaseInitialize.ShowWizardWindow(this))
+            {
+                Close();
+                return;
+            }
             if (ViewModel.UserName != null && ViewModel.LoginRemembered() != AuthenticationViewModel.LoginResult.Failed)
                 OpenMainWindow();
         }

@@ -12,6 +12,9 @@ using DalbeBex.Language;
 using BridaZa.Authentication.Controllers;
 using BridaZa.Database.Connection;
 using BridaZa.Documents;
+using BridaZa.Documents.Features.Trees.Metadatas;
+using BridaZa.MainContentGov;
+using BridaZa.Stuff.General.Documents;
 using BridaZa.Database.Main;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.KlasaPomocnicze;
@@ -97,6 +100,15 @@ namespace BridaZa
         private void miDocuments_Click(object sender, RoutedEventArgs e)
         {
             EventAggregator.GetEvent<OpenElementEvent>().Publish(new OpenElement(DocumentsModuleDefinitions.LIST_DOCUMENTS, this, 0));
+        }
+
+        /// <summary>Adding a study: the chosen type opens as a new study (no patient yet) through the document factory.</summary>
+        private void miAddStudy_Click(object sender, RoutedEventArgs e)
+        {
+            OpenDockWindow("DodajBadanie", () => new DodajBadanieDockWindow(this)
+            {
+                OnClickOnButtonTypBadania = (dockWindow, badanieType) => DocumentManager(dockWindow).OpenDocument(DocumentOpenMode.New, new PatientDocumentMetadata(badanieType, -1))
+            }, "Dodaj badanie");
         }
 
         private bool logoutRequested;

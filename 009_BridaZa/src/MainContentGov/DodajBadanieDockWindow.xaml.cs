@@ -4,7 +4,9 @@ using System.Windows.Threading;
 using CSharpClasses.Common;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.MainContentGov.Badania;
-using CSharpClasses.Code;
+using DalbeBex.Content.DockWindows;
+using DalbeBex.Content.DockWindows.MenuBar;
+using BadanieType = BridaZa.Stuff.General.Documents.DocumentType;
 
 namespace BridaZa.MainContentGov
 {
@@ -45,6 +47,12 @@ namespace BridaZa.MainContentGov
         {
             return null;
         }
+
+        public MenuBarModelView TopMenuBar => null;
+
+        public MenuBarModelView BottomMenuBar => null;
+
+        public DockWindow DockWindow => _parentDockWindow;
 
         #endregion
 

@@ -1,5 +1,8 @@
 using BridaZa.Authentication;
 using BridaZa.Authentication.Principal;
+using BridaZa.Documents.General.Extensions;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Providers.Users;
 
 namespace BridaZa.ElementySystemu.Authorization
 {
@@ -14,5 +17,9 @@ namespace BridaZa.ElementySystemu.Authorization
         }
 
         public new KomIdentity Identity => (KomIdentity)base.Identity;
+
+        /// <summary>May the user create a study of this type (licence, role and certificate all allow it).</summary>
+        public bool HasPermissionForBadanie(DocumentType badanieType)
+            => this.HasPermissionForBadanie(badanieType, Functionalities.PATIENTS_CREATE_NEW_STUDY) == PermissionType.Access;
     }
 }

@@ -1,13 +1,9 @@
-using DalbeBex.Databases.Dictionaries;
-using DalbeBex.Databases.Dictionaries.VisitTypeDictionary;
-using DalbeBex.Resources.Devices;
 using BridaZa.DataGov.KOLD;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Interface;
 using BridaZa.MainContentGov.Ustawienia.Settings.Definition;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services.Documents;
-using BridaZa.Stuff.Services.XmlServices;
 using System;
 using System.Data;
 using System.Windows;

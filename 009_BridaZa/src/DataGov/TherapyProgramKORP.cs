@@ -1,11 +1,6 @@
-using DalbeBex.Databases.Dictionaries;
-using DalbeBex.Databases.Dictionaries.VisitTypeDictionary;
-using DalbeBex.Resources.Devices;
 using BridaZa.Documents.General;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services.Documents;
-using BridaZa.Stuff.Services.Xml.Objects;
-using BridaZa.Stuff.Services.XmlServices;
 
 namespace BridaZa.DataGov
 {

@@ -76,7 +76,7 @@ namespace BridaZa.Documents.General
                 MessageBox.Show(reason, TypBadaniaString, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return false;
             }
-            if (!SaveBadanieToBaseOverride(true))
+            if (!SaveBadanieToBaseWithoutCheck(false, true))
                 return false;
             MainWindowRef.Session?.Activity?.LogActivity(activity, IdBadania, datasetBadanie);
             return true;
@@ -88,6 +88,11 @@ namespace BridaZa.Documents.General
         public MenuBarModelView BottomMenuBar { get; } = new MenuBarModelView(Dock.Bottom);
         public IDockWindowContent OwnerDockWindow => null;
         public DockWindow DockWindow { get; private set; }
+
+        /// <summary>
+        /// The window the study is shown in (its dock window).
+        /// </summary>
+        public DockWindow BadanieView => DockWindow;
 
         /// <summary>
         /// The study's window: the cards to choose from on the left, the card shown on the right.
@@ -114,8 +119,17 @@ namespace BridaZa.Documents.General
 
         public void CloseContent()
         {
-            _currentKarta?.CloseKartaBadania();
+            CloseBadanie();
             DockWindow?.Close(this);
+        }
+
+        /// <summary>
+        /// Called when the study's window closes: the card shown is closed; a document releases
+        /// here what it holds (such as the lock on its parent study).
+        /// </summary>
+        public virtual void CloseBadanie()
+        {
+            _currentKarta?.CloseKartaBadania();
         }
 
         partial void ShowKarta(KartaBadania karta) => ShowContent();

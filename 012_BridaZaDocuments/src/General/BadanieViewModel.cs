@@ -90,6 +90,7 @@ namespace BridaZa.Documents.General
         }
 
         protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        protected void RaisePropertyChanged(string name) => OnPropertyChanged(name);
 
         public DateTime GetUTCDateTime() => ConnectionProvider.GetUTCDateTime();
 
@@ -281,7 +282,13 @@ namespace BridaZa.Documents.General
         /// <summary>
         /// Writes the study row, then every card, with no check.
         /// </summary>
-        public bool SaveBadanieToBaseWithoutCheck() => SaveBadanieToBaseOverride(false);
+        public bool SaveBadanieToBaseWithoutCheck() => SaveBadanieToBaseWithoutCheck(false, false);
+
+        /// <summary>
+        /// The save with no check; a document that keeps data beside its cards (a therapy
+        /// programme's tree) overrides it to write that data once the study row has its id.
+        /// </summary>
+        public virtual bool SaveBadanieToBaseWithoutCheck(bool checkSave, bool showMessage = true) => SaveBadanieToBaseOverride(showMessage);
 
         /// <summary>
         /// The save itself; a study type overrides it to copy its data into the rows first.

@@ -12,7 +12,7 @@ using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Views.Cards;
 using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.Stuff.Services.Documents;
-using Solveno.Networks.Serializations;
+using DalbeBex.Common.Xml;
 using Prism.Commands;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

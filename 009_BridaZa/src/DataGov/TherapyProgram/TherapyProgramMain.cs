@@ -8,14 +8,10 @@ using KDocuments.BridaZa.Schema.Primitives;
 using BridaZa.Authentication.Principal;
 using BridaZa.DataGov.General;
 using BridaZa.DataGov.General.Sekcje.Study;
-using BridaZa.DataGov.TherapyProgram.Database.Extensions;
-using BridaZa.DataGov.TherapyProgram.Database.Models;
 using BridaZa.DataGov.TherapyProgram.Structure;
 using BridaZa.Documents;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
-using BridaZa.Documents.General.Admin.Kolejka;
-using BridaZa.Documents.General.Cards;
 using BridaZa.Documents.General.Extensions;
 using BridaZa.Documents.Helpers;
 using BridaZa.Documents.Studies.General.Cards;
@@ -30,7 +26,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using Color = BridaZa.Themes.Colors.Color;
 
 namespace BridaZa.DataGov.TherapyProgram
 {
@@ -40,6 +35,8 @@ namespace BridaZa.DataGov.TherapyProgram
     /// </summary>
     public abstract class TherapyProgramMain : DocumentWithSchemaViewModel, ITherapyProgram, IStudyStepState
     {
+        System.Data.DataRow ITherapyProgram.CurrentBadanieRow => CurrentBadanieRow;
+
         #region Properties
 
         private KartaBadaniaZatwierdzanie kartaZakoncz;
@@ -350,14 +347,14 @@ namespace BridaZa.DataGov.TherapyProgram
         {
             UserPrincipal secPrincipal = (UserPrincipal)Thread.CurrentPrincipal;
 
-            PermissionType onlyThisTypePermission = secPrincipal.HasPermissionForBadanie(TypBadania, Functionalities.TherapyProgramModify, OpenMode);
+            PermissionType onlyThisTypePermission = secPrincipal.HasPermissionForBadanie(TypBadania, Functionalities.TherapyProgramModify);
             switch (onlyThisTypePermission)
             {
-                case PermissionType.FullAccess:
+                case PermissionType.Access:
                     CanModifyTherapy = true;
                 break;
-                case PermissionType.ReadOnly:
-                    if (secPrincipal.HasPermissionForBadanie(DocumentType.ConvertToStudy(TypBadania), Functionalities.TherapyProgramModify, OpenMode) != PermissionType.FullAccess)
+                case PermissionType.LackRole:
+                    if (secPrincipal.HasPermissionForBadanie(DocumentType.ConvertToStudy(TypBadania), Functionalities.TherapyProgramModify) != PermissionType.Access)
                     {
                         OpenMode = DocumentOpenMode.Read;
                     }

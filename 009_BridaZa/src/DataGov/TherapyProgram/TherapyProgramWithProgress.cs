@@ -71,10 +71,10 @@ namespace BridaZa.DataGov.TherapyProgram
             // These cards are added right after the hidden required-data card, so the progress
             // card sits at index 1 and is the one shown first.
             KartaTerapiiPostepTerapii = new KartaTerapiiPostepTerapii(this);
-            KartyBadania.Add(KartaTerapiiPostepTerapii);
+            _listKartyBadania.Add(KartaTerapiiPostepTerapii);
 
             KartaTerapiiProfil = new KartaTerapiiProfil(this);
-            KartyBadania.Add(KartaTerapiiProfil);
+            _listKartyBadania.Add(KartaTerapiiProfil);
         }
 
         #endregion

@@ -1,6 +1,4 @@
 using DalbeBex;
-using KComLib;
-using KComLib.Authentication;
 using BridaZa.Documents.Helpers;
 using BridaZa.MainContentGov.Badania;
 using BridaZa.Themes;

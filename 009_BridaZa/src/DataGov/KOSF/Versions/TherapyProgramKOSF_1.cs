@@ -1,10 +1,7 @@
-using DalbeBex.Schema.KDokumenty.Therapy;
 using BridaZa.DataGov.TherapyProgram;
-using BridaZa.Documents.Documents;
 using BridaZa.Documents.General;
 using BridaZa.MainContentGov.Badania;
 using BridaZa.Stuff.General.Documents;
-using BridaZa.Stuff.General.Specials;
 using System;
 
 namespace BridaZa.DataGov.KOSF.Versions

@@ -1,4 +1,5 @@
 using BridaZa.DataGov.KOSF;
+using BridaZa.DataGov.TherapyProgram.Models;
 using BridaZa.Documents.General;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
@@ -36,6 +37,26 @@ namespace BridaZa.DataGov
         {
             base.WiekMetrykalnyAccept();
             KartaKOSF?.NotifyDateChanged();
+        }
+
+        /// <summary>
+        /// What the study hands to a therapy programme (PTSF): one card of phonemic hearing (SF) at
+        /// the age level the child's points are average for (levels 1-2, ages 3-4: RZ_3_4; older:
+        /// RZ_5_6); none while the card has no result.
+        /// </summary>
+        public TherapyCardsList GetResultsForTherapyProgram()
+        {
+            var list = new TherapyCardsList();
+            KOSFPoziom wynik = KartaKOSF?.KOSFWynik;
+            if (wynik == null || wynik.IsEmpty())
+                return list;
+            list.CardSpecyfications.Add(new TherapyCardSpecyfication
+            {
+                SphereType = "SF",
+                CodeAge = wynik.PoziomWieku_Wyszukany <= 2 ? "RZ_3_4" : "RZ_5_6",
+                IdCategory = 1,
+            });
+            return list;
         }
     }
 }

@@ -13,5 +13,13 @@ namespace BridaZa.ElementySystemu.XMLDictionary
         {
             return "Sfera_" + char.ToUpperInvariant(sfera) + ".xml";
         }
+
+        /// <summary>
+        /// File of the default therapy plan of a plan type and version, in PlanTerapii/.
+        /// </summary>
+        public string GetPlanTerapiiXmlFilename(BridaZa.Stuff.General.Documents.DocumentType typBadania, int version)
+        {
+            return "PlanTerapii/PlanTerapii_" + BridaZa.Stuff.General.Documents.DocumentType.GetCode(typBadania) + "_v" + version + ".xml";
+        }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using BridaZa.MainContentGov.Badania;
 using BridaZa.DataGov.PlanTerapii.Structure.XmlStructDict;
 using System.Xml.Serialization;
-using CSharpClasses.Collections.ObjectModel;
 using CSharpClasses;
 using System.Collections.ObjectModel;
 using CSharpClasses.Common;
@@ -15,7 +14,11 @@ using System.Windows;
 using System.Threading;
 using System.Data;
 using BridaZa.ElementySystemu.XMLDictionary;
-using BridaZa.badanieDataSetTableAdapters;
+using BridaZa.Documents;
+using BridaZa.Documents.badanieDataSetTableAdapters;
+using BridaZa.Authentication;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Providers.Users;
 using System.Collections.Specialized;
 using BridaZa.MainContentGov.Badania.Konwertery;
 using BridaZa.ElementySystemu.Authorization;
@@ -78,12 +81,12 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
             }
         }
 
-        BadanieType typBadania;
+        DocumentType typBadania;
         /// <summary>
         /// Typ planu terapii
         /// </summary>
         [XmlIgnore]
-        public BadanieType TypBadania
+        public DocumentType TypBadania
         {
             get { return typBadania; }
             private set
@@ -117,7 +120,7 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
         {
             TypBadaniaConverter convert = new TypBadaniaConverter();
             // TypBadania follows the XML attribute, which the serializer sets.
-            TypBadania = (BadanieType)convert.ConvertBack(TypBadaniaTekst, null, null, null);
+            TypBadania = DocumentType.GetDocumentType(TypBadaniaTekst);
         }
 
 
@@ -188,7 +191,7 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
         /// <summary>
         /// Pobiera Plan Terapii z konfiguracji użytkownika
         /// </summary>
-        public UserSettingData GetDataInformationFromConfig()
+        public IUserSettingData GetDataInformationFromConfig()
         {
             using (new WaitCursor())
             {
@@ -312,7 +315,7 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
         public static PlanTerapii LoadDataFromBase(badanieDataSet.karta_plan_terapii_schematDataTable tableSchema,
             badanieDataSet.karta_plan_terapiiDataTable tableResults, int idKartaMain)
         {
-            var scheme = new badanieDataSetTableAdapters.karta_plan_terapii_schematTableAdapter();
+            var scheme = new karta_plan_terapii_schematTableAdapter();
             scheme.FillByIdKartaMain(tableSchema, idKartaMain);
             // A card without a schema row has no plan and gives null.
             if (tableSchema.Rows.Count == 0)
@@ -338,7 +341,7 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
 
             planRet.PlanTerapiiSchemaRow = schemaRow;
 
-            var table = new BridaZa.badanieDataSetTableAdapters.karta_plan_terapiiTableAdapter();
+            var table = new karta_plan_terapiiTableAdapter();
             table.FillByIdKartaMain(tableResults, idKartaMain);
 
             // Załaduj dane do PT z bazy danych na podstawie wcześniej wczytanego schematu
@@ -383,11 +386,11 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
         /// <summary>
         /// Tworzy nowy plan terapii
         /// </summary>
-        public static PlanTerapii CreatePlanTerapii(BadanieType typBadania, Int32 version = 2, bool onlyFromXml = false)
+        public static PlanTerapii CreatePlanTerapii(DocumentType typBadania, Int32 version = 2, bool onlyFromXml = false)
         {
             KomIdentity userIdentitiy = (KomIdentity)Thread.CurrentPrincipal.Identity;
             PlanTerapii planTerapii = null;
-            UserSettingData data = userIdentitiy.Settings.GetValueRow("PlanTerapii" + BadanieAllTypes.ConvertEnumToStrCode(typBadania) + "DefaultSchema");
+            IUserSettingData data = userIdentitiy.Settings.GetValueRow("PlanTerapii" + DocumentType.GetCode(typBadania) + "DefaultSchema");
 
             // An empty stored preset is skipped and the plan comes only from the template;
             // onlyFromXml forces the same. The setting row is assumed to exist and hold a string.
@@ -661,7 +664,7 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
             // Without a known setting id the plan is never locked and editing is allowed.
             if (SettingID == null)
             {
-                UserSettingData userSettingData = GetDataInformationFromConfig();
+                IUserSettingData userSettingData = GetDataInformationFromConfig();
                 if (userSettingData != null)
                     SettingID = userSettingData.Id;
             }
@@ -692,7 +695,7 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
         {
             if (SettingID == null)
             {
-                UserSettingData userSettingData = GetDataInformationFromConfig();
+                IUserSettingData userSettingData = GetDataInformationFromConfig();
                 if (userSettingData != null)
                     SettingID = userSettingData.Id;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
-using BridaZa.DataGov.PlanTerapii.Framework;
 using BridaZa.DataGov.PlanTerapii.Structure.XmlStructDict;
 
 namespace BridaZa.DataGov.PlanTerapii.Structure

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using BridaZa.Documents;
 using DalbeBex.MVVM;
-using BridaZa.DataGov.PlanTerapii.Framework;
 
 namespace BridaZa.DataGov.PlanTerapii.Structure
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using BridaZa.DataGov.PlanTerapii.Framework;
 using BridaZa.DataGov.PlanTerapii.Structure.XmlStructDict;
 
 namespace BridaZa.DataGov.PlanTerapii.Structure

@@ -232,6 +232,14 @@ namespace DalbeBex.Content.DockWindows
             return _dockWindow?.GetWindow();
         }
 
+        /// <summary>
+        /// A new dock window showing this controller, named by the given name or else by the controller's type name.
+        /// </summary>
+        public DockWindow CreateDockWindow(string name = null)
+        {
+            return new DockWindow(this, Title, name ?? GetType().Name);
+        }
+
         public void CloseContent()
         {
             _dockWindow?.Close(this);

@@ -29,7 +29,7 @@ public interface IDockWindowBookmarks : IDockWindowController
 /// <summary>
 /// One bookmark entry shown on a DockWindow.
 /// </summary>
-public interface IBookmark
+public interface IBookmark : IControl
 {
   string Title { get; }
   string Description { get; }

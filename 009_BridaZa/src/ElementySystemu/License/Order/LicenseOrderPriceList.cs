@@ -85,7 +85,7 @@ namespace BridaZa.ElementySystemu.License.Order
 		public static LicenseOrderPriceList LoadDefault()
 		{
 			LicenseOrderPriceList result = new LicenseOrderPriceList();
-			JObject rjson = JsonConvert.DeserializeObject<JObject>(Resources.price_list_offline);
+			JObject rjson = JsonConvert.DeserializeObject<JObject>(Properties.Resources.price_list_offline);
 			result.LoadFromJson((JObject)rjson["priceList"]);
 			return result;
 		}

@@ -8,6 +8,7 @@ using DalbeBex.Controls.Events;
 using CSharpClasses.Controls.Events;
 using BridaZa.Database.Functions;
 using BridaZa.ElementySystemu.License.Com;
+using BridaZa.ElementySystemu.License.Order;
 using BridaZa.Properties.Config;
 using BridaZa.Stuff.Exceptions;
 using BridaZa.Stuff.General.Licenses;
@@ -143,6 +144,68 @@ namespace BridaZa.ElementySystemu.License.Status
                     active[ml.ModuleSymbol] = ml;
             }
             _statusData.ActiveModules = active;
+        }
+            /// <summary>
+        /// Whether the database identifier stored in the status fails its own check.
+        /// </summary>
+        internal bool IsDBIdentifierBroken => _dataLoaded && !string.IsNullOrEmpty(DBIdentifier) && !DatabaseIdentifier.Check(DBIdentifier);
+
+        /// <summary>
+        /// Saves the order to a file the user chooses (for an offline order). Errors are shown; false when cancelled or failed.
+        /// </summary>
+        internal bool SaveOrderToFileGUI(LicenseOrderData orderData, out string fileName)
+        {
+            fileName = null;
+            var dialog = new Microsoft.Win32.SaveFileDialog { FileName = "Zamowienie_" + orderData.dateLocal.ToString("yyyyMMdd_HHmm"), Filter = "Wszystkie pliki|*.*" };
+            if (dialog.ShowDialog() != true)
+                return false;
+            try
+            {
+                LicCom.SaveOrder(this, dialog.FileName, orderData);
+                fileName = dialog.FileName;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                KExceptionBox.ShowWithInner(ex);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Reads licences from a file the user chooses and takes them in as a server answer would be (ProcessLicensesData).
+        /// A file that can't be read throws.
+        /// </summary>
+        internal bool LoadLicensesFromFileGUI(System.Windows.Window owner, out string fileName)
+        {
+            fileName = null;
+            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = "Wszystkie pliki|*.*" };
+            if (dialog.ShowDialog(owner) != true)
+                return false;
+            fileName = dialog.FileName;
+            LicCom.LoadLicenses(this, fileName, out LicComLicensesDataJson licData);
+            using (var locker = new LicenseWriteLocker(_session))
+            using (var dbcom = DatabaseCom.Open(KKConfig.ConnectionStringFactory))
+            {
+                if (!LockAndLoad(locker, dbcom, null))
+                    return false;
+                return ProcessLicensesData(true, locker, dbcom, licData, null);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the licences, the order history and the database identifier from the database; the next refresh
+        /// makes a new identifier.
+        /// </summary>
+        internal void CLEAR_LicensesData(IBridaZaConfig config)
+        {
+            using (var dbcom = DatabaseCom.Open(config.ConnectionStringFactory))
+            {
+                dbcom.Delete("DELETE FROM orders", null);
+                dbcom.Delete("DELETE FROM options WHERE id='CACHE'", null);
+            }
+            _statusData = new StatusSecureDataJson { ActiveModules = new Dictionary<string, ModuleLicense>() };
+            _dataLoaded = false;
         }
     }
 }

@@ -9,6 +9,8 @@ namespace BridaZa.ElementySystemu.License.Status
     {
         public string? Notice { get; }
         public LicenseStatusCurrentJob CurrentJob { get; }
+        /// <summary>The job the notice tells of as started (its current job).</summary>
+        public LicenseStatusCurrentJob StartedAction => CurrentJob;
 
         public ProcessNoticeEventArgs(string? notice, LicenseStatusCurrentJob currentJob)
         {

@@ -1,3 +1,4 @@
+using DalbeBex.Common;
 using DalbeBex.Content.DockWindows.Selectors;
 using BridaZa.ElementySystemu.License.Order;
 using BridaZa.ElementySystemu.License.Status;
@@ -12,6 +13,10 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller
         LicenseStatusVM LicenseStatusVM { get; }
         LicenseOrder Order { get; }
         DockWindowContentSelector DataTemplateSelector { get; }
+        /// <summary>
+        /// The style of the order's window, which its send bookmark takes.
+        /// </summary>
+        StyleResourcesType CurrentStyleType => StyleResourcesType.Edit;
         /// <summary>
         /// Locks editing and the summary tab.
         /// </summary>

@@ -29,7 +29,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Document
             // this is an editing form.
             Document = new KDokument(this)
             {
-                PagesSlicerMode = KDocumentMan.SlicerMode.KModeAutoRefresh,
+                PagesSlicerMode = DalbeBex.Content.Documents.KDocumentMan.SlicerMode.Continuous,
                 CanPrint = false,
             };
 

@@ -37,7 +37,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Document
             // for editing, not output.
             Document = new KDokument(this)
             {
-                PagesSlicerMode = KDocumentMan.SlicerMode.Independent,
+                PagesSlicerMode = DalbeBex.Content.Documents.KDocumentMan.SlicerMode.Continuous,
                 CanPrint = false
             };
             _viewSource = new LicenseOrderView();

@@ -33,7 +33,7 @@ public class LicensesOverviewDocument : IDisposable, IDocumentMetadata, INotifyP
     public LicensesOverviewDocument(LicensesOverviewBookmarkVM licenseOverviewVM, bool viewPermissionsOnly) {
         LicensesOverviewVM = licenseOverviewVM;
 
-        Document = new KDokument(this) { PagesSlicerMode = KDocumentMan.SlicerMode.DocumentIsCard };
+        Document = new KDokument(this) { PagesSlicerMode = DalbeBex.Content.Documents.KDocumentMan.SlicerMode.Paged };
 
         _viewSource = new LicensesOverviewView();
 

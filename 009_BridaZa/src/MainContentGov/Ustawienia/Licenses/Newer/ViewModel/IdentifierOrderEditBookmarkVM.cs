@@ -70,7 +70,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel
         /// </summary>
         StyleResourcesType IContent.CurrentStyleType
         {
-            get => StyleResourcesType.PurpleText;
+            get => StyleResourcesType.Edit;
             set
             {
                 if (((IContent)this).CurrentStyleType == value)

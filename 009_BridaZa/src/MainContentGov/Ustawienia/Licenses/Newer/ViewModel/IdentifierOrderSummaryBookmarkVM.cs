@@ -77,7 +77,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel
         /// </summary>
         StyleResourcesType IContent.CurrentStyleType 
         { 
-            get => StyleResourcesType.BlueText; 
+            get => StyleResourcesType.Preview; 
             set
             {
             }

@@ -14,7 +14,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel
     /// <summary>
     /// View-Model zakładki edycji zamówienia licencji
     /// </summary>
-    public class LicenseOrderEditBookmarkVM : BindableBase, IBookmark
+    public class LicenseOrderEditBookmarkVM : BindableBase, IBookmark, IContent
     {
         #region Properties
         /// <summary>
@@ -106,7 +106,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel
         /// </summary>
         StyleResourcesType IContent.CurrentStyleType
         {
-            get => StyleResourcesType.StylesDockDefault;
+            get => StyleResourcesType.Edit;
             set
             {
                 if (((IContent)this).CurrentStyleType == value)

@@ -328,7 +328,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel
 			{
 				LicenseJobCallback licenseJobCallback = new LicenseJobCallback();
 				licenseJobCallback.OnJobNotify += FinishUpdateStatus_OnJobNotify;
-				_controller.LicenseStatusVM.Model.UpdateStatusThread(null, licenseJobCallback, checkAutoReload: false, alwaysCheck: false);
+				_controller.LicenseStatusVM.Model.UpdateStatusThread(null, licenseJobCallback, false, false);
 			}
 		}
 

@@ -85,7 +85,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel
 		{
 			get
 			{
-				return StyleResourcesType.FSOTransparent;
+				return StyleResourcesType.Preview;
 			}
 			set
 			{

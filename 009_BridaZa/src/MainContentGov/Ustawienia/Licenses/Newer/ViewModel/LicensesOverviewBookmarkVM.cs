@@ -17,7 +17,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel
     /// Overview bookmark listing licences and order history; every command delegates to the
     /// licences controller, so this class holds no licence or order state of its own.
     /// </summary>
-    public class LicensesOverviewBookmarkVM : BindableBase, IBookmark
+    public class LicensesOverviewBookmarkVM : BindableBase, IBookmark, IContent
     {
         private DockWindowLicensesController _licensesController;
         private LicensesOverviewDocument _overviewDocument;
@@ -149,7 +149,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel
         /// </summary>
         StyleResourcesType IContent.CurrentStyleType
         {
-            get { return StyleResourcesType.Green; }
+            get { return StyleResourcesType.Preview; }
             set
             {
                 if (((IContent)this).CurrentStyleType == value)

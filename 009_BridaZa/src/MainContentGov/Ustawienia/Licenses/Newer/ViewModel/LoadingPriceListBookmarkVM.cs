@@ -95,7 +95,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel
             // The settings flag chooses whether the request must use the secured connection.
             bool securedWebServiceEncryption = _controller.BridaZaWindow.UserIdentity.Settings.GetValue<bool>("SystemOnlySecureHttpConnect");
 
-            var kkwebservice = new BridazaWebservice(_controller.BridaZaConfig, DalbeBex.Diagnostic.LogFile.Instance, TextDict.LanguageDict, false);
+            var kkwebservice = new BridazaWebservice(_controller.BridaZaConfig, DalbeBex.Diagnostic.LogFile.Instance, DalbeBex.Resources.Lang.TextDict.LanguageDict.Instance, false);
 
             _AsyncSendPriceList = kkwebservice.AsyncSend(_controller.BridaZaConfig.WebPageBridaZaWsPriceList, null, securedWebServiceEncryption,
                 LoadPriceList_Success, LoadPriceList_Error);

@@ -218,7 +218,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.ViewModel
             // Set before the request and cleared only in the success callback; no error callback
             // is passed, so a failed request leaves the failure notice visible.
             ServerConnectionFailInfo = true;
-            var kkwebservice = new BridazaWebservice(KKConfig, LogFile.Instance, TextDict.LanguageDict, false);
+            var kkwebservice = new BridazaWebservice(KKConfig, LogFile.Instance, DalbeBex.Resources.Lang.TextDict.LanguageDict.Instance, false);
 
             // Terms links come from the same price-list endpoint that the order download uses.
             kkwebservice.AsyncSend(KKConfig.WebPageBridaZaWsPriceList, null, securedWebServiceEncryption, LoadPriceList_Success, null);

@@ -80,7 +80,7 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller
             Modules.Add(new LicensesDWModule(this));
             
             Modules.Add(new PrinterModule(this, new DalbeBex.Common.StyleResources(KDokument.DEFINICJE_STYLE_DEFAULT_PATH), 
-               printPreviewConfigSaveLoad: new PrintPreviewConfigLoadSave(bridaZaWindow.UserIdentity.Settings)));
+               ppConfigLoadSave: new PrintPreviewConfigLoadSave(bridaZaWindow.UserIdentity.Settings)));
 
             Modules.Add(new MagnificationModule(this));
 

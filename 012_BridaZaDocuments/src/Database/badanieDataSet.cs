@@ -25,6 +25,7 @@ namespace BridaZa.Documents
             Tables.Add(new pacjenciDataTable());
             Tables.Add(new karta_orzeczenia_opinieDataTable());
             Tables.Add(new karta_kosf_aDataTable());
+            Tables.Add(new karta_korp_wDataTable());
         }
 
         public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
@@ -39,6 +40,7 @@ namespace BridaZa.Documents
         public pacjenciDataTable pacjenci => (pacjenciDataTable)Tables["pacjenci"];
         public karta_orzeczenia_opinieDataTable karta_orzeczenia_opinie => (karta_orzeczenia_opinieDataTable)Tables["karta_orzeczenia_opinie"];
         public karta_kosf_aDataTable karta_kosf_a => (karta_kosf_aDataTable)Tables["karta_kosf_a"];
+        public karta_korp_wDataTable karta_korp_w => (karta_korp_wDataTable)Tables["karta_korp_w"];
 
         /// <summary>
         /// A table of this data set: an "id" key that new rows number from -1 downwards until the
@@ -134,7 +136,8 @@ namespace BridaZa.Documents
         {
             public karta_mainDataTable() : base("karta_main", b => new karta_mainRow(b),
                 ("id_badania", typeof(int)), ("typ_karty", typeof(string)), ("osoba_badajaca", typeof(string)),
-                ("certyfikat_badajacego", typeof(string)), ("id_osoby_badajacej", typeof(int)), ("date_create", typeof(DateTime)))
+                ("certyfikat_badajacego", typeof(string)), ("id_osoby_badajacej", typeof(int)), ("date_create", typeof(DateTime)),
+                ("CardVersion", typeof(int)))
             { }
         }
 
@@ -148,6 +151,10 @@ namespace BridaZa.Documents
             public string certyfikat_badajacego { get => Get<string>("certyfikat_badajacego"); set => this["certyfikat_badajacego"] = value; }
             public int id_osoby_badajacej { get => Get<int>("id_osoby_badajacej"); set => this["id_osoby_badajacej"] = value; }
             public DateTime date_create { get => Get<DateTime>("date_create"); set => this["date_create"] = value; }
+            /// <summary>
+            /// Version of the card's definition; a card stored with none reads the first.
+            /// </summary>
+            public int CardVersion { get => this["CardVersion"] is DBNull ? 0 : (int)this["CardVersion"]; set => this["CardVersion"] = value; }
 
             public bool Isosoba_badajacaNull() => IsNull("osoba_badajaca");
             public bool Iscertyfikat_badajacegoNull() => IsNull("certyfikat_badajacego");
@@ -293,6 +300,7 @@ namespace BridaZa.Documents
 
             public string imie { get => GetString("imie"); set => this["imie"] = value; }
             public string nazwisko { get => GetString("nazwisko"); set => this["nazwisko"] = value; }
+            public string pesel { get => GetString("pesel"); set => this["pesel"] = value; }
             public bool hidden { get => !(this["hidden"] is DBNull) && (bool)this["hidden"]; set => this["hidden"] = value; }
         }
 
@@ -326,6 +334,26 @@ namespace BridaZa.Documents
         public class karta_kosf_aRow : BadanieRow
         {
             internal karta_kosf_aRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// The interview card (KARTA-W): its answers, keyed by the card; isCopied when they were
+        /// taken from the patient's previous interview.
+        /// </summary>
+        public class karta_korp_wDataTable : BadanieTable<karta_korp_wRow>
+        {
+            public karta_korp_wDataTable() : base("karta_korp_w", b => new karta_korp_wRow(b),
+                ("id_karty", typeof(int)), ("date_create", typeof(DateTime)), ("date_edit", typeof(DateTime)), ("isCopied", typeof(bool)))
+            {
+                Columns["isCopied"].DefaultValue = false;
+            }
+        }
+
+        public class karta_korp_wRow : BadanieRow
+        {
+            internal karta_korp_wRow(DataRowBuilder builder) : base(builder) { }
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
         }

@@ -200,4 +200,28 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
 
         public int FillByIdKarty(badanieDataSet.karta_kosf_aDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
     }
+
+    public class karta_korp_wTableAdapter : BadanieTableAdapter<badanieDataSet.karta_korp_wDataTable>
+    {
+        public karta_korp_wTableAdapter() : base("karta_korp_w") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_korp_wDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
+
+        /// <summary>
+        /// The patient's latest interview of another study than the given one.
+        /// </summary>
+        public int FillLastByIdPatient(badanieDataSet.karta_korp_wDataTable dataTable, int idPatient, int idBadania)
+        {
+            if (ClearBeforeFill)
+                dataTable.Clear();
+            using (var command = new SqlCommand("SELECT TOP 1 w.* FROM [karta_korp_w] w JOIN [karta_main] k ON k.[id] = w.[id_karty] JOIN [badania] b ON b.[id] = k.[id_badania] " +
+                "WHERE b.[id_pacjenta] = @idPatient AND b.[id] <> @idBadania ORDER BY COALESCE(w.[date_edit], w.[date_create]) DESC, w.[id] DESC", Connection, Transaction))
+            {
+                command.Parameters.AddWithValue("@idPatient", idPatient);
+                command.Parameters.AddWithValue("@idBadania", idBadania);
+                using (var adapter = new SqlDataAdapter(command) { MissingSchemaAction = MissingSchemaAction.Add })
+                    return adapter.Fill(dataTable);
+            }
+        }
+    }
 }

@@ -71,7 +71,7 @@ namespace BridaZa.Documents.General
             if (!CanSave)
                 return false;
             string reason = CanSaveBadanieToBase();
-            if (reason != null)
+            if (!string.IsNullOrEmpty(reason))
             {
                 MessageBox.Show(reason, TypBadaniaString, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return false;
@@ -96,6 +96,8 @@ namespace BridaZa.Documents.General
         {
             DockWindow = parentOfContent;
             var cards = new ListBox { DisplayMemberPath = nameof(KartaBadania.Title), MinWidth = 150 };
+            cards.ItemContainerStyle = new Style(typeof(ListBoxItem));
+            cards.ItemContainerStyle.Setters.Add(new Setter(UIElement.VisibilityProperty, new Binding(nameof(KartaBadania.VisibleOnTab))));
             cards.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(KartyBadania)) { Source = this });
             cards.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(CurrentKarta)) { Source = this, Mode = BindingMode.OneWay });
             cards.SelectionChanged += (s, e) =>

@@ -59,6 +59,31 @@ namespace BridaZa.Documents.General
         public WiekMetrykalny WiekMetryka { get; } = new WiekMetrykalny();
 
         public IReadOnlyList<KartaBadania> KartyBadania => _listKartyBadania;
+
+        /// <summary>
+        /// The hints of the card shown, by kind.
+        /// </summary>
+        public Helpers.BadanieHelpManager HelpManager => _helpManager ?? (_helpManager = new Helpers.BadanieHelpManager(this));
+        private Helpers.BadanieHelpManager _helpManager;
+
+        /// <summary>
+        /// The practice's users that are not hidden (id, imie, nazwisko), for the examiner pickers
+        /// of the cards; read once per study.
+        /// </summary>
+        public DataTable Users
+        {
+            get
+            {
+                if (_users != null)
+                    return _users;
+                _users = new DataTable("uzytkownicy");
+                using (var command = new System.Data.SqlClient.SqlCommand("SELECT [Id] AS [id], [imie], [nazwisko] FROM [uzytkownicy] WHERE ISNULL([hidden], 0) = 0 ORDER BY [nazwisko], [imie]", ConnectionProvider.GetConnection()))
+                using (var adapter = new System.Data.SqlClient.SqlDataAdapter(command))
+                    adapter.Fill(_users);
+                return _users;
+            }
+        }
+        private DataTable _users;
         public KartaBadania CurrentKarta => _currentKarta;
 
         /// <summary>
@@ -301,17 +326,17 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
-        /// Checks every card; returns the first reason why the study can't be saved, or null.
+        /// Checks every card; returns the first reason why the study can't be saved, or an empty text.
         /// </summary>
         public virtual string CanSaveBadanieToBase()
         {
             foreach (var karta in _listKartyBadania)
             {
                 string reason = karta.CanSaveCardToBase();
-                if (reason != null)
+                if (!string.IsNullOrEmpty(reason))
                     return reason;
             }
-            return null;
+            return "";
         }
     }
 }

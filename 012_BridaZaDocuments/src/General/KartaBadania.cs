@@ -62,6 +62,23 @@ namespace BridaZa.Documents.General
             set { _enabled = value; OnPropertyChanged(nameof(Enabled)); }
         }
 
+        private Visibility _visibleOnTab = Visibility.Visible;
+
+        /// <summary>
+        /// Whether the card stands in the study's list of cards; a hidden card still belongs to
+        /// the study and is saved with it.
+        /// </summary>
+        public Visibility VisibleOnTab
+        {
+            get => _visibleOnTab;
+            set { _visibleOnTab = value; OnPropertyChanged(nameof(VisibleOnTab)); }
+        }
+
+        /// <summary>
+        /// The view behind the card's content, for the study to reach (e.g. the patient's data).
+        /// </summary>
+        public object BaseObject { get; set; }
+
         /// <summary>
         /// False once results of this card were used to create other cards.
         /// </summary>
@@ -124,6 +141,7 @@ namespace BridaZa.Documents.General
         /// </summary>
         public DataRowView KartaMainRowView { get; set; }
         public badanieDataSet.karta_mainRow DbKartaMainRow => KartaMainRowView?.Row as badanieDataSet.karta_mainRow;
+        protected badanieDataSet.karta_mainRow dbKartaMainRow => DbKartaMainRow;
         public badanieDataSet.daty_badanDataTable DatyBadan { get; set; }
 
         protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
@@ -170,6 +188,14 @@ namespace BridaZa.Documents.General
         /// </summary>
         public virtual void CreateHelp()
         {
+        }
+
+        /// <summary>
+        /// Shows the card's hints anew after they changed.
+        /// </summary>
+        public virtual void UpdateHelpView()
+        {
+            OnPropertyChanged(nameof(PomocDoKarty));
         }
 
         /// <summary>
@@ -340,6 +366,15 @@ namespace BridaZa.Documents.General
         {
             kartaMain.osoba_badajaca = $"{user["imie"]} {user["nazwisko"]}".Trim();
             kartaMain["id_osoby_badajacej"] = user["id"];
+        }
+
+        /// <summary>
+        /// Records the user picked (a row of Badanie.Users) as the examiner of this card.
+        /// </summary>
+        public void SetOperator(DataRowView user)
+        {
+            if (user != null && DbKartaMainRow != null)
+                SetOperator(this, user.Row, DbKartaMainRow);
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ namespace BridaZa.Documents.Helpers
     /// One hint of a study card: a language key with its arguments, or a ready element, optional
     /// buttons with their handlers, and how and in what order it is shown.
     /// </summary>
-    public class KartaElementPomocy
+    public partial class KartaElementPomocy
     {
         public KartaElementPomocy(KartaElementPomocyTyp typ, string textKey, string[] args,
             KartaElementPomocyMode mode = KartaElementPomocyMode.Default, KartaPomocyEnumsPriority priority = KartaPomocyEnumsPriority.normal)

@@ -9,7 +9,6 @@ using BridaZa.Documents.Helpers;
 using BridaZa.Documents.Views;
 using BridaZa.Stuff.Services.Documents;
 using BridaZa.Database;
-using BridaZa.Themes.Basic;
 using BridaZa.Stuff.Converters;
 
 namespace BridaZa.DataGov.BadanieContent

@@ -13,5 +13,13 @@ namespace BridaZa.ElementySystemu.XMLDictionary
         {
             return "Sfera_" + char.ToUpperInvariant(sfera) + ".xml";
         }
+
+        /// <summary>
+        /// The section of the interview card (KARTA-W); every card version shows the same one.
+        /// </summary>
+        internal DataGov.KORP.Ogolne.Interface.IKSekcja_Wywiad GetKorpW(int version)
+        {
+            return new DataGov.KORP.Sekcje.KSekcja_KORPW_V1();
+        }
     }
 }

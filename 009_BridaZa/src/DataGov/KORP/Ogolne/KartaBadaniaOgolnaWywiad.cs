@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using BridaZa.MainContentGov.Badania;
+using BridaZa.Documents;
+using badanieDataSetTableAdapters = BridaZa.Documents.badanieDataSetTableAdapters;
+using BridaZa.Documents.General;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Services.Documents;
 using BridaZa.DataGov.KORP.Elementy;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Views.Cards;
@@ -10,8 +14,7 @@ using BridaZa.ElementySystemu.XMLDictionary;
 using System.Data;
 using CSharpClasses.Common;
 using System.Windows;
-using BridaZa.ElementySystemu.Pomocnik;
-using BridaZa.MainContentGov.Badania.Enums;
+using BridaZa.Documents.Helpers;
 
 namespace BridaZa.DataGov.KORP.Ogolne
 {
@@ -57,7 +60,7 @@ namespace BridaZa.DataGov.KORP.Ogolne
             get { return Badanie; }
         }
 
-        public override IBadanieContent BeforeShowEvent()
+        public override IBadanieContentModelView BeforeShowEvent()
         {
             if (Dokument == null)
                 PrepareDocument();
@@ -89,9 +92,9 @@ namespace BridaZa.DataGov.KORP.Ogolne
             Dokument.CreatePages(false);
         }
 
-        public override void CreateDBData()
+        public override bool CreateDBData()
         {
-            base.CreateDBData();
+            bool created = base.CreateDBData();
 
             _rowViewKartaKorpW = WPFCommonFunctions.FindRowViewF(TableKartaKorpW.DefaultView, "id_karty", dbKartaMainRow.id);
 
@@ -114,6 +117,7 @@ namespace BridaZa.DataGov.KORP.Ogolne
             // than once for the same row.
             _rowViewKartaKorpW.PropertyChanged -= _rowViewKartaKorpW_PropertyChanged;
             _rowViewKartaKorpW.PropertyChanged += _rowViewKartaKorpW_PropertyChanged;
+            return created;
         }
 
         public override void LoadCardFromBase()
@@ -122,7 +126,7 @@ namespace BridaZa.DataGov.KORP.Ogolne
 
             if (dbKartaMainRow != null)
             {
-                badanieDataSetTableAdapters.karta_korp_wTableAdapter adapter = new badanieDataSetTableAdapters.karta_korp_wTableAdapter();
+                badanieDataSetTableAdapters.karta_korp_wTableAdapter adapter = new badanieDataSetTableAdapters.karta_korp_wTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() };
                 adapter.FillByIdKarty(TableKartaKorpW, dbKartaMainRow.id);
 
                 if (TableKartaKorpW.Count > 0)
@@ -140,7 +144,7 @@ namespace BridaZa.DataGov.KORP.Ogolne
             if (dbKartaMainRow == null)
                 return;
 
-            badanieDataSetTableAdapters.karta_korp_wTableAdapter adapter = new badanieDataSetTableAdapters.karta_korp_wTableAdapter();
+            badanieDataSetTableAdapters.karta_korp_wTableAdapter adapter = new badanieDataSetTableAdapters.karta_korp_wTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() };
             _rowViewKartaKorpW["date_edit"] = DateTime.Now;
             _rowViewKartaKorpW["id_karty"] = dbKartaMainRow.id;
             // The flag makes the row change handler ignore changes made during the save, so a save
@@ -170,7 +174,7 @@ namespace BridaZa.DataGov.KORP.Ogolne
 
             isFirstCard = false;
             badanieDataSet.karta_korp_wDataTable lastKartaW = new badanieDataSet.karta_korp_wDataTable();
-            badanieDataSetTableAdapters.karta_korp_wTableAdapter adapterKartaW = new badanieDataSetTableAdapters.karta_korp_wTableAdapter();
+            badanieDataSetTableAdapters.karta_korp_wTableAdapter adapterKartaW = new badanieDataSetTableAdapters.karta_korp_wTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() };
             // Looks up the patient's last interview; the current examination id is passed so the
             // query can leave the current one out. An empty result means this is the first card.
             adapterKartaW.FillLastByIdPatient(lastKartaW, Badanie.PatientID.Value, _badanie.CurrentBadanieRow.id);
@@ -225,12 +229,12 @@ namespace BridaZa.DataGov.KORP.Ogolne
         {
             base.CreateHelp();
 
-            CardState currentCardState = _badanie.GetKartaBadaniaState(this);
+            DocumentOpenStatus currentCardState = _badanie.GetKartaBadaniaState(this);
 
             if (_infoForUpdateCard != null)
                 this.PomocDoKarty.Remove(_infoForUpdateCard);
 
-            if (currentCardState == CardState.STATE_EDYCJA)
+            if (currentCardState == DocumentOpenStatus.None)
             {
                 // With no row there is nothing to clear or copy, so no hint is added.
                 if (_rowViewKartaKorpW == null)
@@ -324,7 +328,7 @@ namespace BridaZa.DataGov.KORP.Ogolne
         public void UpdateCardInterview()
         {
             badanieDataSet.karta_korp_wDataTable lastKartaW = new badanieDataSet.karta_korp_wDataTable();
-            badanieDataSetTableAdapters.karta_korp_wTableAdapter adapterKartaW = new badanieDataSetTableAdapters.karta_korp_wTableAdapter();
+            badanieDataSetTableAdapters.karta_korp_wTableAdapter adapterKartaW = new badanieDataSetTableAdapters.karta_korp_wTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() };
             adapterKartaW.FillLastByIdPatient(lastKartaW, Badanie.PatientID.Value, _badanie.CurrentBadanieRow.id);
 
             if (lastKartaW.Count == 0)

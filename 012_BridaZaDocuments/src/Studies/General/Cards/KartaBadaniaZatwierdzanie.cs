@@ -1,16 +1,13 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Data;
-using CSharpClasses.Common;
-using BridaZa.badanieDataSetTableAdapters;
-using ElementyCSharpClasses.Controls.Prowadzacy;
-using BridaZa.MainContentGov.Badania;
-using BridaZa.MainContentGov.Badania.Konwertery;
-using ElementyCSharpClasses.Controls.Boxes;
 using BridaZa.DataGov.BadanieContent;
-using ElementyCSharpClasses.Controls;
+using BridaZa.Documents.General;
+using BridaZa.Documents.General.BadanieContents;
+using BridaZa.Documents.Helpers;
+using BridaZa.Stuff.Services.Documents;
 
-namespace BridaZa.DataGov.KORP
+namespace BridaZa.Documents.Studies.General.Cards
 {
     /// <summary>
     /// Karta zatwierdzania - nie ma żadnych danych - nowa karta zawsze tworzona pusta
@@ -59,7 +56,7 @@ namespace BridaZa.DataGov.KORP
 
         void _karta_Submit(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "ButtonSubmit")
+            if (e.PropertyName == "ButtonSaveCorrect")
             {
                 // With validation errors the view moves to them and no confirmation is shown.
                 if (_karta.HasError()) //jeżeli są błędy, ma się przenieś do tych błędów
@@ -128,7 +125,7 @@ namespace BridaZa.DataGov.KORP
                 // The error list is rebuilt from the help manager each time, so stale errors do
                 // not accumulate.
                 _karta.ErrorClear();
-                foreach (var v in Badanie.HelpManager.GetListHelpCard(ElementySystemu.Pomocnik.KartaElementPomocyTyp.Error))
+                foreach (var v in Badanie.HelpManager.GetListHelpCard(KartaElementPomocyTyp.Error))
                     _karta.ErrorAdd(v.CreateWindowForInformation());
             }
         }

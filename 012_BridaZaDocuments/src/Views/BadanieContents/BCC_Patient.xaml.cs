@@ -1,0 +1,57 @@
+using System.Data;
+using System.Windows;
+using System.Windows.Controls;
+using BridaZa.Documents.General;
+using BridaZa.Stuff.Services.Documents;
+using DalbeBex.Common;
+
+namespace BridaZa.Documents.Views.BadanieContents
+{
+    /// <summary>
+    /// The required data of a study (card "Pacjent"): the examined person's name, PESEL, birth
+    /// date, the study date and the ages they give; the corrected age (missing days of a premature
+    /// child) where the study shows it, and which cards need the study date.
+    /// </summary>
+    public partial class BCC_Patient : UserControl, IBadanieContent
+    {
+        private readonly BadanieViewModel _badanie;
+
+        public BCC_Patient(KartaBadania karta, BadanieViewModel badanie, bool showWiekSkorygowany, string cardNamesNeedDateStudy)
+        {
+            _badanie = badanie;
+            InitializeComponent();
+            DataContext = badanie.BadanieRowView;
+            wiekMetrykalny.DataContext = badanie.WiekMetryka;
+            wiekSkorygowany.DataContext = badanie.WiekMetryka;
+            wiekSkorygowany.Visibility = labelWiekSkorygowany.Visibility = showWiekSkorygowany ? Visibility.Visible : Visibility.Collapsed;
+            needDateStudy.Text = string.IsNullOrEmpty(cardNamesNeedDateStudy) ? "" : "Data badania jest potrzebna do karty: " + cardNamesNeedDateStudy;
+            badanie.datasetBadanie.badania.ColumnChanged += Badania_ColumnChanged;
+            badanie.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(BadanieViewModel.BadanieRowView))
+                    DataContext = badanie.BadanieRowView;
+            };
+        }
+
+        public StyleResources StyleDefinition => null;
+
+        public FrameworkElement GetViewControl() => this;
+
+        /// <summary>
+        /// A changed birth or study date gives the child's age anew.
+        /// </summary>
+        private void Badania_ColumnChanged(object sender, DataColumnChangeEventArgs e)
+        {
+            if (e.Column.ColumnName == "data_urodzenia" || e.Column.ColumnName == "data_badania")
+                _badanie.WiekMetrykalnyAccept();
+        }
+
+        /// <summary>
+        /// Ends the edit of the study row when the card is closed.
+        /// </summary>
+        public void CloseEdit()
+        {
+            _badanie.BadanieRowView?.EndEdit();
+        }
+    }
+}

@@ -1,10 +1,8 @@
-using DalbeBex.Attibutes;
 using DalbeBex.Common.Interfaces;
 using DalbeBex.Content.DockWindows.Interface;
 using static BridaZa.Database.Patients;
 using BridaZa.Documents.Features.Trees;
 using BridaZa.Documents.General;
-using BridaZa.Documents.General.Cards;
 using BridaZa.Documents.Studies.General.Cards;
 using BridaZa.Documents.Studies.StudyKOJR.Cards;
 using BridaZa.Documents.Studies.StudyKOJR.Schema;

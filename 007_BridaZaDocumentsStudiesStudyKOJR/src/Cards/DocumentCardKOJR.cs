@@ -1,4 +1,6 @@
+using DalbeBex.Common.Xml;
 using DalbeBex.Content.Documents;
+using BadanieContents = BridaZa.Documents.General.BadanieContents;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Studies.StudyKOJR.Cards.CardP;

@@ -70,20 +70,20 @@ namespace BridaZa.Documents.General
         /// The practice's users that are not hidden (id, imie, nazwisko), for the examiner pickers
         /// of the cards; read once per study.
         /// </summary>
-        public DataTable Users
+        public bridazaDataSet.uzytkownicyDataTable Users
         {
             get
             {
                 if (_users != null)
                     return _users;
-                _users = new DataTable("uzytkownicy");
+                _users = new bridazaDataSet.uzytkownicyDataTable();
                 using (var command = new System.Data.SqlClient.SqlCommand("SELECT [Id] AS [id], [imie], [nazwisko] FROM [uzytkownicy] WHERE ISNULL([hidden], 0) = 0 ORDER BY [nazwisko], [imie]", ConnectionProvider.GetConnection()))
                 using (var adapter = new System.Data.SqlClient.SqlDataAdapter(command))
                     adapter.Fill(_users);
                 return _users;
             }
         }
-        private DataTable _users;
+        private bridazaDataSet.uzytkownicyDataTable _users;
         public KartaBadania CurrentKarta => _currentKarta;
 
         /// <summary>
@@ -181,6 +181,12 @@ namespace BridaZa.Documents.General
         /// </summary>
         public virtual DocumentType TypBadania => null;
         public string TypBadaniaString => TypBadania?.Code ?? "";
+
+        /// <summary>
+        /// The card of this study type that a node of the document type tree names, to print it
+        /// blank; null when the study has none for it.
+        /// </summary>
+        public virtual IKartaBadania PreparePrintCard(Features.Trees.TreeDocumentTypeViewModel doc) => null;
 
         /// <summary>
         /// Prefix of the names of the study's sphere definition files; none by default.

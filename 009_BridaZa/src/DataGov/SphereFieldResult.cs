@@ -7,7 +7,6 @@ using CSharpClasses.Common;
 using BridaZa.MainContentGov.Badania;
 using BridaZa.Resources.Lang;
 using System.Windows;
-using BridaZa.Pomocnicze.Podpowiedzi;
 using BridaZa.DataGov.KORP.Structure;
 
 namespace BridaZa.DataGov

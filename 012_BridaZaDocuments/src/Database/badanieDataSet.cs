@@ -192,8 +192,11 @@ namespace BridaZa.Documents
         public class karta_extensionDataTable : BadanieTable<karta_extensionRow>
         {
             public karta_extensionDataTable() : base("karta_extension", b => new karta_extensionRow(b),
-                ("Id_karty", typeof(int)), ("Field_1", typeof(string)))
+                ("Id_karty", typeof(int)), ("Field_1", typeof(string)), ("Field_2", typeof(string)))
             { }
+
+            public karta_extensionRow Newkarta_extensionRow() => NewTypedRow();
+            public void Addkarta_extensionRow(karta_extensionRow row) => AddRow(row);
         }
 
         public class karta_extensionRow : BadanieRow
@@ -202,6 +205,8 @@ namespace BridaZa.Documents
 
             public int Id_karty { get => Get<int>("Id_karty"); set => this["Id_karty"] = value; }
             public string Field_1 { get => GetString("Field_1"); set => this["Field_1"] = value; }
+            public string Field_2 { get => Get<string>("Field_2"); set => this["Field_2"] = value; }
+            public bool IsField_2Null() => IsNull("Field_2");
 
             public DataRowView GetDataRowView()
             {

@@ -127,6 +127,20 @@ namespace BridaZa.Documents.General
         public badanieDataSet.daty_badanDataTable DatyBadan { get; set; }
 
         protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        protected void OnPropertyChanged(PropertyChangedEventArgs e) => PropertyChanged?.Invoke(this, e);
+        protected void RaisePropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null) => OnPropertyChanged(name);
+
+        /// <summary>
+        /// Sets the field and notifies when the value changed; false when it was the same.
+        /// </summary>
+        protected bool SetProperty<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
+        {
+            if (Equals(field, value))
+                return false;
+            field = value;
+            OnPropertyChanged(name);
+            return true;
+        }
 
         /// <summary>
         /// What the card shows: its document, or a message or other content set before it is shown.

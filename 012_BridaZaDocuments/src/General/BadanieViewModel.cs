@@ -58,7 +58,7 @@ namespace BridaZa.Documents.General
         /// </summary>
         public WiekMetrykalny WiekMetryka { get; } = new WiekMetrykalny();
 
-        public IReadOnlyList<KartaBadania> KartyBadania => _listKartyBadania;
+        public List<KartaBadania> KartyBadania => _listKartyBadania;
         public KartaBadania CurrentKarta => _currentKarta;
 
         /// <summary>

@@ -348,6 +348,25 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
+        /// Finds, among the study's loaded karta_main rows, the first that matches the filter (a
+        /// DataTable.Select expression) and loads its dates; both are null when none matches.
+        /// </summary>
+        public static void LoadCardFromBaseWhere(IDatabaseProvider databaseProvider, KartaBadania karta, string filter,
+            out DataRowView kartaMainRowView, out badanieDataSet.daty_badanDataTable datyBadan)
+        {
+            kartaMainRowView = null;
+            datyBadan = null;
+            var rows = karta.Badanie.TableFragmentKartaMain.Select(filter);
+            if (rows.Length == 0)
+                return;
+            int kartaMainId = (int)rows[0]["id"];
+            kartaMainRowView = FindRowView(karta.Badanie.TableFragmentKartaMain.DefaultView, "id", kartaMainId);
+            datyBadan = new badanieDataSet.daty_badanDataTable();
+            using (var use = databaseProvider.DatabaseUseFactory.Use())
+                new daty_badanTableAdapter { Connection = use.Connection }.FillByIdKartyMain(datyBadan, kartaMainId);
+        }
+
+        /// <summary>
         /// Records a user (a row with "id", "imie" and "nazwisko") as the examiner of a card.
         /// </summary>
         public static void SetOperator(KartaBadania karta, DataRow user, badanieDataSet.karta_mainRow kartaMain)

@@ -6,7 +6,7 @@ using DalbeBex.Content.Documents;
 using DalbeBex.Common;
 
 using BridaZa.Documents.Views.Cards;
-using BridaZa.Documents.Medical.Elements;
+using KSekcjaGenerator = BridaZa.DataGov.DJ.KSekcje.KartaBadaniaDjKSekcjaGenerator;
 using BridaZa.DataGov.DJ.KSekcje;
 
 using BridaZa.Documents;

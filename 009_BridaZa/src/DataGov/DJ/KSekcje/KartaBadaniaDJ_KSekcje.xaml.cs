@@ -6,7 +6,6 @@ using DalbeBex.Content.Documents;
 using DalbeBex.Common;
 
 using BridaZa.Documents.Views.Cards;
-using BridaZa.Documents.Medical.Elements;
 
 namespace BridaZa.DataGov.DJ.KSekcje
 {

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using BridaZa.DataGov.DJ;
+using BridaZa.Documents.badanieDataSetTableAdapters;
+using BridaZa.Documents.General;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Services;
+
+namespace BridaZa.DataGov
+{
+    /// <summary>
+    /// The DJ study (diagnosis of stuttering): the cards DJ-1 to DJ-8.1;8.2, each with its own row
+    /// in the card table of its code (karta_dj_*), tied to its karta_main row by id_karty. A new
+    /// study holds one card of each code; a stored one holds the cards it was saved with.
+    /// </summary>
+    public class BadanieKODJ : BadanieViewModel
+    {
+        /// <summary>
+        /// The DJ card codes in their order, with their card tables.
+        /// </summary>
+        private static readonly (string Code, string Table)[] Cards =
+        {
+            ("DJ-1", "karta_dj_1"), ("DJ-2.1", "karta_dj_21"), ("DJ-2.2", "karta_dj_22"), ("DJ-3", "karta_dj_3"), ("DJ-4", "karta_dj_4"),
+            ("DJ-5", "karta_dj_5"), ("DJ-6", "karta_dj_6"), ("DJ-7", "karta_dj_7"), ("DJ-8.1;8.2", "karta_dj_8")
+        };
+
+        public override DocumentType TypBadania => DocumentType.DJ;
+
+        public BadanieKODJ(IBridaZaWindow mainWindow,
+            DocumentOpenMode openMode = DocumentOpenMode.Edition,
+            int? idBadania = null)
+            : base(mainWindow, idBadania, openMode)
+        {
+            if (idBadania.HasValue)
+                LoadKartyFromBase();
+            else
+                foreach (var card in Cards)
+                    _listKartyBadania.Add(CreateCard(card.Code));
+
+            if (_listKartyBadania.Count > 0)
+                ShowKartaBadania(_listKartyBadania[0]);
+            UpdateViewControls();
+        }
+
+        /// <summary>
+        /// The card view model of a DJ code; DJ-3, DJ-7 and DJ-8 have their own.
+        /// </summary>
+        private KartaBadaniaDJ_ViewModel CreateCard(string code)
+        {
+            switch (code)
+            {
+                case "DJ-3": return new KartaBadaniaDJ3_ViewModel(this);
+                case "DJ-7": return new KartaBadaniaDJ7_ViewModel(this);
+                case "DJ-8.1;8.2": return new KartaBadaniaDJ8_ViewModel(this);
+                default: return new KartaBadaniaDJ_ViewModel(this, code);
+            }
+        }
+
+        /// <summary>
+        /// The card table of a DJ code (karta_dj_*), or null for another code.
+        /// </summary>
+        public DataTable Get_DJ_DataTable(string kartaCode)
+        {
+            var card = Cards.FirstOrDefault(x => x.Code == kartaCode);
+            if (card.Table == null)
+                return null;
+            switch (card.Table)
+            {
+                case "karta_dj_1": return datasetBadanie.karta_dj_1;
+                case "karta_dj_21": return datasetBadanie.karta_dj_21;
+                case "karta_dj_22": return datasetBadanie.karta_dj_22;
+                case "karta_dj_3": return datasetBadanie.karta_dj_3;
+                case "karta_dj_4": return datasetBadanie.karta_dj_4;
+                case "karta_dj_5": return datasetBadanie.karta_dj_5;
+                case "karta_dj_6": return datasetBadanie.karta_dj_6;
+                case "karta_dj_7": return datasetBadanie.karta_dj_7;
+                default: return datasetBadanie.karta_dj_8;
+            }
+        }
+
+        /// <summary>
+        /// Reads the card tables of the study, then makes one card of each stored DJ karta_main row,
+        /// in the order they were stored.
+        /// </summary>
+        public override void LoadKartyFromBase()
+        {
+            base.LoadKartyFromBase();
+            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+                foreach (var card in Cards)
+                    new karta_CardTableAdapter<DataTable>(card.Table) { Connection = use.Connection }.FillByIdBadania(Get_DJ_DataTable(card.Code), IdBadania);
+
+            foreach (DataRow row in TableFragmentKartaMain.Select("", "id"))
+            {
+                string code = row["typ_karty"].ToString().Trim();
+                if (!Cards.Any(x => x.Code == code))
+                    continue;
+                var karta = CreateCard(code);
+                karta.LoadCard_DJ_FromBase((int)row["id"]);
+                _listKartyBadania.Add(karta);
+            }
+        }
+
+        /// <summary>
+        /// After the study and its cards are written (the cards point their rows at their stored
+        /// karta_main ids), writes the changed rows of the card tables.
+        /// </summary>
+        protected override bool SaveBadanieToBaseOverride(bool showMessage = true)
+        {
+            if (!base.SaveBadanieToBaseOverride(showMessage))
+                return false;
+            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+                foreach (var card in Cards)
+                {
+                    var table = Get_DJ_DataTable(card.Code);
+                    if (table.GetChanges() != null)
+                        new karta_CardTableAdapter<DataTable>(card.Table) { Connection = use.Connection }.Update(table);
+                }
+            return true;
+        }
+    }
+}

@@ -25,13 +25,16 @@ namespace BridaZa.Documents
         public karta_dj_6DataTable karta_dj_6 => StudyTable<karta_dj_6DataTable>("karta_dj_6");
         public karta_dj_7DataTable karta_dj_7 => StudyTable<karta_dj_7DataTable>("karta_dj_7");
         public karta_dj_8DataTable karta_dj_8 => StudyTable<karta_dj_8DataTable>("karta_dj_8");
+        public karta_kojd_afa_IDataTable karta_kojd_afa_I => StudyTable<karta_kojd_afa_IDataTable>("karta_kojd_afa_I");
+        public karta_kojd_afa_IIDataTable karta_kojd_afa_II => StudyTable<karta_kojd_afa_IIDataTable>("karta_kojd_afa_II");
+        public karta_kojd_afa_PBMDataTable karta_kojd_afa_PBM => StudyTable<karta_kojd_afa_PBMDataTable>("karta_kojd_afa_PBM");
 
         /// <summary>
         /// A row of a card table, tied to its karta_main row by id_karty.
         /// </summary>
-        public class karta_dj_Row : BadanieRow
+        public class CardTableRow : BadanieRow
         {
-            internal karta_dj_Row(DataRowBuilder builder) : base(builder) { }
+            internal CardTableRow(DataRowBuilder builder) : base(builder) { }
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
         }
@@ -52,13 +55,13 @@ namespace BridaZa.Documents
             return columns;
         }
 
-        public class karta_dj_1Row : karta_dj_Row { internal karta_dj_1Row(DataRowBuilder b) : base(b) { } }
+        public class karta_dj_1Row : CardTableRow { internal karta_dj_1Row(DataRowBuilder b) : base(b) { } }
         public class karta_dj_1DataTable : BadanieTable<karta_dj_1Row>
         {
             public karta_dj_1DataTable() : base("karta_dj_1", b => new karta_dj_1Row(b), DjColumns()) { }
         }
 
-        public class karta_dj_21Row : karta_dj_Row { internal karta_dj_21Row(DataRowBuilder b) : base(b) { } }
+        public class karta_dj_21Row : CardTableRow { internal karta_dj_21Row(DataRowBuilder b) : base(b) { } }
         public class karta_dj_21DataTable : BadanieTable<karta_dj_21Row>
         {
             public karta_dj_21DataTable() : base("karta_dj_21", b => new karta_dj_21Row(b), DjColumns()) { }
@@ -67,7 +70,7 @@ namespace BridaZa.Documents
         /// <summary>
         /// DJ-2.2, the interview with the parents; part D is what the summary (DJ-8) takes over.
         /// </summary>
-        public class karta_dj_22Row : karta_dj_Row { internal karta_dj_22Row(DataRowBuilder b) : base(b) { } }
+        public class karta_dj_22Row : CardTableRow { internal karta_dj_22Row(DataRowBuilder b) : base(b) { } }
         public class karta_dj_22DataTable : BadanieTable<karta_dj_22Row>
         {
             public karta_dj_22DataTable() : base("karta_dj_22", b => new karta_dj_22Row(b), DjColumns(
@@ -76,13 +79,13 @@ namespace BridaZa.Documents
             { }
         }
 
-        public class karta_dj_3Row : karta_dj_Row { internal karta_dj_3Row(DataRowBuilder b) : base(b) { } }
+        public class karta_dj_3Row : CardTableRow { internal karta_dj_3Row(DataRowBuilder b) : base(b) { } }
         public class karta_dj_3DataTable : BadanieTable<karta_dj_3Row>
         {
             public karta_dj_3DataTable() : base("karta_dj_3", b => new karta_dj_3Row(b), DjColumns()) { }
         }
 
-        public class karta_dj_4Row : karta_dj_Row { internal karta_dj_4Row(DataRowBuilder b) : base(b) { } }
+        public class karta_dj_4Row : CardTableRow { internal karta_dj_4Row(DataRowBuilder b) : base(b) { } }
         public class karta_dj_4DataTable : BadanieTable<karta_dj_4Row>
         {
             public karta_dj_4DataTable() : base("karta_dj_4", b => new karta_dj_4Row(b), DjColumns()) { }
@@ -91,7 +94,7 @@ namespace BridaZa.Documents
         /// <summary>
         /// DJ-5, the parents' self-evaluation: twelve answers of the mother and of the father.
         /// </summary>
-        public class karta_dj_5Row : karta_dj_Row { internal karta_dj_5Row(DataRowBuilder b) : base(b) { } }
+        public class karta_dj_5Row : CardTableRow { internal karta_dj_5Row(DataRowBuilder b) : base(b) { } }
         public class karta_dj_5DataTable : BadanieTable<karta_dj_5Row>
         {
             public karta_dj_5DataTable() : base("karta_dj_5", b => new karta_dj_5Row(b),
@@ -99,7 +102,7 @@ namespace BridaZa.Documents
             { }
         }
 
-        public class karta_dj_6Row : karta_dj_Row { internal karta_dj_6Row(DataRowBuilder b) : base(b) { } }
+        public class karta_dj_6Row : CardTableRow { internal karta_dj_6Row(DataRowBuilder b) : base(b) { } }
         public class karta_dj_6DataTable : BadanieTable<karta_dj_6Row>
         {
             public karta_dj_6DataTable() : base("karta_dj_6", b => new karta_dj_6Row(b), DjColumns()) { }
@@ -109,7 +112,7 @@ namespace BridaZa.Documents
         /// DJ-7, the stuttering examination: the counts of the disfluency counter (values and
         /// percentages) and the child's attitude.
         /// </summary>
-        public class karta_dj_7Row : karta_dj_Row { internal karta_dj_7Row(DataRowBuilder b) : base(b) { } }
+        public class karta_dj_7Row : CardTableRow { internal karta_dj_7Row(DataRowBuilder b) : base(b) { } }
         public class karta_dj_7DataTable : BadanieTable<karta_dj_7Row>
         {
             public karta_dj_7DataTable() : base("karta_dj_7", b => new karta_dj_7Row(b), DjColumns(
@@ -125,7 +128,7 @@ namespace BridaZa.Documents
         /// <summary>
         /// DJ-8.1/8.2, the summary, which can take over answers of DJ-2.2, DJ-5 and DJ-7.
         /// </summary>
-        public class karta_dj_8Row : karta_dj_Row { internal karta_dj_8Row(DataRowBuilder b) : base(b) { } }
+        public class karta_dj_8Row : CardTableRow { internal karta_dj_8Row(DataRowBuilder b) : base(b) { } }
         public class karta_dj_8DataTable : BadanieTable<karta_dj_8Row>
         {
             public karta_dj_8DataTable() : base("karta_dj_8", b => new karta_dj_8Row(b), DjColumns(Concat(new[] {
@@ -133,6 +136,42 @@ namespace BridaZa.Documents
                 ("d_3_otoczenie", typeof(bool)), ("c_1_wynik_per", typeof(double)), ("c_3_1_swiadomosc", typeof(string)) },
                 Concat(Range("e_{0}_rodz_mama", 12, typeof(string)), Range("e_{0}_rodz_tata", 12, typeof(string))))))
             { }
+        }
+
+        /// <summary>
+        /// The KOJD-AFA cards I (the simpler record), II (the extended record) and PBM (the speech
+        /// tests): the examiner's description of each part.
+        /// </summary>
+        public class karta_kojd_afa_IRow : CardTableRow { internal karta_kojd_afa_IRow(DataRowBuilder b) : base(b) { } }
+        public class karta_kojd_afa_IDataTable : BadanieTable<karta_kojd_afa_IRow>
+        {
+            public karta_kojd_afa_IDataTable() : base("karta_kojd_afa_I", b => new karta_kojd_afa_IRow(b),
+                DjColumns(Strings("mowa_spontaniczna", "rozumienie", "powtarzanie", "nazywanie", "czytanie", "pisanie", "uwagi")))
+            { }
+        }
+
+        public class karta_kojd_afa_IIRow : CardTableRow { internal karta_kojd_afa_IIRow(DataRowBuilder b) : base(b) { } }
+        public class karta_kojd_afa_IIDataTable : BadanieTable<karta_kojd_afa_IIRow>
+        {
+            public karta_kojd_afa_IIDataTable() : base("karta_kojd_afa_II", b => new karta_kojd_afa_IIRow(b),
+                DjColumns(Strings("mowa_spontaniczna", "rozumienie", "powtarzanie", "nazywanie", "czytanie", "pisanie", "liczenie", "praksja", "uwagi")))
+            { }
+        }
+
+        public class karta_kojd_afa_PBMRow : CardTableRow { internal karta_kojd_afa_PBMRow(DataRowBuilder b) : base(b) { } }
+        public class karta_kojd_afa_PBMDataTable : BadanieTable<karta_kojd_afa_PBMRow>
+        {
+            public karta_kojd_afa_PBMDataTable() : base("karta_kojd_afa_PBM", b => new karta_kojd_afa_PBMRow(b),
+                DjColumns(Strings("artykulacja", "prozodia", "plynnosc", "uwagi")))
+            { }
+        }
+
+        private static (string, Type)[] Strings(params string[] names)
+        {
+            var columns = new (string, Type)[names.Length];
+            for (int i = 0; i < names.Length; i++)
+                columns[i] = (names[i], typeof(string));
+            return columns;
         }
 
         private static (string, Type)[] Concat((string, Type)[] first, (string, Type)[] second)

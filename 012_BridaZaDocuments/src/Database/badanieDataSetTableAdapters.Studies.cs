@@ -21,4 +21,8 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
             return FillWhere(dataTable, $"SELECT * FROM [{_tableName}] WHERE [id_karty] IN (SELECT [id] FROM [karta_main] WHERE [id_badania] = @value)", idBadania);
         }
     }
+
+    public class karta_kojd_afa_ITableAdapter : karta_CardTableAdapter<badanieDataSet.karta_kojd_afa_IDataTable> { public karta_kojd_afa_ITableAdapter() : base("karta_kojd_afa_I") { } }
+    public class karta_kojd_afa_IITableAdapter : karta_CardTableAdapter<badanieDataSet.karta_kojd_afa_IIDataTable> { public karta_kojd_afa_IITableAdapter() : base("karta_kojd_afa_II") { } }
+    public class karta_kojd_afa_PBMTableAdapter : karta_CardTableAdapter<badanieDataSet.karta_kojd_afa_PBMDataTable> { public karta_kojd_afa_PBMTableAdapter() : base("karta_kojd_afa_PBM") { } }
 }

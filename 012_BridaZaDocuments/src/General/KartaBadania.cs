@@ -145,6 +145,20 @@ namespace BridaZa.Documents.General
         public badanieDataSet.daty_badanDataTable DatyBadan { get; set; }
 
         protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        protected void OnPropertyChanged(PropertyChangedEventArgs e) => PropertyChanged?.Invoke(this, e);
+        protected void RaisePropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null) => OnPropertyChanged(name);
+
+        /// <summary>
+        /// Sets the field and notifies when the value changed; false when it was the same.
+        /// </summary>
+        protected bool SetProperty<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
+        {
+            if (Equals(field, value))
+                return false;
+            field = value;
+            OnPropertyChanged(name);
+            return true;
+        }
 
         /// <summary>
         /// What the card shows: its document, or a message or other content set before it is shown.
@@ -357,6 +371,25 @@ namespace BridaZa.Documents.General
         {
             datyBadan = new badanieDataSet.daty_badanDataTable();
             new daty_badanTableAdapter { Connection = connectionProvider.GetConnection() }.FillByIdKartyMain(datyBadan, kartaMainId);
+        }
+
+        /// <summary>
+        /// Finds, among the study's loaded karta_main rows, the first that matches the filter (a
+        /// DataTable.Select expression) and loads its dates; both are null when none matches.
+        /// </summary>
+        public static void LoadCardFromBaseWhere(IDatabaseProvider databaseProvider, KartaBadania karta, string filter,
+            out DataRowView kartaMainRowView, out badanieDataSet.daty_badanDataTable datyBadan)
+        {
+            kartaMainRowView = null;
+            datyBadan = null;
+            var rows = karta.Badanie.TableFragmentKartaMain.Select(filter);
+            if (rows.Length == 0)
+                return;
+            int kartaMainId = (int)rows[0]["id"];
+            kartaMainRowView = FindRowView(karta.Badanie.TableFragmentKartaMain.DefaultView, "id", kartaMainId);
+            datyBadan = new badanieDataSet.daty_badanDataTable();
+            using (var use = databaseProvider.DatabaseUseFactory.Use())
+                new daty_badanTableAdapter { Connection = use.Connection }.FillByIdKartyMain(datyBadan, kartaMainId);
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Activity;
 using BridaZa.Stuff.Services.Primitive;
 using StuffSession = BridaZa.Stuff.Services.Session;
+using DataStatus = BridaZa.ElementySystemu.Session.SessionDataStatus;
 
 namespace BridaZa.ElementySystemu.KlasaPomocnicze
 {
@@ -135,34 +136,6 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
             while (reader.Read())
                 users.Add(reader["user_name"].ToString());
             return users;
-        }
-
-        /// <summary>The state of a document's lock with the user who holds it.</summary>
-        private class DataStatus : ISessionDataStatus
-        {
-            public StuffSession.SessionDataStatusEnum Status { get; }
-            public string UserName { get; }
-
-            public DataStatus(StuffSession.SessionDataStatusEnum status, string userName = "")
-            {
-                Status = status;
-                UserName = userName;
-            }
-
-            public string GetMessage(string dokumentType)
-            {
-                switch (Status)
-                {
-                    case StuffSession.SessionDataStatusEnum.Busy:
-                        return $"Dokument ({dokumentType}) jest otwarty do edycji przez użytkownika {UserName}.";
-                    case StuffSession.SessionDataStatusEnum.Deleted:
-                        return $"Dokument ({dokumentType}) został usunięty.";
-                    case StuffSession.SessionDataStatusEnum.Broken:
-                        return "Brak połączenia sesji z bazą danych: dokument nie może być otwarty do edycji.";
-                    default:
-                        return string.Empty;
-                }
-            }
         }
     }
 }

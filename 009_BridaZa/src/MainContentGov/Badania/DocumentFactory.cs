@@ -4,6 +4,8 @@ using System.Security.Principal;
 using System.Threading;
 using System.Windows;
 using BridaZa.Authentication.Features.Employees.ViewModels;
+using BridaZa.Authentication;
+using BridaZa.Authentication.Principal;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.Session;
 using DalbeBex.Common;
@@ -12,9 +14,10 @@ using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Diagnostic;
 using DalbeBex.Resources.Lang;
+using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.DataGov;
 using BridaZa.DataGov.KORP.Version;
-using BridaZa.DataGov.KOGS.Versions;
+//SCRATCH using BridaZa.DataGov.KOGS.Versions;
 using BridaZa.Documents;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
@@ -29,7 +32,6 @@ using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Activity;
 using BridaZa.Stuff.Services.Documents;
-using BridaZa.Stuff.Services.General;
 using BridaZa.Stuff.Services.Primitive;
 using BridaZa.Stuff.Services.Session;
 using BridaZa.Documents.Features.Documents;
@@ -136,7 +138,7 @@ namespace BridaZa.MainContentGov.Badania
                 // Only an edit opening of a stored note is logged; preview and new notes are not.
                 if (metadata.TargetId > 0 && openMode != DocumentOpenMode.Preview && (openMode & DocumentOpenMode.Edit) == DocumentOpenMode.Edit)
                 {
-                    this.bridaZaWindow.Session.Activity.LogActivity(EnumActivity.OpenDocumentNoteEdit, new long?((long)metadata.TargetId), null);
+                    this.bridaZaWindow.Session.Activity.LogActivity(EnumActivity.OpenDocumentNoteEdit, new long?((long)metadata.TargetId));
                 }
             }
             else
@@ -333,7 +335,7 @@ namespace BridaZa.MainContentGov.Badania
                     }
                     else if (DocumentType.IsInGroup(_documentType, DocumentTypeGroup.Orzeczenia))
                     {
-                        document = new OrzeczenieOpinia(TextDict.LanguageDict, mw, _openMode, _documentType, _idBadania);
+                        document = new OrzeczenieOpinia(LanguageDict.Instance, mw, _openMode, _documentType, _idBadania);
                     }
                     else
                     {
@@ -343,7 +345,7 @@ namespace BridaZa.MainContentGov.Badania
 
                     //eventy zostaną wywołane wcześniej, nim zostanie stworzone drzewo, dlatego trzeba manualnie zalogować aktywność
                     if (_openMode != DocumentOpenMode.Preview && (_openMode & DocumentOpenMode.Edit) == DocumentOpenMode.Edit)
-                        mw.Session.Activity.LogActivity(EnumActivity.OpenStudyEdit, _idBadania, null);
+                        mw.Session.Activity.LogActivity(EnumActivity.OpenStudyEdit, _idBadania);
                 }
             }
             catch (Exception e)
@@ -426,21 +428,21 @@ namespace BridaZa.MainContentGov.Badania
             IUserIdentity _UserIdentity = (IUserIdentity)_identity.Identity;
             // Deny, OnlyPreview and LackLicense stop the opening and put a prompt in the dock
             // window. Any other result lets it go on.
-            var permissionKod = _identity.HasPermissionForBadanie(dt, func,_openMode);
+            var permissionKod = ((UserPrincipal)_identity).HasPermissionForBadanie(dt, func);
             switch (permissionKod)
             {
-                case PermissionType.Deny:
-                    MessageBoxVM msg = new MessageBoxVM(TextDict.LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackRole"),
-                        TextDict.LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackRole.Title"),
+                case PermissionType.LackRole:
+                    MessageBoxVM msg = new MessageBoxVM(LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackRole"),
+                        LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackRole.Title"),
                        MessageBoxButton.OK);
                     msg.ButtonAction += MsgBox_ButtonActionClose;
                     dockWindow.InnerWindow = msg;
                     return false;
-                case PermissionType.OnlyPreview:
+                case PermissionType.LackCertificate:
                     // OnlyPreview is let through when the matching study type may be displayed.
                     // Otherwise the missing-certificate view is shown, and it can reopen the
                     // document through MsgBox_ButtonActionReopen.
-                    if (_identity.HasPermissionForBadanie(DocumentType.ConvertToStudy(dt), Functionalities.DisplayDocument, _openMode) == PermissionType.Allow)
+                    if (((UserPrincipal)_identity).HasPermissionForBadanie(DocumentType.ConvertToStudy(dt), Functionalities.DisplayDocument) == PermissionType.Access)
                     {
                         break;//pozwolenie jest tylko dla orzeczeń
                     }
@@ -453,15 +455,15 @@ namespace BridaZa.MainContentGov.Badania
                     // branch depends on the id being set.
                     if (_idBadania != null && _idBadania.Value >= 0)
                     {
-                        msg = new MessageBoxVM(TextDict.LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackLicence.PreviewMode"),
-                        TextDict.LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackLicence.Title"),
+                        msg = new MessageBoxVM(LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackLicence.PreviewMode"),
+                        LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackLicence.Title"),
                        MessageBoxButton.YesNo);
                         msg.ButtonAction += MsgBox_ButtonActionYesNo;
                     }
                     else
                     {
-                        msg = new MessageBoxVM(TextDict.LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackLicence"),
-                            TextDict.LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackLicence.Title"),
+                        msg = new MessageBoxVM(LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackLicence"),
+                            LanguageDict.GetTextPath("txt.BridaZa.Documents.List.Errors.", "EditDocument.LackLicence.Title"),
                            MessageBoxButton.OK);
                         msg.ButtonAction += MsgBox_ButtonActionClose;
                     }
@@ -698,7 +700,7 @@ namespace BridaZa.MainContentGov.Badania
                                 {
                                     sOpenner = dsUser[0].Imie + " " + dsUser[0].Nazwisko;
                                 }
-                                return new SessionDataStatus(SessionDataStatusEnum.BlockedByAnotherUser, TextDict.LanguageDict.GetText("txtOpenStudyIsProtected", sOpenner));
+                                return new SessionDataStatus(SessionDataStatusEnum.BlockedByAnotherUser, LanguageDict.GetText("txtOpenStudyIsProtected", sOpenner));
                             }
                         }
                     }
@@ -787,10 +789,10 @@ namespace BridaZa.MainContentGov.Badania
             switch (sessionDataStatus.Status)
             {
                 case SessionDataStatusEnum.BlockedByAnotherUser:
-                    ShowMessageBoxWithYesNoButton(sessionDataStatus.UserName + "\n\n" + TextDict.LanguageDict.GetText("txtOpenStudyOpenInPreviewMode"));
+                    ShowMessageBoxWithYesNoButton(sessionDataStatus.UserName + "\n\n" + LanguageDict.GetText("txtOpenStudyOpenInPreviewMode"));
                     break;
                 case SessionDataStatusEnum.Deleted:
-                    ShowMessageBoxWithOKButton(TextDict.LanguageDict.GetText("txtOpenStudyIsDelete"));
+                    ShowMessageBoxWithOKButton(LanguageDict.GetText("txtOpenStudyIsDelete"));
                     break;
                 case SessionDataStatusEnum.Previous:
                     if ((OpenMode & DocumentOpenMode.Edit) == DocumentOpenMode.Edit)

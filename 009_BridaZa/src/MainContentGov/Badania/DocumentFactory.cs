@@ -17,7 +17,7 @@ using DalbeBex.Resources.Lang;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.DataGov;
 using BridaZa.DataGov.KORP.Version;
-//SCRATCH using BridaZa.DataGov.KOGS.Versions;
+using BridaZa.DataGov.KOGS.Versions;
 using BridaZa.Documents;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;

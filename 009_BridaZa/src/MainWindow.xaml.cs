@@ -99,6 +99,12 @@ namespace BridaZa
             EventAggregator.GetEvent<OpenElementEvent>().Publish(new OpenElement(DocumentsModuleDefinitions.LIST_DOCUMENTS, this, 0));
         }
 
+        /// <summary>The settings hub: its tiles open the settings screens inside the same dock window.</summary>
+        private void miSettings_Click(object sender, RoutedEventArgs e)
+        {
+            OpenDockWindow("Ustawienia", () => new MainContentGov.UstawieniaDockWindow(this), "Ustawienia");
+        }
+
         private bool logoutRequested;
 
         /// <summary>Signs out: the window closes as on exit, then the login window opens for the next user.</summary>

@@ -10,7 +10,7 @@ using BridaZa.MainContentGov.Ustawienia;
 using BridaZa.MainContentGov.Ustawienia.DatabaseBackup;
 using BridaZa.MainContentGov.Ustawienia.DatabaseSettings;
 using BridaZa.MainContentGov.Ustawienia.Dictionaries;
-using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller;
+//using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller;
 using BridaZa.MainContentGov.Ustawienia.Models;
 using BridaZa.MainContentGov.Ustawienia.Settings;
 using BridaZa.MainContentGov.Ustawienia.SystemSetting;
@@ -323,14 +323,17 @@ namespace BridaZa.MainContentGov
                 case CONTENT.TherapyProgram:
                     // The therapy program editor is not its own dock content; it is hosted as a
                     // model inside a new content manager.
-                    UstawieniaModelContentManager ustawieniaManager = new UstawieniaModelContentManager(_mainWindow, this);
-                    dockWindowContent = ustawieniaManager;
+                    // Issue 18: joins when the therapy-programme editor (ModelTherapyProgramEditor, over issue 17's
+                    // therapy structure) builds.
+                    //UstawieniaModelContentManager ustawieniaManager = new UstawieniaModelContentManager(_mainWindow, this);
+                    //dockWindowContent = ustawieniaManager;
 
-                    IModel model = new ModelTherapyProgramEditor(ustawieniaManager);
-                    ustawieniaManager.AddModel(model);
+                    //IModel model = new ModelTherapyProgramEditor(ustawieniaManager);
+                    //ustawieniaManager.AddModel(model);
                     break;
                 case CONTENT.LICENSE:
-                    dockWindowContent = new DockWindowLicensesController(_mainWindow, this);
+                    // Issue 14 joins this line when DockWindowLicensesController (which takes this hub) builds.
+                    //dockWindowContent = new DockWindowLicensesController(_mainWindow, this);
                     break;
                 case CONTENT.DICTIONARIES:
                     dockWindowContent = new DictionariesDockWinContent(_mainWindow, this);

@@ -111,6 +111,12 @@ namespace BridaZa
             }, "Dodaj badanie");
         }
 
+        /// <summary>The settings hub: its tiles open the settings screens inside the same dock window.</summary>
+        private void miSettings_Click(object sender, RoutedEventArgs e)
+        {
+            OpenDockWindow("Ustawienia", () => new MainContentGov.UstawieniaDockWindow(this), "Ustawienia");
+        }
+
         private bool logoutRequested;
 
         /// <summary>Signs out: the window closes as on exit, then the login window opens for the next user.</summary>

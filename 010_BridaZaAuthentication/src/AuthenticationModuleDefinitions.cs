@@ -5,10 +5,14 @@ using BridaZa.Stuff.Services.Modules.Interfaces;
 using System.Collections.Generic;
 using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Services.Modules.EventAggregatorTypes;
+using BridaZa.Authentication.Features.Employees.ViewModels;
+using BridaZa.Stuff.Features.Lists.Interfaces;
+using BridaZa.Stuff.Providers.Database;
+using System.Threading;
 
 namespace BridaZa.Authentication
 {
-    public class AuthenticationModuleDefinitions : IBridaZaModuleDefinitions
+    public class AuthenticationModuleDefinitions : IBridaZaModuleDefinitions, IBridaZaModuleRequest
     {
         IBridaZaWindow _window;
 
@@ -34,6 +38,22 @@ namespace BridaZa.Authentication
         {
             // Uses the window saved in Initialize, so calling this before Initialize throws.
             _window.EventAggregator.GetEvent<OpenElementEvent>().Unsubscribe(OpenElementEventSubcribe);
+        }
+
+        /// <summary>
+        /// "BridaZa.Documents.ShowListDocuments" from an employee's window: the employee's list of
+        /// documents (parameters: the window's controller, database provider, session, employee id).
+        /// </summary>
+        public bool TryRequest(string requestType, object[] parameters, out object answer)
+        {
+            answer = null;
+            if (requestType != "BridaZa.Documents.ShowListDocuments" || parameters.Length < 4 || !(parameters[0] is IDockWindowControllerWithListOfDocument controller))
+                return false;
+            var list = new ListForEmployee(_window, controller, (IDatabaseProvider)parameters[1], (ISessionService)parameters[2],
+                (IBridaZaPrincipal)Thread.CurrentPrincipal, System.Convert.ToInt64(parameters[3]));
+            list.Initialize();
+            answer = list;
+            return true;
         }
 
         void OpenElementEventSubcribe(Stuff.Services.Modules.EventAggregators.EventTypes.OpenElement obj)

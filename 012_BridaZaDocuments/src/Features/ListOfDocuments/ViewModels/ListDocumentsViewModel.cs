@@ -181,12 +181,18 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
             RefreshData();
         }
 
-        /// <summary>Opens the selected row's document through the window's document factory.</summary>
+        /// <summary>
+        /// Opens the selected row's document through the window's document factory: a study by its
+        /// id, a document of the document table (a note) by its type and id.
+        /// </summary>
         protected void OpenDocumentFromSelectedItem(DocumentOpenMode mode, PatientDocumentMetadata metadata)
         {
             if (metadata == null)
                 return;
-            bridaZaWindow.TaskOpenBadanieAlertWrongMode(metadata.Id, mode);
+            if (metadata.TargetDocumentType?.TableName == "document" && Controller is IDockWindowWithInnerWindow dockWindow)
+                bridaZaWindow.DocumentManager(dockWindow).OpenDocument(mode, metadata);
+            else
+                bridaZaWindow.TaskOpenBadanieAlertWrongMode(metadata.Id, mode);
         }
 
         private void ShowMessage(string text)

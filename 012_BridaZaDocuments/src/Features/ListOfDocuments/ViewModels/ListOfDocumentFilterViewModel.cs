@@ -21,6 +21,8 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         public string StudySearchDocumentStatus { get => GetProperty<string>(); set => SetProperty(value); }
         public string StudySearchDocumentType { get => GetProperty<string>(); set => SetProperty(value); }
         public int StudyListDateInterval { get => GetProperty<int>(); set => SetProperty(value); }
+        /// <summary>The school year (from 1 September of this year) an employee's list is limited to.</summary>
+        public int SchoolYear { get => GetProperty<int>(); set => SetProperty(value); }
         public DateTime? StudySearchDateFrom
         {
             get => GetProperty<DateTime?>();

@@ -93,7 +93,7 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
             }
         }
 
-        public bool IsRefreshing { get => isRefreshing; private set => SetProperty(ref isRefreshing, value); }
+        public bool IsRefreshing { get => isRefreshing; protected set => SetProperty(ref isRefreshing, value); }
         public string ShowNextResultText { get => showNextResultText; private set => SetProperty(ref showNextResultText, value); }
 
         protected virtual IEnumerable<Type> SupportTypeOfFinder => Enumerable.Empty<Type>();
@@ -144,7 +144,36 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
             if (IsRefreshing)
                 return;
             IsRefreshing = true;
-            Dispatcher.CurrentDispatcher.InvokeAsync(RefreshQuerySqlExecute, DispatcherPriority.Background);
+            var dispatcher = Dispatcher.CurrentDispatcher;
+            dispatcher.InvokeAsync(() => SameExecute(dispatcher), DispatcherPriority.Background);
+        }
+
+        /// <summary>
+        /// Runs the list's query and fills the rows; a list whose rows need more than one query
+        /// runs its own and hands the table to SortAndFillResult (it resets IsRefreshing itself).
+        /// </summary>
+        protected virtual void SameExecute(Dispatcher dispatcher) => RefreshQuerySqlExecute();
+
+        /// <summary>
+        /// Fills the rows from a table the list read itself: sorted by the chosen column (else the
+        /// default one, when the table holds it) and cut to the filter's limit.
+        /// </summary>
+        protected void SortAndFillResult(Dispatcher dispatcher, DataTable table)
+        {
+            var sortColumn = columnNames.FirstOrDefault(x => SortColumnHeader != null && Equals(x.HeaderText, SortColumnHeader))?.Header?.ToString()
+                ?? GetDefaultSortColumnName();
+            var view = table.DefaultView;
+            if (table.Columns.Contains(sortColumn))
+                view.Sort = $"[{sortColumn}] " + (SortColumnDirection == ListSortDirection.Ascending ? "ASC" : "DESC");
+            var sorted = view.ToTable();
+            var limit = Filter != null && Filter.LimitSearch > 0 ? Filter.LimitSearch * (nextShowResult + 1) : int.MaxValue;
+            ShowNextResultText = sorted.Rows.Count > limit
+                ? LanguageDict.GetText("txt.DalbeBex.Control.DataGrid.ShowMoreInfo", limit.ToString(), sorted.Rows.Count.ToString(),
+                    Math.Min(Filter.LimitSearch, sorted.Rows.Count - limit).ToString())
+                : string.Empty;
+            while (sorted.Rows.Count > limit)
+                sorted.Rows.RemoveAt(sorted.Rows.Count - 1);
+            dispatcher.Invoke(() => FillList(sorted));
         }
 
         /// <summary>

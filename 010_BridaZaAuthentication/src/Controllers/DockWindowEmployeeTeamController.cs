@@ -47,15 +47,17 @@ namespace BridaZa.Authentication.Controllers
             var profile = new TeamProfileVM(this);
             StoreViewModels.Register(TEAM_PROFILE, profile);
 
-            // The team's list of documents; adding a document to the team (AddDocumentToTeamViewModel)
-            // is registered under TEAM_NEW_DOCUMENT once the document tree it stands on builds.
+            // The team's list of documents, and adding a document to the team.
             var list = new ListForEmpoyeeTeam(bridaZaWindow, this, DatabaseProvider, SessionService,
                 (BridaZa.Stuff.Providers.Users.IBridaZaPrincipal)System.Threading.Thread.CurrentPrincipal, true, ListForEmpoyeeTeam.EmployeeTeamColumns);
             StoreViewModels.Register(TEAM_LIST, list);
             list.Initialize();
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
+            StoreViewModels.Register(TEAM_NEW_DOCUMENT, new BridaZa.Patients.Features.Profiles.ViewModels.AddDocumentToTeamViewModel(bridaZaWindow, this, id));
             bookmark.AddBookmark(list);
+            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(TEAM_NEW_DOCUMENT));
             bookmark.AddBookmark(profile);
+            DataTemplateSelector.AddDataTemplate(typeof(BridaZa.Patients.Features.Profiles.ViewModels.AddDocumentToTeamViewModel), typeof(BridaZa.Documents.Features.Documents.Views.PrimaryDocumentView));
             DataTemplateSelector.AddDataTemplate(typeof(TeamProfileVM), typeof(BridaZa.Authentication.Features.Teams.Views.EmployeeTeamProfileView));
 
             bookmark.CurrentBookmarkSelected = profile;

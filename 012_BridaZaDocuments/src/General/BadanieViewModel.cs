@@ -163,6 +163,11 @@ namespace BridaZa.Documents.General
         public virtual string PrefixForAllXMLResourceDocument() => null;
 
         /// <summary>
+        /// The blank card a tree of blank cards asks for (by its card code); null: none of this study's.
+        /// </summary>
+        public virtual IKartaBadania PreparePrintCard(BridaZa.Documents.Features.Trees.TreeDocumentTypeViewModel doc) => null;
+
+        /// <summary>
         /// What a card may do in the study's state: preview, a closed study, results used.
         /// </summary>
         public virtual DocumentOpenStatus GetKartaBadaniaState(KartaBadania kb)

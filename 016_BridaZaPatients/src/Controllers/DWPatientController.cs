@@ -48,17 +48,19 @@ namespace BridaZa.Patients.Controllers
             Modules.Add(new MagnificationModule(this));
 
             var profile = new PatientProfileVM(this);
-            // The patient's documents; adding a document or a study (AddDocumentToPatientViewModel
-            // under PATIENT_NEW_DOCUMENT, view PrimaryDocumentView) waits for the document tree.
+            // The patient's documents, and adding a document or a study to the patient.
             var list = new ListForPatient(bridaZaWindow, this, DatabaseProvider, SessionService,
                 (BridaZa.Stuff.Providers.Users.IBridaZaPrincipal)System.Threading.Thread.CurrentPrincipal, true, ListForPatient.PatientColumns);
             StoreViewModels.Register(PATIENT_LIST, list);
             list.Initialize();
+            StoreViewModels.Register(PATIENT_NEW_DOCUMENT, new AddDocumentToPatientViewModel(bridaZaWindow, this, id));
             StoreViewModels.Register(PATIENT_PROFILE, profile);
 
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
             bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(PATIENT_LIST));
+            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(PATIENT_NEW_DOCUMENT));
             bookmark.AddBookmark(profile);
+            DataTemplateSelector.AddDataTemplate(typeof(AddDocumentToPatientViewModel), typeof(BridaZa.Documents.Features.Documents.Views.PrimaryDocumentView));
             DataTemplateSelector.AddDataTemplate(typeof(PatientProfileVM), typeof(BridaZa.Patients.Features.Profiles.Views.PatientProfileView));
 
             profile.LoadData();

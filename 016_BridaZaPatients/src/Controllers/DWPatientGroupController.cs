@@ -47,16 +47,18 @@ namespace BridaZa.Patients.Controllers
             var profile = new GroupProfileVM(this);
             StoreViewModels.Register(GROUP_PROFILE, profile);
 
-            // The group's list of documents, the first bookmark of a stored group; adding a document
-            // to the group (AddDocumentToGroupViewModel, view PrimaryDocumentView) is registered under
-            // GROUP_NEW_DOCUMENT once the document tree it stands on builds.
+            // The group's list of documents, the first bookmark of a stored group, and adding a
+            // document to the group.
             var list = new ListForPatientGroup(bridaZaWindow, this, DatabaseProvider, SessionService,
                 (BridaZa.Stuff.Providers.Users.IBridaZaPrincipal)System.Threading.Thread.CurrentPrincipal, true, ListForPatientGroup.PatientGroupColumns);
             StoreViewModels.Register(GROUP_LIST, list);
             list.Initialize();
             var bookmark = ComponentsManager.GetComponent<BookmarkComponent>();
+            StoreViewModels.Register(GROUP_NEW_DOCUMENT, new AddDocumentToGroupViewModel(bridaZaWindow, this, id));
             bookmark.AddBookmark(list);
+            bookmark.AddBookmark(StoreViewModels.Resolve<IBookmark>(GROUP_NEW_DOCUMENT));
             bookmark.AddBookmark(profile);
+            DataTemplateSelector.AddDataTemplate(typeof(AddDocumentToGroupViewModel), typeof(BridaZa.Documents.Features.Documents.Views.PrimaryDocumentView));
             DataTemplateSelector.AddDataTemplate(typeof(GroupProfileVM), typeof(BridaZa.Patients.Features.Groups.Views.GroupProfileView));
 
             bookmark.CurrentBookmarkSelected = id > 0 ? list : profile;

@@ -39,6 +39,19 @@ public abstract class TreeRootManager : BindableBase, ITreeRootManager, ITreeCol
 
   protected abstract void RefreshCommandsStatus();
 
+  /// <summary>
+  /// Empty collections: records added with AddTreeData pass the filter into TreeCollection, whose
+  /// changes rebuild the root nodes shown as Children.
+  /// </summary>
+  protected TreeRootManager() {
+    treeCollectionAll = new List<ITreeDataBase>();
+    treeCollection = new ObservableCollection<ITreeDataBase>();
+    treeCollection.CollectionChanged += TreeCollection_CollectionChanged;
+    tg = new ReadOnlyCollection<ITreeDataBase>(treeCollection);
+    treeNodes = new ObservableCollection<TreeNode>();
+    Children = new ReadOnlyObservableCollection<TreeNode>(treeNodes);
+  }
+
   /// <inheritdoc />
   public ReadOnlyCollection<ITreeDataBase> TreeCollection {
     get => tg;
@@ -66,7 +79,7 @@ public abstract class TreeRootManager : BindableBase, ITreeRootManager, ITreeCol
   IList<string> ITreeRootManager.IsOpenTreeCollection
   {
     get;
-  }
+  } = new List<string>();
   public string FilterText {
     get => filter;
     set {

@@ -8,5 +8,6 @@ namespace BridaZa.Documents.Resource.Language
     {
         public const string LANGUAGE_PREFIX_LIST_DOC = "txt.BridaZa.Documents.List.";
         public const string LANGUAGE_PREFIX_LIST_ERRORS = "txt.BridaZa.Documents.List.Errors.";
+        public const string LANGUAGE_PREFIX_TREE = "txt.BridaZa.Documents.Tree.";
     }
 }

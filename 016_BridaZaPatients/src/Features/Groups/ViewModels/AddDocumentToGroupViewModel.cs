@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DalbeBex.Collections.Trees;
-using DalbeBex.Common.Arguments;
 using DalbeBex.Common.Interfaces;
 using DalbeBex.Content.DockWindows.Interface;
 using BridaZa.Documents.Features.Documents.Actions;
@@ -37,10 +36,9 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
                 TreeDocumentTypeViewModel model = (TreeDocumentTypeViewModel)t;
                 if ( model.Actions is DocumentAddEditLinkButtonAction action )
                 {
-                    // Throws when dataId is null, so this screen needs a saved group id.
-                    // SourcesId.Add runs on every refresh, so a repeated key would throw if
-                    // SourcesId is a dictionary.
-                    model.Data.SourcesId.Add("PatientGroupId", (int)dataId.Value);
+                    // Throws when dataId is null, so this screen needs a saved group id; a
+                    // refresh sets the group id again.
+                    model.Data.SourcesId["PatientGroupId"] = (int)dataId.Value;
                     // A non-null result means this group already has a document of the type, which
                     // switches the row from Add to Edit.
                     int? documentId = bridaZaWindow.DocumentManager(dockWindow).FindDocumentsByUserAndType(dataId, model.DocumentType);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DalbeBex.Collections.Trees;
-using DalbeBex.Common.Enums;
 using DalbeBex.Content.DockWindows.Interface;
 using BridaZa.Documents.Features.Documents.ViewModels;
 using BridaZa.Documents.Features.Trees;
@@ -37,10 +36,8 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
                 var tvmdtvm = (TreeDocumentTypeViewModel)tvm;
                 if (tvmdtvm.Actions is Documents.Features.Documents.Actions.DocumentAddEditLinkButtonAction disbc)
                 {
-                    // Throws if dataId is null, and Add throws on a second call for the same tree
-                    // node if SourcesId is a dictionary, so each refresh expects freshly built
-                    // Data.
-                    tvmdtvm.Data.SourcesId.Add("EmployeeTeamId", (int)dataId.Value);
+                    // Throws if dataId is null; a refresh sets the team id again.
+                    tvmdtvm.Data.SourcesId["EmployeeTeamId"] = (int)dataId.Value;
                     // A found document switches the row to edit mode; otherwise only creation is
                     // offered. Linking and printing stay disabled either way.
                     var ret = bridaZaWindow.DocumentManager(dockWindow).FindDocumentsByUserAndType(dataId, tvmdtvm.DocumentType);

@@ -58,7 +58,32 @@ namespace BridaZa.Documents.General
         /// </summary>
         public WiekMetrykalny WiekMetryka { get; } = new WiekMetrykalny();
 
-        public IReadOnlyList<KartaBadania> KartyBadania => _listKartyBadania;
+        public List<KartaBadania> KartyBadania => _listKartyBadania;
+
+        /// <summary>
+        /// The hints of the card shown, by kind.
+        /// </summary>
+        public Helpers.BadanieHelpManager HelpManager => _helpManager ?? (_helpManager = new Helpers.BadanieHelpManager(this));
+        private Helpers.BadanieHelpManager _helpManager;
+
+        /// <summary>
+        /// The practice's users that are not hidden (id, imie, nazwisko), for the examiner pickers
+        /// of the cards; read once per study.
+        /// </summary>
+        public bridazaDataSet.uzytkownicyDataTable Users
+        {
+            get
+            {
+                if (_users != null)
+                    return _users;
+                _users = new bridazaDataSet.uzytkownicyDataTable();
+                using (var command = new System.Data.SqlClient.SqlCommand("SELECT [Id] AS [id], [imie], [nazwisko] FROM [uzytkownicy] WHERE ISNULL([hidden], 0) = 0 ORDER BY [nazwisko], [imie]", ConnectionProvider.GetConnection()))
+                using (var adapter = new System.Data.SqlClient.SqlDataAdapter(command))
+                    adapter.Fill(_users);
+                return _users;
+            }
+        }
+        private bridazaDataSet.uzytkownicyDataTable _users;
         public KartaBadania CurrentKarta => _currentKarta;
 
         /// <summary>
@@ -158,9 +183,20 @@ namespace BridaZa.Documents.General
         public string TypBadaniaString => TypBadania?.Code ?? "";
 
         /// <summary>
+        /// The card of this study type that a node of the document type tree names, to print it
+        /// blank; null when the study has none for it.
+        /// </summary>
+        public virtual IKartaBadania PreparePrintCard(Features.Trees.TreeDocumentTypeViewModel doc) => null;
+
+        /// <summary>
         /// Prefix of the names of the study's sphere definition files; none by default.
         /// </summary>
         public virtual string PrefixForAllXMLResourceDocument() => null;
+
+        /// <summary>
+        /// The blank card a tree of blank cards asks for (by its card code); null: none of this study's.
+        /// </summary>
+        public virtual IKartaBadania PreparePrintCard(BridaZa.Documents.Features.Trees.TreeDocumentTypeViewModel doc) => null;
 
         /// <summary>
         /// What a card may do in the study's state: preview, a closed study, results used.
@@ -301,17 +337,17 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
-        /// Checks every card; returns the first reason why the study can't be saved, or null.
+        /// Checks every card; returns the first reason why the study can't be saved, or an empty text.
         /// </summary>
         public virtual string CanSaveBadanieToBase()
         {
             foreach (var karta in _listKartyBadania)
             {
                 string reason = karta.CanSaveCardToBase();
-                if (reason != null)
+                if (!string.IsNullOrEmpty(reason))
                     return reason;
             }
-            return null;
+            return "";
         }
     }
 }

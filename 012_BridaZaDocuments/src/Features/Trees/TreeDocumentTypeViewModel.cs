@@ -1,0 +1,80 @@
+using System;
+using DalbeBex.Common.Interfaces;
+using DalbeBex.Content.DockWindows.Interface;
+using BridaZa.Documents.Features.Trees.Abstracts;
+using BridaZa.Documents.Features.Trees.Metadatas;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Services.Documents;
+
+namespace BridaZa.Documents.Features.Trees
+{
+    /// <summary>
+    /// A document type in a tree: what a new document of it is created for (Data: the target id,
+    /// -1 for a new one, and the ids of the patient, group, team it belongs to) and the stored
+    /// document of this type the window's element already has (IdDocument, null: none).
+    /// </summary>
+    public class TreeDocumentTypeViewModel : TreeDocumentViewModel
+    {
+        private int? idDocument;
+
+        public DocumentType DocumentType { get; }
+        public IMetadataToDocument Data { get; }
+        public int? IdDocument { get => idDocument; set => SetProperty(ref idDocument, value); }
+
+        public TreeDocumentTypeViewModel(IDockWindowWithInnerWindow dockWindow, ITreeDataBase parent,
+            Func<IDockWindowWithInnerWindow, ITreeDataBase, IDocumentActionButtonActions> actions, DocumentType documentType,
+            string title = null, string description = null)
+            : base(dockWindow, parent, actions, title ?? documentType.Name, description)
+        {
+            DocumentType = documentType;
+            Data = new PatientDocumentMetadata(documentType, -1);
+        }
+    }
+}
+using System;
+using System.ComponentModel;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Services.Documents;
+using DalbeBex.Common.Interfaces;
+using DalbeBex.Content.DockWindows.Interface;
+
+namespace BridaZa.Documents.Features.Trees
+{
+    /// <summary>
+    /// A node of the tree of document types: a document type (or one card of it) that the user can
+    /// add, open or print blank, with the actions of its button.
+    /// </summary>
+    public class TreeDocumentTypeViewModel : ITreeDataBase
+    {
+        public TreeDocumentTypeViewModel(IDockWindowWithInnerWindow dockWindow, ITreeDataBase parent,
+            Func<IDockWindowWithInnerWindow, ITreeDataBase, IDocumentActionButtonActions> actions, DocumentType documentType, string title, string description)
+        {
+            DockWindow = dockWindow;
+            Parent = parent;
+            DocumentType = documentType;
+            Title = title;
+            Description = description;
+            Actions = actions?.Invoke(dockWindow, this);
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public virtual string Id => (Parent?.Id ?? "") + "/" + DocumentType?.Code + "/" + Title;
+        public ITreeDataBase Parent { get; }
+        public string Title { get; }
+        public string Description { get; }
+        public DocumentType DocumentType { get; }
+        public IDockWindowWithInnerWindow DockWindow { get; }
+        public IDocumentActionButtonActions Actions { get; }
+
+        public T FindParent<T>() where T : ITreeDataBase
+        {
+            for (var node = Parent; node != null; node = node.Parent)
+                if (node is T found)
+                    return found;
+            return default;
+        }
+
+        protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+    }
+}

@@ -183,12 +183,6 @@ namespace BridaZa.Documents.General
         public string TypBadaniaString => TypBadania?.Code ?? "";
 
         /// <summary>
-        /// The card of this study type that a node of the document type tree names, to print it
-        /// blank; null when the study has none for it.
-        /// </summary>
-        public virtual IKartaBadania PreparePrintCard(Features.Trees.TreeDocumentTypeViewModel doc) => null;
-
-        /// <summary>
         /// Prefix of the names of the study's sphere definition files; none by default.
         /// </summary>
         public virtual string PrefixForAllXMLResourceDocument() => null;

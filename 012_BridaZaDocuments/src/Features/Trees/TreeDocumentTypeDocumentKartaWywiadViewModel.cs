@@ -16,23 +16,3 @@ namespace BridaZa.Documents.Features.Trees
         }
     }
 }
-using System;
-using BridaZa.Stuff.General.Documents;
-using BridaZa.Stuff.Services.Documents;
-using DalbeBex.Common.Interfaces;
-using DalbeBex.Content.DockWindows.Interface;
-
-namespace BridaZa.Documents.Features.Trees
-{
-    /// <summary>
-    /// The node of a study type's interview card (card code "W").
-    /// </summary>
-    public class TreeDocumentTypeDocumentKartaWywiadViewModel : TreeDocumentTypeDocumentViewModel
-    {
-        public TreeDocumentTypeDocumentKartaWywiadViewModel(IDockWindowWithInnerWindow dockWindow, ITreeDataBase parent,
-            Func<IDockWindowWithInnerWindow, ITreeDataBase, IDocumentActionButtonActions> actions, DocumentType documentType)
-            : base(dockWindow, parent, actions, documentType, "W", documentType?.Name + "-W", "Karta wywiadu")
-        {
-        }
-    }
-}

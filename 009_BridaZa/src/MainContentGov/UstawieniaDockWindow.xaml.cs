@@ -10,7 +10,7 @@ using BridaZa.MainContentGov.Ustawienia;
 using BridaZa.MainContentGov.Ustawienia.DatabaseBackup;
 using BridaZa.MainContentGov.Ustawienia.DatabaseSettings;
 using BridaZa.MainContentGov.Ustawienia.Dictionaries;
-//using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller;
+using BridaZa.MainContentGov.Ustawienia.Licenses.Newer.Controller;
 using BridaZa.MainContentGov.Ustawienia.Models;
 using BridaZa.MainContentGov.Ustawienia.Settings;
 using BridaZa.MainContentGov.Ustawienia.SystemSetting;
@@ -332,8 +332,7 @@ namespace BridaZa.MainContentGov
                     //ustawieniaManager.AddModel(model);
                     break;
                 case CONTENT.LICENSE:
-                    // Issue 14 joins this line when DockWindowLicensesController (which takes this hub) builds.
-                    //dockWindowContent = new DockWindowLicensesController(_mainWindow, this);
+                    dockWindowContent = new DockWindowLicensesController(_mainWindow, this);
                     break;
                 case CONTENT.DICTIONARIES:
                     dockWindowContent = new DictionariesDockWinContent(_mainWindow, this);

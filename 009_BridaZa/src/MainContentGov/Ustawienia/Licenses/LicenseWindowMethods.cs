@@ -396,8 +396,8 @@ namespace BridaZa.MainContentGov.Ustawienia.Licenses
         public virtual void ShowHistoryDetailsWindow(LicenseOrderData orderData)
         {
             // One window per order: with the GUID in the name, a second request activates the open
-            // window.
-            var windowName = $"LicenseOrder_{orderData.orderGUID}";
+            // window. A WPF element name takes no '-', so the GUID's dashes become '_'.
+            var windowName = $"LicenseOrder_{orderData.orderGUID}".Replace('-', '_');
 
             if (FindAndActivateDockWindow(windowName) != true)
             {

@@ -21,5 +21,13 @@ namespace BridaZa.ElementySystemu.XMLDictionary
         {
             return "PlanTerapii/PlanTerapii_" + BridaZa.Stuff.General.Documents.DocumentType.GetCode(typBadania) + "_v" + version + ".xml";
         }
+
+        /// <summary>
+        /// The section of the interview card (KARTA-W); every card version shows the same one.
+        /// </summary>
+        internal DataGov.KORP.Ogolne.Interface.IKSekcja_Wywiad GetKorpW(int version)
+        {
+            return new DataGov.KORP.Sekcje.KSekcja_KORPW_V1();
+        }
     }
 }

@@ -2,6 +2,9 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using BridaZa.DataGov.TherapyProgram.Models;
+using BridaZa.Documents.General;
+using BridaZa.Stuff.General.Documents;
+using System.Xml.Linq;
 using DalbeBex.Common.Xml;
 using KDocuments.BridaZa.Schema.DocumentElements;
 using Xunit;
@@ -19,6 +22,19 @@ namespace BridaZa.Tests.StudyCards2
                 </Level>
                 <Level Age=""MSC_4""><Test Id=""4"" IdCategory=""1"" /></Level>
               </Sphere>";
+
+        [Fact]
+        public void ProgrammeDefinitionsAreFoundWhereTheProgrammesReadThemAndNameTheirType()
+        {
+            foreach (string code in new[] { "PTSF", "PTRP", "PTGS" })
+            {
+                using var stream = DocumentVersions.StreamFromResource(DocumentVersions.GetPathForTherapyFile(DocumentType.GetDocumentType(code), -2), typeof(DocumentVersions));
+                var root = XDocument.Load(stream).Root;
+                Assert.Equal("TherapyProgram", root.Name.LocalName);
+                Assert.Equal(code, (string)root.Attribute("typBadania"));
+                Assert.All(root.Elements("CelOgolny"), x => Assert.Contains(".", (string)x.Attribute("Title")));
+            }
+        }
 
         [Fact]
         public void StudyAttemptsBecomeOneTherapyCardPerSphereAgeAndCategory()

@@ -23,6 +23,12 @@ namespace BridaZa.Documents.General
         public const string StatusZatwierdzoneZakonczone = "ZAT_ZAK";
         public const string StatusZatwierdzoneNiezakonczone = "ZAT_NZAK";
 
+        /// <summary>
+        /// The version of the forms a new document is stored with (the newest, which DocumentFactory
+        /// opens a document of version 13 with).
+        /// </summary>
+        public const int NewDocumentVersion = 13;
+
         protected readonly List<KartaBadania> _listKartyBadania = new List<KartaBadania>();
         protected internal KartaBadania _currentKarta;
         private DataRowView _badanieRowView;
@@ -260,6 +266,8 @@ namespace BridaZa.Documents.General
             var view = datasetBadanie.badania.DefaultView.AddNew();
             if (idPatient.HasValue)
                 view["id_pacjenta"] = (int)idPatient.Value;
+            view["typ_badania"] = TypBadaniaString;
+            view["badanie_wersja"] = NewDocumentVersion;
             view["status"] = StatusWToku;
             view["date_create"] = GetUTCDateTime();
             view["data_badania"] = GetUTCDateTime().Date;

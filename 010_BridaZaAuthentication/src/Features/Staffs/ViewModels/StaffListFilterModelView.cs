@@ -3,7 +3,6 @@ namespace BridaZa.Authentication.Features.Staffs.ViewModels
 	using System.Collections.Generic;
 	using System.ComponentModel;
 
-	using BridaZa.Authentication.PropertyNames;
 	using BridaZa.Authentication.Users;
 	using BridaZa.Stuff.Features.Lists.Interfaces;
 	using BridaZa.Stuff.Providers.Users;

@@ -13,13 +13,18 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
     {
         /// <summary>The row's table name ("badania", "document", "employee", ...).</summary>
         public string Typ_badania => Type;
-        /// <summary>The document type's code (the query's document_type column, else the row's type).</summary>
+        /// <summary>
+        /// The document type's code (the query's DocumentTypeSymbol, Typ_badania or document_type
+        /// column, the first that holds one), else the row's type.
+        /// </summary>
         public string DocumentTypeSymbol { get; }
 
         public StudyElementModelView(IListViewModel parentViewModel, DataRow row) : base(parentViewModel, row)
         {
-            DocumentTypeSymbol = row != null && row.Table.Columns.Contains("document_type") && !row.IsNull("document_type")
-                ? row["document_type"].ToString() : Type;
+            DocumentTypeSymbol = Type;
+            foreach (var column in new[] { "document_type", "Typ_badania", "DocumentTypeSymbol" })
+                if (row != null && row.Table.Columns.Contains(column) && !row.IsNull(column))
+                    DocumentTypeSymbol = row[column].ToString();
         }
 
         /// <summary>

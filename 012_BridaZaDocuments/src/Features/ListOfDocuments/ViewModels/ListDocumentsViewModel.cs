@@ -183,15 +183,21 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
 
         /// <summary>
         /// Opens the selected row's document through the window's document factory: a study by its
-        /// id, a document of the document table (a note) by its type and id.
+        /// id, a row of the document table by its type (a note when the row names none) and id. A
+        /// row of a member (patient, group, team, employee) is no document and opens nothing here.
         /// </summary>
         protected void OpenDocumentFromSelectedItem(DocumentOpenMode mode, PatientDocumentMetadata metadata)
         {
             if (metadata == null)
                 return;
-            if (metadata.TargetDocumentType?.TableName == "document" && Controller is IDockWindowWithInnerWindow dockWindow)
-                bridaZaWindow.DocumentManager(dockWindow).OpenDocument(mode, metadata);
-            else
+            var rowType = CurrentSelectDocument?.Type;
+            if (rowType == "document" || metadata.TargetDocumentType?.TableName == "document")
+            {
+                if (Controller is IDockWindowWithInnerWindow dockWindow)
+                    bridaZaWindow.DocumentManager(dockWindow).OpenDocument(mode, metadata.TargetDocumentType?.TableName == "document"
+                        ? metadata : new PatientDocumentMetadata(DocumentType.NOTE, metadata.Id));
+            }
+            else if (rowType == "badania" || metadata.TargetDocumentType?.TableName == "badanie")
                 bridaZaWindow.TaskOpenBadanieAlertWrongMode(metadata.Id, mode);
         }
 

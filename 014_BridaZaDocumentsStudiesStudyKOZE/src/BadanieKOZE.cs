@@ -6,6 +6,7 @@ using BridaZa.Documents.General;
 using DalbeBex;
 using DalbeBex.Common;
 using DalbeBex.Resources.Lang;
+using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Documents.Helpers;
 
 using BridaZa.Documents.Studies.General.Cards;
@@ -286,7 +287,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1
                 // A birth date after the study date only raises a warning; the ages are still
                 // recalculated.
                 if (WiekMetryka.BirdDate > WiekMetryka.StudyDate)
-                    MessageBox.Show(TextDict.Get_DONT_USE_THIS_FUNCTION2("txtBadanieUpdateBirdStudyDateIsWrong", null, false), "Badanie", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show(LanguageDict.GetText("txtBadanieUpdateBirdStudyDateIsWrong"), "Badanie", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
 
             WiekMetrykalnyAccept();

@@ -222,8 +222,12 @@ namespace BridaZa.Documents
         public class karta_koze_owDataTable : BadanieTable<karta_koze_owRow>
         {
             public karta_koze_owDataTable() : base("karta_koze_ow", b => new karta_koze_owRow(b),
-                ("id_kartyMain", typeof(int)), ("age", typeof(int)))
-            { }
+                ("id_kartyMain", typeof(int)), ("age", typeof(int)), ("comments", typeof(string)))
+            {
+                // One answer column per area of KOZE-OW (A to J, IH), named as in OcenaWstepna.xml.
+                foreach (var area in new[] { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "IH" })
+                    Columns.Add(area, typeof(string));
+            }
         }
 
         public class karta_koze_owRow : BadanieRow
@@ -239,7 +243,15 @@ namespace BridaZa.Documents
             public karta_koze_osDataTable() : base("karta_koze_os", b => new karta_koze_osRow(b),
                 ("id_kartyMain", typeof(int)), ("age", typeof(int)), ("sfera", typeof(string)),
                 ("other", typeof(string)), ("comments", typeof(string)))
-            { }
+            {
+                // One answer column per item of KOZE-OS and its remark ({id}_comments), the ids of
+                // OcenaSzczegolowa.xml.
+                for (int id = 1; id <= 11; id++)
+                {
+                    Columns.Add(id.ToString(), typeof(string));
+                    Columns.Add(id + "_comments", typeof(string));
+                }
+            }
         }
 
         public class karta_koze_osRow : BadanieRow
@@ -254,7 +266,7 @@ namespace BridaZa.Documents
         public class karta_koze_pDataTable : BadanieTable<karta_koze_pRow>
         {
             public karta_koze_pDataTable() : base("karta_koze_p", b => new karta_koze_pRow(b),
-                ("id_karty", typeof(int)))
+                ("id_karty", typeof(int)), ("wnioski", typeof(string)), ("postepowanie", typeof(string)))
             { }
         }
 

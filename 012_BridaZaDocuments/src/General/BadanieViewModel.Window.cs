@@ -30,6 +30,15 @@ namespace BridaZa.Documents.General
             ConnectionProvider = mainWindow.ConnectionProvider;
             DatabaseProvider = mainWindow.DatabaseProvider;
             OpenMode = openMode;
+            // A changed birth or study date gives the child's age anew and tells the study.
+            datasetBadanie.badania.ColumnChanged += (s, e) =>
+            {
+                if (e.Column.ColumnName == "data_urodzenia" || e.Column.ColumnName == "data_badania")
+                {
+                    WiekMetrykalnyAccept();
+                    RaiseDateChanged(e.Column.ColumnName);
+                }
+            };
         }
 
         public BadanieViewModel(IBridaZaWindow mainWindow, int? idBadania, DocumentOpenMode openMode)

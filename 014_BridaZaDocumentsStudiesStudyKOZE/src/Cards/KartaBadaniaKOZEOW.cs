@@ -1,10 +1,8 @@
 using DalbeBex.Common;
 using DalbeBex.Content.Documents;
-using DalbeBex.General;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.BadanieContents;
-using BridaZa.Documents.General.Dictionaries;
 using BridaZa.Documents.Helpers;
 using BridaZa.Documents.Studies.StudyKOZE.v1.Cards.Template;
 using BridaZa.Documents.Studies.StudyKOZE.v1.Converters;
@@ -330,7 +328,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1.Cards
         /// </summary>
         private IEnumerable<XElement> ReadXML(string age)
         {
-            var doc = System.Xml.Linq.XDocument.Load(System.Windows.Application.GetResourceStream(Resource.CreateLink("OcenaWstepna.xml")).Stream);
+            var doc = System.Xml.Linq.XDocument.Load(System.Windows.Application.GetResourceStream(Resources.Resource.CreateLink("OcenaWstepna.xml")).Stream);
             if (doc.Root.Name == "OW")
             {
                 foreach (var itm in doc.Descendants("Stage"))

@@ -3,7 +3,6 @@ using DalbeBex.Content.Documents;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.BadanieContents;
-using BridaZa.Documents.General.Dictionaries;
 using BridaZa.Documents.Helpers;
 using BridaZa.Documents.Studies.StudyKOZE.v1.Basic;
 using BridaZa.Documents.Studies.StudyKOZE.v1.Cards.Template;

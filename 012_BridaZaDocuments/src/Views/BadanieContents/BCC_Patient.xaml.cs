@@ -1,4 +1,3 @@
-using System.Data;
 using System.Windows;
 using System.Windows.Controls;
 using BridaZa.Documents.General;
@@ -25,7 +24,6 @@ namespace BridaZa.Documents.Views.BadanieContents
             wiekSkorygowany.DataContext = badanie.WiekMetryka;
             wiekSkorygowany.Visibility = labelWiekSkorygowany.Visibility = showWiekSkorygowany ? Visibility.Visible : Visibility.Collapsed;
             needDateStudy.Text = string.IsNullOrEmpty(cardNamesNeedDateStudy) ? "" : "Data badania jest potrzebna do karty: " + cardNamesNeedDateStudy;
-            badanie.datasetBadanie.badania.ColumnChanged += Badania_ColumnChanged;
             badanie.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == nameof(BadanieViewModel.BadanieRowView))
@@ -36,15 +34,6 @@ namespace BridaZa.Documents.Views.BadanieContents
         public StyleResources StyleDefinition => null;
 
         public FrameworkElement GetViewControl() => this;
-
-        /// <summary>
-        /// A changed birth or study date gives the child's age anew.
-        /// </summary>
-        private void Badania_ColumnChanged(object sender, DataColumnChangeEventArgs e)
-        {
-            if (e.Column.ColumnName == "data_urodzenia" || e.Column.ColumnName == "data_badania")
-                _badanie.WiekMetrykalnyAccept();
-        }
 
         /// <summary>
         /// Ends the edit of the study row when the card is closed.

@@ -1,5 +1,3 @@
-using KComponents.KToolWindowsExample;
-using BridaZa.Database.Stuff.Windows;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Helpers;
 using BridaZa.Documents.Studies.StudyKOZE.v1.Converters;
@@ -27,13 +25,13 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1.Cards.Template
             DependencyProperty.Register("ButtonText", typeof(string), typeof(BCC_GenKOZEOW), new UIPropertyMetadata(string.Empty));
 
         public DalbeBex.Common.StyleResources StyleDefinition { get; private set; }
-        public BCC_GenKOZEOW(General.BadanieViewModel badanie)
+        public BCC_GenKOZEOW(Documents.General.BadanieViewModel badanie)
         {
             Badanie = badanie;
             InitializeComponent();
         }
 
-        public General.BadanieViewModel Badanie { get; private set; }
+        public Documents.General.BadanieViewModel Badanie { get; private set; }
         public System.Windows.FrameworkElement GetViewControl()
         {
             return this;

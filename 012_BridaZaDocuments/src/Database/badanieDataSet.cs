@@ -26,6 +26,8 @@ namespace BridaZa.Documents
             Tables.Add(new karta_orzeczenia_opinieDataTable());
             Tables.Add(new karta_kosf_aDataTable());
             Tables.Add(new karta_korp_wDataTable());
+            Tables.Add(new karta_plan_terapii_schematDataTable());
+            Tables.Add(new karta_plan_terapiiDataTable());
         }
 
         public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
@@ -41,6 +43,8 @@ namespace BridaZa.Documents
         public karta_orzeczenia_opinieDataTable karta_orzeczenia_opinie => (karta_orzeczenia_opinieDataTable)Tables["karta_orzeczenia_opinie"];
         public karta_kosf_aDataTable karta_kosf_a => (karta_kosf_aDataTable)Tables["karta_kosf_a"];
         public karta_korp_wDataTable karta_korp_w => (karta_korp_wDataTable)Tables["karta_korp_w"];
+        public karta_plan_terapii_schematDataTable karta_plan_terapii_schemat => (karta_plan_terapii_schematDataTable)Tables["karta_plan_terapii_schemat"];
+        public karta_plan_terapiiDataTable karta_plan_terapii => (karta_plan_terapiiDataTable)Tables["karta_plan_terapii"];
 
         /// <summary>
         /// A table of this data set: an "id" key that new rows number from -1 downwards until the
@@ -199,8 +203,11 @@ namespace BridaZa.Documents
         public class karta_extensionDataTable : BadanieTable<karta_extensionRow>
         {
             public karta_extensionDataTable() : base("karta_extension", b => new karta_extensionRow(b),
-                ("Id_karty", typeof(int)), ("Field_1", typeof(string)))
+                ("Id_karty", typeof(int)), ("Field_1", typeof(string)), ("Field_2", typeof(string)))
             { }
+
+            public karta_extensionRow Newkarta_extensionRow() => NewTypedRow();
+            public void Addkarta_extensionRow(karta_extensionRow row) => AddRow(row);
         }
 
         public class karta_extensionRow : BadanieRow
@@ -209,6 +216,8 @@ namespace BridaZa.Documents
 
             public int Id_karty { get => Get<int>("Id_karty"); set => this["Id_karty"] = value; }
             public string Field_1 { get => GetString("Field_1"); set => this["Field_1"] = value; }
+            public string Field_2 { get => Get<string>("Field_2"); set => this["Field_2"] = value; }
+            public bool IsField_2Null() => IsNull("Field_2");
 
             public DataRowView GetDataRowView()
             {
@@ -368,6 +377,55 @@ namespace BridaZa.Documents
             internal karta_korp_wRow(DataRowBuilder builder) : base(builder) { }
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// The schema of a therapy programme or plan: its whole tree, serialized and compressed in
+        /// Xml, keyed by the document (Id_kartyMain).
+        /// </summary>
+        public class karta_plan_terapii_schematDataTable : BadanieTable<karta_plan_terapii_schematRow>
+        {
+            public karta_plan_terapii_schematDataTable() : base("karta_plan_terapii_schemat", b => new karta_plan_terapii_schematRow(b),
+                ("Id_kartyMain", typeof(int)), ("Version", typeof(int)), ("Xml", typeof(string)))
+            { }
+
+            public karta_plan_terapii_schematRow Newkarta_plan_terapii_schematRow() => NewTypedRow();
+            public void Addkarta_plan_terapii_schematRow(karta_plan_terapii_schematRow row) => AddRow(row);
+        }
+
+        public class karta_plan_terapii_schematRow : BadanieRow
+        {
+            internal karta_plan_terapii_schematRow(DataRowBuilder builder) : base(builder) { }
+
+            public int Id_kartyMain { get => Get<int>("Id_kartyMain"); set => this["Id_kartyMain"] = value; }
+            public int Version { get => Get<int>("Version"); set => this["Version"] = value; }
+            public string Xml { get => Get<string>("Xml"); set => this["Xml"] = value; }
+        }
+
+        /// <summary>
+        /// The results of a therapy programme or plan: one row per exercise form in use, by its
+        /// number in the schema (Id_incResult).
+        /// </summary>
+        public class karta_plan_terapiiDataTable : BadanieTable<karta_plan_terapiiRow>
+        {
+            public karta_plan_terapiiDataTable() : base("karta_plan_terapii", b => new karta_plan_terapiiRow(b),
+                ("Id_kartyMain", typeof(int)), ("Id_incResult", typeof(int)), ("Wynik", typeof(string)), ("Data", typeof(DateTime)))
+            { }
+
+            public karta_plan_terapiiRow Newkarta_plan_terapiiRow() => NewTypedRow();
+            public void Addkarta_plan_terapiiRow(karta_plan_terapiiRow row) => AddRow(row);
+        }
+
+        public class karta_plan_terapiiRow : BadanieRow
+        {
+            internal karta_plan_terapiiRow(DataRowBuilder builder) : base(builder) { }
+
+            public int Id_kartyMain { get => Get<int>("Id_kartyMain"); set => this["Id_kartyMain"] = value; }
+            public int Id_incResult { get => Get<int>("Id_incResult"); set => this["Id_incResult"] = value; }
+            public string Wynik { get => GetString("Wynik"); set => this["Wynik"] = value; }
+            public DateTime Data { get => Get<DateTime>("Data"); set => this["Data"] = value; }
+
+            public bool IsDataNull() => IsNull("Data");
         }
     }
 }

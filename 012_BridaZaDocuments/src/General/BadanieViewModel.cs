@@ -58,7 +58,7 @@ namespace BridaZa.Documents.General
         /// </summary>
         public WiekMetrykalny WiekMetryka { get; } = new WiekMetrykalny();
 
-        public IReadOnlyList<KartaBadania> KartyBadania => _listKartyBadania;
+        public List<KartaBadania> KartyBadania => _listKartyBadania;
 
         /// <summary>
         /// The hints of the card shown, by kind.
@@ -187,15 +187,14 @@ namespace BridaZa.Documents.General
         public string TypBadaniaString => TypBadania?.Code ?? "";
 
         /// <summary>
-        /// The card of this study type that a node of the document type tree names, to print it
-        /// blank; null when the study has none for it.
-        /// </summary>
-        public virtual IKartaBadania PreparePrintCard(Features.Trees.TreeDocumentTypeViewModel doc) => null;
-
-        /// <summary>
         /// Prefix of the names of the study's sphere definition files; none by default.
         /// </summary>
         public virtual string PrefixForAllXMLResourceDocument() => null;
+
+        /// <summary>
+        /// The blank card a tree of blank cards asks for (by its card code); null: none of this study's.
+        /// </summary>
+        public virtual IKartaBadania PreparePrintCard(BridaZa.Documents.Features.Trees.TreeDocumentTypeViewModel doc) => null;
 
         /// <summary>
         /// What a card may do in the study's state: preview, a closed study, results used.

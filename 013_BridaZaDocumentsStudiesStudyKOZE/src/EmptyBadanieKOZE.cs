@@ -6,9 +6,6 @@ using System.Windows.Markup;
 using BridaZa.Documents.General;
 using BridaZa.Documents.Studies.General;
 using BridaZa.Documents.Studies.StudyKOZE.Cards;
-using BridaZa.Resources;
-using BridaZa.Stuff;
-using BridaZa.Stuff.General;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
 

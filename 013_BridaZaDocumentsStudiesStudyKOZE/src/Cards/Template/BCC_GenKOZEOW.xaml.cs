@@ -1,13 +1,9 @@
 using DalbeBex.Common;
 using BridaZa.Database;
-using BridaZa.Database.Queries.Badania;
-using BridaZa.Database.Tables;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Helpers;
-using BridaZa.Documents.Interface;
 using BridaZa.Documents.Studies.StudyKOZE.Converters;
-using BridaZa.Documents.Studies.StudyKOZE.Interface;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;

@@ -87,8 +87,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1
         {
             var buttonMain = CurrentMainButton.Content.ToString();
             var buttonClick = (CurrentButtonClick).Content.ToString();
-            // Made with no window, so any code path here that uses MainWindowRef would fail.
-            var bridaza_view = new BadanieKOZE(null);
+            var bridaza_view = new BadanieKOZE(BridaZaWindow);
             bridaza_view.CreateNewBadanieRow();
             KartaBadania kartaBadania = null;
             if (CurrentButtonClick == kozeW)

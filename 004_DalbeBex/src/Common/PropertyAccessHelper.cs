@@ -26,7 +26,7 @@ namespace DalbeBex.Common
             return true;
         }
 
-        public static T GetPropertyValueOrDefault<T>(object target, string propertyName)
+        public static T GetPropertyValueOrDefault<T>(this object target, string propertyName)
         {
             T result;
 

@@ -1,12 +1,7 @@
 using BridaZa.Documents;
 using BridaZa.Documents.Features.Trees;
 using BridaZa.Documents.General;
-using BridaZa.Documents.Schematron;
 using BridaZa.Documents.Studies.General;
-using BridaZa.Documents.Studies.General.Cards;
-using BridaZa.Documents.Studies.General.Cards.RecordMedicamentRcp;
-using BridaZa.Documents.UserControls;
-using BridaZa.Documents.Views.Documents.Badania;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Documents;
@@ -14,7 +9,6 @@ using DalbeBex.Common.Interfaces;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Diagnostic;
 using DalbeBex.Resources.Lang.TextDict;
-using DalbeBex.Structures.Collections;
 using DalbeBex.Unrelated.Wpf;
 using System;
 using System.Collections.Generic;
@@ -23,17 +17,9 @@ using System.Diagnostics;
 using System.Windows;
 using BridaZa.DataGov.General.Study.Cards;
 using BridaZa.DataGov.KORP;
-using BridaZa.Documents.Studies.General.Cards.RecordMedicamentRap;
-using BridaZa.Documents.Views.Validation.Trees;
-using BridaZa.Documents.Views.Validation.Trees_typy_dok;
 using BridaZa.DataGov.General;
 using BridaZa.DataGov.General.Study;
-using BridaZa.Documents.Studies.General.Cards.Recepcja;
-using BridaZa.Documents.General.WebServiceCalls;
-using DalbeBex.SchematronNS;
 using System.Windows.Controls;
-using BridaZa.Documents.Studies.General.Cards.Decyzja;
-using BridaZa.Documents.Studies.General.Cards.Wskazania;
 
 namespace BridaZa.DataGov
 {

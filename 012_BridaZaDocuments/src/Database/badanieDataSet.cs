@@ -25,6 +25,10 @@ namespace BridaZa.Documents
             Tables.Add(new pacjenciDataTable());
             Tables.Add(new karta_orzeczenia_opinieDataTable());
             Tables.Add(new karta_kosf_aDataTable());
+            Tables.Add(new karta_acDataTable());
+            Tables.Add(new karta_korp_pre_a_gDataTable());
+            Tables.Add(new karta_korp_pdDataTable());
+            Tables.Add(new karta_korp_oDataTable());
         }
 
         public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
@@ -39,6 +43,10 @@ namespace BridaZa.Documents
         public pacjenciDataTable pacjenci => (pacjenciDataTable)Tables["pacjenci"];
         public karta_orzeczenia_opinieDataTable karta_orzeczenia_opinie => (karta_orzeczenia_opinieDataTable)Tables["karta_orzeczenia_opinie"];
         public karta_kosf_aDataTable karta_kosf_a => (karta_kosf_aDataTable)Tables["karta_kosf_a"];
+        public karta_acDataTable karta_ac => (karta_acDataTable)Tables["karta_ac"];
+        public karta_korp_pre_a_gDataTable karta_korp_pre_a_g => (karta_korp_pre_a_gDataTable)Tables["karta_korp_pre_a_g"];
+        public karta_korp_pdDataTable karta_korp_pd => (karta_korp_pdDataTable)Tables["karta_korp_pd"];
+        public karta_korp_oDataTable karta_korp_o => (karta_korp_oDataTable)Tables["karta_korp_o"];
 
         /// <summary>
         /// A table of this data set: an "id" key that new rows number from -1 downwards until the
@@ -134,7 +142,7 @@ namespace BridaZa.Documents
         {
             public karta_mainDataTable() : base("karta_main", b => new karta_mainRow(b),
                 ("id_badania", typeof(int)), ("typ_karty", typeof(string)), ("osoba_badajaca", typeof(string)),
-                ("certyfikat_badajacego", typeof(string)), ("id_osoby_badajacej", typeof(int)), ("date_create", typeof(DateTime)))
+                ("certyfikat_badajacego", typeof(string)), ("id_osoby_badajacej", typeof(int)), ("date_create", typeof(DateTime)), ("numer", typeof(int)))
             { }
         }
 
@@ -326,6 +334,110 @@ namespace BridaZa.Documents
         public class karta_kosf_aRow : BadanieRow
         {
             internal karta_kosf_aRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// A card A or C of an A/C study: one row per sphere with the age level tested, the results of
+        /// its attempts (A{n}_result, A{n}_notes) and the sphere's comments ({sphere}_comments).
+        /// </summary>
+        public class karta_acDataTable : BadanieTable<karta_acRow>
+        {
+            public const int Attempts = 12;
+
+            public karta_acDataTable() : base("karta_ac", b => new karta_acRow(b), Columns())
+            { }
+
+            private static (string Name, Type Type)[] Columns()
+            {
+                var columns = new System.Collections.Generic.List<(string Name, Type Type)> { ("Id_karty", typeof(int)), ("Sphere", typeof(string)), ("Age", typeof(string)) };
+                for (int i = 0; i <= Attempts; i++)
+                {
+                    columns.Add(($"A{i}_result", typeof(string)));
+                    columns.Add(($"A{i}_notes", typeof(string)));
+                }
+                foreach (char sphere in "ABCDEFG")
+                    columns.Add(($"{sphere}_comments", typeof(string)));
+                return columns.ToArray();
+            }
+        }
+
+        public class karta_acRow : BadanieRow
+        {
+            internal karta_acRow(DataRowBuilder builder) : base(builder) { }
+
+            public int Id_karty { get => Get<int>("Id_karty"); set => this["Id_karty"] = value; }
+            public string Sphere { get => GetString("Sphere"); set => this["Sphere"] = value; }
+            public string Age { get => GetString("Age"); set => this["Age"] = value; }
+
+            public DataRowView GetDataRowView()
+            {
+                foreach (DataRowView view in Table.DefaultView)
+                    if (view.Row == this)
+                        return view;
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The rows of attempts by age level (P1, P2, … in the order of the study's ages) of a PRE
+        /// sphere or of a group extended on card D, with the comments.
+        /// </summary>
+        public class karta_korp_pre_a_gDataTable : BadanieTable<karta_korp_pre_a_gRow>
+        {
+            public karta_korp_pre_a_gDataTable() : base("karta_korp_pre_a_g", b => new karta_korp_pre_a_gRow(b), Columns())
+            { }
+
+            private static (string Name, Type Type)[] Columns()
+            {
+                var columns = new System.Collections.Generic.List<(string Name, Type Type)> { ("id_karty", typeof(int)), ("sfera", typeof(string)),
+                    ("id_group", typeof(int)), ("AgeForD", typeof(string)), ("P_comments", typeof(string)) };
+                for (int i = 1; i <= 13; i++)
+                    columns.Add(($"P{i}", typeof(string)));
+                return columns.ToArray();
+            }
+        }
+
+        public class karta_korp_pre_a_gRow : BadanieRow
+        {
+            internal karta_korp_pre_a_gRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// The description of the profile (card PD): the same written fields as card P.
+        /// </summary>
+        public class karta_korp_pdDataTable : BadanieTable<karta_korp_pdRow>
+        {
+            public karta_korp_pdDataTable() : base("karta_korp_pd", b => new karta_korp_pdRow(b),
+                ("id_karty", typeof(int)), ("swr", typeof(string)), ("spr", typeof(string)), ("sorlf", typeof(string)),
+                ("sorsf", typeof(string)), ("nr", typeof(string)), ("wn1", typeof(string)), ("wn2", typeof(string)))
+            { }
+        }
+
+        public class karta_korp_pdRow : BadanieRow
+        {
+            internal karta_korp_pdRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// The observation card (KORP-O): its written points, one column per field of the card.
+        /// </summary>
+        public class karta_korp_oDataTable : BadanieTable<karta_korp_oRow>
+        {
+            public karta_korp_oDataTable() : base("karta_korp_o", b => new karta_korp_oRow(b),
+                ("id_karty", typeof(int)), ("doc01", typeof(string)), ("doc02", typeof(string)), ("doc03", typeof(string)),
+                ("doc04", typeof(string)), ("doc05", typeof(string)), ("doc06", typeof(string)))
+            { }
+        }
+
+        public class karta_korp_oRow : BadanieRow
+        {
+            internal karta_korp_oRow(DataRowBuilder builder) : base(builder) { }
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
         }

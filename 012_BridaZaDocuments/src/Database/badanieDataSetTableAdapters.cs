@@ -60,6 +60,7 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
         }
 
         public int Update(DataRow dataRow) => Update((TTable)dataRow.Table);
+        public int Update(DataRow[] dataRows) => dataRows.Length == 0 ? 0 : Update((TTable)dataRows[0].Table);
     }
 
     public class badaniaTableAdapter : BadanieTableAdapter<badanieDataSet.badaniaDataTable>
@@ -199,5 +200,33 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
         public karta_kosf_aTableAdapter() : base("karta_kosf_a") { }
 
         public int FillByIdKarty(badanieDataSet.karta_kosf_aDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
+    }
+
+    public class karta_acTableAdapter : BadanieTableAdapter<badanieDataSet.karta_acDataTable>
+    {
+        public karta_acTableAdapter() : base("karta_ac") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_acDataTable dataTable, int idKarty) => FillByColumn(dataTable, "Id_karty", idKarty);
+    }
+
+    public class karta_korp_pre_a_gTableAdapter : BadanieTableAdapter<badanieDataSet.karta_korp_pre_a_gDataTable>
+    {
+        public karta_korp_pre_a_gTableAdapter() : base("karta_korp_pre_a_g") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_korp_pre_a_gDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
+    }
+
+    public class karta_korp_pdTableAdapter : BadanieTableAdapter<badanieDataSet.karta_korp_pdDataTable>
+    {
+        public karta_korp_pdTableAdapter() : base("karta_korp_pd") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_korp_pdDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
+    }
+
+    public class karta_korp_oTableAdapter : BadanieTableAdapter<badanieDataSet.karta_korp_oDataTable>
+    {
+        public karta_korp_oTableAdapter() : base("karta_korp_o") { }
+
+        public int FillByIdKarty(badanieDataSet.karta_korp_oDataTable dataTable, int idKarty) => FillByColumn(dataTable, "id_karty", idKarty);
     }
 }

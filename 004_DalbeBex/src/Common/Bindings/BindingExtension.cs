@@ -7,7 +7,7 @@ namespace DalbeBex.Common.Bindings
     /// <summary>
     /// Rozszerzenia obsługi wiązania
     /// </summary>
-    public class BindingExtension
+    public static class BindingExtension
     {
         /// <summary>
         /// Metoda tworzy wiązanie
@@ -33,7 +33,7 @@ namespace DalbeBex.Common.Bindings
         /// <param name="pathName">Nazwa szukanej właściwości</param>
         /// <param name="depProp">Właściwość zależna obiektu lub pole z którym będzie połączone wiązanie</param>
         /// <param name="bindingMode">Tryb wiązania</param>
-        public static void CreateBinding(FrameworkElement framElem, object dataSource, string pathName, DependencyProperty depProp, BindingMode bindingMode = BindingMode.Default)
+        public static void CreateBinding(this FrameworkElement framElem, object dataSource, string pathName, DependencyProperty depProp, BindingMode bindingMode = BindingMode.Default)
         {
             // Forwards with no converter and no converter parameter.
             CreateBinding(framElem, dataSource, pathName, depProp, bindingMode, null);

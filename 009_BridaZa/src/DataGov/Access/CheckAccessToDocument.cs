@@ -34,14 +34,14 @@ namespace BridaZa.DataGov.Access
             PermissionType result = ikkp.HasPermissionForBadanie(docType, function, openMode);
             switch (result)
             {
-                case PermissionType.Ok:
+                case PermissionType.Access:
                     return true;
                 case PermissionType.Unknown:
                     {
                         dw.InnerWindow = new MessageBoxVM(LanguageDict.GetText("txtBookPermissionLackUnknown"));
                         return false;
                     }
-                case PermissionType.LackOfUserRights:
+                case PermissionType.LackRole:
                     // The message names the functionality through the key
                     // "txt.Authentication.User.Functionality.{function}", so each Functionalities
                     // value used here needs a matching text entry.
@@ -49,7 +49,7 @@ namespace BridaZa.DataGov.Access
                         LanguageDict.GetText("txt.Authentication.User.Access.NoPermission", LanguageDict.GetText($"txt.Authentication.User.Functionality.{function}")),
                         LanguageDict.GetText("txt.BridaZa.Documents.AccessDocument.Error.Title"));
                     return false;
-                case PermissionType.ForStudyNeedLicenceNumber:
+                case PermissionType.LackCertificate:
                     // The check recurses only when the converted type has a different code.
                     // Otherwise the certificate-number message opens with the training page from
                     // config.
@@ -58,9 +58,9 @@ namespace BridaZa.DataGov.Access
                     {
                         return CheckAccess(dw, f, function, openMode, bridaZaWindow, onCloseWindow);
                     }
-                    dw.InnerWindow = new LackCertificateNumberMessageBoxVM(bridaZaWindow, dw, docType, Config.GlobalConfig.Current.WebPageBridaZaTraining, onCloseWindow);
+                    dw.InnerWindow = new BridaZa.Authentication.Features.Employees.ViewModels.LackCertificateViewModel(dw, docType, onCloseWindow);
                     return false;
-                case PermissionType.LackOfLicenceNumber:
+                case PermissionType.LackLicense:
                     // Assumes the current principal is a KomPrincipal; the direct cast throws
                     // otherwise.
                     if (((KomPrincipal)Thread.CurrentPrincipal).AllowedTo(Functionalities.LicenceNumberUsingLast))

@@ -5,8 +5,6 @@ using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.License.Status;
-using BridaZa.MainContentGov.Initial;
-using BridaZa.MainContentGov.Initial.LicenseIdentiferVM;
 using BridaZa.MainContentGov.Ustawienia.Licenses;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;

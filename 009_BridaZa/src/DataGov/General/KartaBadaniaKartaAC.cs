@@ -3,6 +3,10 @@ using DalbeBex.Common.Bindings;
 using DalbeBex.Database;
 using DalbeBex.Diagnostic;
 using DalbeBex.Resources.Lang.TextDict;
+using DalbeBex.Content.Documents;
+using System.Windows.Data;
+using BridaZa.Documents.General.BadanieContents;
+using BridaZa.Stuff.General.Documents;
 using KDocuments.BridaZa.Schema.DocumentCollection;
 using KDocuments.BridaZa.Schema.DocumentElements;
 using KDocuments.BridaZa.Schema.DocumentElements.CollectionManager;
@@ -15,6 +19,7 @@ using BridaZa.DataGov.KORP.Version.Elementy;
 using BridaZa.Documents;
 using BridaZa.Documents.Helpers;
 using BridaZa.Documents.Studies.General.Cards.Tests;
+using BridaZa.DataGov.General.Study;
 using BridaZa.Documents.Views.Cards;
 using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.Stuff.Services.Documents;
@@ -139,7 +144,7 @@ namespace BridaZa.DataGov.General
             {
                 BadanieContent = new BCC_MessageBox()
                 {
-                    TextMessage = TextDict.LanguageDict.GetText("txtCardIsUnavaliableForAge", Title)
+                    TextMessage = LanguageDict.GetText("txtCardIsUnavaliableForAge", Title)
                 };
             }
             else
@@ -150,11 +155,11 @@ namespace BridaZa.DataGov.General
                     // This branch runs only when path A is not chosen, and never for C cards.
                     if ((chosen == null || (chosen.CurrentPathType & KartaPathType.PathA) != KartaPathType.PathA) && Type != StudyCardTypes.TypeC)
                     {
-                        if ((IsReadOnly & KartaReadOnly.IsReadOnlyF) != 0)
+                        if ((IsReadOnly & DocumentOpenStatus.ReadOnly) != 0)
                         {
-                            if ((IsReadOnly & KartaReadOnly.WasNotUsed) != 0)     //karta nie była wykorzystana w badaniu
-                                return new BCC_MessageBox(TextDict.LanguageDict.GetText("txtKartaNieBralaUdzialu", Title));
-                            return new BCC_MessageBox(TextDict.LanguageDict.GetText("txtBadanieDoOdczytu"));
+                            if ((IsReadOnly & DocumentOpenStatus.StudyIrrelevant) != 0)     //karta nie była wykorzystana w badaniu
+                                return new BCC_MessageBox(LanguageDict.GetText("txtKartaNieBralaUdzialu", Title));
+                            return new BCC_MessageBox(LanguageDict.GetText("txtBadanieDoOdczytu"));
                         }
 
                         ToString();
@@ -361,7 +366,7 @@ namespace BridaZa.DataGov.General
 
             // Only C cards are taken out of KartyBadania. A cards stay listed.
             if (Type == StudyCardTypes.TypeC)
-                BadanieAC.KartyBadania.Remove(this);
+                BadanieAC.RemoveStudyCard(this);
         }
 
         public override bool CreateDBData()

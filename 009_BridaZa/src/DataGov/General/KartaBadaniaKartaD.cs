@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Documents;
 using DalbeBex.Content.Documents;
 using DalbeBex.Resources.Lang.TextDict;
-using DalbeBex.Unrelated;
 using BridaZa.DataGov.General.Sekcje.Study;
 using BridaZa.DataGov.General.Sekcje.Study.KartaD;
 using BridaZa.DataGov.General.Study;
@@ -16,14 +15,11 @@ using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Interface;
 using BridaZa.Documents.Helpers;
-using BridaZa.Documents.Validators;
 using BridaZa.Documents.Views.Cards;
 using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Services.Documents;
-using BridaZa.Themes.Controller;
-using KDocuments.BridaZa.Schema.Contracts;
 using KDocuments.BridaZa.Schema.DocumentElements;
 namespace BridaZa.DataGov.General
 {

@@ -11,10 +11,10 @@ using BridaZa.DataGov.General.Study.Cards;
 using BridaZa.Documents;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Interface;
+using BridaZa.Documents.General.BadanieContents;
 using BridaZa.Documents.Views.Cards;
 using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.Stuff.General.Documents;
-using BridaZa.Stuff.General.Services.Badanie;
 using BridaZa.Stuff.Services.Documents;
 using System; using System.Collections.Generic; using System.ComponentModel; using System.Data; using System.Linq; using System.Text; using System.Windows; using System.Xml; 
 using BridaZa.Documents.badanieDataSetTableAdapters;
@@ -468,7 +468,7 @@ namespace BridaZa.DataGov.General
 							DataContext = dataContextForCardDTestField,
 							BadanieAC = BadanieAC
 						};
-						KSekcja sekcja2 = new KSekcja(card_PreXX_LevelField, sekcjaFill: true)
+						KSekcja sekcja2 = new KSekcja(card_PreXX_LevelField, true)
 						{
 							OptionsAutoTopBorder = 2.0
 						};
@@ -490,7 +490,7 @@ namespace BridaZa.DataGov.General
 				// The comments box has no top border because the field or header above it already
 				// draws that edge.
 				cardComments.uwagiBorder.BorderThickness = new Thickness(cardComments.uwagiBorder.BorderThickness.Left, 0.0, cardComments.uwagiBorder.BorderThickness.Right, cardComments.uwagiBorder.BorderThickness.Bottom);
-				KSekcja sekcja3 = new KSekcja(cardComments, sekcjaFill: true)
+				KSekcja sekcja3 = new KSekcja(cardComments, true)
 				{
 					OptionsAutoTopBorder = 2.0,
 					OptionsStarHeight = 1.0,

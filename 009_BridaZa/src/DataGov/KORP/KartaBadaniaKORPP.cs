@@ -8,32 +8,21 @@ using Prism.Mvvm;
 using DalbeBex;
 using DalbeBex.Common.Extensions;
 using DalbeBex.Content.Documents;
-using DalbeBex.Resource;
 using DalbeBex.Resources.Lang;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.DataGov.General;
-using BridaZa.DataGov.General.Sekcje.Default;
 using BridaZa.DataGov.General.Sekcje.Study.KartaP;
 using BridaZa.DataGov.General.Study;
 using BridaZa.DataGov.KORP.ExtensionCard;
 using BridaZa.DataGov.KORP.Sekcje;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Interface;
-using KComServices;
-using BridaZa.DataGov.General.Repair;
 using BridaZa.DataGov.TherapyProgram;
-using BridaZa.DataGov.TherapyProgram.Sekcje.Default;
-using BridaZa.DataGov.TherapyProgram.Sekcje.Study;
-using KComServices.Tablets;
 using KDocuments;
 using KDocuments.BridaZa.Schema;
 using KDocuments.BridaZa.Schema.DocumentElements;
-using BridaZa.Documents.General.Configuration.CustomConfig;
-using BridaZa.DataGov.General.Beneficiary;
-using static KDocuments.BridaZa.Schema.DocumentElements.DataObjects;
-using Solveno.Networks.Serializations;
 using DalbeBex.Diagnostic;
-using KathamaService;
+using DalbeBex.Common.Xml;
 
 namespace BridaZa.DataGov.KORP
 {

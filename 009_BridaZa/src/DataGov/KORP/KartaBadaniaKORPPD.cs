@@ -5,7 +5,6 @@ using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.DataGov.General;
 using BridaZa.DataGov.General.Study;
 using BridaZa.DataGov.KORP.Sekcje;
-using BridaZa.Documents.General.Sekcje.Study;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -13,11 +13,16 @@ namespace BridaZa.Documents.General.BadanieContents
     /// </summary>
     public class BCC_MessageBox : UserControl, IBadanieContent
     {
-        public BCC_MessageBox(string message)
+        private readonly TextBlock text = new TextBlock { TextWrapping = TextWrapping.Wrap, MaxWidth = 500, Margin = new Thickness(20) };
+        private string message;
+
+        public BCC_MessageBox(string message) : this()
         {
-            Message = message;
-            var text = new TextBlock { TextWrapping = TextWrapping.Wrap, MaxWidth = 500, Margin = new Thickness(20) };
-            BBCode.ConvertBBCodeToInline(text.Inlines, message ?? "");
+            TextMessage = message;
+        }
+
+        public BCC_MessageBox()
+        {
             Content = new Border
             {
                 Child = text,
@@ -26,7 +31,21 @@ namespace BridaZa.Documents.General.BadanieContents
             };
         }
 
-        public string Message { get; }
+        public string Message => message;
+
+        /// <summary>
+        /// The message shown.
+        /// </summary>
+        public string TextMessage
+        {
+            get => message;
+            set
+            {
+                message = value;
+                text.Inlines.Clear();
+                BBCode.ConvertBBCodeToInline(text.Inlines, value ?? "");
+            }
+        }
         public StyleResources StyleDefinition => null;
         public FrameworkElement GetViewControl() => this;
     }

@@ -8,6 +8,8 @@ namespace BridaZa.Documents.General.Extensions
         Access,
         LackLicense,
         LackRole,
-        LackCertificate
+        LackCertificate,
+        /// <summary>The user's kind of principal is not known to the check.</summary>
+        Unknown
     }
 }

@@ -79,6 +79,13 @@ namespace BridaZa.Documents.General.Extensions {
 
 
         /// <summary>
+        /// The same check for the principal of the session as the document openers hold it, with the
+        /// mode the document opens in; a principal of no known kind gives Unknown.
+        /// </summary>
+        public static PermissionType HasPermissionForBadanie(this IBridaZaPrincipal principal, DocumentType badanieType, Functionalities func, DocumentOpenMode openMode) =>
+            principal is UserPrincipal userPrincipal ? userPrincipal.HasPermissionForBadanie(badanieType, func) : PermissionType.Unknown;
+
+        /// <summary>
         /// Wyszukuje czy użytkownik ma działającą jakąklwiek licencję do typu badań
         /// </summary>
         /// <param name="principal">Użytkownik</param>

@@ -34,7 +34,7 @@ namespace BridaZa.DataGov.General.KartaBadaniaChoicePathElements
             get { return title; }
         }
 
-        public static string GetName(Documents.General.BadanieViewModel badanie, Primitive.KartaPathType kartaPathType)
+        public static string GetName(BridaZa.Documents.General.BadanieViewModel badanie, Primitive.KartaPathType kartaPathType)
         {
             // For example, study type "AC" with PathPRE gives "AC‑PRE". The separator is the
             // literal character in the string, not a plain ASCII hyphen.
@@ -69,7 +69,7 @@ namespace BridaZa.DataGov.General.KartaBadaniaChoicePathElements
         {
             // The study is marked busy for the whole rebuild. Studies that are not BadanieAC only
             // have the flag toggled.
-            kartaBadaniaChoicePath.Badanie.BadanieBusySystem = Documents.General.BadanieBusySystem.Processing;
+            kartaBadaniaChoicePath.Badanie.BadanieBusySystem = BridaZa.Documents.General.BadanieBusySystem.Processing;
             if (kartaBadaniaChoicePath.Badanie is Study.BadanieAC badanieAc)
             {
                 // Old cards go first, then the path is set, and the secondary card is built for
@@ -79,7 +79,7 @@ namespace BridaZa.DataGov.General.KartaBadaniaChoicePathElements
                 badanieAc.CreateSecondaryCard();                
                 badanieAc.UpdateViewControls();
             }
-            kartaBadaniaChoicePath.Badanie.BadanieBusySystem = Documents.General.BadanieBusySystem.Free;
+            kartaBadaniaChoicePath.Badanie.BadanieBusySystem = BridaZa.Documents.General.BadanieBusySystem.Free;
         }
 
         private bool CanSetPathExecute()

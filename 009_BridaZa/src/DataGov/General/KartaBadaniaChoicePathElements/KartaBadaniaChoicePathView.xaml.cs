@@ -20,6 +20,8 @@ namespace BridaZa.DataGov.General.KartaBadaniaChoicePathElements
             InitializeComponent();
         }
 
+        public DalbeBex.Common.StyleResources StyleDefinition => throw new System.NotSupportedException();
+
         /// <summary>
         /// The control serves as its own view content, so callers get this instance back.
         /// </summary>

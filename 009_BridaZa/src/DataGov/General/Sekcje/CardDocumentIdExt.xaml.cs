@@ -77,7 +77,7 @@ namespace BridaZa.DataGov.General.Sekcje
             {
                 // Assumes the selected row is a uzytkownicy row and the card row a karta_main row;
                 // any other row type makes the cast throw.
-                KartaBadania.SetOperator(KartaBadaniaRef, (bridazaDataSet.uzytkownicyRow)TextBoxOsobBad.SelectedRowView.Row, (badanieDataSet.karta_mainRow)KartaMainRowView.Row);
+                KartaBadania.SetOperator(KartaBadaniaRef, TextBoxOsobBad.SelectedRowView.Row, (badanieDataSet.karta_mainRow)KartaMainRowView.Row);
                 TextBoxOsobBad.PopupIsOpen = false;
             }
         }

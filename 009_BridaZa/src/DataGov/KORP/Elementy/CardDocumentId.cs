@@ -18,12 +18,41 @@ namespace BridaZa.Documents.Views.Cards.Elements
     /// </summary>
     public partial class CardDocumentId : UserControl
     {
-        private DataRowView KartaMainRowView;
+        private DataRowView kartaMainRowView;
+        private badanieDataSet.daty_badanDataTable dateTable;
         private KartaBadania _kartaBadaniaRef;
 
         public CardDocumentId()
         {
             InitializeComponent();
+            DataContextChanged += (s, e) => SetParamsFromCard();
+        }
+
+        /// <summary>
+        /// The card's karta_main row shown (the card's own when none is given).
+        /// </summary>
+        public DataRowView KartaMainRowView
+        {
+            get => kartaMainRowView;
+            set { kartaMainRowView = value; SetParamsFromCard(); }
+        }
+
+        /// <summary>
+        /// The study dates shown (the card's own when none are given).
+        /// </summary>
+        public badanieDataSet.daty_badanDataTable DateTable
+        {
+            get => dateTable;
+            set { dateTable = value; SetParamsFromCard(); }
+        }
+
+        /// <summary>
+        /// A header whose data context is a card takes its rows from it once both are there.
+        /// </summary>
+        private void SetParamsFromCard()
+        {
+            if (DataContext is KartaBadania karta && (kartaMainRowView ?? karta.KartaMainRowView) != null && (dateTable ?? karta.DatyBadan) != null)
+                SetParams(karta, kartaMainRowView ?? karta.KartaMainRowView, dateTable ?? karta.DatyBadan);
         }
 
         /// <summary>
@@ -48,7 +77,7 @@ namespace BridaZa.Documents.Views.Cards.Elements
             if (dbKartaMainRowView == null || dbDatyBadan == null)
                 throw new Exception("Wystąpił błąd przy próbie generowania nagłówka karty. Dane są niedostępne.");
             _kartaBadaniaRef = kartaBadania;
-            KartaMainRowView = dbKartaMainRowView;
+            kartaMainRowView = dbKartaMainRowView;
 
             TextBoxImie.DataContext = this._kartaBadaniaRef.Badanie.BadanieRowView;
             TextBoxNazwisko.DataContext = this._kartaBadaniaRef.Badanie.BadanieRowView;
@@ -78,7 +107,7 @@ namespace BridaZa.Documents.Views.Cards.Elements
             // closes the popup.
             if (e.PropertyName == "SelectedRowView")
             {
-                KartaBadania.SetOperator(this.KartaBadaniaRef, (bridazaDataSet.uzytkownicyRow)this.TextBoxOsobBad.SelectedRowView.Row, (badanieDataSet.karta_mainRow)this.KartaMainRowView.Row);
+                KartaBadania.SetOperator(this.KartaBadaniaRef, this.TextBoxOsobBad.SelectedRowView.Row, (badanieDataSet.karta_mainRow)this.KartaMainRowView.Row);
                 this.TextBoxOsobBad.PopupIsOpen = false;
             }
         }

@@ -344,8 +344,11 @@ namespace BridaZa.DataGov.General.Study
                 return;
             }
             var levels = LevelsOfCards(cards).ToList();
+            var levelsForNewCardC = new Dictionary<string, Level>();
             AnalysisCardResult = AnalysisLevels(levels, LastAnalysisCard is ICardAnalysisTypeAC last ? last.Levels : new List<Level>(),
-                SphereForNewCardC, SphereForExtendCardD, SphereForGenerateCardPRE, out string info);
+                levelsForNewCardC, SphereForExtendCardD, SphereForGenerateCardPRE, out string info);
+            foreach (var lower in levelsForNewCardC)
+                SphereForNewCardC[lower.Key] = lower.Value.GetAge();
             LastAnalysisCardResultInfo = info;
             if (AnalysisCardResult == StudyResult.NeedUsePathPRE || AnalysisCardResult == StudyResult.NeedCanCardPRE)
                 if (StudyCards.Any(x => x is ICardAnalysisTypePRE))
@@ -357,10 +360,11 @@ namespace BridaZa.DataGov.General.Study
         /// takes its latest level. The last card's levels must be filled; a low result (N) leads to
         /// the sphere's lower age level on a new card C, or to card D when there is none below; a
         /// result of no passed attempt on a sphere with PRE levels leads to its PRE card; a high
-        /// result (W) of a sphere that may go up offers a card C of the higher level.
+        /// result (W) of a sphere that may go up offers a card C of the higher level. The spheres that
+        /// need a card C get the level it tests.
         /// </summary>
         public static StudyResult AnalysisLevels(IList<Level> levels, IList<Level> lastCardLevels,
-            IDictionary<string, Age> sphereForNewCardC, IDictionary<string, Level> sphereForExtendCardD, IList<string> sphereForGenerateCardPRE, out string info)
+            IDictionary<string, Level> levelForNewCardC, IDictionary<string, Level> sphereForExtendCardD, IList<string> sphereForGenerateCardPRE, out string info)
         {
             info = null;
             if (lastCardLevels.Count > 0 && lastCardLevels.All(x => x.Score == -2 || x.Score == -1))
@@ -387,7 +391,7 @@ namespace BridaZa.DataGov.General.Study
                     case Level.RESULT_N:
                         var lower = level.GetNextLevelForLowScore();
                         if (lower != null && !levels.Any(x => x.FindParent<Sphere>() == sphere && x.Age == lower.Age))
-                            sphereForNewCardC[sphere.Type] = lower.GetAge();
+                            levelForNewCardC[sphere.Type] = lower;
                         else if (lower == null && sphere.CanCreateCardD)
                             sphereForExtendCardD[sphere.Type] = level;
                         break;
@@ -400,8 +404,8 @@ namespace BridaZa.DataGov.General.Study
             }
 
             if (sphereForGenerateCardPRE.Count > 0)
-                return sphereForNewCardC.Count > 0 ? StudyResult.NeedCanCardPRE : StudyResult.NeedUsePathPRE;
-            if (sphereForNewCardC.Count > 0)
+                return levelForNewCardC.Count > 0 ? StudyResult.NeedCanCardPRE : StudyResult.NeedUsePathPRE;
+            if (levelForNewCardC.Count > 0)
                 return StudyResult.OnlyNewCardC;
             if (canUp)
                 return StudyResult.CanCreateNewCardC;

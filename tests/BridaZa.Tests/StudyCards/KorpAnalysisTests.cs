@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using System.Linq;
+using BridaZa.DataGov.General.Sekcje.Study;
+using BridaZa.DataGov.General.Study;
+using BridaZa.Documents;
+using BridaZa.Documents.General;
+using DalbeBex.Common.Xml;
+using KDocuments.BridaZa.Schema.DocumentElements;
+using Xunit;
+
+namespace BridaZa.Tests.StudyCards
+{
+    // The analysis of the KORP study (version 5 and over) over its sphere definition as the program ships it:
+    // a card row of karta_ac scores the sphere's level, and the study's rule picks the next card.
+    public class KorpAnalysisTests
+    {
+        private static Sphere LoadSphere(char sphere)
+        {
+            using (var stream = DocumentVersions.StreamFromResource($"Resources/DefinicjeKart/KORP/Sphere_{sphere}.xml", typeof(BadanieAC)))
+                return XmlSerialize.Load<Sphere>(stream);
+        }
+
+        // The sphere's level of the age on a card: its row in karta_ac with the marks of the attempts.
+        private static Level Tested(Sphere sphere, string age, params string[] marks)
+        {
+            var table = new badanieDataSet().karta_ac;
+            var row = table.DefaultView.AddNew();
+            row["Sphere"] = sphere.Type;
+            row["Age"] = age;
+            for (int i = 0; i < marks.Length; i++)
+                row[$"A{i + 1}_result"] = marks[i];
+            row.EndEdit();
+            var level = sphere.Levels.First(x => x.Age == age);
+            level.DataRowView = row;
+            return level;
+        }
+
+        private static StudyResult Analyse(out Dictionary<string, Level> cardC, out List<string> pre, out string info, params Level[] levels)
+        {
+            cardC = new Dictionary<string, Level>();
+            pre = new List<string>();
+            return BadanieAC.AnalysisLevels(levels, levels, cardC, new Dictionary<string, Level>(), pre, out info);
+        }
+
+        [Fact]
+        public void ResultRightForTheAgeFinishesTheStudy()
+        {
+            var level = Tested(LoadSphere('A'), "RZ_5", "+", "+", "+", "+", "-", "-");
+            Assert.Equal(4, level.Score);
+            Assert.Equal(Level.RESULT_P, level.ScoreClassification);
+            Assert.Equal(StudyResult.Finish, Analyse(out _, out _, out _, level));
+        }
+
+        [Fact]
+        public void LowResultLeadsToACardCOfTheYoungerLevel()
+        {
+            var sphere = LoadSphere('B');
+            var level = Tested(sphere, "RZ_5", "+", "-", "-", "-", "-", "-");
+            Assert.Equal(Level.RESULT_N, level.ScoreClassification);
+            Assert.Equal(StudyResult.OnlyNewCardC, Analyse(out var cardC, out _, out _, level));
+            Assert.Equal("RZ_4", cardC["B"].Age);
+        }
+
+        [Fact]
+        public void NoPassedAttemptOnASphereWithPreLevelsNeedsThePreCard()
+        {
+            var level = Tested(LoadSphere('C'), "RZ_3", "-", "-", "-", "-", "-", "-");
+            Assert.Equal(Level.RESULT_PRE, level.ScoreClassification);
+            Assert.Equal(StudyResult.NeedUsePathPRE, Analyse(out _, out var pre, out _, level));
+            Assert.Equal(new[] { "C" }, pre);
+        }
+
+        [Fact]
+        public void ALevelOnlyPartlyMarkedMustBeFilledFirst()
+        {
+            var filled = Tested(LoadSphere('A'), "RZ_5", "+", "+", "+", "+", "+", "+");
+            var partly = Tested(LoadSphere('D'), "RZ_5", "+", "", "", "", "", "");
+            Assert.Equal(StudyResult.NeedFillRealm, Analyse(out _, out _, out var info, filled, partly));
+            Assert.Equal("D", info);
+        }
+
+        [Fact]
+        public void HighResultOffersACardCOfTheOlderLevel()
+        {
+            var level = Tested(LoadSphere('E'), "RZ_5", "+", "+", "+", "+", "+", "+");
+            Assert.Equal(Level.RESULT_W, level.ScoreClassification);
+            Assert.Equal(StudyResult.CanCreateNewCardC, Analyse(out var cardC, out _, out _, level));
+            Assert.Empty(cardC);
+        }
+    }
+}

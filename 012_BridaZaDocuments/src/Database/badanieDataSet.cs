@@ -29,6 +29,9 @@ namespace BridaZa.Documents
             Tables.Add(new karta_korp_pre_a_gDataTable());
             Tables.Add(new karta_korp_pdDataTable());
             Tables.Add(new karta_korp_oDataTable());
+            Tables.Add(new karta_korp_wDataTable());
+            Tables.Add(new karta_plan_terapii_schematDataTable());
+            Tables.Add(new karta_plan_terapiiDataTable());
         }
 
         public badaniaDataTable badania => (badaniaDataTable)Tables["badania"];
@@ -47,6 +50,9 @@ namespace BridaZa.Documents
         public karta_korp_pre_a_gDataTable karta_korp_pre_a_g => (karta_korp_pre_a_gDataTable)Tables["karta_korp_pre_a_g"];
         public karta_korp_pdDataTable karta_korp_pd => (karta_korp_pdDataTable)Tables["karta_korp_pd"];
         public karta_korp_oDataTable karta_korp_o => (karta_korp_oDataTable)Tables["karta_korp_o"];
+        public karta_korp_wDataTable karta_korp_w => (karta_korp_wDataTable)Tables["karta_korp_w"];
+        public karta_plan_terapii_schematDataTable karta_plan_terapii_schemat => (karta_plan_terapii_schematDataTable)Tables["karta_plan_terapii_schemat"];
+        public karta_plan_terapiiDataTable karta_plan_terapii => (karta_plan_terapiiDataTable)Tables["karta_plan_terapii"];
 
         /// <summary>
         /// A table of this data set: an "id" key that new rows number from -1 downwards until the
@@ -142,7 +148,8 @@ namespace BridaZa.Documents
         {
             public karta_mainDataTable() : base("karta_main", b => new karta_mainRow(b),
                 ("id_badania", typeof(int)), ("typ_karty", typeof(string)), ("osoba_badajaca", typeof(string)),
-                ("certyfikat_badajacego", typeof(string)), ("id_osoby_badajacej", typeof(int)), ("date_create", typeof(DateTime)), ("numer", typeof(int)))
+                ("certyfikat_badajacego", typeof(string)), ("id_osoby_badajacej", typeof(int)), ("date_create", typeof(DateTime)),
+                ("CardVersion", typeof(int)), ("numer", typeof(int)))
             { }
         }
 
@@ -156,6 +163,10 @@ namespace BridaZa.Documents
             public string certyfikat_badajacego { get => Get<string>("certyfikat_badajacego"); set => this["certyfikat_badajacego"] = value; }
             public int id_osoby_badajacej { get => Get<int>("id_osoby_badajacej"); set => this["id_osoby_badajacej"] = value; }
             public DateTime date_create { get => Get<DateTime>("date_create"); set => this["date_create"] = value; }
+            /// <summary>
+            /// Version of the card's definition; a card stored with none reads the first.
+            /// </summary>
+            public int CardVersion { get => this["CardVersion"] is DBNull ? 0 : (int)this["CardVersion"]; set => this["CardVersion"] = value; }
 
             public bool Isosoba_badajacaNull() => IsNull("osoba_badajaca");
             public bool Iscertyfikat_badajacegoNull() => IsNull("certyfikat_badajacego");
@@ -200,8 +211,11 @@ namespace BridaZa.Documents
         public class karta_extensionDataTable : BadanieTable<karta_extensionRow>
         {
             public karta_extensionDataTable() : base("karta_extension", b => new karta_extensionRow(b),
-                ("Id_karty", typeof(int)), ("Field_1", typeof(string)))
+                ("Id_karty", typeof(int)), ("Field_1", typeof(string)), ("Field_2", typeof(string)))
             { }
+
+            public karta_extensionRow Newkarta_extensionRow() => NewTypedRow();
+            public void Addkarta_extensionRow(karta_extensionRow row) => AddRow(row);
         }
 
         public class karta_extensionRow : BadanieRow
@@ -210,6 +224,8 @@ namespace BridaZa.Documents
 
             public int Id_karty { get => Get<int>("Id_karty"); set => this["Id_karty"] = value; }
             public string Field_1 { get => GetString("Field_1"); set => this["Field_1"] = value; }
+            public string Field_2 { get => Get<string>("Field_2"); set => this["Field_2"] = value; }
+            public bool IsField_2Null() => IsNull("Field_2");
 
             public DataRowView GetDataRowView()
             {
@@ -301,6 +317,7 @@ namespace BridaZa.Documents
 
             public string imie { get => GetString("imie"); set => this["imie"] = value; }
             public string nazwisko { get => GetString("nazwisko"); set => this["nazwisko"] = value; }
+            public string pesel { get => GetString("pesel"); set => this["pesel"] = value; }
             public bool hidden { get => !(this["hidden"] is DBNull) && (bool)this["hidden"]; set => this["hidden"] = value; }
         }
 
@@ -336,6 +353,75 @@ namespace BridaZa.Documents
             internal karta_kosf_aRow(DataRowBuilder builder) : base(builder) { }
 
             public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// The interview card (KARTA-W): its answers, keyed by the card; isCopied when they were
+        /// taken from the patient's previous interview.
+        /// </summary>
+        public class karta_korp_wDataTable : BadanieTable<karta_korp_wRow>
+        {
+            public karta_korp_wDataTable() : base("karta_korp_w", b => new karta_korp_wRow(b),
+                ("id_karty", typeof(int)), ("date_create", typeof(DateTime)), ("date_edit", typeof(DateTime)), ("isCopied", typeof(bool)))
+            {
+                Columns["isCopied"].DefaultValue = false;
+            }
+        }
+
+        public class karta_korp_wRow : BadanieRow
+        {
+            internal karta_korp_wRow(DataRowBuilder builder) : base(builder) { }
+
+            public int id_karty { get => Get<int>("id_karty"); set => this["id_karty"] = value; }
+        }
+
+        /// <summary>
+        /// The schema of a therapy programme or plan: its whole tree, serialized and compressed in
+        /// Xml, keyed by the document (Id_kartyMain).
+        /// </summary>
+        public class karta_plan_terapii_schematDataTable : BadanieTable<karta_plan_terapii_schematRow>
+        {
+            public karta_plan_terapii_schematDataTable() : base("karta_plan_terapii_schemat", b => new karta_plan_terapii_schematRow(b),
+                ("Id_kartyMain", typeof(int)), ("Version", typeof(int)), ("Xml", typeof(string)))
+            { }
+
+            public karta_plan_terapii_schematRow Newkarta_plan_terapii_schematRow() => NewTypedRow();
+            public void Addkarta_plan_terapii_schematRow(karta_plan_terapii_schematRow row) => AddRow(row);
+        }
+
+        public class karta_plan_terapii_schematRow : BadanieRow
+        {
+            internal karta_plan_terapii_schematRow(DataRowBuilder builder) : base(builder) { }
+
+            public int Id_kartyMain { get => Get<int>("Id_kartyMain"); set => this["Id_kartyMain"] = value; }
+            public int Version { get => Get<int>("Version"); set => this["Version"] = value; }
+            public string Xml { get => Get<string>("Xml"); set => this["Xml"] = value; }
+        }
+
+        /// <summary>
+        /// The results of a therapy programme or plan: one row per exercise form in use, by its
+        /// number in the schema (Id_incResult).
+        /// </summary>
+        public class karta_plan_terapiiDataTable : BadanieTable<karta_plan_terapiiRow>
+        {
+            public karta_plan_terapiiDataTable() : base("karta_plan_terapii", b => new karta_plan_terapiiRow(b),
+                ("Id_kartyMain", typeof(int)), ("Id_incResult", typeof(int)), ("Wynik", typeof(string)), ("Data", typeof(DateTime)))
+            { }
+
+            public karta_plan_terapiiRow Newkarta_plan_terapiiRow() => NewTypedRow();
+            public void Addkarta_plan_terapiiRow(karta_plan_terapiiRow row) => AddRow(row);
+        }
+
+        public class karta_plan_terapiiRow : BadanieRow
+        {
+            internal karta_plan_terapiiRow(DataRowBuilder builder) : base(builder) { }
+
+            public int Id_kartyMain { get => Get<int>("Id_kartyMain"); set => this["Id_kartyMain"] = value; }
+            public int Id_incResult { get => Get<int>("Id_incResult"); set => this["Id_incResult"] = value; }
+            public string Wynik { get => GetString("Wynik"); set => this["Wynik"] = value; }
+            public DateTime Data { get => Get<DateTime>("Data"); set => this["Data"] = value; }
+
+            public bool IsDataNull() => IsNull("Data");
         }
 
         /// <summary>

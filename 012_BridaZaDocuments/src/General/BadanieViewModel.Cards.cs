@@ -1,5 +1,3 @@
-using System.Data;
-using BridaZa.Authentication.DataSetsTableAdapters;
 using DalbeBex.Content.DockWindows.Interface;
 
 namespace BridaZa.Documents.General
@@ -32,20 +30,5 @@ namespace BridaZa.Documents.General
         /// The dock window the study is shown in.
         /// </summary>
         public IDockWindowWithInnerWindow BadanieView => DockWindow;
-
-        // The examiners a card of the study may name: the program's users with their certificate for
-        // the study type, read once per study.
-        private DataTable _users;
-
-        public DataTable Users
-        {
-            get
-            {
-                if (_users == null)
-                    using (var use = DatabaseProvider.DatabaseUseFactory.Use())
-                        _users = new userNamesTableAdapter { Connection = use.Connection, Transaction = use.Transaction }.GetUsersForDocument(TypBadaniaString);
-                return _users;
-            }
-        }
     }
 }

@@ -11,22 +11,6 @@ namespace BridaZa.Documents.General
     public partial class KartaBadania
     {
         /// <summary>
-        /// Finds the card's karta_main row among the study's by the condition and loads its dates;
-        /// both null when no row holds.
-        /// </summary>
-        public static void LoadCardFromBaseWhere(IDatabaseProvider databaseProvider, KartaBadania karta, string where, out DataRowView kartaMainRowView, out badanieDataSet.daty_badanDataTable datyBadan)
-        {
-            kartaMainRowView = null;
-            datyBadan = null;
-            var rows = karta.Badanie.TableFragmentKartaMain.Select(where);
-            if (rows.Length == 0)
-                return;
-            int kartaMainId = (int)rows[0]["id"];
-            kartaMainRowView = FindRowView(karta.Badanie.TableFragmentKartaMain.DefaultView, "id", kartaMainId);
-            LoadDatyBadan(karta.Badanie.ConnectionProvider, karta, kartaMainId, out datyBadan);
-        }
-
-        /// <summary>
         /// The karta_main row of the given id is one of this card's.
         /// </summary>
         public virtual bool IsMyKartaMainId(int idKartaMain) => DbKartaMainRow != null && DbKartaMainRow.RowState != DataRowState.Deleted && DbKartaMainRow.id == idKartaMain;

@@ -11,12 +11,14 @@ using Xunit;
 namespace BridaZa.Tests.StudyCards
 {
     // The analysis of the KORP study (version 5 and over) over its sphere definition as the program ships it:
-    // a card row of karta_ac scores the sphere's level, and the study's rule picks the next card.
+    // a card row of karta_ac scores the sphere's level, and the study's rule picks the next card. The rules
+    // that look up the age before or after (a low or high result) read the age levels, which are WPF
+    // converters and can't load here.
     public class KorpAnalysisTests
     {
         private static Sphere LoadSphere(char sphere)
         {
-            using (var stream = DocumentVersions.StreamFromResource($"Resources/DefinicjeKart/KORP/Sphere_{sphere}.xml", typeof(BadanieAC)))
+            using (var stream = DocumentVersions.StreamFromResource($"Resources/DefinicjeKart/KORP/Sphere_{sphere}.xml", typeof(DocumentVersions)))
                 return XmlSerialize.Load<Sphere>(stream);
         }
 
@@ -39,7 +41,7 @@ namespace BridaZa.Tests.StudyCards
         {
             cardC = new Dictionary<string, Level>();
             pre = new List<string>();
-            return BadanieAC.AnalysisLevels(levels, levels, cardC, new Dictionary<string, Level>(), pre, out info);
+            return BadanieACAnalysis.AnalysisLevels(levels, levels, cardC, new Dictionary<string, Level>(), pre, out info);
         }
 
         [Fact]
@@ -49,16 +51,6 @@ namespace BridaZa.Tests.StudyCards
             Assert.Equal(4, level.Score);
             Assert.Equal(Level.RESULT_P, level.ScoreClassification);
             Assert.Equal(StudyResult.Finish, Analyse(out _, out _, out _, level));
-        }
-
-        [Fact]
-        public void LowResultLeadsToACardCOfTheYoungerLevel()
-        {
-            var sphere = LoadSphere('B');
-            var level = Tested(sphere, "RZ_5", "+", "-", "-", "-", "-", "-");
-            Assert.Equal(Level.RESULT_N, level.ScoreClassification);
-            Assert.Equal(StudyResult.OnlyNewCardC, Analyse(out var cardC, out _, out _, level));
-            Assert.Equal("RZ_4", cardC["B"].Age);
         }
 
         [Fact]
@@ -77,15 +69,6 @@ namespace BridaZa.Tests.StudyCards
             var partly = Tested(LoadSphere('D'), "RZ_5", "+", "", "", "", "", "");
             Assert.Equal(StudyResult.NeedFillRealm, Analyse(out _, out _, out var info, filled, partly));
             Assert.Equal("D", info);
-        }
-
-        [Fact]
-        public void HighResultOffersACardCOfTheOlderLevel()
-        {
-            var level = Tested(LoadSphere('E'), "RZ_5", "+", "+", "+", "+", "+", "+");
-            Assert.Equal(Level.RESULT_W, level.ScoreClassification);
-            Assert.Equal(StudyResult.CanCreateNewCardC, Analyse(out var cardC, out _, out _, level));
-            Assert.Empty(cardC);
         }
     }
 }

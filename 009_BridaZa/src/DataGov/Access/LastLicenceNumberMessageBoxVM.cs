@@ -111,12 +111,12 @@ namespace BridaZa.DataGov.Access
         }
 
         /// <summary>
-        /// dockWindow must be a BadanieDockWindow. Any other type makes this cast throw
-        /// InvalidCastException.
+        /// Closes the study's dock window the message stands in (a DockWindow; any other type makes
+        /// this cast throw InvalidCastException).
         /// </summary>
         private void RemoveDockWindow()
         {
-            ((MainContentGov.BadanieDockWindow)dockWindow).BadanieViewModel.DockWindow.Close(this);
+            ((DockWindow)dockWindow).Close(this);
         }
     }
 }

@@ -366,7 +366,7 @@ namespace BridaZa.DataGov.General
 
             // Only C cards are taken out of KartyBadania. A cards stay listed.
             if (Type == StudyCardTypes.TypeC)
-                BadanieAC.RemoveStudyCard(this);
+                BadanieAC.KartyBadania.Remove(this);
         }
 
         public override bool CreateDBData()

@@ -107,7 +107,7 @@ namespace BridaZa.Documents.Views.Cards.Elements
             // closes the popup.
             if (e.PropertyName == "SelectedRowView")
             {
-                KartaBadania.SetOperator(this.KartaBadaniaRef, this.TextBoxOsobBad.SelectedRowView.Row, (badanieDataSet.karta_mainRow)this.KartaMainRowView.Row);
+                KartaBadania.SetOperator(this.KartaBadaniaRef, (bridazaDataSet.uzytkownicyRow)this.TextBoxOsobBad.SelectedRowView.Row, (badanieDataSet.karta_mainRow)this.KartaMainRowView.Row);
                 this.TextBoxOsobBad.PopupIsOpen = false;
             }
         }

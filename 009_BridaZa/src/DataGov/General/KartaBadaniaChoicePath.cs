@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BridaZa.DataGov.General.KartaBadaniaChoicePathElements;
 using BridaZa.DataGov.General.Primitive;
 using BridaZa.Documents.General;
@@ -17,7 +18,17 @@ namespace BridaZa.DataGov.General
         public KartaBadaniaChoicePath(BadanieViewModel badanie)
             : base(badanie, badanie.TypBadaniaString.ToUpper() + "‑ŚCIEŻKA", "Wybór ścieżki", 0)
         {
+            Paths = new List<KartaBadaniaChoicePathElementPath>
+            {
+                new KartaBadaniaChoicePathElementPath(this, KartaPathType.PathA),
+                new KartaBadaniaChoicePathElementPath(this, KartaPathType.PathPRE)
+            };
         }
+
+        /// <summary>
+        /// The paths the examiner may choose.
+        /// </summary>
+        public List<KartaBadaniaChoicePathElementPath> Paths { get; }
 
         public KartaPathType CurrentPathType
         {

@@ -98,6 +98,9 @@ namespace BridaZa.Documents.General
             var cards = new ListBox { DisplayMemberPath = nameof(KartaBadania.Title), MinWidth = 150 };
             cards.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(KartyBadania)) { Source = this });
             cards.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(CurrentKarta)) { Source = this, Mode = BindingMode.OneWay });
+            var itemStyle = new Style(typeof(ListBoxItem));
+            itemStyle.Setters.Add(new Setter(UIElement.VisibilityProperty, new Binding(nameof(KartaBadania.VisibleOnTab))));
+            cards.ItemContainerStyle = itemStyle;
             cards.SelectionChanged += (s, e) =>
             {
                 if (cards.SelectedItem is KartaBadania karta && karta != _currentKarta && karta.Enabled)

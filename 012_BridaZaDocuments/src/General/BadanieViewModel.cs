@@ -108,6 +108,11 @@ namespace BridaZa.Documents.General
         /// The first card of the list with the given code, or null.
         /// </summary>
         public KartaBadania FindKarta(string kartaCode) => _listKartyBadania.FirstOrDefault(x => x.KartaCode == kartaCode);
+        /// <summary>
+        /// The card with the given code and index (a study that holds one code several times tells
+        /// them apart by their index), or null.
+        /// </summary>
+        public KartaBadania FindKarta(string kartaCode, int kartaIndex) => _listKartyBadania.FirstOrDefault(x => x.KartaCode == kartaCode && x.KartaIndex == kartaIndex);
         public List<KartaBadania> FindKarty(string kartaCode) => _listKartyBadania.Where(x => x.KartaCode == kartaCode).ToList();
 
         /// <summary>

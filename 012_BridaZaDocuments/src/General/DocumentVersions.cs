@@ -31,16 +31,19 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
-        /// The sphere keys of a type, from the sphere files of its current definitions, in order.
+        /// The sphere keys of a type, from the sphere files of its current definitions, in order;
+        /// files with a prefix (e.g. GroupSphere_A.xml, a study's other path) give their key once.
         /// </summary>
         public static IEnumerable<string> GetSphereKeys(DocumentType type)
         {
             string folder = (DefinitionsFolder + type.Code + "/").ToLowerInvariant();
+            string sphere = SpherePrefix.ToLowerInvariant();
             return ResourceNames(typeof(DocumentVersions).Assembly)
                 .Where(x => x.StartsWith(folder) && x.IndexOf('/', folder.Length) < 0)
                 .Select(x => x.Substring(folder.Length))
-                .Where(x => x.StartsWith(SpherePrefix.ToLowerInvariant()) && x.EndsWith(".xml"))
-                .Select(x => x.Substring(SpherePrefix.Length, x.Length - SpherePrefix.Length - 4).ToUpperInvariant())
+                .Where(x => x.Contains(sphere) && x.EndsWith(".xml"))
+                .Select(x => x.Substring(x.IndexOf(sphere) + sphere.Length, x.Length - x.IndexOf(sphere) - sphere.Length - 4).ToUpperInvariant())
+                .Distinct()
                 .OrderBy(x => x, StringComparer.Ordinal)
                 .ToList();
         }

@@ -62,6 +62,17 @@ namespace BridaZa.Documents.General
             set { _enabled = value; OnPropertyChanged(nameof(Enabled)); }
         }
 
+        private Visibility _visibleOnTab = Visibility.Visible;
+
+        /// <summary>
+        /// Whether the card shows among the study's tabs (a study hides some until a choice is made).
+        /// </summary>
+        public Visibility VisibleOnTab
+        {
+            get => _visibleOnTab;
+            set { _visibleOnTab = value; OnPropertyChanged(nameof(VisibleOnTab)); }
+        }
+
         /// <summary>
         /// False once results of this card were used to create other cards.
         /// </summary>

@@ -84,7 +84,7 @@ namespace BridaZa.Documents.General
             }
         }
         private bridazaDataSet.uzytkownicyDataTable _users;
-        public KartaBadania CurrentKarta => _currentKarta;
+        public KartaBadania CurrentKarta { get => _currentKarta; set { _currentKarta = value; OnPropertyChanged(nameof(CurrentKarta)); } }
 
         /// <summary>
         /// True while the user is locking (approving) the study's documents.

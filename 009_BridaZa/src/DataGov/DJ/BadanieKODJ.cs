@@ -4,6 +4,7 @@ using System.Linq;
 using BridaZa.DataGov.DJ;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
+using BridaZa.Documents.Studies.General.Cards;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
 
@@ -12,7 +13,8 @@ namespace BridaZa.DataGov
     /// <summary>
     /// The DJ study (diagnosis of stuttering): the cards DJ-1 to DJ-8.1;8.2, each with its own row
     /// in the card table of its code (karta_dj_*), tied to its karta_main row by id_karty. A new
-    /// study holds one card of each code; a stored one holds the cards it was saved with.
+    /// study holds one card of each code; a stored one holds the cards it was saved with. As in the
+    /// other studies, the patient's card comes first and the approval card last.
     /// </summary>
     public class BadanieKODJ : BadanieViewModel
     {
@@ -27,20 +29,47 @@ namespace BridaZa.DataGov
 
         public override DocumentType TypBadania => DocumentType.DJ;
 
+        internal KartaBadaniaDaneWymagane _kartaDaneWym { get; private set; }
+        internal KartaBadaniaZatwierdzanie _kartaZatwierdzanie { get; private set; }
+
         public BadanieKODJ(IBridaZaWindow mainWindow,
             DocumentOpenMode openMode = DocumentOpenMode.Edition,
             int? idBadania = null)
             : base(mainWindow, idBadania, openMode)
         {
+            _kartaDaneWym = new KartaBadaniaDaneWymagane(this);
+            _listKartyBadania.Add(_kartaDaneWym);
+            _kartaZatwierdzanie = new KartaBadaniaZatwierdzanie(this);
+            _listKartyBadania.Add(_kartaZatwierdzanie);
+
             if (idBadania.HasValue)
                 LoadKartyFromBase();
             else
                 foreach (var card in Cards)
-                    _listKartyBadania.Add(CreateCard(card.Code));
+                    _listKartyBadania.Insert(_listKartyBadania.IndexOf(_kartaZatwierdzanie), CreateCard(card.Code));
 
-            if (_listKartyBadania.Count > 0)
-                ShowKartaBadania(_listKartyBadania[0]);
+            ShowKartaBadania(_kartaDaneWym);
             UpdateViewControls();
+        }
+
+        /// <summary>
+        /// The study row for the patient is made first, then the patient's card takes the patient.
+        /// </summary>
+        public override bool SelectPatient(long idPatient)
+        {
+            CreateNewBadanieRow(idPatient);
+            return _kartaDaneWym.UpdatePatientSelected();
+        }
+
+        /// <summary>
+        /// Until the study has its patient only the patient's card can be used.
+        /// </summary>
+        public override void UpdateViewControls()
+        {
+            foreach (var karta in _listKartyBadania)
+                if (karta != _kartaDaneWym)
+                    karta.Enabled = PatientID.HasValue;
+            base.UpdateViewControls();
         }
 
         /// <summary>
@@ -97,7 +126,7 @@ namespace BridaZa.DataGov
                     continue;
                 var karta = CreateCard(code);
                 karta.LoadCard_DJ_FromBase((int)row["id"]);
-                _listKartyBadania.Add(karta);
+                _listKartyBadania.Insert(_listKartyBadania.IndexOf(_kartaZatwierdzanie), karta);
             }
         }
 

@@ -115,6 +115,7 @@ namespace BridaZa.Documents.General
         }
 
         protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        protected void RaisePropertyChanged(string name) => OnPropertyChanged(name);
 
         public DateTime GetUTCDateTime() => ConnectionProvider.GetUTCDateTime();
 
@@ -238,6 +239,7 @@ namespace BridaZa.Documents.General
             new karta_mainTableAdapter { Connection = connection }.FillByIdBadania(datasetBadanie.karta_main, idBadania);
             new zespol_osobTableAdapter { Connection = connection }.FillByIdBadania(datasetBadanie.zespol_osob, idBadania);
             BadanieRowView = datasetBadanie.badania.DefaultView[0];
+            ReadParameters(BadanieRowView);
             WiekMetrykalnyAccept();
         }
 
@@ -325,6 +327,7 @@ namespace BridaZa.Documents.General
         {
             if (CurrentBadanieRow == null)
                 return false;
+            SaveParameters();
             new badaniaTableAdapter { Connection = ConnectionProvider.GetConnection() }.Update(datasetBadanie.badania);
             foreach (var karta in _listKartyBadania.Where(x => x.KartaMainRowView != null))
                 if (karta.DbKartaMainRow["id_badania"] is int id && id != CurrentBadanieRow.id)

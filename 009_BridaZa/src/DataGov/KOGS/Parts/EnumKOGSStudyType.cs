@@ -9,6 +9,9 @@ namespace BridaZa.DataGov.KOGS.Parts
     {
         None,
         Individual,
-        Group
+        Group,
+        // The names the path card and the older study give the path not yet chosen.
+        Undefined = None,
+        Empty = None
     }
 }

@@ -50,8 +50,9 @@ namespace BridaZa.Documents.Studies.General.Cards
             new pacjenciTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() }.FillById(patients, Badanie.PatientID.Value);
             if (patients.Count == 0)
                 return false;
-            foreach (var column in new[] { "imie", "nazwisko", "pesel", "data_urodzenia" })
-                Badanie.CurrentBadanieRow[column] = patients[0][column];
+            foreach (var field in Badanie.UpdateDataFields)
+                if (patients.Columns.Contains(field.Key) && Badanie.CurrentBadanieRow.Table.Columns.Contains(field.Key))
+                    Badanie.CurrentBadanieRow[field.Key] = patients[0][field.Key];
             Badanie.WiekMetrykalnyAccept();
             return true;
         }

@@ -115,6 +115,7 @@ namespace BridaZa.Documents.General
                     default:
                         return BadanieStatus.ReadyToCheckState;
                 }
+        protected void RaisePropertyChanged(string name) => OnPropertyChanged(name);
             }
         }
 
@@ -138,6 +139,11 @@ namespace BridaZa.Documents.General
         /// The first card of the list with the given code, or null.
         /// </summary>
         public KartaBadania FindKarta(string kartaCode) => _listKartyBadania.FirstOrDefault(x => x.KartaCode == kartaCode);
+        /// <summary>
+        /// The card with the given code and index (a study that holds one code several times tells
+        /// them apart by their index), or null.
+        /// </summary>
+        public KartaBadania FindKarta(string kartaCode, int kartaIndex) => _listKartyBadania.FirstOrDefault(x => x.KartaCode == kartaCode && x.KartaIndex == kartaIndex);
         public List<KartaBadania> FindKarty(string kartaCode) => _listKartyBadania.Where(x => x.KartaCode == kartaCode).ToList();
 
         /// <summary>
@@ -238,6 +244,7 @@ namespace BridaZa.Documents.General
             new karta_mainTableAdapter { Connection = connection }.FillByIdBadania(datasetBadanie.karta_main, idBadania);
             new zespol_osobTableAdapter { Connection = connection }.FillByIdBadania(datasetBadanie.zespol_osob, idBadania);
             BadanieRowView = datasetBadanie.badania.DefaultView[0];
+            ReadParameters(BadanieRowView);
             WiekMetrykalnyAccept();
         }
 
@@ -331,6 +338,7 @@ namespace BridaZa.Documents.General
         {
             if (CurrentBadanieRow == null)
                 return false;
+            SaveParameters();
             new badaniaTableAdapter { Connection = ConnectionProvider.GetConnection() }.Update(datasetBadanie.badania);
             foreach (var karta in _listKartyBadania.Where(x => x.KartaMainRowView != null))
                 if (karta.DbKartaMainRow["id_badania"] is int id && id != CurrentBadanieRow.id)

@@ -5,14 +5,13 @@ using BridaZa.Stuff.Services.Documents;
 namespace BridaZa.Documents.Features.Trees.Metadatas
 {
     /// <summary>
-    /// Which document to open or create: its type and the id it is opened by. As IMetadataToDocument (the
-    /// document factory creating a document again after a refusal) it asks for a new document of the type
-    /// for the patient of that id.
+    /// Which document to open or create: its type and the id it is opened by (negative: a new document,
+    /// as the document factory reads TargetId).
     /// </summary>
     public class PatientDocumentMetadata : IMetadataToDocument
     {
         public DocumentType DocumentType { get; }
-        public int Id { get; }
+        public int Id { get; private set; }
 
         public PatientDocumentMetadata(DocumentType documentType, int id)
         {
@@ -20,8 +19,8 @@ namespace BridaZa.Documents.Features.Trees.Metadatas
             Id = id;
         }
 
-        public DocumentType TargetDocumentType => DocumentType;
-        public int TargetId { get; set; } = -1;
-        public Dictionary<string, int> SourcesId => Id >= 0 ? new Dictionary<string, int> { ["PatientId"] = Id } : null;
+        DocumentType IMetadataToDocument.TargetDocumentType => DocumentType;
+        int IMetadataToDocument.TargetId { get => Id; set => Id = value; }
+        public Dictionary<string, int> SourcesId { get; } = new Dictionary<string, int>();
     }
 }

@@ -62,6 +62,23 @@ namespace BridaZa.Documents.General
             set { _enabled = value; OnPropertyChanged(nameof(Enabled)); }
         }
 
+        private Visibility _visibleOnTab = Visibility.Visible;
+
+        /// <summary>
+        /// Whether the card stands in the study's list of cards; a hidden card still belongs to
+        /// the study and is saved with it.
+        /// </summary>
+        public Visibility VisibleOnTab
+        {
+            get => _visibleOnTab;
+            set { _visibleOnTab = value; OnPropertyChanged(nameof(VisibleOnTab)); }
+        }
+
+        /// <summary>
+        /// The view behind the card's content, for the study to reach (e.g. the patient's data).
+        /// </summary>
+        public object BaseObject { get; set; }
+
         /// <summary>
         /// False once results of this card were used to create other cards.
         /// </summary>
@@ -124,9 +141,24 @@ namespace BridaZa.Documents.General
         /// </summary>
         public DataRowView KartaMainRowView { get; set; }
         public badanieDataSet.karta_mainRow DbKartaMainRow => KartaMainRowView?.Row as badanieDataSet.karta_mainRow;
+        protected badanieDataSet.karta_mainRow dbKartaMainRow => DbKartaMainRow;
         public badanieDataSet.daty_badanDataTable DatyBadan { get; set; }
 
         protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        protected void OnPropertyChanged(PropertyChangedEventArgs e) => PropertyChanged?.Invoke(this, e);
+        protected void RaisePropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null) => OnPropertyChanged(name);
+
+        /// <summary>
+        /// Sets the field and notifies when the value changed; false when it was the same.
+        /// </summary>
+        protected bool SetProperty<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string name = null)
+        {
+            if (Equals(field, value))
+                return false;
+            field = value;
+            OnPropertyChanged(name);
+            return true;
+        }
 
         /// <summary>
         /// What the card shows: its document, or a message or other content set before it is shown.
@@ -170,6 +202,14 @@ namespace BridaZa.Documents.General
         /// </summary>
         public virtual void CreateHelp()
         {
+        }
+
+        /// <summary>
+        /// Shows the card's hints anew after they changed.
+        /// </summary>
+        public virtual void UpdateHelpView()
+        {
+            OnPropertyChanged(nameof(PomocDoKarty));
         }
 
         /// <summary>
@@ -334,12 +374,40 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
+        /// Finds, among the study's loaded karta_main rows, the first that matches the filter (a
+        /// DataTable.Select expression) and loads its dates; both are null when none matches.
+        /// </summary>
+        public static void LoadCardFromBaseWhere(IDatabaseProvider databaseProvider, KartaBadania karta, string filter,
+            out DataRowView kartaMainRowView, out badanieDataSet.daty_badanDataTable datyBadan)
+        {
+            kartaMainRowView = null;
+            datyBadan = null;
+            var rows = karta.Badanie.TableFragmentKartaMain.Select(filter);
+            if (rows.Length == 0)
+                return;
+            int kartaMainId = (int)rows[0]["id"];
+            kartaMainRowView = FindRowView(karta.Badanie.TableFragmentKartaMain.DefaultView, "id", kartaMainId);
+            datyBadan = new badanieDataSet.daty_badanDataTable();
+            using (var use = databaseProvider.DatabaseUseFactory.Use())
+                new daty_badanTableAdapter { Connection = use.Connection }.FillByIdKartyMain(datyBadan, kartaMainId);
+        }
+
+        /// <summary>
         /// Records a user (a row with "id", "imie" and "nazwisko") as the examiner of a card.
         /// </summary>
         public static void SetOperator(KartaBadania karta, DataRow user, badanieDataSet.karta_mainRow kartaMain)
         {
             kartaMain.osoba_badajaca = $"{user["imie"]} {user["nazwisko"]}".Trim();
             kartaMain["id_osoby_badajacej"] = user["id"];
+        }
+
+        /// <summary>
+        /// Records the user picked (a row of Badanie.Users) as the examiner of this card.
+        /// </summary>
+        public void SetOperator(DataRowView user)
+        {
+            if (user != null && DbKartaMainRow != null)
+                SetOperator(this, user.Row, DbKartaMainRow);
         }
 
         /// <summary>

@@ -22,6 +22,7 @@ namespace KDocuments.BridaZa.Schema.DocumentTherapy
         private string resourceName;
         private string movieShortTitle;
         private string movieDescription;
+        private string sourceFileNameOne;
         private bool canDelete;
         private readonly ICommand btDelete;
 
@@ -44,6 +45,9 @@ namespace KDocuments.BridaZa.Schema.DocumentTherapy
         public string MovieShortTitle { get => movieShortTitle; set => SetPropertyWithChanged(ref movieShortTitle, value); }
         [XmlAttribute("MovieDescription")]
         public string MovieDescription { get => movieDescription; set => SetPropertyWithChanged(ref movieDescription, value); }
+        /// <summary>The source file of the form's material, as the programme editor's CSV exports name it.</summary>
+        [XmlAttribute("SourceFileNameOne")]
+        public string SourceFileNameOne { get => sourceFileNameOne; set => SetPropertyWithChanged(ref sourceFileNameOne, value); }
 
         [XmlIgnore]
         public bool CanDelete { get => canDelete; set => SetProperty(ref canDelete, value); }

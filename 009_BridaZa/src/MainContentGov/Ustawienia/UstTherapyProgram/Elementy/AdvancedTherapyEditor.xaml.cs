@@ -217,14 +217,14 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
                foreach (TherapyProgramProba proba in celSzczegolowy.Proba)
                {
                   proba.Id = id++;
-                  celSzczegolowy.IsModified = false;
+                  celSzczegolowy.IsModified = 0;
                   foreach (TherapyProgramUmiejetnosc umiejetnosc in proba.Umiejetnosci)
                   {
-                     umiejetnosc.IsModified = false;
+                     umiejetnosc.IsModified = 0;
                      foreach (TherapyProgramFormaCwiczenia forma in umiejetnosc.FormyCwiczen)
                      {
-                        forma.IsModified = false;
-                        forma.Uid = DocumentType.GetShortCode(therapy.TypBadania).ToLower() + "-" + string.Join("-", new List<int> {13, newIdent});
+                        forma.IsModified = 0;
+                        forma.Id = DocumentType.GetShortCode(therapy.TypBadania).ToLower() + "-" + string.Join("-", new List<int> {13, newIdent});
                         ++newIdent;
                         {
                            string resourceFileName = string.Empty;
@@ -322,19 +322,19 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
             // loaded plan shows no pending edits.
             foreach (TherapyProgramCelOgolny celOgolny in CeleOgolneWinContent.DocumentSchemaManager.Therapy.CeleOgolne)
             {
-               celOgolny.IsModified = false;
+               celOgolny.IsModified = 0;
                foreach (TherapyProgramCelSzczegolowy celSzczegolowy in celOgolny.CeleSzczegolowe)
                {
-                  celSzczegolowy.IsModified = false;
+                  celSzczegolowy.IsModified = 0;
                   foreach (TherapyProgramProba proba in celSzczegolowy.Proba)
                   {
-                     celSzczegolowy.IsModified = false;
+                     celSzczegolowy.IsModified = 0;
                      foreach (TherapyProgramUmiejetnosc umiejetnosc in proba.Umiejetnosci)
                      {
-                        umiejetnosc.IsModified = false;
+                        umiejetnosc.IsModified = 0;
                         foreach (TherapyProgramFormaCwiczenia forma in umiejetnosc.FormyCwiczen)
                         {
-                           forma.IsModified = false;
+                           forma.IsModified = 0;
                         }
                      }
                   }
@@ -385,7 +385,6 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
          DocumentType docType = DocumentType.ConvertToStudy(doctType);
          Therapy therapy = new Therapy
                            {
-                              TypBadania = docType,
                               TypBadaniaTekst = docType.ToString()
                            };
 

@@ -30,6 +30,15 @@ namespace BridaZa.Documents.General
             ConnectionProvider = mainWindow.ConnectionProvider;
             DatabaseProvider = mainWindow.DatabaseProvider;
             OpenMode = openMode;
+            // A changed birth or study date gives the child's age anew and tells the study.
+            datasetBadanie.badania.ColumnChanged += (s, e) =>
+            {
+                if (e.Column.ColumnName == "data_urodzenia" || e.Column.ColumnName == "data_badania")
+                {
+                    WiekMetrykalnyAccept();
+                    RaiseDateChanged(e.Column.ColumnName);
+                }
+            };
         }
 
         public BadanieViewModel(IBridaZaWindow mainWindow, int? idBadania, DocumentOpenMode openMode)
@@ -90,11 +99,6 @@ namespace BridaZa.Documents.General
         public DockWindow DockWindow { get; private set; }
 
         /// <summary>
-        /// The window the study is shown in (its dock window).
-        /// </summary>
-        public DockWindow BadanieView => DockWindow;
-
-        /// <summary>
         /// The study's window: the cards to choose from on the left, the card shown on the right.
         /// </summary>
         public UIElement GetDockWindowContent(DockWindow parentOfContent)
@@ -105,6 +109,9 @@ namespace BridaZa.Documents.General
             cards.ItemContainerStyle.Setters.Add(new Setter(UIElement.VisibilityProperty, new Binding(nameof(KartaBadania.VisibleOnTab))));
             cards.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(KartyBadania)) { Source = this });
             cards.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(CurrentKarta)) { Source = this, Mode = BindingMode.OneWay });
+            var itemStyle = new Style(typeof(ListBoxItem));
+            itemStyle.Setters.Add(new Setter(UIElement.VisibilityProperty, new Binding(nameof(KartaBadania.VisibleOnTab))));
+            cards.ItemContainerStyle = itemStyle;
             cards.SelectionChanged += (s, e) =>
             {
                 if (cards.SelectedItem is KartaBadania karta && karta != _currentKarta && karta.Enabled)

@@ -5,8 +5,6 @@ using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.License.Status;
-using BridaZa.MainContentGov.Initial;
-using BridaZa.MainContentGov.Initial.LicenseIdentiferVM;
 using BridaZa.MainContentGov.Ustawienia.Licenses;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
@@ -113,12 +111,12 @@ namespace BridaZa.DataGov.Access
         }
 
         /// <summary>
-        /// dockWindow must be a BadanieDockWindow. Any other type makes this cast throw
-        /// InvalidCastException.
+        /// Closes the study's dock window the message stands in (a DockWindow; any other type makes
+        /// this cast throw InvalidCastException).
         /// </summary>
         private void RemoveDockWindow()
         {
-            ((MainContentGov.BadanieDockWindow)dockWindow).BadanieViewModel.DockWindow.Close(this);
+            ((DockWindow)dockWindow).Close(this);
         }
     }
 }

@@ -4,24 +4,12 @@ using System.Windows;
 using System.Windows.Controls;
 using DalbeBex.Common;
 using DalbeBex.Content.DockWindows.Interface;
-using KComponents.Controls.Abstract.Mvvm;
-using KComponents.DocumentViewers.DocumentEditor.InfoBadania;
-using KComponents.DocumentViewers.DocumentEditor.InfoBadania.HealthIssues;
-using BridaZa.ApplicationSettings.XamlUserSettingsManager;
-using BridaZa.ApplicationSettings.XamlUserSettingsManager.DataGovSettings;
-using BridaZa.Documents.AppGovernment;
-using BridaZa.Documents.AppGovernment.AppGovSettings;
-using BridaZa.Documents.DocumentsFiles;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.Interface;
-using BridaZa.DocumentsMain;
+using BridaZa.Authentication;
 using BridaZa.ElementySystemu.Authorization;
-using BridaZa.Stuff.DataAccess;
 using BridaZa.Stuff.Services.Documents;
-using BridaZa.Stuff.Services.Resources;
-using BridaZa.Stuff.ViewModels;
 using Prism.Commands;
-using Prism.Ioc;
 using PropertyChanged;
 
 namespace BridaZa.DataGov.TherapyProgram.BadanieContent

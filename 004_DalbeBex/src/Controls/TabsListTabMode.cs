@@ -8,6 +8,8 @@ namespace DalbeBex.Controls
     {
         Button,
         Select,
-        RaiseChangeEvents
+        RaiseChangeEvents,
+        Close,
+        Add
     }
 }

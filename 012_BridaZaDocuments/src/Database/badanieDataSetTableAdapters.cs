@@ -70,6 +70,13 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
         public int FillByIdBadania(badanieDataSet.badaniaDataTable dataTable, int idBadania) => FillById(dataTable, idBadania);
 
         /// <summary>
+        /// The documents made from the given study (its therapy programmes and forms).
+        /// </summary>
+        public int FillDataByBadanieParent(badanieDataSet.badaniaDataTable dataTable, int idBadanieParent) => FillByColumn(dataTable, "id_BadanieParent", idBadanieParent);
+
+        public int FillByIdBadanieParent(badanieDataSet.badaniaDataTable dataTable, int idBadanieParent) => FillDataByBadanieParent(dataTable, idBadanieParent);
+
+        /// <summary>
         /// The patient's studies of the type that are still in progress.
         /// </summary>
         public int FillByIdPatientStudyIsWToku(badanieDataSet.badaniaDataTable dataTable, int idPatient, string typBadania)

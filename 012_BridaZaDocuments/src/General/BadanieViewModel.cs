@@ -193,6 +193,17 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
+        /// Shows the content in the place of the given card's, which keeps it until it is shown
+        /// anew.
+        /// </summary>
+        public virtual void ChangeBadanieContent(IBadanieContentModelView content, KartaBadania karta)
+        {
+            if (karta != null)
+                karta.BadanieContent = content;
+            ChangeBadanieContent(content);
+        }
+
+        /// <summary>
         /// The type of this study; each study type returns its own.
         /// </summary>
         public virtual DocumentType TypBadania => null;

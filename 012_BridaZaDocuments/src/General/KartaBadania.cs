@@ -114,7 +114,7 @@ namespace BridaZa.Documents.General
         /// <summary>
         /// What the card may do in its study's state (preview, closed study, results used).
         /// </summary>
-        public DocumentOpenStatus IsReadOnly => Badanie.GetKartaBadaniaState(this);
+        public virtual DocumentOpenStatus IsReadOnly => Badanie.GetKartaBadaniaState(this);
 
         /// <summary>
         /// The short code of the card shown in its header and in the study's tabs.
@@ -122,6 +122,24 @@ namespace BridaZa.Documents.General
         public string TitleShortCode => GetTitleShordCardCode();
 
         protected virtual string GetTitleShordCardCode() => Title;
+
+        /// <summary>
+        /// False for a card that keeps no rows of its own (a button card of the study).
+        /// </summary>
+        public bool HasDBStructure { get; protected set; } = true;
+
+        /// <summary>
+        /// The card's tab in an older study view; the study window lists its cards instead, so no
+        /// card has one.
+        /// </summary>
+        protected DalbeBex.Controls.TabsListTab _tabRef;
+
+        /// <summary>
+        /// Refreshes the card's title, for a card whose title follows its data.
+        /// </summary>
+        public virtual void UpdateTitle()
+        {
+        }
 
         /// <summary>
         /// Refreshes what the card shows after the study's state changed.

@@ -12,8 +12,10 @@ using BridaZa;
 using BridaZa.DataGov.BadanieContent;
 using BridaZa.Documents;
 using BridaZa.Documents.badanieDataSetTableAdapters;
+using badaniaTableAdapter = BridaZa.Documents.badanieDataSetTableAdapters.badaniaTableAdapter;
 using BridaZa.Documents.Features.Trees.Metadatas;
 using BridaZa.Documents.General;
+using BridaZa.Documents.General.BadanieContents;
 using BridaZa.Documents.General.Extensions;
 using BridaZa.Documents.General.Interface;
 using BridaZa.ElementySystemu.Authorization;
@@ -97,11 +99,11 @@ namespace BridaZa.DataGov.General
             }
             if (this._dockWindowWithPT != null && this.Badanie.MainWindowRef.DockWindowManager.DockWindowList.IndexOf(this._dockWindowWithPT) > 0)
             {
-                // If the window content is not a BadanieDockWindow, status stays null but the
-                // result is still true.
-                if (this._dockWindowWithPT.Content is BadanieDockWindow bdw)
+                // If the window content is not a study, status stays null but the result is still
+                // true.
+                if (this._dockWindowWithPT.Content is BadanieViewModel bdw)
                 {
-                    status = bdw.BadanieViewModel?.CurrentBadanieRow["status"]?.ToString();
+                    status = bdw.CurrentBadanieRow?["status"]?.ToString();
                 }
                 return true;
             }
@@ -170,7 +172,7 @@ namespace BridaZa.DataGov.General
                             this.BadanieContent = content3;
                             return;
                         }
-                        else if (PermissionType.Allow != CheckPermission(Functionalities.ADD_PATH_SCHEDULE))
+                        else if (PermissionType.Access != CheckPermission(Functionalities.ADD_PATH_SCHEDULE))
                         {
                             base.BadanieContent = CreatePremissionMessage();
                             return;
@@ -219,7 +221,7 @@ namespace BridaZa.DataGov.General
                 }
                 // Opening an existing program also requires ADD_PATH_SCHEDULE, not only
                 // OPEN_SCHEDULE.
-                if (PermissionType.Allow != CheckPermission(Functionalities.ADD_PATH_SCHEDULE))
+                if (PermissionType.Access != CheckPermission(Functionalities.ADD_PATH_SCHEDULE))
                 {
                     base.BadanieContent = CreatePremissionMessage();
                     return;
@@ -256,7 +258,7 @@ namespace BridaZa.DataGov.General
                         // handler at most once.
                         cert.PropertyChanged -= this.Cert_PropertyChanged;
                     }
-                    if (permission == PermissionType.Allow)
+                    if (permission == PermissionType.Access)
                     {
                         this.GenerateTherapyProgram();
                     }
@@ -319,7 +321,7 @@ namespace BridaZa.DataGov.General
             }
             // Permission is checked again because it may differ from when the prompt was shown. On
             // denial the card is only refreshed.
-            if (((KomPrincipal)Thread.CurrentPrincipal).HasPermissionForBadanie(this._createTypeTerapia, Functionalities.ADD_PATH_SCHEDULE, this.Badanie.OpenMode) != PermissionType.Allow)
+            if (((KomPrincipal)Thread.CurrentPrincipal).HasPermissionForBadanie(this._createTypeTerapia, Functionalities.ADD_PATH_SCHEDULE, this.Badanie.OpenMode) != PermissionType.Access)
             {
                 this.Badanie.RefreshCurrentKartaBadania();
                 return;
@@ -411,7 +413,7 @@ namespace BridaZa.DataGov.General
             // Partialy permission is enough to open. Any other result shows the certificate form
             // instead.
             PermissionType pt = this.CheckPermission(Functionalities.OPEN_SCHEDULE);
-            if (pt == PermissionType.Allow || pt == PermissionType.Partialy)
+            if (pt == PermissionType.Access || pt == PermissionType.LackCertificate)
             {
                 var docManager = this.Badanie.MainWindowRef.DocumentManager(this.Badanie.BadanieView);
                 docManager.OpenDocument(DocumentOpenMode.New, id);
@@ -492,7 +494,7 @@ namespace BridaZa.DataGov.General
         public override void UpdateTitle()
         {
             this.SetTitle();
-            this.Badanie.BadanieView.Update();
+            this.Badanie.UpdateViewControls();
         }
 
         /// <summary>

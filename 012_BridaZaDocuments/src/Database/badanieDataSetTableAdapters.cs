@@ -44,7 +44,14 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
 
         public virtual int FillById(TTable dataTable, int id) => FillByColumn(dataTable, "id", id);
 
-        public virtual int Update(TTable dataTable)
+        public virtual int Update(TTable dataTable) => Update(adapter => adapter.Update(dataTable));
+
+        /// <summary>
+        /// Writes the given rows only (e.g. the added and changed ones).
+        /// </summary>
+        public int Update(DataRow[] dataRows) => dataRows.Length == 0 ? 0 : Update(adapter => adapter.Update(dataRows));
+
+        private int Update(System.Func<SqlDataAdapter, int> update)
         {
             using (var adapter = new SqlDataAdapter(new SqlCommand($"SELECT * FROM [{_tableName}]", Connection, Transaction)))
             using (var builder = new SqlCommandBuilder(adapter))
@@ -55,7 +62,7 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
                 insert.CommandText += $"; SELECT * FROM [{_tableName}] WHERE [id] = SCOPE_IDENTITY()";
                 insert.UpdatedRowSource = UpdateRowSource.FirstReturnedRecord;
                 adapter.InsertCommand = insert;
-                return adapter.Update(dataTable);
+                return update(adapter);
             }
         }
 

@@ -20,7 +20,7 @@ namespace BridaZa.Documents.General
     /// when an id is given, the dock window content (the list of cards beside the card shown),
     /// and saving with messages.
     /// </summary>
-    public partial class BadanieViewModel : IBadanieViewModel
+    public partial class BadanieViewModel : IBadanieViewModel, IStudyViewModel
     {
         private ContentControl _contentHost;
 

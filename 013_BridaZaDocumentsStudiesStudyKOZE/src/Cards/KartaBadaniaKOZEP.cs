@@ -3,6 +3,7 @@ using KDocuments.BridaZa.Schema.DocumentElements;
 using DalbeBex.Content.Documents;
 using DalbeBex.Controls;
 using DalbeBex.Resources.Lang;
+using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.BadanieContents;
@@ -25,6 +26,7 @@ using System.Windows.Data;
 using System.Windows.Controls;
 using System.Windows;
 using BridaZa.Documents.Studies.StudyKOZE.Basic;
+using BridaZa.Documents.Studies.StudyKOJR.Cards.CardP;
 
 namespace BridaZa.Documents.Studies.StudyKOZE.Cards
 {

@@ -15,6 +15,8 @@ namespace BridaZa.Documents.General.BadanieContents
     public class BCC_CreateNewCard : UserControl, IBadanieContent
     {
         private readonly TextBlock _locked = new TextBlock { TextWrapping = TextWrapping.Wrap, FontStyle = FontStyles.Italic, Margin = new Thickness(0, 10, 0, 0) };
+        private readonly TextBlock _accept = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 10, 0, 0) };
+        private readonly TextBlock _attention = new TextBlock { TextWrapping = TextWrapping.Wrap, FontWeight = FontWeights.Bold, Margin = new Thickness(0, 10, 0, 0) };
         private string _lastAnalysisCardName;
 
         public BCC_CreateNewCard(BadanieViewModel badanie, string title, string question, ICommand createCommand)
@@ -26,6 +28,8 @@ namespace BridaZa.Documents.General.BadanieContents
             panel.Children.Add(new TextBlock { Text = title, FontWeight = FontWeights.Bold, Margin = new Thickness(0, 0, 0, 10) });
             panel.Children.Add(text);
             panel.Children.Add(_locked);
+            panel.Children.Add(_accept);
+            panel.Children.Add(_attention);
             panel.Children.Add(new Button
             {
                 Content = title,
@@ -38,7 +42,33 @@ namespace BridaZa.Documents.General.BadanieContents
             Content = panel;
         }
 
+        /// <summary>
+        /// The same with the action the button runs.
+        /// </summary>
+        public BCC_CreateNewCard(BadanieViewModel badanie, string title, string question, System.Action<object> create)
+            : this(badanie, title, question, new Prism.Commands.DelegateCommand<object>(create))
+        {
+        }
+
         public BadanieViewModel Badanie { get; }
+
+        /// <summary>
+        /// What the user accepts by making the cards (e.g. the areas left empty); none when null.
+        /// </summary>
+        public string AcceptText
+        {
+            get => _accept.Text;
+            set => _accept.Text = value ?? "";
+        }
+
+        /// <summary>
+        /// A warning shown under the question; none when null.
+        /// </summary>
+        public string Attention
+        {
+            get => _attention.Text;
+            set => _attention.Text = value ?? "";
+        }
 
         /// <summary>
         /// The card whose results are locked once the new cards are made.

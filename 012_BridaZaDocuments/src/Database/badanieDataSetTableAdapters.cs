@@ -67,7 +67,6 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
         }
 
         public int Update(DataRow dataRow) => Update((TTable)dataRow.Table);
-        public int Update(DataRow[] dataRows) => dataRows.Length == 0 ? 0 : Update((TTable)dataRows[0].Table);
     }
 
     public class badaniaTableAdapter : BadanieTableAdapter<badanieDataSet.badaniaDataTable>

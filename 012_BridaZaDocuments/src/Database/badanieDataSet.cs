@@ -447,6 +447,9 @@ namespace BridaZa.Documents
             public karta_acDataTable() : base("karta_ac", b => new karta_acRow(b), Columns())
             { }
 
+            public karta_acRow Newkarta_acRow() => NewTypedRow();
+            public void Addkarta_acRow(karta_acRow row) => AddRow(row);
+
             private static (string Name, Type Type)[] Columns()
             {
                 var columns = new System.Collections.Generic.List<(string Name, Type Type)> { ("Id_karty", typeof(int)), ("Sphere", typeof(string)), ("Age", typeof(string)) };

@@ -251,6 +251,11 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
         public karta_acTableAdapter() : base("karta_ac") { }
 
         public int FillByIdKarty(badanieDataSet.karta_acDataTable dataTable, int idKarty) => FillByColumn(dataTable, "Id_karty", idKarty);
+
+        public int FillByIdBadania(badanieDataSet.karta_acDataTable dataTable, int idBadania)
+        {
+            return FillWhere(dataTable, "SELECT a.* FROM [karta_ac] a JOIN [karta_main] k ON k.[id] = a.[Id_karty] WHERE k.[id_badania] = @value", idBadania);
+        }
     }
 
     public class karta_korp_pre_a_gTableAdapter : BadanieTableAdapter<badanieDataSet.karta_korp_pre_a_gDataTable>

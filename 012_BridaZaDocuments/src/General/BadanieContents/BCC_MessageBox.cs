@@ -21,6 +21,13 @@ namespace BridaZa.Documents.General.BadanieContents
             TextMessage = message;
         }
 
+        /// <summary>
+        /// A message under its title in bold.
+        /// </summary>
+        public BCC_MessageBox(string title, string message) : this("[b]" + title + "[/b][/br][/br]" + message)
+        {
+        }
+
         public BCC_MessageBox()
         {
             Content = new Border

@@ -44,7 +44,7 @@ namespace BridaZa.Documents.Studies.General.Cards.Tests
         /// The sections of the level; with a first-line count of 1 the title and the first attempt
         /// stay together on one page.
         /// </summary>
-        public List<KSekcja> GetListOfSekcje(int connectFirstLines)
+        public List<KSekcja> GetListOfSekcje(int connectFirstLines = 0)
         {
             var sekcje = new List<KSekcja>();
             var sphere = level.FindParent<Sphere>();

@@ -10,6 +10,7 @@ using BridaZa.DataGov.General.Sekcje.Study.KartaP;
 using BridaZa.DataGov.General.Study.Cards;
 using BridaZa.Documents;
 using BridaZa.Documents.General;
+using BridaZa.Documents.General.BadanieContents;
 using BridaZa.Documents.Studies.General.Cards;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
@@ -353,6 +354,59 @@ namespace BridaZa.DataGov.General.Study
             if (AnalysisCardResult == StudyResult.NeedUsePathPRE || AnalysisCardResult == StudyResult.NeedCanCardPRE)
                 if (StudyCards.Any(x => x is ICardAnalysisTypePRE))
                     AnalysisCardResult = StudyResult.FillPRE;
+        }
+
+        /// <summary>
+        /// Before a card shows, the analysis is read again, a card of a study with its row gets its
+        /// own rows, and the profile of a study that needs a next card (C, or PRE) offers to make it.
+        /// </summary>
+        public override void ShowKartaBadania(KartaBadania karta)
+        {
+            if (karta != null && CurrentBadanieRow != null && !IsPreviewMode && karta.KartaMainRowView == null && karta.CreateDBData())
+                (karta as KartaBadaniaCanRemove)?.PrepareLevel();
+            AnalysisCards();
+            SetReadOnlyResultForAnalysisCards();
+            base.ShowKartaBadania(karta);
+            if (karta != null && karta == KartaP && CanSave && NextCardType() != null)
+                ChangeBadanieContent(new BCC_CreateNewCard(this, "Nowa karta", NextCardQuestion(), new Prism.Commands.DelegateCommand(CreateNextCard))
+                {
+                    LastAnalysisCardName = LastAnalysisCard?.Title
+                });
+        }
+
+        /// <summary>
+        /// The card the analysis asks for: a card C of the spheres of a low result, or the PRE card of
+        /// the spheres with no attempt passed (when the study has none yet).
+        /// </summary>
+        private StudyCardTypes? NextCardType()
+        {
+            switch (AnalysisCardResult)
+            {
+                case StudyResult.OnlyNewCardC:
+                case StudyResult.NeedCanCardPRE:
+                    return StudyCardTypes.TypeC;
+                case StudyResult.NeedUsePathPRE:
+                    return StudyCards.Any(x => x is ICardAnalysisTypePRE) ? null : StudyCardTypes.TypePreXX;
+                default:
+                    return null;
+            }
+        }
+
+        private string NextCardQuestion() => NextCardType() == StudyCardTypes.TypeC
+            ? $"Czy chcesz utworzyć kartę {TypBadaniaString.ToUpper()}-C sfer: {string.Join(", ", SphereForNewCardC.Keys)}?"
+            : $"Czy chcesz utworzyć karty PRE sfer: {string.Join(", ", SphereForGenerateCardPRE)}?";
+
+        /// <summary>
+        /// Makes the card the analysis asks for, puts it before the profile and shows it.
+        /// </summary>
+        public void CreateNextCard()
+        {
+            var type = NextCardType();
+            if (type == null)
+                return;
+            var karta = CreateNewCard(type.Value);
+            AddStudyCard(karta);
+            ShowKartaBadania(karta);
         }
 
         /// <summary>

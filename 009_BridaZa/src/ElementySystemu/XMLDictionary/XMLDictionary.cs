@@ -15,6 +15,14 @@ namespace BridaZa.ElementySystemu.XMLDictionary
         }
 
         /// <summary>
+        /// File of the default therapy plan of a plan type and version, in PlanTerapii/.
+        /// </summary>
+        public string GetPlanTerapiiXmlFilename(BridaZa.Stuff.General.Documents.DocumentType typBadania, int version)
+        {
+            return "PlanTerapii/PlanTerapii_" + BridaZa.Stuff.General.Documents.DocumentType.GetCode(typBadania) + "_v" + version + ".xml";
+        }
+
+        /// <summary>
         /// The section of the interview card (KARTA-W); every card version shows the same one.
         /// </summary>
         internal DataGov.KORP.Ogolne.Interface.IKSekcja_Wywiad GetKorpW(int version)

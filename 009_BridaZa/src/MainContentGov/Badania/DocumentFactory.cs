@@ -536,8 +536,9 @@ namespace BridaZa.MainContentGov.Badania
                 else
                 {
                     //stwórz nowe orzeczenie
-                    var metadata = _idPatient == null ?
-                    new PatientDocumentMetadata(_documentType, -1) : new PatientDocumentMetadata(_documentType, (int)_idPatient.Value);
+                    var metadata = new PatientDocumentMetadata(_documentType, -1);
+                    if (_idPatient != null)
+                        metadata.SourcesId["PatientId"] = (int)_idPatient.Value;
 
                     OpenDocument(DocumentOpenMode.Preview, metadata, afterOpenAction, _parentBadanieViewModel);
 

@@ -4,6 +4,7 @@ using BridaZa.DataGov.General.Sekcje.Study;
 using BridaZa.DataGov.General.Study;
 using BridaZa.Documents;
 using BridaZa.Documents.General;
+using BridaZa.Stuff.General.Documents;
 using DalbeBex.Common.Xml;
 using KDocuments.BridaZa.Schema.DocumentElements;
 using Xunit;
@@ -18,7 +19,9 @@ namespace BridaZa.Tests.StudyCards
     {
         private static Sphere LoadSphere(char sphere)
         {
-            using (var stream = DocumentVersions.StreamFromResource($"Resources/DefinicjeKart/KORP/Sphere_{sphere}.xml", typeof(DocumentVersions)))
+            // The path the study reads for its current definitions.
+            string path = DocumentVersions.GetPathForSphereFile(DocumentType.KORP, sphere.ToString(), -1, null);
+            using (var stream = DocumentVersions.StreamFromResource(path, typeof(DocumentVersions)))
                 return XmlSerialize.Load<Sphere>(stream);
         }
 
@@ -47,6 +50,7 @@ namespace BridaZa.Tests.StudyCards
         [Fact]
         public void ResultRightForTheAgeFinishesTheStudy()
         {
+            Assert.Equal(new[] { "A", "B", "C", "D", "E", "F", "G" }, DocumentVersions.GetSphereKeys(DocumentType.KORP));
             var level = Tested(LoadSphere('A'), "RZ_5", "+", "+", "+", "+", "-", "-");
             Assert.Equal(4, level.Score);
             Assert.Equal(Level.RESULT_P, level.ScoreClassification);

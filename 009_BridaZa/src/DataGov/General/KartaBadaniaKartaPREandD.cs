@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using BridaZa.DataGov.General.Sekcje.Study.KartaD;
 using BridaZa.DataGov.General.Study;
+using BridaZa.Stuff.General.Documents;
 
 namespace BridaZa.DataGov.General
 {
@@ -31,12 +33,24 @@ namespace BridaZa.DataGov.General
         }
 
         /// <summary>
-        /// The card's results stay editable while no row (or the given one) holds a passed attempt
-        /// ("+") at an age; a study read only keeps them read only.
+        /// An attempt of a row (of the given row, or of every row) is locked once the row holds a
+        /// passed attempt ("+") of an older age, which counts for the younger ones; a card read only
+        /// keeps every attempt locked.
         /// </summary>
         public void UpdateReadOnlyWhenIsPositiveResult(DataRow row = null)
         {
-            OnPropertyChanged(nameof(ElementList));
+            bool cardReadOnly = IsReadOnly != DocumentOpenStatus.None;
+            foreach (var field in ElementList.OfType<DataContextForCardDTestField>())
+            {
+                var fieldRow = field.DataRowView?.Row;
+                if (fieldRow == null || (row != null && fieldRow != row))
+                    continue;
+                string column = CardFieldsForCardD.ResultColumn(field);
+                bool passedOlder = column != null && fieldRow.Table.Columns.Cast<DataColumn>()
+                    .Any(x => x.ColumnName.Length > 1 && x.ColumnName[0] == 'P' && int.TryParse(x.ColumnName.Substring(1), out int age)
+                        && age > int.Parse(column.Substring(1)) && fieldRow.RowState != DataRowState.Deleted && fieldRow[x]?.ToString() == "+");
+                field.IsReadOnly = cardReadOnly || passedOlder;
+            }
         }
     }
 }

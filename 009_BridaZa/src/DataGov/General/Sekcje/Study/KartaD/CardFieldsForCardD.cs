@@ -1,6 +1,7 @@
 using System.Data;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using DalbeBex.Content.Documents;
 using KDocuments.BridaZa.Schema.DocumentElements;
@@ -31,6 +32,7 @@ namespace BridaZa.DataGov.General.Sekcje.Study.KartaD
                     string column = ResultColumn(field);
                     if (column != null)
                         result.SetBinding(TextBox.TextProperty, new Binding("[" + column + "]") { Source = field.DataRowView, Mode = BindingMode.TwoWay });
+                    result.SetBinding(TextBoxBase.IsReadOnlyProperty, new Binding(nameof(DataContextForCardDTestField.IsReadOnly)) { Source = field });
                     DockPanel.SetDock(result, Dock.Right);
                     line.Children.Add(result);
                     line.Children.Add(new TextBlock { Text = field.Test?.Description, TextWrapping = TextWrapping.Wrap });

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
 using BridaZa.DataGov.General.Sekcje.Study.KartaD;
@@ -41,12 +42,15 @@ namespace BridaZa.DataGov.General.Sekcje.Study.KartaPreXX
         private void Bind(DataContextForCardDTestField field)
         {
             BindingOperations.ClearBinding(result, TextBox.TextProperty);
+            BindingOperations.ClearBinding(result, TextBoxBase.IsReadOnlyProperty);
             var level = field?.Test?.FindParent<Level>();
             age.Text = level?.GetAge()?.AgeName;
             description.Text = field?.Test?.Description;
             string column = field == null ? null : CardFieldsForCardD.ResultColumn(field);
             if (column != null && field.DataRowView != null)
                 result.SetBinding(TextBox.TextProperty, new Binding("[" + column + "]") { Source = field.DataRowView, Mode = BindingMode.TwoWay });
+            if (field != null)
+                result.SetBinding(TextBoxBase.IsReadOnlyProperty, new Binding(nameof(DataContextForCardDTestField.IsReadOnly)) { Source = field });
         }
     }
 }

@@ -29,6 +29,13 @@ namespace BridaZa.Documents
             Tables.Add(new karta_korp_pre_a_gDataTable());
             Tables.Add(new karta_korp_pdDataTable());
             Tables.Add(new karta_korp_oDataTable());
+            // The comments and the rows of the KORP cards follow their karta_main row: a new card's id given by the database
+            // passes to them, and a removed card takes them along.
+            Relations.Add("karta_main_karta_extension", karta_main.Columns["id"], karta_extension.Columns["Id_karty"]);
+            Relations.Add("karta_main_karta_ac", karta_main.Columns["id"], karta_ac.Columns["Id_karty"]);
+            Relations.Add("karta_main_karta_korp_pre_a_g", karta_main.Columns["id"], karta_korp_pre_a_g.Columns["id_karty"]);
+            Relations.Add("karta_main_karta_korp_pd", karta_main.Columns["id"], karta_korp_pd.Columns["id_karty"]);
+            Relations.Add("karta_main_karta_korp_o", karta_main.Columns["id"], karta_korp_o.Columns["id_karty"]);
             Tables.Add(new karta_korp_wDataTable());
             Tables.Add(new karta_plan_terapii_schematDataTable());
             Tables.Add(new karta_plan_terapiiDataTable());

@@ -9,6 +9,7 @@ using BridaZa.DataGov.General.Sekcje.Study;
 using BridaZa.DataGov.General.Sekcje.Study.KartaP;
 using BridaZa.DataGov.General.Study.Cards;
 using BridaZa.Documents;
+using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.BadanieContents;
 using BridaZa.Documents.Studies.General.Cards;
@@ -257,6 +258,12 @@ namespace BridaZa.DataGov.General.Study
             _kartaDaneWymagane?.LoadCardFromBase();
             string code = TypBadaniaString.ToUpper();
             var karta_main = TableFragmentKartaMain.Where(x => x.RowState != DataRowState.Deleted).OrderBy(x => x.id).ToList();
+            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+                foreach (var row in karta_main.Where(x => (x["typ_karty"] as string)?.Trim() == code + "-A" || (x["typ_karty"] as string)?.Trim() == code + "-C"))
+                {
+                    new karta_acTableAdapter { Connection = use.Connection, ClearBeforeFill = false }.FillByIdKarty(DataTableForKartAC, row.id);
+                    new karta_extensionTableAdapter { Connection = use.Connection, ClearBeforeFill = false }.FillByIdKarty(datasetBadanie.karta_extension, row.id);
+                }
             string codePRE = null;
             foreach (var row in karta_main)
             {
@@ -292,6 +299,22 @@ namespace BridaZa.DataGov.General.Study
             }
             if (KartaBadaniaChoicePath != null && StudyCards.Count > 0)
                 KartaBadaniaChoicePath.SetPath(StudyCards.Any(x => x is ICardAnalysisTypePRE) ? KartaPathType.PathPRE : KartaPathType.PathA);
+        }
+
+        /// <summary>
+        /// Saves the study and its cards, then the sphere rows of the A/C cards and the cards'
+        /// comments (karta_extension), which took the ids the database gave the new cards.
+        /// </summary>
+        protected override bool SaveBadanieToBaseOverride(bool showMessage = true)
+        {
+            if (!base.SaveBadanieToBaseOverride(showMessage))
+                return false;
+            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+            {
+                new karta_acTableAdapter { Connection = use.Connection }.Update(DataTableForKartAC);
+                new karta_extensionTableAdapter { Connection = use.Connection }.Update(datasetBadanie.karta_extension);
+            }
+            return true;
         }
 
         public override DataRowView CreateNewBadanieRow(long? idPatient = null)

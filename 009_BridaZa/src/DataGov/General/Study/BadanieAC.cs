@@ -264,7 +264,6 @@ namespace BridaZa.DataGov.General.Study
                     new karta_acTableAdapter { Connection = use.Connection, ClearBeforeFill = false }.FillByIdKarty(DataTableForKartAC, row.id);
                     new karta_extensionTableAdapter { Connection = use.Connection, ClearBeforeFill = false }.FillByIdKarty(datasetBadanie.karta_extension, row.id);
                 }
-            string codePRE = null;
             foreach (var row in karta_main)
             {
                 string typ = (row["typ_karty"] as string)?.Trim();
@@ -284,16 +283,10 @@ namespace BridaZa.DataGov.General.Study
                     karta = CreateNewCard(StudyCardTypes.TypeD);
                     karta?.LoadCardFromBase();
                 }
-                else if (codePRE == null && !StudyCards.Any(x => x is ICardAnalysisTypePRE) && DocumentSchemaManager.HasPathPRE)
+                else if (typ == KartaBadaniaKartaPreXX.GetCardCode(this) && !StudyCards.Any(x => x is ICardAnalysisTypePRE))
                 {
                     karta = CreateNewCard(StudyCardTypes.TypePreXX);
-                    if (karta?.KartaCode == typ)
-                    {
-                        codePRE = typ;
-                        karta.LoadCardFromBase();
-                    }
-                    else
-                        karta = null;
+                    karta?.LoadCardFromBase();
                 }
                 AddStudyCard(karta);
             }

@@ -3,65 +3,32 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
 
-using BridaZa.Documents.Studies.General.Database;
-using BridaZa.Documents.Studies.General.Schema;
-using BridaZa.Documents.Studies.General.CustomWPF.Lists.MedicaK;
-using BridaZa.Documents.Studies.General.Account.Database;
 using BridaZa.Database;
-using BridaZa.Authentication.Database;
-using BridaZa.Documents.Studies.General.CustomWPF.Lists;
-using BridaZa.Authentication.ViewModels;
-using BridaZa.Authentication.Interfaces;
-using BridaZa.Documents.Studies.General.Utility;
-using BridaZa.Documents.Studies.General.Text;
-using BridaZa.Documents.Studies.General.Schema.Branches;
-using BridaZa.Documents.General.Account;
 using BridaZa.Documents.Studies.General.Cards;
-using BridaZa.Documents.Studies.StudyKOJR.Functions;
 using BridaZa.Documents.Studies.StudyKOJR.Cards;
-using KComponents;
 
 using BridaZa.Documents.Studies;
-using BridaZa.Documents.Utility;
 using BridaZa.Documents.General;
 using BridaZa.Documents.Studies.StudyKOZE;
-using KDocuments.Text;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Documents;
-using BridaZa.Documents.Linker.Models.Resources;
 using Newtonsoft.Json;
-using KBase.ExchangeModels;
-using BridaZa.Documents.Studies.General.CustomWPF.Grids;
-using BridaZa.Documents.Features.Suggestions;
 using BridaZa.Documents.Features.Trees;
-using BridaZa.Documents.Features.Conclusions;
-using BridaZa.Documents.Features.Archives;
-using KControls;
-using BridaZa.Documents.Patients;
 using KDocuments;
 
-using ObreNex.Systems.AccessSystem;
 using Solveno.Webservice;
-using KComponents.Components;
-using DalbeBex.Unrelated;
-using BridaZa.Comparator;
-using DalbeBex.DataTypes.Interfaces;
-using KComponents.Components.ShareComponents;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication;
 using BridaZa.Stuff.General.Documents;
-using BridaZa.Stuff.General.Classes;
-using DalbeBex.History;
-using KComponents.Interfaces.ActionsContext;
 
 using Kdt = BridaZa.DataGov.Documents.KartaDoc_MEN_I_74;
-using BridaZa.Documents.General.Fields;
-using KDocuments.BridaZa.Schema.RowParsers.KOGSStudy;
 
 namespace BridaZa.DataGov
 {
     internal class BadanieKartaGS_2 : BadanieViewModel, BridaZa.MainContentGov.Badania.ITherapyProgram, DalbeBex.Content.DockWindows.IDockWindowContent
     {
+        System.Data.DataRow BridaZa.MainContentGov.Badania.ITherapyProgram.CurrentBadanieRow => CurrentBadanieRow;
+
         // Karta do uzupełnienia wymaganych parametrów
         internal KartaBadaniaDaneWymagane _kartaDaneWym;
 

@@ -84,7 +84,11 @@ namespace BridaZa.Documents.General
             }
         }
         private bridazaDataSet.uzytkownicyDataTable _users;
-        public KartaBadania CurrentKarta { get => _currentKarta; set { _currentKarta = value; OnPropertyChanged(nameof(CurrentKarta)); } }
+        public KartaBadania CurrentKarta
+        {
+            get => _currentKarta;
+            set { _currentKarta = value; OnPropertyChanged(nameof(CurrentKarta)); }
+        }
 
         /// <summary>
         /// True while the user is locking (approving) the study's documents.
@@ -111,6 +115,7 @@ namespace BridaZa.Documents.General
                     default:
                         return BadanieStatus.ReadyToCheckState;
                 }
+        protected void RaisePropertyChanged(string name) => OnPropertyChanged(name);
             }
         }
 
@@ -318,7 +323,13 @@ namespace BridaZa.Documents.General
         /// <summary>
         /// Writes the study row, then every card, with no check.
         /// </summary>
-        public bool SaveBadanieToBaseWithoutCheck() => SaveBadanieToBaseOverride(false);
+        public bool SaveBadanieToBaseWithoutCheck() => SaveBadanieToBaseWithoutCheck(false, false);
+
+        /// <summary>
+        /// The save with no check; a document that keeps data beside its cards (a therapy
+        /// programme's tree) overrides it to write that data once the study row has its id.
+        /// </summary>
+        public virtual bool SaveBadanieToBaseWithoutCheck(bool checkSave, bool showMessage = true) => SaveBadanieToBaseOverride(showMessage);
 
         /// <summary>
         /// The save itself; a study type overrides it to copy its data into the rows first.

@@ -26,9 +26,5 @@ namespace BridaZa.Documents.General
         /// </summary>
         public bool CanEditResult => CanSave;
 
-        /// <summary>
-        /// The dock window the study is shown in.
-        /// </summary>
-        public IDockWindowWithInnerWindow BadanieView => DockWindow;
     }
 }

@@ -115,7 +115,6 @@ namespace BridaZa.Documents.General
                     default:
                         return BadanieStatus.ReadyToCheckState;
                 }
-        protected void RaisePropertyChanged(string name) => OnPropertyChanged(name);
             }
         }
 

@@ -26,5 +26,9 @@ namespace BridaZa.Documents.General
         /// </summary>
         public bool CanEditResult => CanSave;
 
+        /// <summary>
+        /// The dock window the study is shown in.
+        /// </summary>
+        public IDockWindowWithInnerWindow BadanieView => DockWindow;
     }
 }

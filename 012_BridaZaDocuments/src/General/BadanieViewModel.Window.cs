@@ -99,11 +99,6 @@ namespace BridaZa.Documents.General
         public DockWindow DockWindow { get; private set; }
 
         /// <summary>
-        /// The window the study is shown in (its dock window).
-        /// </summary>
-        public DockWindow BadanieView => DockWindow;
-
-        /// <summary>
         /// The study's window: the cards to choose from on the left, the card shown on the right.
         /// </summary>
         public UIElement GetDockWindowContent(DockWindow parentOfContent)

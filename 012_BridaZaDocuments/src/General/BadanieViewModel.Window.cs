@@ -30,6 +30,15 @@ namespace BridaZa.Documents.General
             ConnectionProvider = mainWindow.ConnectionProvider;
             DatabaseProvider = mainWindow.DatabaseProvider;
             OpenMode = openMode;
+            // A changed birth or study date gives the child's age anew and tells the study.
+            datasetBadanie.badania.ColumnChanged += (s, e) =>
+            {
+                if (e.Column.ColumnName == "data_urodzenia" || e.Column.ColumnName == "data_badania")
+                {
+                    WiekMetrykalnyAccept();
+                    RaiseDateChanged(e.Column.ColumnName);
+                }
+            };
         }
 
         public BadanieViewModel(IBridaZaWindow mainWindow, int? idBadania, DocumentOpenMode openMode)
@@ -76,7 +85,7 @@ namespace BridaZa.Documents.General
                 MessageBox.Show(reason, TypBadaniaString, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return false;
             }
-            if (!SaveBadanieToBaseOverride(true))
+            if (!SaveBadanieToBaseWithoutCheck(false, true))
                 return false;
             MainWindowRef.Session?.Activity?.LogActivity(activity, IdBadania, datasetBadanie);
             return true;
@@ -90,6 +99,11 @@ namespace BridaZa.Documents.General
         public DockWindow DockWindow { get; private set; }
 
         /// <summary>
+        /// The window the study is shown in (its dock window).
+        /// </summary>
+        public DockWindow BadanieView => DockWindow;
+
+        /// <summary>
         /// The study's window: the cards to choose from on the left, the card shown on the right.
         /// </summary>
         public UIElement GetDockWindowContent(DockWindow parentOfContent)
@@ -100,6 +114,9 @@ namespace BridaZa.Documents.General
             cards.ItemContainerStyle.Setters.Add(new Setter(UIElement.VisibilityProperty, new Binding(nameof(KartaBadania.VisibleOnTab))));
             cards.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(KartyBadania)) { Source = this });
             cards.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(CurrentKarta)) { Source = this, Mode = BindingMode.OneWay });
+            var itemStyle = new Style(typeof(ListBoxItem));
+            itemStyle.Setters.Add(new Setter(UIElement.VisibilityProperty, new Binding(nameof(KartaBadania.VisibleOnTab))));
+            cards.ItemContainerStyle = itemStyle;
             cards.SelectionChanged += (s, e) =>
             {
                 if (cards.SelectedItem is KartaBadania karta && karta != _currentKarta && karta.Enabled)
@@ -116,8 +133,17 @@ namespace BridaZa.Documents.General
 
         public void CloseContent()
         {
-            _currentKarta?.CloseKartaBadania();
+            CloseBadanie();
             DockWindow?.Close(this);
+        }
+
+        /// <summary>
+        /// Called when the study's window closes: the card shown is closed; a document releases
+        /// here what it holds (such as the lock on its parent study).
+        /// </summary>
+        public virtual void CloseBadanie()
+        {
+            _currentKarta?.CloseKartaBadania();
         }
 
         partial void ShowKarta(KartaBadania karta) => ShowContent();

@@ -84,7 +84,11 @@ namespace BridaZa.Documents.General
             }
         }
         private bridazaDataSet.uzytkownicyDataTable _users;
-        public KartaBadania CurrentKarta => _currentKarta;
+        public KartaBadania CurrentKarta
+        {
+            get => _currentKarta;
+            set { _currentKarta = value; OnPropertyChanged(nameof(CurrentKarta)); }
+        }
 
         /// <summary>
         /// True while the user is locking (approving) the study's documents.
@@ -115,6 +119,7 @@ namespace BridaZa.Documents.General
         }
 
         protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        protected void RaisePropertyChanged(string name) => OnPropertyChanged(name);
 
         public DateTime GetUTCDateTime() => ConnectionProvider.GetUTCDateTime();
 
@@ -133,6 +138,11 @@ namespace BridaZa.Documents.General
         /// The first card of the list with the given code, or null.
         /// </summary>
         public KartaBadania FindKarta(string kartaCode) => _listKartyBadania.FirstOrDefault(x => x.KartaCode == kartaCode);
+        /// <summary>
+        /// The card with the given code and index (a study that holds one code several times tells
+        /// them apart by their index), or null.
+        /// </summary>
+        public KartaBadania FindKarta(string kartaCode, int kartaIndex) => _listKartyBadania.FirstOrDefault(x => x.KartaCode == kartaCode && x.KartaIndex == kartaIndex);
         public List<KartaBadania> FindKarty(string kartaCode) => _listKartyBadania.Where(x => x.KartaCode == kartaCode).ToList();
 
         /// <summary>
@@ -233,6 +243,7 @@ namespace BridaZa.Documents.General
             new karta_mainTableAdapter { Connection = connection }.FillByIdBadania(datasetBadanie.karta_main, idBadania);
             new zespol_osobTableAdapter { Connection = connection }.FillByIdBadania(datasetBadanie.zespol_osob, idBadania);
             BadanieRowView = datasetBadanie.badania.DefaultView[0];
+            ReadParameters(BadanieRowView);
             WiekMetrykalnyAccept();
         }
 
@@ -311,7 +322,13 @@ namespace BridaZa.Documents.General
         /// <summary>
         /// Writes the study row, then every card, with no check.
         /// </summary>
-        public bool SaveBadanieToBaseWithoutCheck() => SaveBadanieToBaseOverride(false);
+        public bool SaveBadanieToBaseWithoutCheck() => SaveBadanieToBaseWithoutCheck(false, false);
+
+        /// <summary>
+        /// The save with no check; a document that keeps data beside its cards (a therapy
+        /// programme's tree) overrides it to write that data once the study row has its id.
+        /// </summary>
+        public virtual bool SaveBadanieToBaseWithoutCheck(bool checkSave, bool showMessage = true) => SaveBadanieToBaseOverride(showMessage);
 
         /// <summary>
         /// The save itself; a study type overrides it to copy its data into the rows first.
@@ -320,6 +337,7 @@ namespace BridaZa.Documents.General
         {
             if (CurrentBadanieRow == null)
                 return false;
+            SaveParameters();
             new badaniaTableAdapter { Connection = ConnectionProvider.GetConnection() }.Update(datasetBadanie.badania);
             foreach (var karta in _listKartyBadania.Where(x => x.KartaMainRowView != null))
                 if (karta.DbKartaMainRow["id_badania"] is int id && id != CurrentBadanieRow.id)

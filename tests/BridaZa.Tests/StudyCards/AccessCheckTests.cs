@@ -1,0 +1,48 @@
+using System.Security.Principal;
+using BridaZa.Authentication;
+using BridaZa.Authentication.Principal;
+using BridaZa.Documents.General.Extensions;
+using BridaZa.Stuff.General.Documents;
+using BridaZa.Stuff.Providers.Users;
+using Xunit;
+
+namespace BridaZa.Tests.StudyCards
+{
+    // The rule the access check before a study opens starts from (CheckAccessToDocument itself takes a dock
+    // window, a WPF type that can't load here): the session's principal decides with the open mode.
+    public class AccessCheckTests
+    {
+        private class OtherPrincipal : IBridaZaPrincipal
+        {
+            public IIdentity Identity => null;
+            public IUserIdentity UserIdentity => null;
+            public bool IsInRole(string role) => true;
+            public string GetUsernameById(int id) => null;
+            public bool AllowedTo(int functionalities) => true;
+            public bool AllowedTo(Functionalities functionality) => true;
+            public string AllowedToWithMessage(Functionalities functionality) => null;
+            public IUsersListAccess CreateUserAccessList() => null;
+        }
+
+        [Fact]
+        public void APrincipalOfNoKnownKindIsNeverLetIn()
+        {
+            Assert.Equal(PermissionType.Unknown, new OtherPrincipal().HasPermissionForBadanie(DocumentType.KORP, Functionalities.DisplayDocument, DocumentOpenMode.ReadOnly));
+        }
+
+        [Fact]
+        public void TheSessionsUserNeedsTheLicenceWhateverTheOpenMode()
+        {
+            var identity = new KomIdentity(null) { LicenseStatusH = new NoLicences() };
+            IBridaZaPrincipal principal = new UserPrincipal(identity);
+            Assert.Equal(PermissionType.LackLicense, principal.HasPermissionForBadanie(DocumentType.KORP, Functionalities.DisplayDocument, DocumentOpenMode.ReadOnly));
+        }
+
+        private class NoLicences : BridaZa.Stuff.Services.ILicenseStatus
+        {
+            public string DBIdentifierForPeople => "";
+            public BridaZa.Stuff.Services.IModuleLicense FindActiveLicense(BridaZa.Stuff.General.Licenses.LicenseModuleCode moduleCode) => null;
+            public BridaZa.Stuff.Services.IModuleLicense GetAnyActiveLicense() => null;
+        }
+    }
+}

@@ -25,5 +25,10 @@ namespace BridaZa.Documents.General
         /// The results of the study may be changed: it is open for editing and in progress.
         /// </summary>
         public bool CanEditResult => CanSave;
+
+        /// <summary>
+        /// The dock window the study is shown in.
+        /// </summary>
+        public IDockWindowWithInnerWindow BadanieView => DockWindow;
     }
 }

@@ -22,17 +22,22 @@ namespace BridaZa.Stuff.General.Documents
         /// <summary>Edit a document of a patient who is no longer active.</summary>
         ForceEditOnInactivePatient = 0x8,
 
-        // Other names the callers use: opening for editing is Normal, preview is ReadOnly.
-        Edit = Normal,
-        EditMode = Normal,
-        Editable = Normal,
-        Editowany = Normal,
-        Edition = Normal,
-        Enabled = Normal,
-        NotReadOnly = Normal,
-        ReadWrite = Normal,
-        Full = Normal,
-        Default = Normal,
+        /// <summary>
+        /// Opened for editing: its own bit, which the document factory tests with a bitmask (an opening
+        /// for editing needs a stored document; one without it is a new document or a preview).
+        /// </summary>
+        Edit = 0x10,
+
+        // Other names the callers use: opening for editing is Edit, preview is ReadOnly.
+        EditMode = Edit,
+        Editable = Edit,
+        Editowany = Edit,
+        Edition = Edit,
+        Enabled = Edit,
+        NotReadOnly = Edit,
+        ReadWrite = Edit,
+        Full = Edit,
+        Default = Edit,
         Preview = ReadOnly,
         PreviewMode = ReadOnly,
         View = ReadOnly,

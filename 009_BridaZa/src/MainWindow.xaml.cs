@@ -201,10 +201,13 @@ namespace BridaZa
             throw new NotSupportedException("Okno badania nie jest dostępne w tej wersji programu.");
         }
 
-        /// <summary>The named actions and requests of the modules; a name no part answers is an error of the caller.</summary>
+        /// <summary>The named actions of the modules (a document's activity history from the list of documents); a name no part answers is an error of the caller.</summary>
         public void ExecuteAction(string need, params object[] parameter)
         {
-            throw new NotSupportedException("Nieobsługiwana akcja " + need);
+            if (need == Documents.ViewModels.ListOfDocumentViewModel.OPEN_ACTIVITY && parameter.Length > 0 && parameter[0] is int idDocument)
+                OpenDockWindow("DocumentActivity_" + idDocument, () => new DockWindowActivityController(this, idDocument), LanguageDictionary.GetText("BridaZa.Authentication.Bookmark.Title"));
+            else
+                throw new NotSupportedException("Nieobsługiwana akcja " + need);
         }
 
         public T Request<T>(string requestType, params object[] parameters) => (T)Request(requestType, parameters);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DalbeBex.Collections;
 using BridaZa.Stuff.Defaults;
 using BridaZa.Stuff.Features.Lists.ViewModels;
@@ -74,7 +75,7 @@ namespace BridaZa.Authentication.Activities.Bookmarks
 
             // An activity belongs to a group when its value lies from the group value up to 100
             // above it, e.g. group 300 takes activities 300 to 400.
-            foreach (var item in Enum.GetValues<EnumActivity>())
+            foreach (var item in Enum.GetValues<EnumActivity>().Distinct())
             {
                 foreach (var elm in activityGroups)
                 {

@@ -84,7 +84,8 @@ namespace BridaZa.Authentication.Activities.Bookmarks
         }
 
         /// <summary>
-        /// Only the Employee view sets activity groups; other types leave them null.
+        /// The Employee view shows every activity group, the Document view the studies' group (the
+        /// list of documents' rows are studies); Patient leaves them null.
         /// </summary>
         public override void Initialize()
         {
@@ -94,7 +95,10 @@ namespace BridaZa.Authentication.Activities.Bookmarks
             switch (_listViewType)
             {
                 case ActivityListViewType.Employee:
-                    activityGroups = Enum.GetValues(typeof(ActivityGroup)).Cast<ActivityGroup>();
+                    activityGroups = Enum.GetValues(typeof(ActivityGroup)).Cast<ActivityGroup>().Distinct();
+                    break;
+                case ActivityListViewType.Document:
+                    activityGroups = new[] { ActivityGroup.Studies };
                     break;
                 default:
                     break;
@@ -307,6 +311,9 @@ namespace BridaZa.Authentication.Activities.Bookmarks
             return "Date";
         }
 
+        /// <summary>One document's entries (a study's, by its id), with the parameter @idDocument.</summary>
+        internal const string DocumentCondition = "akt.IdDocument = @idDocument AND akt.ActivityType / 100 = 3";
+
         /// <summary>
         /// Without read permission the list is emptied and no query runs.
         /// </summary>
@@ -335,6 +342,14 @@ namespace BridaZa.Authentication.Activities.Bookmarks
                 where.Add($"akt.IdUser = {filter.User}");
             }
 
+            // One document's entries: its id, and the studies' activities (the group GetSelect's
+            // Employee view joins to badania).
+            if (_listViewType == ActivityListViewType.Document)
+            {
+                where.Add(DocumentCondition);
+                parameters.Add("idDocument", _id);
+            }
+
             if (where.Count > 0)
             {
                 select += " WHERE " + string.Join(" AND ", where);
@@ -346,7 +361,8 @@ namespace BridaZa.Authentication.Activities.Bookmarks
         }
 
         /// <summary>
-        /// Only the Employee view has a query; other view types throw here.
+        /// The Employee and Document views have a query (the Document view's condition is added by
+        /// PrepareSqlCommand); Patient throws here.
         /// </summary>
         private string GetSelect()
         {
@@ -359,6 +375,8 @@ namespace BridaZa.Authentication.Activities.Bookmarks
                     // studies and 105 / 100 = 1 joins users.
                     select += " LEFT JOIN badania bad on bad.Id = akt.IdDocument AND akt.ActivityType / 100 = 3 ";
                     select += " LEFT JOIN uzytkownicy uz on uz.id = akt.IdDocument AND akt.ActivityType / 100 = 1 ";
+                    break;
+                case ActivityListViewType.Document:
                     break;
 
                 default:

@@ -1,7 +1,7 @@
 namespace BridaZa.Authentication.Activities.Bookmarks
 {
     /// <summary>
-    /// Selects which activity query the list uses; only Employee has one.
+    /// Selects which activity query the list uses; Employee and Document have one.
     /// </summary>
     public enum ActivityListViewType
     {

@@ -42,7 +42,7 @@ namespace BridaZa.Authentication.Activities.Bookmarks
         /// </summary>
         public int KindOfActivity
         {
-            get { return GetProperty<int>(); }
+            get { return GetProperty(-1); }
             set { SetProperty(value); }
         }
 
@@ -51,7 +51,7 @@ namespace BridaZa.Authentication.Activities.Bookmarks
         /// </summary>
         public int User
         {
-            get { return GetProperty<int>(); }
+            get { return GetProperty(-1); }
             set { SetProperty(value); }
         }
 

@@ -17,7 +17,7 @@ namespace BridaZa.Tests.Documents
             var tables = Regex.Matches(script, @"create table (\w+) \((.*?)\n    \);", RegexOptions.Singleline)
                 .ToDictionary(m => m.Groups[1].Value.ToLower(), m => m.Groups[2].Value.ToLower());
             // The cards' adapters write every column of their table, so a column the script lacks fails the save.
-            foreach (var name in new[] { "karta_main", "karta_koze_ow", "karta_koze_os", "karta_koze_p", "karta_korp_w" })
+            foreach (var name in new[] { "karta_main", "karta_koze_ow", "karta_koze_os", "karta_koze_p", "karta_korp_w", "karta_korp_p", "karta_korp_pd", "karta_korp_o", "karta_ac", "karta_korp_pre_a_g" })
                 foreach (DataColumn column in new badanieDataSet().Tables[name].Columns)
                     Assert.Matches(@"\[?\b" + Regex.Escape(column.ColumnName.ToLower()) + @"\b\]? ", tables[name]);
         }

@@ -20,7 +20,7 @@ namespace BridaZa.Documents.General
     /// when an id is given, the dock window content (the list of cards beside the card shown),
     /// and saving with messages.
     /// </summary>
-    public partial class BadanieViewModel : IBadanieViewModel
+    public partial class BadanieViewModel : IBadanieViewModel, IStudyViewModel
     {
         private ContentControl _contentHost;
 
@@ -97,11 +97,6 @@ namespace BridaZa.Documents.General
         public MenuBarModelView BottomMenuBar { get; } = new MenuBarModelView(Dock.Bottom);
         public IDockWindowContent OwnerDockWindow => null;
         public DockWindow DockWindow { get; private set; }
-
-        /// <summary>
-        /// The window the study is shown in (its dock window).
-        /// </summary>
-        public DockWindow BadanieView => DockWindow;
 
         /// <summary>
         /// The study's window: the cards to choose from on the left, the card shown on the right.

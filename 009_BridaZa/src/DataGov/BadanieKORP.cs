@@ -1,8 +1,8 @@
 using BridaZa.Documents;
 using BridaZa.Documents.Features.Trees;
 using BridaZa.Documents.General;
-using BridaZa.Documents.Studies.General.Cards;
 using BridaZa.Documents.Studies.General;
+using BridaZa.Documents.Studies.General.Cards;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Documents;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Documents;
 using DalbeBex.Content.Documents;
 using DalbeBex.Resources.Lang.TextDict;
+using DalbeBex.Unrelated;
 using BridaZa.DataGov.General.Sekcje.Study;
 using BridaZa.DataGov.General.Sekcje.Study.KartaD;
 using BridaZa.DataGov.General.Study;

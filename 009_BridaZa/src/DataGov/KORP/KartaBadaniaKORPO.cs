@@ -8,6 +8,7 @@ using BridaZa.DataGov.KORP.Version.Elementy;
 using BridaZa.DataGov.KORP.Version.Sekcje;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
+using BridaZa.Documents.Studies.General.Cards.Tests;
 using BridaZa.Documents.Views.Cards;
 using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.Stuff.Database;

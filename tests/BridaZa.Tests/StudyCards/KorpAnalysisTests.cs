@@ -74,5 +74,20 @@ namespace BridaZa.Tests.StudyCards
             Assert.Equal(StudyResult.NeedFillRealm, Analyse(out _, out _, out var info, filled, partly));
             Assert.Equal("D", info);
         }
+
+        [Fact]
+        public void ANewCardsRowsTakeTheIdTheDatabaseGivesTheCard()
+        {
+            var data = new badanieDataSet();
+            var card = data.karta_main.DefaultView.AddNew();
+            card.EndEdit();
+            var row = data.karta_ac.DefaultView.AddNew();
+            row["Id_karty"] = card["id"];
+            row.EndEdit();
+            card["id"] = 42;
+            Assert.Equal(42, row["Id_karty"]);
+            card.Delete();
+            Assert.Equal(0, data.karta_ac.Rows.Cast<System.Data.DataRow>().Count(x => x.RowState != System.Data.DataRowState.Deleted));
+        }
     }
 }

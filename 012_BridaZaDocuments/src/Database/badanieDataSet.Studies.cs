@@ -4,7 +4,7 @@ using System.Data;
 namespace BridaZa.Documents
 {
     /// <summary>
-    /// The card tables of the DJ (stuttering) and KOJD-AFA studies. Each is added to the data set the
+    /// The card tables of the DJ (stuttering), KOJD-AFA and KOLD studies. Each is added to the data set the
     /// first time its study asks for it; a fill from the database adds any further column.
     /// </summary>
     public partial class badanieDataSet
@@ -28,6 +28,7 @@ namespace BridaZa.Documents
         public karta_kojd_afa_IDataTable karta_kojd_afa_I => StudyTable<karta_kojd_afa_IDataTable>("karta_kojd_afa_I");
         public karta_kojd_afa_IIDataTable karta_kojd_afa_II => StudyTable<karta_kojd_afa_IIDataTable>("karta_kojd_afa_II");
         public karta_kojd_afa_PBMDataTable karta_kojd_afa_PBM => StudyTable<karta_kojd_afa_PBMDataTable>("karta_kojd_afa_PBM");
+        public karta_kold_wymowaDataTable karta_kold_wymowa => StudyTable<karta_kold_wymowaDataTable>("karta_kold_wymowa");
 
         /// <summary>
         /// A row of a card table, tied to its karta_main row by id_karty.
@@ -164,6 +165,21 @@ namespace BridaZa.Documents
             public karta_kojd_afa_PBMDataTable() : base("karta_kojd_afa_PBM", b => new karta_kojd_afa_PBMRow(b),
                 DjColumns(Strings("artykulacja", "prozodia", "plynnosc", "uwagi")))
             { }
+        }
+
+        /// <summary>
+        /// A line of the KOLD articulation sheet: the sound's medial positions, stored as "first|second".
+        /// </summary>
+        public class karta_kold_wymowaRow : CardTableRow
+        {
+            internal karta_kold_wymowaRow(DataRowBuilder b) : base(b) { }
+
+            public string Srodglos { get => Get<string>("Srodglos"); set => this["Srodglos"] = value; }
+            public bool IsSrodglosNull() => IsNull("Srodglos");
+        }
+        public class karta_kold_wymowaDataTable : BadanieTable<karta_kold_wymowaRow>
+        {
+            public karta_kold_wymowaDataTable() : base("karta_kold_wymowa", b => new karta_kold_wymowaRow(b), DjColumns(Strings("Srodglos"))) { }
         }
 
         private static (string, Type)[] Strings(params string[] names)

@@ -15,10 +15,15 @@ namespace BridaZa.DataGov.General
     public class KartaBadaniaKartaPreP : KartaBadaniaCanRemove
     {
         public KartaBadaniaKartaPreP(KartaBadaniaKartaPreXX kartaPre)
-            : base(kartaPre.BadanieAC, kartaPre.BadanieAC.TypBadaniaString.ToUpper() + "‑PRE‑P", "Wyniki PRE", 0)
+            : base(kartaPre.BadanieAC, GetCardCode(kartaPre.BadanieAC), "Wyniki PRE", 0)
         {
             KartaPre = kartaPre;
         }
+
+        /// <summary>
+        /// The code of a study's PRE results card, by which the study finds it.
+        /// </summary>
+        public static string GetCardCode(BadanieViewModel badanie) => badanie.TypBadaniaString.ToUpper() + "‑PRE‑P";
 
         public KartaBadaniaKartaPreXX KartaPre { get; }
 

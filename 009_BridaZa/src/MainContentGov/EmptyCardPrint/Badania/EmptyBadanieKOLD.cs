@@ -3,38 +3,25 @@ using System.Linq;
 using BridaZa.Documents.General;
 using System.Windows;
 using BridaZa.Stuff.Services;
-using BridaZa.Documents.X.Database;
-using BridaZa.Documents.badanieDataSet;
-using BridaZa.Stuff.General.TextBoxes;
-using BridaZa.Stuff.General.Validator;
 
-using KDictionaries.Common;
-using BridaZa.DB;
 
 using BridaZa.Stuff.General;
-using BridaZa.Stuff.WPF.Components;
 
 using BridaZa.Documents.Studies.General;
 
-using BridaZa.Documents.Studies.StudyKOLD;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
 
-using BridaZa.DataSchema.DB;
 using BridaZa.DataGov;
 using BridaZa.DataGov.General;
 using BridaZa.DataGov.General.Study;
 using BridaZa.DataGov.KOLD;
 using BridaZa.DataGov.General.Primitive;
-using BridaZa.DataGov.General.Primitive.StudyProblem;
 using BridaZa.DataGov.General.Study.Cards;
-using BridaZa.DataGov.General.Products;
-using BridaZa.DataGov.TypesKOLD;
 using BridaZa.Documents;
 using BridaZa.Documents.Studies;
 using BridaZa.Stuff.General.Documents;
 using System.Windows.Resources;
-using BridaZa.TempStuff;
 
 namespace BridaZa.MainContentGov.EmptyCardPrint.Badania
 {

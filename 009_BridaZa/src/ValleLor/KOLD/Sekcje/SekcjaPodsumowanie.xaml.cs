@@ -1,9 +1,7 @@
 using DalbeBex.Content.Documents;
 using DalbeBex.Controls;
 using BridaZa.Documents;
-using BridaZa.Documents.Controls;
 using BridaZa.Documents.General.Interface;
-using BridaZa.Documents.Interface;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;

@@ -2,7 +2,6 @@ using DalbeBex.Controls;
 using DalbeBex.Controls.Navigation;
 using DalbeBex.Controls.Visual.TreeHelper;
 using BridaZa.Documents;
-using BridaZa.Documents.Controls;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;

@@ -44,7 +44,14 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
 
         public virtual int FillById(TTable dataTable, int id) => FillByColumn(dataTable, "id", id);
 
-        public virtual int Update(TTable dataTable)
+        public virtual int Update(TTable dataTable) => Update(adapter => adapter.Update(dataTable));
+
+        /// <summary>
+        /// Writes the given rows only (e.g. the added and changed ones).
+        /// </summary>
+        public int Update(DataRow[] dataRows) => dataRows.Length == 0 ? 0 : Update(adapter => adapter.Update(dataRows));
+
+        private int Update(System.Func<SqlDataAdapter, int> update)
         {
             using (var adapter = new SqlDataAdapter(new SqlCommand($"SELECT * FROM [{_tableName}]", Connection, Transaction)))
             using (var builder = new SqlCommandBuilder(adapter))
@@ -55,12 +62,11 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
                 insert.CommandText += $"; SELECT * FROM [{_tableName}] WHERE [id] = SCOPE_IDENTITY()";
                 insert.UpdatedRowSource = UpdateRowSource.FirstReturnedRecord;
                 adapter.InsertCommand = insert;
-                return adapter.Update(dataTable);
+                return update(adapter);
             }
         }
 
         public int Update(DataRow dataRow) => Update((TTable)dataRow.Table);
-        public int Update(DataRow[] dataRows) => dataRows.Length == 0 ? 0 : Update((TTable)dataRows[0].Table);
     }
 
     public class badaniaTableAdapter : BadanieTableAdapter<badanieDataSet.badaniaDataTable>
@@ -252,6 +258,11 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
         public karta_acTableAdapter() : base("karta_ac") { }
 
         public int FillByIdKarty(badanieDataSet.karta_acDataTable dataTable, int idKarty) => FillByColumn(dataTable, "Id_karty", idKarty);
+
+        public int FillByIdBadania(badanieDataSet.karta_acDataTable dataTable, int idBadania)
+        {
+            return FillWhere(dataTable, "SELECT a.* FROM [karta_ac] a JOIN [karta_main] k ON k.[id] = a.[Id_karty] WHERE k.[id_badania] = @value", idBadania);
+        }
     }
 
     public class karta_korp_pre_a_gTableAdapter : BadanieTableAdapter<badanieDataSet.karta_korp_pre_a_gDataTable>

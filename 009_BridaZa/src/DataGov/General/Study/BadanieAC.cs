@@ -9,7 +9,9 @@ using BridaZa.DataGov.General.Sekcje.Study;
 using BridaZa.DataGov.General.Sekcje.Study.KartaP;
 using BridaZa.DataGov.General.Study.Cards;
 using BridaZa.Documents;
+using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Documents.General;
+using BridaZa.Documents.General.BadanieContents;
 using BridaZa.Documents.Studies.General.Cards;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
@@ -256,7 +258,12 @@ namespace BridaZa.DataGov.General.Study
             _kartaDaneWymagane?.LoadCardFromBase();
             string code = TypBadaniaString.ToUpper();
             var karta_main = TableFragmentKartaMain.Where(x => x.RowState != DataRowState.Deleted).OrderBy(x => x.id).ToList();
-            string codePRE = null;
+            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+                foreach (var row in karta_main.Where(x => (x["typ_karty"] as string)?.Trim() == code + "-A" || (x["typ_karty"] as string)?.Trim() == code + "-C"))
+                {
+                    new karta_acTableAdapter { Connection = use.Connection, ClearBeforeFill = false }.FillByIdKarty(DataTableForKartAC, row.id);
+                    new karta_extensionTableAdapter { Connection = use.Connection, ClearBeforeFill = false }.FillByIdKarty(datasetBadanie.karta_extension, row.id);
+                }
             foreach (var row in karta_main)
             {
                 string typ = (row["typ_karty"] as string)?.Trim();
@@ -276,21 +283,31 @@ namespace BridaZa.DataGov.General.Study
                     karta = CreateNewCard(StudyCardTypes.TypeD);
                     karta?.LoadCardFromBase();
                 }
-                else if (codePRE == null && !StudyCards.Any(x => x is ICardAnalysisTypePRE) && DocumentSchemaManager.HasPathPRE)
+                else if (typ == KartaBadaniaKartaPreXX.GetCardCode(this) && !StudyCards.Any(x => x is ICardAnalysisTypePRE))
                 {
                     karta = CreateNewCard(StudyCardTypes.TypePreXX);
-                    if (karta?.KartaCode == typ)
-                    {
-                        codePRE = typ;
-                        karta.LoadCardFromBase();
-                    }
-                    else
-                        karta = null;
+                    karta?.LoadCardFromBase();
                 }
                 AddStudyCard(karta);
             }
             if (KartaBadaniaChoicePath != null && StudyCards.Count > 0)
                 KartaBadaniaChoicePath.SetPath(StudyCards.Any(x => x is ICardAnalysisTypePRE) ? KartaPathType.PathPRE : KartaPathType.PathA);
+        }
+
+        /// <summary>
+        /// Saves the study and its cards, then the sphere rows of the A/C cards and the cards'
+        /// comments (karta_extension), which took the ids the database gave the new cards.
+        /// </summary>
+        protected override bool SaveBadanieToBaseOverride(bool showMessage = true)
+        {
+            if (!base.SaveBadanieToBaseOverride(showMessage))
+                return false;
+            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+            {
+                new karta_acTableAdapter { Connection = use.Connection }.Update(DataTableForKartAC);
+                new karta_extensionTableAdapter { Connection = use.Connection }.Update(datasetBadanie.karta_extension);
+            }
+            return true;
         }
 
         public override DataRowView CreateNewBadanieRow(long? idPatient = null)
@@ -353,6 +370,59 @@ namespace BridaZa.DataGov.General.Study
             if (AnalysisCardResult == StudyResult.NeedUsePathPRE || AnalysisCardResult == StudyResult.NeedCanCardPRE)
                 if (StudyCards.Any(x => x is ICardAnalysisTypePRE))
                     AnalysisCardResult = StudyResult.FillPRE;
+        }
+
+        /// <summary>
+        /// Before a card shows, the analysis is read again, a card of a study with its row gets its
+        /// own rows, and the profile of a study that needs a next card (C, or PRE) offers to make it.
+        /// </summary>
+        public override void ShowKartaBadania(KartaBadania karta)
+        {
+            if (karta != null && CurrentBadanieRow != null && !IsPreviewMode && karta.KartaMainRowView == null && karta.CreateDBData())
+                (karta as KartaBadaniaCanRemove)?.PrepareLevel();
+            AnalysisCards();
+            SetReadOnlyResultForAnalysisCards();
+            base.ShowKartaBadania(karta);
+            if (karta != null && karta == KartaP && CanSave && NextCardType() != null)
+                ChangeBadanieContent(new BCC_CreateNewCard(this, "Nowa karta", NextCardQuestion(), new Prism.Commands.DelegateCommand(CreateNextCard))
+                {
+                    LastAnalysisCardName = LastAnalysisCard?.Title
+                });
+        }
+
+        /// <summary>
+        /// The card the analysis asks for: a card C of the spheres of a low result, or the PRE card of
+        /// the spheres with no attempt passed (when the study has none yet).
+        /// </summary>
+        private StudyCardTypes? NextCardType()
+        {
+            switch (AnalysisCardResult)
+            {
+                case StudyResult.OnlyNewCardC:
+                case StudyResult.NeedCanCardPRE:
+                    return StudyCardTypes.TypeC;
+                case StudyResult.NeedUsePathPRE:
+                    return StudyCards.Any(x => x is ICardAnalysisTypePRE) ? null : StudyCardTypes.TypePreXX;
+                default:
+                    return null;
+            }
+        }
+
+        private string NextCardQuestion() => NextCardType() == StudyCardTypes.TypeC
+            ? $"Czy chcesz utworzyć kartę {TypBadaniaString.ToUpper()}-C sfer: {string.Join(", ", SphereForNewCardC.Keys)}?"
+            : $"Czy chcesz utworzyć karty PRE sfer: {string.Join(", ", SphereForGenerateCardPRE)}?";
+
+        /// <summary>
+        /// Makes the card the analysis asks for, puts it before the profile and shows it.
+        /// </summary>
+        public void CreateNextCard()
+        {
+            var type = NextCardType();
+            if (type == null)
+                return;
+            var karta = CreateNewCard(type.Value);
+            AddStudyCard(karta);
+            ShowKartaBadania(karta);
         }
 
         /// <summary>

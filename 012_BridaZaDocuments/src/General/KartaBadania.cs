@@ -250,6 +250,9 @@ namespace BridaZa.Documents.General
             date.id_kartyMain = DbKartaMainRow.id;
             date.data = Badanie.GetUTCDateTime().Date;
             DatyBadan.AddRow(date);
+            // A new card with extension data starts with empty data, as a stored card without its row.
+            if (this is IKartaExtensionData extension && extension.ExtensionCardData == null)
+                extension.CreateExtensionData();
             return true;
         }
 

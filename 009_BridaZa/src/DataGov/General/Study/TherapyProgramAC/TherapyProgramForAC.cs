@@ -98,6 +98,11 @@ namespace BridaZa.DataGov.General.Study.TherapyProgramAC
                 var therapyCard = new TherapyCardBase(this, TherapyCardCode, ++ordinalNumber) { CardSpecyfication = card };
                 therapyCard.AddListenerForTherapyProbeResult(card.Proba);
                 _listKartyBadania.Add(therapyCard);
+                // A new programme's cards get their rows now: the row keeps the card's specification.
+                if (CurrentBadanieRow != null && !IsPreviewMode)
+                {
+                    therapyCard.CreateDBData();
+                }
             }
         }
 

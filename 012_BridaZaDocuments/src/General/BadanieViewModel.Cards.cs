@@ -24,7 +24,7 @@ namespace BridaZa.Documents.General
         /// <summary>
         /// The results of the study may be changed: it is open for editing and in progress.
         /// </summary>
-        public bool CanEditResult => CanSave;
+        public virtual bool CanEditResult => CanSave;
 
         /// <summary>
         /// The dock window the study is shown in.

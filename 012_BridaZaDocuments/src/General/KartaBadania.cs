@@ -47,6 +47,12 @@ namespace BridaZa.Documents.General
         public event CancelEventHandler OnCanLeave;
 
         public BadanieViewModel Badanie { get; }
+
+        /// <summary>
+        /// The child's age on this card's study date (a study that examines in several parts keeps
+        /// one per part).
+        /// </summary>
+        public DalbeBex.Common.WiekMetrykalny WiekMetrykalny { get; } = new DalbeBex.Common.WiekMetrykalny();
         public string KartaCode { get; protected set; }
         public int KartaIndex { get; }
 

@@ -15,8 +15,6 @@ namespace BridaZa.DataGov.KOGS
     using BridaZa.DataGov.KOGS.Interface;
     using BridaZa.DataGov.KOGS.Parts;
     using BridaZa.Documents;
-    using BridaZa.Documents.Data;
-    using BridaZa.Documents.Examinations.ELOM;
     using BridaZa.Documents.General;
     using BridaZa.Documents.General.Interface;
     using BridaZa.Documents.Studies.General.Cards;

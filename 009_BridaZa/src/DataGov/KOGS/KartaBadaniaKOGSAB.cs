@@ -13,45 +13,14 @@ namespace BridaZa.DataGov.KOGS
     /// <summary>
     /// The KOGS test card (KS-AB) of one part of the school year: the tests of the part's level in
     /// every sphere, each scored 0, 1 or 2 points. Each sphere's answers are one karta_ac row of the
-    /// card (Sphere, Age, A{test}_result, {sphere}_comments), which the level reads and scores.
+    /// card (Sphere, Age, A{test}_result, {sphere}_comments), which the level reads and scores by
+    /// the KOGS rule (KOGSLevelScore).
     /// </summary>
     public class KartaBadaniaKOGSAB : PrimitiveKartaBadaniaKOGS
     {
         public KartaBadaniaKOGSAB(BadanieViewModel badanie, string kartaCode, KOGSStudyType studyType)
             : base(badanie, kartaCode, studyType)
         {
-        }
-
-        /// <summary>
-        /// A KOGS level's points: the sum of its tests' results. With no result it is empty (-2),
-        /// with some missing it is not complete (-3).
-        /// </summary>
-        public static void AnalisysLevel(Level level, out int score, out LevelState state)
-        {
-            int sum = 0, filled = 0;
-            foreach (var test in level.Tests)
-            {
-                if (test.Result == null)
-                    continue;
-                filled++;
-                if (int.TryParse(test.Result, out int points))
-                    sum += points;
-            }
-            if (filled == 0)
-            {
-                score = -2;
-                state = LevelState.Empty;
-            }
-            else if (filled < level.Tests.Count)
-            {
-                score = -3;
-                state = LevelState.NoComplete;
-            }
-            else
-            {
-                score = sum;
-                state = LevelState.Fill;
-            }
         }
 
         public override IBadanieContentModelView BeforeShowEvent()
@@ -99,7 +68,7 @@ namespace BridaZa.DataGov.KOGS
                 }
                 else
                     row = view[0];
-                level.SetNewAnalisysFunction(AnalisysLevel);
+                level.SetNewAnalisysFunction(KOGSLevelScore.AnalisysLevel);
                 level.DataRowView = row;
             }
             return change;

@@ -13,7 +13,7 @@ namespace BridaZa.Documents.Views.BadanieContents
     /// </summary>
     public partial class BCC_Patient : UserControl, IBadanieContent
     {
-        private readonly BadanieViewModel _badanie;
+        private BadanieViewModel _badanie;
 
         public BCC_Patient(KartaBadania karta, BadanieViewModel badanie, bool showWiekSkorygowany, string cardNamesNeedDateStudy)
         {
@@ -29,6 +29,26 @@ namespace BridaZa.Documents.Views.BadanieContents
                 if (e.PropertyName == nameof(BadanieViewModel.BadanieRowView))
                     DataContext = badanie.BadanieRowView;
             };
+        }
+
+        /// <summary>
+        /// The patient's data part of the card (the metric), which a study made from another one
+        /// binds to itself.
+        /// </summary>
+        public BCC_Patient Metryka => this;
+
+        /// <summary>
+        /// The study whose row and age the card shows.
+        /// </summary>
+        public BadanieViewModel Badanie
+        {
+            get => _badanie;
+            set
+            {
+                _badanie = value;
+                DataContext = value?.BadanieRowView;
+                wiekMetrykalny.DataContext = wiekSkorygowany.DataContext = value?.WiekMetryka;
+            }
         }
 
         public StyleResources StyleDefinition => null;

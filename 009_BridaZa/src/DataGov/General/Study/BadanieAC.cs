@@ -137,7 +137,7 @@ namespace BridaZa.DataGov.General.Study
         /// <summary>
         /// The study may generate a therapy programme.
         /// </summary>
-        public virtual bool HasTherapyProgram() => false;
+        public override bool HasTherapyProgram() => false;
 
         /// <summary>
         /// Reads the ages, categories and spheres of the study type for the version (-1 the current one).
@@ -341,7 +341,7 @@ namespace BridaZa.DataGov.General.Study
         /// goes an age level down (N: a card C, or card D below the lowest level), may go an age level
         /// up (W), or needs its PRE card (no attempt passed on a sphere with PRE levels).
         /// </summary>
-        public void AnalysisCards()
+        public override void AnalysisCards()
         {
             SphereForNewCardC.Clear();
             SphereForExtendCardD.Clear();

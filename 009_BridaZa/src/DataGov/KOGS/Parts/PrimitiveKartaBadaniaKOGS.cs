@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaZa.DataGov.KOGS.Interface;
 using BridaZa.Documents.General;
-using DalbeBex.Common;
 using KDocuments.BridaZa.Schema.DocumentElements;
 
 namespace BridaZa.DataGov.KOGS.Parts
@@ -22,11 +21,6 @@ namespace BridaZa.DataGov.KOGS.Parts
         }
 
         public KOGSStudyType StudyType { get; }
-
-        /// <summary>
-        /// The child's age on the day this part was examined.
-        /// </summary>
-        public WiekMetrykalny WiekMetrykalny { get; } = new WiekMetrykalny();
 
         /// <summary>
         /// The age code of a part's levels in the sphere definitions.

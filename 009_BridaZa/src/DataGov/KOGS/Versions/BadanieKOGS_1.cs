@@ -1,28 +1,19 @@
-using DalbeBex.Common.MathSimple;
 using DalbeBex.Common.Xml;
-using DalbeBex.CommonData.Database;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Resources.Lang.TextDict;
 using KDocuments.BridaZa.Schema;
 using KDocuments.BridaZa.Schema.DocumentCollection;
 using KDocuments.BridaZa.Schema.DocumentElements;
 using KDocuments.BridaZa.Schema.DocumentElements.CollectionManager;
-using KDocuments.BridaZa.Schema.DocumentElements.Values;
-using KDocuments.BridaZa.Schema.Procedures;
 using BridaZa.DataGov.General;
-using BridaZa.DataGov.KOGS.Log;
 using BridaZa.DataGov.KOGS.Parts;
 using BridaZa.DataGov.TherapyProgram.Models;
 using BridaZa.Documents;
 using BridaZa.Documents.General;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.Stuff.General.Documents;
-using BridaZa.Stuff.General.helpers;
 using BridaZa.Stuff.Providers.Database;
-using MEM_0;
-using MEM_0.Schema.Listing;
 using Prism.Mvvm;
-using PT_0;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -31,17 +22,8 @@ using System.Linq;
 using System.Windows.Controls;
 using System.ComponentModel;
 using BridaZa.Stuff.Database;
-using DalbeBex.Unrelated.DodatkoweKlasy;
-using KDocuments.BridaZa.PDF.LowLevel;
-using KDocuments.BridaZa.Schema.Procedures.Interfaces;
-using KDocuments.BridaZa.Schema.Settings;
-using BridaZa.Documents.Studies.KTOS_W_0;
 using BridaZa.Documents.Studies.General;
-using BridaZa.Documents.Studies.KTOS_W_0.XMLGeneration;
-using BridaZa.Documents.Studies.XLM_MACHINE;
 using BridaZa.Documents.Studies.General.Cards;
-using BridaZa.Documents.Studies.General.VisibilityRules;
-using DalbeBex.CommonData.Database.DataInterface;
 
 namespace BridaZa.DataGov.KOGS.Versions;
 
@@ -204,7 +186,7 @@ public class BadanieKOGS_1 : BadanieViewModel, Interface.IBadanieKOGS
 
         // This card is kept in a field but is not added to the card list.
         _kartaDaneWym = new BridaZa.Documents.Studies.General.Cards.KartaBadaniaDaneWymagane(this, "KOGS‑W");
-        _kogsW = new Documents.Studies.General.Cards.KartaBadaniaKartaW(this);
+        _kogsW = new BridaZa.Documents.Studies.General.Cards.KartaBadaniaKartaW(this);
         this._listKartyBadania.Add(_kogsW);
         this._listKartyBadania.Add(new KartaBadaniaKOGSP(this, "KS-P", "Profil"));
 
@@ -642,6 +624,6 @@ public class BadanieKOGS_1 : BadanieViewModel, Interface.IBadanieKOGS
     protected override void SaveParameters()
     {
         // Written as "key: number" so that ReadParameters can take the number after the colon.
-        base.BadanieRowView["parameters"] = $"{nameof(((DocumentParameterKOGS_1)Parameters).PhoneType)}: {(int)((DocumentParameterKOGS_1)Parameters).StudyType}";
+        base.BadanieRowView["parameters"] = $"PhoneType: {(int)((DocumentParameterKOGS_1)Parameters).StudyType}";
     }
 }

@@ -24,7 +24,19 @@ namespace BridaZa.Documents.General
         /// <summary>
         /// The results of the study may be changed: it is open for editing and in progress.
         /// </summary>
-        public virtual bool CanEditResult => CanSave;
+        public virtual bool CanEditResult
+        {
+            get => _canEditResult ?? CanSave;
+            set { _canEditResult = value; OnPropertyChanged(nameof(CanEditResult)); }
+        }
+
+        private bool? _canEditResult;
+
+        /// <summary>
+        /// Why a document of the given type (such as the study's therapy programme) can't be made
+        /// from the study yet, or null when it can; a study with such a rule overrides it.
+        /// </summary>
+        public virtual string CheckStudyIsFinish(string docType) => null;
 
         /// <summary>
         /// The dock window the study is shown in.

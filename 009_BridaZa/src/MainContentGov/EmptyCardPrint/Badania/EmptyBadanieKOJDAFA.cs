@@ -57,7 +57,7 @@ namespace BridaZa.MainContentGov.EmptyCardPrint.Badania
             KartaBadania karta = null;
             if ( CurrentButtonClick == kojdW )
             {
-                karta = ( KartaBadania )badanie.KartyBadania.FirstOrDefault( x => x.KartaCode == "KOJD-AFA-W" );
+                karta = badanie.KartyBadania.FirstOrDefault( x => x is BridaZa.Documents.Studies.General.Cards.KartaBadaniaKartaW );
             }
             else if ( CurrentMainButton == kojdAfaI )
             {

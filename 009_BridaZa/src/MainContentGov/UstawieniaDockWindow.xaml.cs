@@ -323,13 +323,11 @@ namespace BridaZa.MainContentGov
                 case CONTENT.TherapyProgram:
                     // The therapy program editor is not its own dock content; it is hosted as a
                     // model inside a new content manager.
-                    // Issue 18: joins when the therapy-programme editor (ModelTherapyProgramEditor, over issue 17's
-                    // therapy structure) builds.
-                    //UstawieniaModelContentManager ustawieniaManager = new UstawieniaModelContentManager(_mainWindow, this);
-                    //dockWindowContent = ustawieniaManager;
+                    UstawieniaModelContentManager ustawieniaManager = new UstawieniaModelContentManager(_mainWindow, this);
+                    dockWindowContent = ustawieniaManager;
 
-                    //IModel model = new ModelTherapyProgramEditor(ustawieniaManager);
-                    //ustawieniaManager.AddModel(model);
+                    IModel model = new ModelTherapyProgramEditor(ustawieniaManager);
+                    ustawieniaManager.AddModel(model);
                     break;
                 case CONTENT.LICENSE:
                     dockWindowContent = new DockWindowLicensesController(_mainWindow, this);

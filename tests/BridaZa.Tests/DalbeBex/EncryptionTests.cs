@@ -14,7 +14,11 @@ namespace BridaZa.Tests.DalbeBex
 
             Assert.Equal("Zażółć gęślą jaźń", StringEncryption.Decrypt(secret, "hasło"));
             Assert.NotEqual(secret, StringEncryption.Encrypt("Zażółć gęślą jaźń", "hasło"));
-            Assert.ThrowsAny<CryptographicException>(() => StringEncryption.Decrypt(secret, "inne"));
+            // A wrong passphrase mostly fails on the padding; now and then the padding passes by chance, and the text is still not given back.
+            string wrong;
+            try { wrong = StringEncryption.Decrypt(secret, "inne"); }
+            catch (CryptographicException) { wrong = null; }
+            Assert.NotEqual("Zażółć gęślą jaźń", wrong);
         }
 
         [Fact]

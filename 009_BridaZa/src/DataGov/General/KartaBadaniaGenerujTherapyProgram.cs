@@ -13,6 +13,7 @@ using BridaZa.DataGov.BadanieContent;
 using BridaZa.Documents;
 using BridaZa.Documents.badanieDataSetTableAdapters;
 using badaniaTableAdapter = BridaZa.Documents.badanieDataSetTableAdapters.badaniaTableAdapter;
+using pacjenciTableAdapter = BridaZa.bridazaDataSetTableAdapters.pacjenciTableAdapter;
 using BridaZa.Documents.Features.Trees.Metadatas;
 using BridaZa.Documents.General;
 using BridaZa.Documents.General.BadanieContents;

@@ -43,11 +43,14 @@ namespace BridaZa.DataGov.KOGS
         }
 
         /// <summary>
-        /// Adds the card's rows when it has none, then makes sure each sphere has its karta_ac row
-        /// and that the part's levels read and score their rows.
+        /// Adds the card's rows when it has none (once the study has its row), then makes sure each
+        /// sphere has its karta_ac row and that the part's levels read and score their rows.
         /// </summary>
         public override bool CreateDBData()
         {
+            // A new study has no row until its patient is chosen; its cards get theirs then.
+            if (Badanie.CurrentBadanieRow == null)
+                return false;
             bool change = base.CreateDBData();
             if (DbKartaMainRow == null)
                 return change;

@@ -220,10 +220,11 @@ namespace BridaZa
             throw new NotSupportedException("Nieobsługiwane żądanie " + requestType);
         }
 
-        public IDocumentFactory DocumentManager(IDockWindowWithInnerWindow dockWindow)
-        {
-            throw new NotSupportedException("Nieobsługiwane żądanie DocumentManager");
-        }
+        public IDocumentFactory DocumentManager(IDockWindowWithInnerWindow dockWindow) => new MainContentGov.Badania.DocumentFactory(this, dockWindow);
+
+        /// <summary>Opens the study in the mode asked, telling the user when it is open elsewhere in another mode.</summary>
+        public void TaskOpenBadanieAlertWrongMode(int idBadania, DocumentOpenMode openMode = DocumentOpenMode.Preview) =>
+            new MainContentGov.Badania.DocumentFactory(this, this).TaskOpenBadanieAlertWrongMode(idBadania, openMode);
         #endregion
 
         #region IDockWindowWithInnerWindow

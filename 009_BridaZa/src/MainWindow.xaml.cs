@@ -222,9 +222,12 @@ namespace BridaZa
 
         public IDocumentFactory DocumentManager(IDockWindowWithInnerWindow dockWindow) => new MainContentGov.Badania.DocumentFactory(this, dockWindow);
 
-        /// <summary>Opens the study in the mode asked, telling the user when it is open elsewhere in another mode.</summary>
+        /// <summary>
+        /// Opens the study in the mode asked, telling the user when it is open elsewhere in another mode: through the
+        /// factory's OpenDocument by id, which sets the id its TaskOpenBadanieAlertWrongMode reads.
+        /// </summary>
         public void TaskOpenBadanieAlertWrongMode(int idBadania, DocumentOpenMode openMode = DocumentOpenMode.Preview) =>
-            new MainContentGov.Badania.DocumentFactory(this, this).TaskOpenBadanieAlertWrongMode(idBadania, openMode);
+            DocumentManager(this).OpenDocument(openMode, idBadania);
         #endregion
 
         #region IDockWindowWithInnerWindow

@@ -26,7 +26,7 @@ namespace BridaZa.Tests.StudyCards2
         [Fact]
         public void ProgrammeDefinitionsAreFoundWhereTheProgrammesReadThemAndNameTheirType()
         {
-            foreach (string code in new[] { "PTSF", "PTRP", "PTGS" })
+            foreach (string code in new[] { "PTSF", "PTRP", "PTGS", "PTLD" })
             {
                 using var stream = DocumentVersions.StreamFromResource(DocumentVersions.GetPathForTherapyFile(DocumentType.GetDocumentType(code), -2), typeof(DocumentVersions));
                 var root = XDocument.Load(stream).Root;

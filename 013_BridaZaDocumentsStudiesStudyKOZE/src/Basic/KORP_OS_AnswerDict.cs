@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using KORP_OS_AnswerDictListElement = BridaZa.Documents.Studies.StudyKOZE.v1.Basic.KORP_OS_AnswerDictListElement;
 
 namespace BridaZa.Documents.Studies.StudyKOZE.Basic
 {

@@ -21,6 +21,7 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Xml.Linq;
 using static BridaZa.Documents.badanieDataSet;
+using KORP_OS_AnswerDictListElement = BridaZa.Documents.Studies.StudyKOZE.v1.Basic.KORP_OS_AnswerDictListElement;
 
 namespace BridaZa.Documents.Studies.StudyKOZE.Cards
 {

@@ -27,6 +27,7 @@ using System.Windows.Controls;
 using System.Windows;
 using BridaZa.Documents.Studies.StudyKOZE.Basic;
 using BridaZa.Documents.Studies.StudyKOJR.Cards.CardP;
+using KORP_OS_AnswerDictListElement = BridaZa.Documents.Studies.StudyKOZE.v1.Basic.KORP_OS_AnswerDictListElement;
 
 namespace BridaZa.Documents.Studies.StudyKOZE.Cards
 {

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Data;
+using PoziomWiekuKOZE = BridaZa.Documents.Studies.StudyKOZE.v1.Converters.PoziomWiekuKOZE;
 
 namespace BridaZa.Documents.Studies.StudyKOZE.Converters
 {

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using PoziomWiekuKOZE = BridaZa.Documents.Studies.StudyKOZE.v1.Converters.PoziomWiekuKOZE;
 
 namespace BridaZa.Documents.Studies.StudyKOZE.Cards.Template
 {

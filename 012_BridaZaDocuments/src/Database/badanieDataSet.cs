@@ -120,8 +120,12 @@ namespace BridaZa.Documents
                 ("id_BadanieParent", typeof(int)), ("badanie_wersja", typeof(int)), ("date_create", typeof(DateTime)),
                 ("parameters", typeof(string)), ("imie", typeof(string)), ("nazwisko", typeof(string)),
                 ("pesel", typeof(string)), ("data_urodzenia", typeof(DateTime)), ("Sex", typeof(byte)),
-                ("deleted", typeof(bool)), ("is_protected", typeof(bool)))
-            { }
+                ("deleted", typeof(bool)), ("is_protected", typeof(bool)), ("hidden", typeof(bool)), ("przyczynaUsuniecia", typeof(string)),
+                ("id_userProtected", typeof(int)), ("wiek_skoryg_brakujace_dni", typeof(int)))
+            {
+                // The lists show the studies with hidden = 0.
+                Columns["hidden"].DefaultValue = false;
+            }
         }
 
         public class badaniaRow : BadanieRow
@@ -308,7 +312,7 @@ namespace BridaZa.Documents
         {
             public karta_korp_pDataTable() : base("karta_korp_p", b => new karta_korp_pRow(b),
                 ("id_karty", typeof(int)), ("swr", typeof(string)), ("spr", typeof(string)), ("sorlf", typeof(string)),
-                ("sorsf", typeof(string)), ("wn1", typeof(string)), ("wn2", typeof(string)))
+                ("sorsf", typeof(string)), ("nr", typeof(string)), ("wn1", typeof(string)), ("wn2", typeof(string)))
             { }
         }
 

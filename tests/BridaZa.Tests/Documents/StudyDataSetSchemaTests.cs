@@ -16,18 +16,28 @@ namespace BridaZa.Tests.Documents
             string script = new ResourceManager("BridaZa.Database.Properties.Resources", typeof(RequestQuery).Assembly).GetString("structure_full_v70");
             var tables = Regex.Matches(script, @"create table (\w+) \((.*?)\n    \);", RegexOptions.Singleline)
                 .ToDictionary(m => m.Groups[1].Value.ToLower(), m => m.Groups[2].Value.ToLower());
-            // The cards' adapters write every column of their table, so a column the script lacks fails the save.
-            foreach (var name in new[] { "karta_main", "karta_koze_ow", "karta_koze_os", "karta_koze_p", "karta_korp_w", "karta_extension", "karta_dj_7", "karta_dj_8", "karta_kojd_afa_I", "karta_korp_p", "karta_korp_pd", "karta_korp_o", "karta_ac", "karta_korp_pre_a_g" })
-                foreach (DataColumn column in Table(name).Columns)
-                    Assert.Matches(@"\[?\b" + Regex.Escape(column.ColumnName.ToLower()) + @"\b\]? ", tables[name.ToLower()]);
+            // The cards' adapters write every column of their table, so a column the script lacks fails the save,
+            // and a column the typed table lacks goes to the INSERT as no value, which fails it too.
+            foreach (DataTable table in Tables())
+            {
+                Assert.True(tables.ContainsKey(table.TableName.ToLower()), table.TableName);
+                string body = tables[table.TableName.ToLower()];
+                foreach (DataColumn column in table.Columns)
+                    Assert.Matches(@"\[?\b" + Regex.Escape(column.ColumnName.ToLower()) + @"\b\]? ", body);
+                if (table.TableName != "pacjenci")
+                    foreach (Match column in Regex.Matches(body, @"^    \[?(\w+)\]? (?!key)", RegexOptions.Multiline))
+                        Assert.True(table.Columns.Contains(column.Groups[1].Value), table.TableName + "." + column.Groups[1].Value);
+            }
+            Assert.False((bool)new badanieDataSet().badania.NewRow()["hidden"]);
         }
 
-        // The card tables of the DJ and KOJD-AFA studies join the data set when their study first asks for them.
-        private static DataTable Table(string name)
+        // The card tables of the DJ, KOJD-AFA and KOLD studies join the data set when their study first asks for them.
+        private static DataTableCollection Tables()
         {
             var dataSet = new badanieDataSet();
-            _ = (dataSet.karta_dj_7, dataSet.karta_dj_8, dataSet.karta_kojd_afa_I);
-            return dataSet.Tables[name];
+            foreach (var property in typeof(badanieDataSet).GetProperties().Where(p => typeof(DataTable).IsAssignableFrom(p.PropertyType)))
+                property.GetValue(dataSet);
+            return dataSet.Tables;
         }
     }
 }

@@ -46,18 +46,29 @@ namespace BridaZa.Authentication.Principal
             // Roles must be filled, created and saved before values are processed, because new
             // value rows need the Id that the role row gets on save.
             RoleAdapter.Fill(RoleTable);
-            // Administrator is the only role stored as not editable; every call also resets
-            // IsEditable on an existing row to this value.
-            CreateIfNotExitRole(UserRole.Administrator, false);
-            CreateIfNotExitRole(UserRole.TeamAdmin, true);
-            CreateIfNotExitRole(UserRole.GroupAdmin, true);
-            CreateIfNotExitRole(UserRole.User, true);
-            CreateIfNotExitRole(UserRole.LicenceManager, true);
-            CreateIfNotExitRole(UserRole.Director, true);
-            CreateIfNotExitRole(UserRole.HR, true);
+            CreateRoles();
             RoleAdapter.Update(RoleTable);
 
             ValueAdapter.Fill(ValueTable);
+            SetDefaultRoles();
+            ValueAdapter.Update(ValueTable);
+        }
+
+        internal void CreateRoles()
+        {
+            // Administrator is the only role stored as not editable; every call also resets
+            // IsEditable on an existing row to this value.
+            CreateIfNotExitRole(UserRole.ADMINISTRATOR, false);
+            CreateIfNotExitRole(UserRole.ADMINISTRATOR_OF_TEAM, true);
+            CreateIfNotExitRole(UserRole.ADMINISTRATOR_OF_GROUP, true);
+            CreateIfNotExitRole(UserRole.USER, true);
+            CreateIfNotExitRole(UserRole.LICENCE_MANAGER, true);
+            CreateIfNotExitRole(UserRole.DIRECTOR, true);
+            CreateIfNotExitRole(UserRole.HR, true);
+        }
+
+        internal void SetDefaultRoles()
+        {
             // Each public or private constant string of UserRole is treated as a role name; a
             // constant with no matching role row is skipped in SetDefaultRole.
             foreach (var item in GetConstants(typeof(UserRole)))
@@ -66,7 +77,6 @@ namespace BridaZa.Authentication.Principal
                 // works the same as passing null.
                 SetDefaultRole(item.GetValue(item).ToString()!);
             }
-            ValueAdapter.Update(ValueTable);
         }
 
         /// <summary>
@@ -155,88 +165,62 @@ namespace BridaZa.Authentication.Principal
         {
             switch (roleName)
             {
-                case UserRole.Administrator:
-                    yield return Functionalities.DocumentSettings_General;
-                    yield return Functionalities.DocumentSettings_Numeration;
-                    yield return Functionalities.DocumentSettings_Labels;
-                    yield return Functionalities.DocumentSettings_Structure;
-                    yield return Functionalities.DocumentSettings_Statuses;
-                    yield return Functionalities.DocumentSettings_StatusesTransitions;
-                    yield return Functionalities.DocumentSettings_Classification;
-                    yield return Functionalities.DocumentSettings_LabelsCategory;
-                    yield return Functionalities.DocumentSettings_StructuresCategory;
-                    yield return Functionalities.GlobalSettings_User;
-                    yield return Functionalities.GlobalSettings_ListUsers;
-                    yield return Functionalities.GlobalSettings_Queries;
-                    yield return Functionalities.NetworkSettings_Adress;
-                    yield return Functionalities.NetworkSettings_SendingMail;
-                    yield return Functionalities.NetworkSettings_Options;
-                    yield return Functionalities.NetworkSettings_MailSchedulingSendingTime;
-                    yield return Functionalities.NetworkSettings_MailForOutcommingMessages;
+                case UserRole.ADMINISTRATOR:
+                    // The administrator may do everything; the aliases stand for the same codes.
+                    foreach (var func in Enum.GetValues<Functionalities>().Distinct().Where(x => x != Functionalities.None))
+                        yield return func;
                     break;
-                case UserRole.GroupAdmin:
-                    yield return Functionalities.Employee_GroupManager;
-                    yield return Functionalities.NetworkSettings_MailForOutcommingMessages;
-                    yield return Functionalities.TemporaryForwardMessage_Manage;
-                    yield return Functionalities.TemporaryForwardMessage_ForwardMyMessageManagement;
-                    yield return Functionalities.MonthlyReport_Forms;
-                    yield return Functionalities.GlobalSettings_User;
+                case UserRole.ADMINISTRATOR_OF_GROUP:
+                    foreach (var func in GetFunctionality(UserRole.USER))
+                        yield return func;
+                    yield return Functionalities.PatientsGroupCreate;
+                    yield return Functionalities.PatientIsVisibleWithoutGroup;
                     break;
-                case UserRole.TeamAdmin:
-                    yield return Functionalities.Employee_TeamManager;
-                    yield return Functionalities.NetworkSettings_MailForOutcommingMessages;
-                    yield return Functionalities.TemporaryForwardMessage_Manage;
-                    yield return Functionalities.TemporaryForwardMessage_ForwardMyMessageManagement;
-                    yield return Functionalities.MonthlyReport_Forms;
-                    yield return Functionalities.GlobalSettings_User;
+                case UserRole.ADMINISTRATOR_OF_TEAM:
+                    foreach (var func in GetFunctionality(UserRole.USER))
+                        yield return func;
+                    yield return Functionalities.UserListUsersView;
+                    yield return Functionalities.UserEmployeeTeamManage;
                     break;
-                case UserRole.LicenceManager:
-                    yield return Functionalities.DocumentSettings_Structure;
-                    yield return Functionalities.DocumentSettings_Statuses;
-                    yield return Functionalities.GlobalSettings_User;
+                case UserRole.LICENCE_MANAGER:
+                    yield return Functionalities.SystemLicenceView;
+                    yield return Functionalities.SystemLicenceEdit;
+                    yield return Functionalities.SystemNotificationRemove;
+                    yield return Functionalities.LicenceNumberUsingLast;
                     break;
-                case UserRole.Director:
-                    yield return Functionalities.Document_Readonly;
-                    yield return Functionalities.GlobalSettings_Queries;
-                    yield return Functionalities.DocumentSettings_Numeration;
-                    yield return Functionalities.DocumentSettings_Statuses;
-                    yield return Functionalities.DocumentSettings_StatusesTransitions;
-                    yield return Functionalities.DocumentSettings_StructuresCategory;
-                    yield return Functionalities.NetworkSettings_Options;
-                    yield return Functionalities.NetworkSettings_MailSchedulingSendingTime;
-                    yield return Functionalities.NetworkSettings_MailForOutcommingMessages;
-                    yield return Functionalities.GlobalSettings_User;
-                    yield return Functionalities.GlobalSettings_ListUsers;
-                    yield return Functionalities.TemporaryForwardMessage_Manage;
-                    yield return Functionalities.TemporaryForwardMessage_ForwardMyMessageManagement;
-                    yield return Functionalities.MonthlyReport_Forms;
+                case UserRole.DIRECTOR:
+                    yield return Functionalities.BooksView;
+                    yield return Functionalities.DocumentShowList;
+                    yield return Functionalities.DocumentView;
+                    yield return Functionalities.DocumentHistory;
+                    yield return Functionalities.DocumentShowInactive;
+                    yield return Functionalities.UserListUsersView;
+                    yield return Functionalities.UserListHistoryView;
+                    yield return Functionalities.UserListShowAllUsers;
+                    yield return Functionalities.PatientPreview;
+                    yield return Functionalities.PatientIsVisibleWithoutGroup;
+                    yield return Functionalities.PatientIsVisibleForAllEmployess;
+                    yield return Functionalities.Print;
                     break;
-                case UserRole.User:
-                    yield return Functionalities.Document_Readwrite;
-                    yield return Functionalities.Document_Create;
-                    yield return Functionalities.Document_ListAll;
-                    yield return Functionalities.Document_ListUnsent;
-                    yield return Functionalities.Document_ListOfLabeled;
-                    yield return Functionalities.Document_ListAcceptAndFinish;
-                    yield return Functionalities.NetworkSettings_UserAdress;
-                    yield return Functionalities.NetworkSettings_UserSendingMail;
-                    yield return Functionalities.GlobalSettings_User;
-                    yield return Functionalities.GlobalSettings_Queries_Own;
-                    yield return Functionalities.Workplan_Employee_Overview;
-                    yield return Functionalities.Workplan_Employee_Details;
-                    yield return Functionalities.Workplan_Plans_Overview;
-                    yield return Functionalities.Workplan_Plans_Details;
-                    yield return Functionalities.Employee_ActualizationOfPersonalData;
+                case UserRole.USER:
+                    yield return Functionalities.BooksView;
+                    yield return Functionalities.DocumentShowList;
+                    yield return Functionalities.DocumentCreate;
+                    yield return Functionalities.DocumentEdit;
+                    yield return Functionalities.DocumentView;
+                    yield return Functionalities.DocumentHistory;
+                    yield return Functionalities.PatientCreate;
+                    yield return Functionalities.PatientEdit;
+                    yield return Functionalities.PatientPreview;
+                    yield return Functionalities.Print;
                     break;
                 case UserRole.HR:
-                    yield return Functionalities.NetworkSettings_Adress;
-                    yield return Functionalities.NetworkSettings_SendingMail;
-                    yield return Functionalities.NetworkSettings_Options;
-                    yield return Functionalities.NetworkSettings_MailSchedulingSendingTime;
-                    yield return Functionalities.NetworkSettings_MailForOutcommingMessages;
-                    yield return Functionalities.TemporaryForwardMessage_ForwardMyMessageManagement;
-                    yield return Functionalities.DocumentSettings_StructuresCategory;
-                    yield return Functionalities.MonthlyReport_Forms;
+                    yield return Functionalities.UserListUsersView;
+                    yield return Functionalities.UserListUsersEdit;
+                    yield return Functionalities.UserChangeActive;
+                    yield return Functionalities.UserListShowAllUsers;
+                    yield return Functionalities.UserEmployeeTeamManage;
+                    yield return Functionalities.SystemOrganizationUnit;
                     break;
             }
         }

@@ -1,7 +1,9 @@
 using DalbeBex.Controls.ProgressBar;
 using DalbeBex.Diagnostic;
 using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Authentication.Principal;
 using BridaZa.Database.Update;
+using BridaZa.Database.Update.ExtensiveUpdateFunctions.Primitive;
 using BridaZa.Database.Update.ViewModel;
 using System.Windows;
 
@@ -31,7 +33,10 @@ namespace BridaZa.Database.Main
         /// </summary>
         public bool Update(bool showMessages)
         {
-            UpdateFacadeBigUglyFunction body = new UpdateFacadeBigUglyFunction(ProgressBarVM, DatabaseFacade.ConfigPaths?.ApplicationDataFolderPath, null);
+            // Before the commit the roles and their default permissions are brought up to date, so
+            // a new database has them too.
+            UpdateFacadeBigUglyFunction body = new UpdateFacadeBigUglyFunction(ProgressBarVM, DatabaseFacade.ConfigPaths?.ApplicationDataFolderPath,
+                (progressBar, cp) => new RecreateFunctionalitesDefaultValue(new UpdateFunction(progressBar, cp)).UpdateFuntionality());
             UpdateProcessTask task = new UpdateProcessTask(DatabaseFacade.ConnectionStringFactory, null, body);
             task.Run();
 

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BridaZa.Authentication.Events;
 using CommonServiceLocator;
 using Prism.Events;
 using BridaZa.Authentication;
 using BridaZa.Authentication.Data;
 using BridaZa.Authentication.Principal;
+using BridaZa.Authentication.Users;
+using BridaZa.Database.Update.ExtensiveUpdateFunctions.Primitive;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Providers.Database;
@@ -127,6 +130,41 @@ namespace BridaZa.Tests.Authentication
             {
                 ServiceLocator.SetLocatorProvider(null);
             }
+        }
+
+        private class NoConnection : IConnectionParameters
+        {
+            public System.Data.SqlClient.SqlConnection Connection => null;
+            public System.Data.SqlClient.SqlTransaction Transaction => null;
+        }
+
+        [Fact]
+        public void UpdateGivesTheAdministratorRoleEveryFunctionalityByDefault()
+        {
+            var defaults = new RecreateFunctionalitesDefaultValue(new UpdateFunction(null, new NoConnection()));
+            defaults.CreateRoles();
+            defaults.SetDefaultRoles();
+            int rows = defaults.ValueTable.Count;
+            // A later update finds the rows already there and adds none.
+            defaults.CreateRoles();
+            defaults.SetDefaultRoles();
+            Assert.Equal(rows, defaults.ValueTable.Count);
+            Assert.Equal(7, defaults.RoleTable.Count);
+
+            RoleValues Values(string role)
+            {
+                int id = defaults.RoleTable.Single(x => x.Name == role).Id;
+                return new RoleValues(defaults.ValueTable.Where(x => x.Ref_IdRole == id)
+                    .Select(x => (id, (Functionalities)x.Functionality, (bool?)null, (bool?)x.Default)).ToArray());
+            }
+            var admin = new UserPrincipal(User("admin", UserRole.ADMINISTRATOR));
+            admin.SetIdentity(User("admin", UserRole.ADMINISTRATOR), Values(UserRole.ADMINISTRATOR));
+            var user = new UserPrincipal(User("anna", UserRole.USER));
+            user.SetIdentity(User("anna", UserRole.USER), Values(UserRole.USER));
+
+            Assert.All(Enum.GetValues<Functionalities>(), f => Assert.True(admin.AllowedTo(f), f.ToString()));
+            Assert.True(user.AllowedTo(Functionalities.PatientCreate));
+            Assert.False(user.AllowedTo(Functionalities.UserChangePermission));
         }
 
         [Fact]

@@ -75,6 +75,18 @@ namespace BridaZa.Tests.StudyCards
             Assert.Equal("D", info);
         }
 
+        // Every KORP sphere has PRE levels, so no card A or PRE is made until the path is chosen: a new
+        // study must be able to choose it, a preview or a study whose results are locked not.
+        [Fact]
+        public void PathCanBeChosenOnANewOrEditedStudyWhoseResultsMayChange()
+        {
+            Assert.All(DocumentVersions.GetSphereKeys(DocumentType.KORP), x => Assert.True(LoadSphere(x[0]).HasPre));
+            Assert.True(BadanieACAnalysis.CanChoosePath(DocumentOpenMode.New, true));
+            Assert.True(BadanieACAnalysis.CanChoosePath(DocumentOpenMode.Edit, true));
+            Assert.False(BadanieACAnalysis.CanChoosePath(DocumentOpenMode.Preview, true));
+            Assert.False(BadanieACAnalysis.CanChoosePath(DocumentOpenMode.New, false));
+        }
+
         [Fact]
         public void ANewCardsRowsTakeTheIdTheDatabaseGivesTheCard()
         {

@@ -1,3 +1,4 @@
+using BridaZa.DataGov.General;
 using BridaZa.DataGov.KOSF;
 using BridaZa.DataGov.TherapyProgram.Models;
 using BridaZa.Documents.General;
@@ -23,6 +24,7 @@ namespace BridaZa.DataGov
         {
             KartaKOSF = new KartaBadaniaKOSF(this);
             _listKartyBadania.Add(KartaKOSF);
+            _listKartyBadania.Add(new KartaBadaniaGenerujTherapyProgram(this, DocumentTypes.ConvertToTherapy(TypBadania)));
 
             if (idBadania.HasValue)
                 LoadKartyFromBase();

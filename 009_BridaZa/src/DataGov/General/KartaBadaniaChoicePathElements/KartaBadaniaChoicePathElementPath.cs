@@ -84,9 +84,7 @@ namespace BridaZa.DataGov.General.KartaBadaniaChoicePathElements
 
         private bool CanSetPathExecute()
         {
-            // The command is enabled only while the document is open for editing and its result
-            // may be changed.
-            return kartaBadaniaChoicePath.Badanie.OpenMode is Stuff.General.Documents.DocumentOpenMode.Edit && kartaBadaniaChoicePath.Badanie.CanEditResult;
+            return Study.BadanieACAnalysis.CanChoosePath(kartaBadaniaChoicePath.Badanie.OpenMode, kartaBadaniaChoicePath.Badanie.CanEditResult);
         }
     }
 }

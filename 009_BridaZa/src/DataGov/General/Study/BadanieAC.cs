@@ -168,12 +168,37 @@ namespace BridaZa.DataGov.General.Study
         }
 
         /// <summary>
+        /// The study row for the patient is made first, then the patient's card takes the patient's
+        /// data, whose birth date gives the age level.
+        /// </summary>
+        public override bool SelectPatient(long idPatient)
+        {
+            CreateNewBadanieRow(idPatient);
+            bool selected = ((KartaBadaniaDaneWymagane)_kartaDaneWymagane).UpdatePatientSelected();
+            UpdateCurrentPrzedzialWiekowy();
+            return selected;
+        }
+
+        /// <summary>
+        /// A new study opened with no patient (the add-study screen) gets its row as one made for a
+        /// patient does, and opens on the patient's card.
+        /// </summary>
+        public override void AfterCreationAfterSelectPatient()
+        {
+            if (CurrentBadanieRow == null && !IsPreviewMode)
+                CreateNewBadanieRow();
+            base.AfterCreationAfterSelectPatient();
+        }
+
+        /// <summary>
         /// The cards every study of the path holds: the required data, the interview (W), the path
-        /// choice when spheres have PRE levels, the profile (P), its description (PD) and the approval.
+        /// choice when spheres have PRE levels, the profile (P), its description (PD), the therapy
+        /// programme's generator when the study leads to one, and the approval.
         /// </summary>
         internal virtual void CreatePrimaryCard()
         {
             _kartaDaneWymagane = new KartaBadaniaDaneWymagane(this, TypBadaniaString + "‑W");
+            _listKartyBadania.Add(_kartaDaneWymagane);
             _kartaW = CreateNewCard(StudyCardTypes.TypeW);
             if (_kartaW != null)
                 _listKartyBadania.Add(_kartaW);
@@ -188,6 +213,8 @@ namespace BridaZa.DataGov.General.Study
             _kartaPD = CreateNewCard(StudyCardTypes.TypePD);
             if (_kartaPD != null)
                 _listKartyBadania.Add(_kartaPD);
+            if (HasTherapyProgram())
+                _listKartyBadania.Add(new KartaBadaniaGenerujTherapyProgram(this, DocumentTypes.ConvertToTherapy(TypBadania)));
             _listKartyBadania.Add(new KartaBadania(this, "Separator", null, 0));
             _kartaZatwierdzanie = new KartaBadaniaZatwierdzanie(this);
             _listKartyBadania.Add(_kartaZatwierdzanie);
@@ -255,7 +282,6 @@ namespace BridaZa.DataGov.General.Study
         public override void LoadKartyFromBase()
         {
             base.LoadKartyFromBase();
-            _kartaDaneWymagane?.LoadCardFromBase();
             string code = TypBadaniaString.ToUpper();
             var karta_main = TableFragmentKartaMain.Where(x => x.RowState != DataRowState.Deleted).OrderBy(x => x.id).ToList();
             using (var use = DatabaseProvider.DatabaseUseFactory.Use())

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using BridaZa.DataGov.General.Sekcje.Study;
+using BridaZa.Stuff.General.Documents;
 using KDocuments.BridaZa.Schema.DocumentElements;
 
 namespace BridaZa.DataGov.General.Study
@@ -11,6 +12,13 @@ namespace BridaZa.DataGov.General.Study
     /// </summary>
     public static class BadanieACAnalysis
     {
+        /// <summary>
+        /// The path (A or PRE) can be chosen on a study opened new or for editing, not for preview,
+        /// while its results may be changed.
+        /// </summary>
+        public static bool CanChoosePath(DocumentOpenMode openMode, bool canEditResult) =>
+            (openMode & (DocumentOpenMode.New | DocumentOpenMode.Edit)) != 0 && (openMode & DocumentOpenMode.ReadOnly) == 0 && canEditResult;
+
         /// <summary>
         /// The rule of the analysis over the spheres' levels (the last card's first): each sphere
         /// takes its latest level. The last card's levels must be filled; a low result (N) leads to

@@ -306,6 +306,7 @@ namespace BridaZa.DataGov.KOGS
             var kartaAutumn = _listKartyBadania.First(x => x is KartaBadaniaKOGSAB && ((KartaBadaniaKOGSAB)x).StudyType == KOGSStudyType.Autumn) as KartaBadaniaKOGSAB;
             if (kartaAutumn is not null)
             {
+                kartaAutumn.CreateDBData();
                 kartaAutumn.WiekMetrykalny.BirdDate = this.WiekMetryka.BirdDate;
                 kartaAutumn.WiekMetrykalny.StudyDate = kartaAutumn.DbKartaMainRow.date_create;
             }
@@ -313,6 +314,7 @@ namespace BridaZa.DataGov.KOGS
             var kartaSpring = _listKartyBadania.First(x => x is KartaBadaniaKOGSAB && ((KartaBadaniaKOGSAB)x).StudyType == KOGSStudyType.Spring) as KartaBadaniaKOGSAB;
             if (kartaSpring is not null)
             {
+                kartaSpring.CreateDBData();
                 kartaSpring.WiekMetrykalny.BirdDate = this.WiekMetryka.BirdDate;
                 kartaSpring.WiekMetrykalny.StudyDate = kartaSpring.DbKartaMainRow.date_create;
             }
@@ -500,12 +502,15 @@ namespace BridaZa.DataGov.KOGS
         }
 
         /// <summary>
-        /// The new study row is created before the required-data card is updated. The return value
-        /// is whatever UpdatePatientSelected reports.
+        /// The new study row is created before the parts' cards get theirs and the required-data
+        /// card is updated. The return value is whatever UpdatePatientSelected reports.
         /// </summary>
         public override bool SelectPatient(long idPatient)
         {
             CreateNewBadanieRow(idPatient);
+            // The parts' cards get their rows once the study has its row.
+            foreach (var karta in _listKartyBadania.OfType<KartaBadaniaKOGSAB>())
+                karta.CreateDBData();
             _kartaDaneWym.VisibleOnTab = System.Windows.Visibility.Collapsed;
             return _kartaDaneWym.UpdatePatientSelected();
         }

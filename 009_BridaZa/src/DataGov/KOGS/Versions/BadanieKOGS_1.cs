@@ -359,6 +359,8 @@ public class BadanieKOGS_1 : BadanieViewModel, Interface.IBadanieKOGS
         KartaBadaniaKOGSAB? kartaKOGSAB = this._listKartyBadania.First(x => x is KartaBadaniaKOGSAB y && y.StudyType == KOGSStudyType.Autumn) as KartaBadaniaKOGSAB;
         if (kartaKOGSAB != null)
         {
+            // A part with no stored row gets its row now (the study has its row).
+            kartaKOGSAB.CreateDBData();
             kartaKOGSAB.WiekMetrykalny.BirdDate = this.WiekMetryka.BirdDate;
             kartaKOGSAB.WiekMetrykalny.StudyDate = kartaKOGSAB.DbKartaMainRow.date_create;
         }
@@ -366,6 +368,8 @@ public class BadanieKOGS_1 : BadanieViewModel, Interface.IBadanieKOGS
         KartaBadaniaKOGSAB? kartaKOGSABSpring = this._listKartyBadania.First(x => x is KartaBadaniaKOGSAB y && y.StudyType == KOGSStudyType.Spring) as KartaBadaniaKOGSAB;
         if (kartaKOGSABSpring != null)
         {
+            // A part with no stored row gets its row now (the study has its row).
+            kartaKOGSABSpring.CreateDBData();
             kartaKOGSABSpring.WiekMetrykalny.BirdDate = this.WiekMetryka.BirdDate;
             kartaKOGSABSpring.WiekMetrykalny.StudyDate = kartaKOGSABSpring.DbKartaMainRow.date_create;
         }

@@ -36,6 +36,23 @@ namespace BridaZa.Tests.StudyCards2
             }
         }
 
+        // A study's generator card makes the programme of its type; the settings' editor opens a shipped
+        // programme (typBadania: the programme's code) with the ages of the programme's study.
+        [Fact]
+        public void ShippedProgrammeIsTheStudysAndOpensWithTheStudysAges()
+        {
+            foreach (var study in new[] { DocumentType.KORP, DocumentType.KOLD, DocumentType.KOSF, DocumentType.KOGS })
+            {
+                var programme = DocumentTypes.ConvertToTherapy(study);
+                using var stream = DocumentVersions.StreamFromResource(DocumentVersions.GetPathForTherapyFile(programme, -1), typeof(DocumentVersions));
+                var typBadania = DocumentType.GetDocumentType((string)XDocument.Load(stream).Root.Attribute("typBadania"));
+                Assert.Equal(programme, typBadania);
+                Assert.Equal(study, DocumentType.ConvertToStudy(typBadania));
+                using var ages = DocumentVersions.StreamFromResource(DocumentVersions.GetPathForAgeFile(DocumentType.ConvertToStudy(typBadania), -1), typeof(DocumentVersions));
+                Assert.NotEmpty(XDocument.Load(ages).Root.Elements("Age"));
+            }
+        }
+
         [Fact]
         public void StudyAttemptsBecomeOneTherapyCardPerSphereAgeAndCategory()
         {

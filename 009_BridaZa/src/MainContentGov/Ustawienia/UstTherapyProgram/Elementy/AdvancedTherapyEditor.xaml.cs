@@ -224,7 +224,7 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
                      foreach (TherapyProgramFormaCwiczenia forma in umiejetnosc.FormyCwiczen)
                      {
                         forma.IsModified = 0;
-                        forma.Id = DocumentType.GetShortCode(therapy.TypBadania).ToLower() + "-" + string.Join("-", new List<int> {13, newIdent});
+                        forma.Id = DocumentType.GetShortCode(DocumentType.ConvertToStudy(therapy.TypBadania)).ToLower() + "-" + string.Join("-", new List<int> {13, newIdent});
                         ++newIdent;
                         {
                            string resourceFileName = string.Empty;
@@ -315,9 +315,9 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
                                                             Therapy = therapy
                                                          };
 
-            // Age and category lists must be reloaded for the file's study type, or the age and
-            // category ids in the plan would not resolve.
-            CeleOgolneWinContent.LoadAgeAndCategoryCollection(therapy.TypBadania, -1);
+            // Age and category lists must be reloaded for the study of the file's programme type,
+            // or the age and category ids in the plan would not resolve.
+            CeleOgolneWinContent.LoadAgeAndCategoryCollection(DocumentType.ConvertToStudy(therapy.TypBadania), -1);
             // Clears every modified flag set while the objects were deserialized, so a freshly
             // loaded plan shows no pending edits.
             foreach (TherapyProgramCelOgolny celOgolny in CeleOgolneWinContent.DocumentSchemaManager.Therapy.CeleOgolne)
@@ -385,7 +385,7 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
          DocumentType docType = DocumentType.ConvertToStudy(doctType);
          Therapy therapy = new Therapy
                            {
-                              TypBadaniaTekst = docType.ToString()
+                              TypBadaniaTekst = doctType.ToString()
                            };
 
          ConfigurationTherapyStudy studyConfig = new ConfigurationTherapyStudy(docType.ToString());
@@ -398,7 +398,7 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
                                      };
 
          // Age and category collections are loaded before the empty therapy is attached.
-         TherapyProgramCeleOgolneWinContent.LoadAgeAndCategoryCollectionB(dsm, therapy.TypBadania, -1, type);
+         TherapyProgramCeleOgolneWinContent.LoadAgeAndCategoryCollectionB(dsm, docType, -1, type);
          dsm.Therapy = therapy;
 
          return dsm;

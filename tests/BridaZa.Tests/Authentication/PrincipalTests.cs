@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using BridaZa.Authentication.Events;
 using CommonServiceLocator;
 using Prism.Events;
@@ -7,6 +8,8 @@ using BridaZa.Authentication;
 using BridaZa.Authentication.Data;
 using BridaZa.Authentication.Principal;
 using BridaZa.ElementySystemu.Authorization;
+using BridaZa.ElementySystemu.License.Status;
+using BridaZa.Properties.Config;
 using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Providers.Users;
@@ -155,6 +158,31 @@ namespace BridaZa.Tests.Authentication
             Assert.False(identity.IsPasswordExpired(clock.Now.AddDays(KomIdentity.DaysToExpirePassword - 1)));
             Assert.True(identity.IsPasswordExpired(clock.Now.AddDays(KomIdentity.DaysToExpirePassword)));
             Assert.False(User("anna", "User").IsPasswordExpired(clock.Now));
+        }
+
+        /// <summary>Settings with nothing set: the licence status refreshes against no database.</summary>
+        public class NoSettings : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo targetMethod, object[] args) => null;
+        }
+
+        [Fact]
+        public void BothSignInsLeaveTheIdentityWithALicenceStatusThatRefusesWithoutALicence()
+        {
+            var service = new AuthenticationService(DispatchProxy.Create<IBridaZaConfig, NoSettings>());
+            var table = new DataSets.uzytkownicyDataTable();
+            var row = table.NewuzytkownicyRow();
+            row.id = 7;
+            row.Nazwa = "anna";
+            table.AdduzytkownicyRow(row);
+
+            // AuthenticateUser (login and password) and AuthenticateUserRemember build the identity here.
+            KomIdentity identity = service.SignedInIdentity(row, new DataSets.EmployeeCertificatesDataTable());
+
+            // Its refresh in the background reports through WPF's dispatcher, which does not run here.
+            Assert.IsType<LicenseStatus>(identity.LicenseStatusH);
+            Assert.Equal("anna", identity.Name);
+            Assert.Null(((IUserIdentity)identity).LicenseStatusH.GetAnyActiveLicense());
         }
 
         [Fact]

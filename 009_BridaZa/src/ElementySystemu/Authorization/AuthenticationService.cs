@@ -63,15 +63,24 @@ namespace BridaZa.ElementySystemu.Authorization
                 certificatesAdapter.FillByEmployeeId(dtCertificates, userData[0].id);
 
 
-                KomIdentity komIdentity = new KomIdentity(DatabaseProvider);
                 SetSpecialRole(userData[0], specialRole);
-                komIdentity.LoadFromDBRow(userData[0], dtCertificates);
-                // The licence status of the database: loaded and refreshed in the background.
-                var licenseStatus = new BridaZa.ElementySystemu.License.Status.LicenseStatus(KKConfig);
-                komIdentity.LicenseStatusH = licenseStatus;
-                licenseStatus.UpdateStatusThread();
-                return komIdentity;
+                return SignedInIdentity(userData[0], dtCertificates);
             }
+        }
+
+        /// <summary>
+        /// The identity of a user signed in by login and password or as the user remembered on this computer:
+        /// the user's row and certificates, and the licence status of the database, loaded and refreshed in
+        /// the background.
+        /// </summary>
+        public KomIdentity SignedInIdentity(DataRow user, EmployeeCertificatesDataTable certificates)
+        {
+            KomIdentity komIdentity = new KomIdentity(DatabaseProvider);
+            komIdentity.LoadFromDBRow(user, certificates);
+            var licenseStatus = new BridaZa.ElementySystemu.License.Status.LicenseStatus(KKConfig);
+            komIdentity.LicenseStatusH = licenseStatus;
+            licenseStatus.UpdateStatusThread();
+            return komIdentity;
         }
         public KomIdentity AuthenticateForDatabaseUpdate(string username, string passwordHash, string specialRole = null)
         {
@@ -480,9 +489,8 @@ namespace BridaZa.ElementySystemu.Authorization
 
                     if (userData.Count == 1)
                     {
-                        komIdentity = new KomIdentity(DatabaseProvider);
                         SetSpecialRole(userData[0], specialRole);
-                        komIdentity.LoadFromDBRow(userData[0], certificate);
+                        komIdentity = SignedInIdentity(userData[0], certificate);
                     }
                 }
                 if (komIdentity != null)

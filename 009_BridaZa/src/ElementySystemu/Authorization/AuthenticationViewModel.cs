@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using BridaZa.Authentication;
 using BridaZa.Authentication.Data;
 using BridaZa.Database.Connection;
@@ -66,6 +65,14 @@ namespace BridaZa.ElementySystemu.Authorization
             get => errorMessage;
             private set { errorMessage = value; OnPropertyChanged(); }
         }
+
+        /// <summary>
+        /// The principal of the whole program, made at the first sign-in and set as the program's default
+        /// principal, so Thread.CurrentPrincipal answers it on every thread and in every dispatcher operation
+        /// (a value set on Thread.CurrentPrincipal flows with the execution context only, and WPF restores the
+        /// context after each operation, such as the login window's Loaded); each sign-in and log-out sets its identity.
+        /// </summary>
+        private static KomPrincipal programPrincipal;
 
         private KomPrincipal userPrincipal;
         public KomPrincipal UserPrincipal
@@ -138,10 +145,10 @@ namespace BridaZa.ElementySystemu.Authorization
         private LoginResult SignIn(KomIdentity identity)
         {
             identity.Settings = new Authentication.Users.UserSetting(DatabaseProvider.DatabaseUseFactory, identity.Id);
-            var principal = new KomPrincipal(identity);
-            principal.SetIdentity(identity, new ServiceDataSet(DatabaseProvider));
-            UserPrincipal = principal;
-            Thread.CurrentPrincipal = principal;
+            if (programPrincipal == null)
+                AppDomain.CurrentDomain.SetThreadPrincipal(programPrincipal = new KomPrincipal(identity));
+            programPrincipal.SetIdentity(identity, new ServiceDataSet(DatabaseProvider));
+            UserPrincipal = programPrincipal;
             new Activity(DatabaseProvider.DatabaseUseFactory).LogActivity(EnumActivity.Logged);
             if (identity.IsPasswordExpired(DatabaseProvider.GetUTCDateTime()))
                 return LoginResult.PasswordExpired;
@@ -179,7 +186,7 @@ namespace BridaZa.ElementySystemu.Authorization
                 return;
             new Activity(DatabaseProvider.DatabaseUseFactory).LogActivity(EnumActivity.LoggedOut);
             UserPrincipal = NotSignedIn();
-            Thread.CurrentPrincipal = null;
+            programPrincipal.SetIdentity(UserPrincipal.Identity);
         }
 
         private void SetStatus(string status)

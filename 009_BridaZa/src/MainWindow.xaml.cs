@@ -188,7 +188,7 @@ namespace BridaZa
             _authentication.Logout();
             if (logoutRequested)
             {
-                var loginWindow = new LoginWindow(new AuthenticationViewModel(new AuthenticationService()));
+                var loginWindow = new LoginWindow(new AuthenticationViewModel(new AuthenticationService())) { SignInRememberedUser = false };
                 loginWindow.UpdateTitleWIthDbVer();
                 Application.Current.MainWindow = loginWindow;
                 loginWindow.Show();

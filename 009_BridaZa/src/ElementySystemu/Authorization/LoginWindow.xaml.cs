@@ -11,6 +11,9 @@ namespace BridaZa.ElementySystemu.Authorization
     {
         public AuthenticationViewModel ViewModel { get; }
 
+        /// <summary>Sign in the user remembered on this computer at once; off after a log-out, which ends at the login form.</summary>
+        public bool SignInRememberedUser { get; set; } = true;
+
         public LoginWindow(AuthenticationViewModel viewModel)
         {
             ViewModel = viewModel;
@@ -40,7 +43,7 @@ namespace BridaZa.ElementySystemu.Authorization
                 Close();
                 return;
             }
-            if (ViewModel.UserName != null && ViewModel.LoginRemembered() != AuthenticationViewModel.LoginResult.Failed)
+            if (SignInRememberedUser && ViewModel.UserName != null && ViewModel.LoginRemembered() != AuthenticationViewModel.LoginResult.Failed)
                 OpenMainWindow();
         }
 

@@ -171,7 +171,10 @@ namespace InsERT
         public object Brutto { get; set; }
     }
 
-    public class Towar
+    /// <summary>
+    /// A product; its symbol is set as a property, or called as Symbol(symbol), the form the shop's order export uses.
+    /// </summary>
+    public class Towar : DynamicObject
     {
         private readonly TowaryManager manager;
 
@@ -188,6 +191,15 @@ namespace InsERT
         public object Nazwa { get; set; }
         public object SprzedazVatId { get; set; }
         public Kolekcja<Cena> Ceny { get; }
+
+        public override bool TryInvokeMember(InvokeMemberBinder binder, object[] args, out object result)
+        {
+            result = null;
+            if (binder.Name != nameof(Symbol) || args.Length != 1)
+                return false;
+            Symbol = args[0];
+            return true;
+        }
 
         public void Zapisz()
         {

@@ -527,8 +527,7 @@ namespace BridaZa.Documents.ViewModels
                 if (selectedRow["id_userProtected"] is int)
                     selectedRow["id_userProtected"] = DBNull.Value;
                 else selectedRow["id_userProtected"] = ((IUserIdentity)principal.Identity).Id;
-                badanieDataSetTableAdapters.badaniaTableAdapter table = new badanieDataSetTableAdapters.badaniaTableAdapter() { Connection = ((IConnectionParameters)connectionProvider).Connection };
-                table.Update(selectedRow);
+                new DocumentTableAdapter(connectionProvider).Update(selectedRow);
 
                 // The list row is updated in place instead of reloading the whole list.
                 CurrentSelectDocument.Id_UserProtected = selectedRow["id_userProtected"] as int?;

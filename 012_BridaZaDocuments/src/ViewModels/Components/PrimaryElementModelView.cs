@@ -42,9 +42,9 @@ namespace BridaZa.Documents.ViewModels.Components
         public PrimaryElementModelView(IListViewModel parentViewModel, DataRow row)
         {
             ParentViewModel = parentViewModel;
-            PreviewCommand = new DelegateCommand(() => parentViewModel.OpenDocumentInPreviewMode());
-            EditCommand = new DelegateCommand(() => parentViewModel.OpenDocumentInEditMode());
-            DeleteCommand = new DelegateCommand(() => parentViewModel.DeleteDocument());
+            PreviewCommand = new DelegateCommand(() => OnOwnRow(parentViewModel.OpenDocumentInPreviewMode));
+            EditCommand = new DelegateCommand(() => OnOwnRow(parentViewModel.OpenDocumentInEditMode));
+            DeleteCommand = new DelegateCommand(() => OnOwnRow(parentViewModel.DeleteDocument));
             defaultAction = PreviewCommand;
             if (row == null)
                 return;
@@ -55,6 +55,15 @@ namespace BridaZa.Documents.ViewModels.Components
             Status = row.GetData<object>("status", null)?.ToString();
             Priority = row.GetData<object>("priority", null)?.ToString();
             IsPin = row.GetData<object>("IsPin", null) is true;
+        }
+
+        /// <summary>
+        /// A row's button acts on its own row: the row becomes the list's current one first.
+        /// </summary>
+        protected void OnOwnRow(System.Action action)
+        {
+            ParentViewModel.SelectDocument(this);
+            action();
         }
     }
 }

@@ -232,6 +232,7 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
         /// </summary>
         private void PreviewStudyCommandExecute()
         {
+            parentViewModel.CurrentSelectDocument = this;
             parentViewModel.OpenDocumentInPreviewMode();
         }
 
@@ -265,6 +266,7 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
         /// </summary>
         private void EditStudyCommandExecute()
         {
+            parentViewModel.CurrentSelectDocument = this;
             parentViewModel.OpenDocumentInEditMode();
         }
 
@@ -273,6 +275,7 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
         /// </summary>
         private void DeleteStudyCommandExecute()
         {
+            parentViewModel.CurrentSelectDocument = this;
             parentViewModel.DeleteDocument();
         }
 
@@ -281,6 +284,7 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
         /// </summary>
         private void ActivityStudyCommandExecute()
         {
+            parentViewModel.CurrentSelectDocument = this;
             parentViewModel.ShowDocumentActivity();
         }
 

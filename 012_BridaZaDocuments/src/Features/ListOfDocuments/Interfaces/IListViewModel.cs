@@ -8,5 +8,8 @@ namespace BridaZa.Documents.Features.ListOfDocuments.Interfaces
         void OpenDocumentInPreviewMode();
         void OpenDocumentInEditMode();
         void DeleteDocument();
+        void ShowDocumentActivity();
+        /// <summary>Makes the row the list's current one.</summary>
+        void SelectDocument(BridaZa.Stuff.Features.Lists.Interfaces.IListElement element);
     }
 }

@@ -182,6 +182,15 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         }
 
         /// <summary>
+        /// The selected study's activity history, in its window, as the list of documents opens it.
+        /// </summary>
+        public override void ShowDocumentActivity()
+        {
+            if (CurrentSelectDocument != null)
+                bridaZaWindow.ExecuteAction(BridaZa.Documents.ViewModels.ListOfDocumentViewModel.OPEN_ACTIVITY, CurrentSelectDocument.Id);
+        }
+
+        /// <summary>
         /// Opens the selected row's document through the window's document factory: a study by its
         /// id, a row of the document table by its type (a note when the row names none) and id. A
         /// row of a member (patient, group, team, employee) is no document and opens nothing here.

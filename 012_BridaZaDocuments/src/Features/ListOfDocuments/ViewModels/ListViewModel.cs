@@ -125,6 +125,8 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         public virtual void OpenDocumentInEditMode() { }
         public virtual void OpenDocumentInPreviewMode() { }
         public virtual void DeleteDocument() { }
+        public virtual void ShowDocumentActivity() { }
+        public void SelectDocument(IListElement element) => CurrentSelectDocument = element as T;
 
         public virtual void Initialize()
         {

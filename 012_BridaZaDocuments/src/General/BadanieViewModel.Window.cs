@@ -139,6 +139,9 @@ namespace BridaZa.Documents.General
         public virtual void CloseBadanie()
         {
             _currentKarta?.CloseKartaBadania();
+            // The lock the document factory took for an opening for editing goes with the window.
+            if (!IsPreviewMode && IdBadania >= 0)
+                MainWindowRef.Session?.UnBlockStudy(IdBadania, "badania");
         }
 
         partial void ShowKarta(KartaBadania karta) => ShowContent();

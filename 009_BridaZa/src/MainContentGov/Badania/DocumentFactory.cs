@@ -201,10 +201,9 @@ namespace BridaZa.MainContentGov.Badania
 
             MainWindow mw = (MainWindow)bridaZaWindow;
 
-            // The hidden-patient check only runs when the Edit bit is clear. Together with the
-            // check below, this means an Edit-bit opening needs an existing record id of 0 or
-            // more.
-            if ((_openMode & DocumentOpenMode.Edit) != DocumentOpenMode.Edit)
+            // An inactive patient gets no new document and none opened for editing; a preview
+            // (the ReadOnly bit) is let through.
+            if (IsEditOpening(_openMode))
             {
                 if (CheckIfPatientIsHiddenAndShowMessage())
                     return null;
@@ -549,7 +548,7 @@ namespace BridaZa.MainContentGov.Badania
         {
             dockWindow.InnerWindow = this.lastContent;
             if (e.Result == MessageBoxResult.Yes)
-                OpenDocument(DocumentOpenMode.Edit, _idBadania.Value);
+                OpenDocument(DocumentOpenMode.Preview, _idBadania.Value);
         }
 
         private void MsgBox_ButtonActionClose(object sender, MessageBoxResultReturn e)
@@ -559,6 +558,13 @@ namespace BridaZa.MainContentGov.Badania
 
         #region Task
         #region Task - ładowanie z bazy danych
+
+        /// <summary>
+        /// An opening for editing: any mode without the ReadOnly bit that a preview carries (Edit and
+        /// its other names, New). It takes the lock, needs the edit right and is refused on a
+        /// document another user protects or of an inactive patient; a preview does none of these.
+        /// </summary>
+        internal static bool IsEditOpening(DocumentOpenMode mode) => (mode & DocumentOpenMode.Preview) != DocumentOpenMode.Preview;
 
         private IBadanieViewModel DBLoadBadanie(int idBadania, DocumentOpenMode OpenMode)
         {
@@ -572,9 +578,7 @@ namespace BridaZa.MainContentGov.Badania
             }
 
             this._idBadania = idBadania;
-            // Bit 1 of the open mode chooses edit permission; otherwise display permission is
-            // checked.
-            return this.CreateDocument((((1 & (int)OpenMode) == 1) ? Functionalities.EditDocument : Functionalities.DisplayDocument));
+            return this.CreateDocument(IsEditOpening(OpenMode) ? Functionalities.EditDocument : Functionalities.DisplayDocument);
         }
 
         /// <summary>
@@ -619,8 +623,7 @@ namespace BridaZa.MainContentGov.Badania
                     if (badanie != null && badanie.BadanieState == BadanieStatus.ReadyToCheckState)
                     {
                         //lecz ma inny tryb otwarcia niż obecny to trzeba odświeżyć badanie
-                        if (((badanie.OpenMode & DocumentOpenMode.Edit) == DocumentOpenMode.Preview && (OpenMode & DocumentOpenMode.Edit) == DocumentOpenMode.Edit) ||
-                            ((badanie.OpenMode & DocumentOpenMode.Edit) == DocumentOpenMode.Edit && (OpenMode & DocumentOpenMode.Edit) == DocumentOpenMode.Preview))
+                        if (IsEditOpening(badanie.OpenMode) != IsEditOpening(OpenMode))
                         {
                             return new SessionDataStatus(SessionDataStatusEnum.Previous, "");
                         }
@@ -680,12 +683,12 @@ namespace BridaZa.MainContentGov.Badania
                     // other value skips the check entirely.
                     if (dtBadania.Rows[0]["id_userProtected"] is int obj)
                     {
-                        // Protection only blocks when the Edit bit is clear; with the bit set, a
-                        // record protected by another user goes on to load. "???" stands in when
-                        // the protecting user no longer exists.
+                        // Protection by another user blocks an opening for editing; a preview
+                        // goes on to load. "???" stands in when the protecting user no longer
+                        // exists.
                         if (obj != _currentUser.Id)
                         {
-                            if ((OpenMode & DocumentOpenMode.Edit) != DocumentOpenMode.Edit)
+                            if (IsEditOpening(OpenMode))
                             {
                                 BridaZa.Authentication.DataSets.uzytkownicyDataTable dsUser = new BridaZa.Authentication.DataSets.uzytkownicyDataTable();
                                 using (IDatabaseUse use = this.bridaZaWindow.DatabaseProvider.DatabaseUseFactory.Use())
@@ -710,7 +713,7 @@ namespace BridaZa.MainContentGov.Badania
                 ISessionDataStatus sessionDataStatus = null;
 
                 //sprawdzamy czy badanie nie jest edytowane przez innego, czy nie jest usunięte.
-                if ((OpenMode & DocumentOpenMode.Edit) != DocumentOpenMode.Edit)
+                if (IsEditOpening(OpenMode))
                 {
                     sessionDataStatus = bridaZaWindow.Session.CheckDocumentAndBlockIt(idBadania, "badania", false);
 
@@ -766,6 +769,8 @@ namespace BridaZa.MainContentGov.Badania
 
                     badanie.AnalysisCards();
                 }
+                else if (IsEditOpening(OpenMode))
+                    bridaZaWindow.Session.UnBlockStudy(idBadania, "badania");
 
                 return sessionDataStatus;
             }
@@ -796,7 +801,7 @@ namespace BridaZa.MainContentGov.Badania
                     ShowMessageBoxWithOKButton(LanguageDict.GetText("txtOpenStudyIsDelete"));
                     break;
                 case SessionDataStatusEnum.Previous:
-                    if ((OpenMode & DocumentOpenMode.Edit) == DocumentOpenMode.Edit)
+                    if (!IsEditOpening(OpenMode))
                     {
                         ShowMessageBoxWithOKButton("Ten zestaw dokumentów został wcześniej otwarty do edycji.\n\n" +
                             "Jeśli chcesz go przeglądać to zamknij i otwórz ponownie w trybie podglądu.");

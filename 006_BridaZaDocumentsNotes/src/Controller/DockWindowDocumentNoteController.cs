@@ -2,12 +2,14 @@ using DalbeBex.Common;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.Components;
 using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Content.DockWindows.Modules;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Database.Extensions;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.Documents;
 using BridaZa.Documents.Controller;
 using BridaZa.Documents.Enums;
+using BridaZa.Documents.General;
 using BridaZa.Documents.Notes.ViewModel;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Providers.Users;
@@ -73,6 +75,9 @@ namespace BridaZa.Documents.Notes.Controller
         public DockWindowDocumentNoteController(IBridaZaWindow bridaZaWindow, OpenModeEnum openMode, int idDocument) : base(bridaZaWindow, openMode, idDocument)
         {
             Title = LanguageDict.GetText("txt.DocumentType.FullName.NOTE");
+            // Save reaches this controller's SaveData; print previews the note's document.
+            Modules.Add(new SaveModule(this));
+            Modules.Add(new PrinterModule(this, new DalbeBex.Common.StyleResources(KDokument.DEFINICJE_STYLE_DEFAULT_PATH), new BridaZa.Stuff.Services.Configs.PrintPreviewConfigLoadSave(bridaZaWindow.UserIdentity.Settings)));
             // A negative document id marks a new, unsaved document.
             if (IdDocument < 0)
             {

@@ -114,7 +114,9 @@ namespace DalbeBex.Content.DockWindows
 
         async Task<bool> IDockWindowController.SaveData()
         {
-            if (CurrentViewModel is IControlDataLoadSave dataLoadSave && !dataLoadSave.IsReadOnly)
+            // The view model shown saves its data; a window whose view models keep none (a note)
+            // saves its own.
+            if ((CurrentViewModel as IControlDataLoadSave ?? this as IControlDataLoadSave) is IControlDataLoadSave dataLoadSave && !dataLoadSave.IsReadOnly)
             {
                 await dataLoadSave.SaveData();
                 return true;

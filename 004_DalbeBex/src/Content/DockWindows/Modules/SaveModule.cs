@@ -42,6 +42,11 @@ namespace DalbeBex.Content.DockWindows.Modules
 
 		public void Initialize()
 		{
+			// A controller that keeps the data itself tells its changes as its view models do.
+			if (this.controller is IControlDataLoadSave dataLoadSave)
+			{
+				dataLoadSave.DataChangesChanged += this.DataChangesChanged;
+			}
 		}
 
 		public void Refresh()

@@ -12,6 +12,9 @@ using BridaZa.Stuff.Services.Activity;
 using BridaZa.Stuff.Services.Documents;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.MenuBar;
+using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
+using BridaZa.ElementySystemu.Drukowanie;
+using Prism.Commands;
 
 namespace BridaZa.Documents.General
 {
@@ -39,6 +42,19 @@ namespace BridaZa.Documents.General
                     RaiseDateChanged(e.Column.ColumnName);
                 }
             };
+            // The study window prints the card shown, and makes the PDF of it or of all its cards.
+            var print = new DelegateCommand(() => PrintHelper.PrintStudy(this, false, false), () => CurrentKarta?.Dokument != null);
+            var pdf = new DelegateCommand(() => PrintHelper.PrintStudy(this, true, false), () => CanCreatePDF && CurrentKarta?.Dokument != null);
+            var pdfAll = new DelegateCommand(() => PrintHelper.PrintStudy(this, true, true), () => CanCreatePDF);
+            TopMenuBar.AddItem(new ButtonItem { Image = "IconPrint", Text = ButtonItem.BTN_PRINT, Command = print }, MenuPositionEnum.Left);
+            TopMenuBar.AddItem(new ButtonItem { Text = ButtonItem.BTN_PDF, Command = pdf }, MenuPositionEnum.Left);
+            TopMenuBar.AddItem(new ButtonItem { Text = ButtonItem.BTN_PDF_ALL, Command = pdfAll }, MenuPositionEnum.Left);
+            PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(CurrentBadanieRow) || e.PropertyName == nameof(CurrentKarta))
+                    foreach (var command in new[] { print, pdf, pdfAll })
+                        command.RaiseCanExecuteChanged();
+            };
         }
 
         public BadanieViewModel(IBridaZaWindow mainWindow, int? idBadania, DocumentOpenMode openMode)
@@ -56,7 +72,8 @@ namespace BridaZa.Documents.General
             ? SexEnum.Unknown : (SexEnum)Convert.ToByte(CurrentBadanieRow["Sex"]);
 
         public bool CanSave => !IsPreviewMode && BadanieState == BadanieStatus.W_TOKU;
-        public bool CanCreatePDF => CurrentBadanieRow != null;
+        /// <summary>A stored study: its PDF is named after the patient it holds.</summary>
+        public bool CanCreatePDF => IdBadania >= 0;
 
         /// <summary>
         /// Called once the study has its patient: the cards take their state and the first card

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Printing;
 using System.Windows;
 using System.Windows.Documents;
@@ -121,6 +122,15 @@ namespace BridaZa.ElementySystemu.Drukowanie
             dok.CurrentStyleType = DalbeBex.Common.StyleResourcesType.Clear;
 
             var paginatorWithPages = new PrintDocumentPaginator();
+            AddPages(paginatorWithPages, dok);
+
+            // A null viewer means the page is printed directly, after the user confirms the
+            // standard print dialog.
+            PrintPreview(null, paginatorWithPages);
+        }
+
+        private static void AddPages(PrintDocumentPaginator paginatorWithPages, KDocument dok)
+        {
             foreach (FrameworkElement p in dok.GetPagesA4ForPrint_tmp())
             {
                 // Each page is measured and arranged to A4 so it has a layout before the paginator
@@ -129,10 +139,32 @@ namespace BridaZa.ElementySystemu.Drukowanie
                 p.Arrange(new Rect(new Point(0, 0), paginatorWithPages.PageSize));
                 paginatorWithPages.AddPage(p);
             }
+        }
 
-            // A null viewer means the page is printed directly, after the user confirms the
-            // standard print dialog.
-            PrintPreview(null, paginatorWithPages);
+        /// <summary>
+        /// The study window's print: the card shown goes to the printer, or to a PDF file with the
+        /// study's other cards when printAll. A card not shown yet makes its document first, and
+        /// the pages are taken once the documents are laid out.
+        /// </summary>
+        public static void PrintStudy(BadanieViewModel badanie, bool toPdf, bool printAll)
+        {
+            var cards = printAll ? badanie.KartyBadania.Where(x => x.VisibleOnTab == Visibility.Visible).ToList() : new List<KartaBadania> { badanie.CurrentKarta };
+            foreach (var karta in cards)
+                if (karta != null && karta.Dokument == null)
+                    karta.PrepareDocument();
+            System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(DalbeBex.Content.Documents.KDocumentMan.KPaginator.DISPATCHERPRIORITY_FOR_PDF_PRINTING, new Action(() =>
+            {
+                var paginatorWithPages = new PrintDocumentPaginator();
+                foreach (var karta in cards)
+                    if (karta?.Dokument != null)
+                        AddPages(paginatorWithPages, karta.Dokument);
+                var helper = new PrintHelper();
+                if (toPdf)
+                    helper.PrintToPdf(paginatorWithPages, badanie, printAll);
+                else
+                    helper.PrintPreview(null, paginatorWithPages);
+                helper.Close();
+            }));
         }
 
         public void PrintPreview(DocumentViewer printPreview, PrintDocumentPaginator paginatorWithPages)

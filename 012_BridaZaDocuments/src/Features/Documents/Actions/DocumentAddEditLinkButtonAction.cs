@@ -53,7 +53,7 @@ namespace BridaZa.Documents.Features.Documents.Actions
 
         /// <summary>
         /// A blank card: a new study of the card's type is opened and shows the card its study builds
-        /// for printing (PreparePrintCard), from which the window's printer prints it.
+        /// for printing (PreparePrintCard), which is printed without its data once it is laid out.
         /// </summary>
         private void Print()
         {
@@ -63,7 +63,11 @@ namespace BridaZa.Documents.Features.Documents.Actions
             Factory.OpenDocument(DocumentOpenMode.New, type.Data, badanie =>
             {
                 if (badanie is BadanieViewModel study && study.PreparePrintCard(type) is KartaBadania card)
+                {
                     study.ShowKartaBadania(card);
+                    System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(DalbeBex.Content.Documents.KDocumentMan.KPaginator.DISPATCHERPRIORITY_FOR_PDF_PRINTING,
+                        new System.Action(() => { if (card.Dokument != null) new BridaZa.ElementySystemu.Drukowanie.PrintHelper().PrintClearDocument(card.Dokument); }));
+                }
             });
         }
     }

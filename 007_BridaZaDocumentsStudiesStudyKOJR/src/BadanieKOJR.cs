@@ -185,7 +185,11 @@ namespace BridaZa.Documents.Studies.StudyKOJR
 			// the selection.
 			CreateNewBadanieRow(idPatient);
 
-			return _kartaDaneWym.UpdatePatientSelected();
+			if (!_kartaDaneWym.UpdatePatientSelected())
+				return false;
+			// The cards that store answers get their rows once the study has its row.
+			CreateKartyDBData(_kartaDaneWym, _kartaKartaW, _kartaKOJRA, _kartaKOJRB, _kartaKOJRC, _kartaKOJRD, _kartaKOJRE, _kartaKOJRP);
+			return true;
 		}
 
 		/// <summary>

@@ -201,6 +201,8 @@ namespace BridaZa.Documents.Studies.StudyKOZE {
             }
 
             CreateKOZEOW();
+            // The new card gets its rows before it is shown, as its document binds them.
+            CreateKartyDBData(_kozeOW);
             // The age band chosen in the panel drives KozeWiekMetryka. It must run after
             // CreateKOZEOW, because the new card exists by then.
             SetKozeWiekMetryka(((BCC_GenKOZEOW)BadanieContent).DefaultSelect);
@@ -521,7 +523,10 @@ namespace BridaZa.Documents.Studies.StudyKOZE {
             // Creating the study row must come before the required-data card is updated with the
             // chosen patient.
             CreateNewBadanieRow(idPatient);
-            return _kartaDaneWym.UpdatePatientSelected();
+            if (!_kartaDaneWym.UpdatePatientSelected())
+                return false;
+            CreateKartyDBData(_kartaDaneWym, _kozeW, _kozeP);
+            return true;
         }
 
         public override void AutomaticHelpTextToCard()

@@ -160,6 +160,8 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1
                 return;
             }
             CreateKOZEOW();
+            // The new card gets its rows before it is shown, as its document binds them.
+            CreateKartyDBData(_kozeOW);
             // The age is set from the chosen group after the card is created and before it is
             // shown.
             SetKozeWiekMetryka((BadanieContent as BCC_GenKOZEOW).DefaultSelect);
@@ -423,7 +425,10 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1
         public override bool SelectPatient(int idPatient)
         {
             CreateNewBadanieRow(idPatient);
-            return _kartaDaneWym.UpdatePatientSelected();
+            if (!_kartaDaneWym.UpdatePatientSelected())
+                return false;
+            CreateKartyDBData(_kartaDaneWym, _kozeW, _kozeP);
+            return true;
         }
 
         public override void AutomaticHelpTextToCard()

@@ -128,6 +128,7 @@ namespace BridaZa.DataGov
             // The new card takes its place.
             _listKartyBadania.Insert(_listKartyBadania.IndexOf(kojdWybor), _kojdKI);
             _listKartyBadania.Remove(kojdWybor);
+            CreateKartyDBData(_kojdKI);
 
             ShowKartaBadania(_kojdKI);
             kojdWybor = null;
@@ -137,6 +138,7 @@ namespace BridaZa.DataGov
             _kojdKII = new KartaBadaniaKOJDAFAII(this);
             _listKartyBadania.Insert(_listKartyBadania.IndexOf(kojdWybor), _kojdKII);
             _listKartyBadania.Remove(kojdWybor);
+            CreateKartyDBData(_kojdKII);
 
             ShowKartaBadania(_kojdKII);
             kojdWybor = null;
@@ -198,7 +200,10 @@ namespace BridaZa.DataGov
             // result is whether that update succeeded.
             CreateNewBadanieRow(idPatient);
             // Następnie uaktualnia część danych ogólnych
-            return _kartaDaneWym.UpdatePatientSelected();
+            if (!_kartaDaneWym.UpdatePatientSelected())
+                return false;
+            CreateKartyDBData(_kartaDaneWym, _kojdW, _kojdPBM);
+            return true;
         }
 
 

@@ -66,6 +66,8 @@ namespace BridaZa.DataGov
                     // The new row has to exist before the pre-fill runs and before the parent id
                     // is written into it.
                     CreateNewBadanieRow(idPacjenta);
+                    _kartaDaneWym.UpdatePatientSelected();
+                    CreateKartyDBData(_kartaDaneWym, _kartaDoc_MEN_I_74);
 
                     FillPreDataOfStudy(parentViewModel as BridaZa.DataGov.KOGS.Interface.IBadanieKOGS);
                     CurrentBadanieRow["id_BadanieParent"] = IdParent;
@@ -265,7 +267,23 @@ namespace BridaZa.DataGov
             // Choosing a patient creates a fresh row for that patient before the required-data
             // card refreshes.
             CreateNewBadanieRow(idPatient);
-            return _kartaDaneWym.UpdatePatientSelected();
+            if (!_kartaDaneWym.UpdatePatientSelected())
+                return false;
+            CreateKartyDBData(_kartaDaneWym, _kartaDoc_MEN_I_74);
+            return true;
+        }
+
+        /// <summary>
+        /// After the study and its cards are written, writes the form's fields (karta_extension
+        /// rows, which took the ids the database gave their cards).
+        /// </summary>
+        protected override bool SaveBadanieToBaseOverride(bool showMessage = true)
+        {
+            if (!base.SaveBadanieToBaseOverride(showMessage))
+                return false;
+            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+                new BridaZa.Documents.badanieDataSetTableAdapters.karta_extensionTableAdapter { Connection = use.Connection }.Update(datasetBadanie.karta_extension);
+            return true;
         }
 
         public override IKartaBadania PreparePrintCard(TreeDocumentTypeViewModel document)

@@ -33,11 +33,14 @@ namespace BridaZa.DataGov
             UpdateViewControls();
         }
 
-        /// <summary>The study row for the patient is made first, then the patient's card takes the patient.</summary>
+        /// <summary>The study row for the patient is made first, then the patient's card takes the patient, then the cards get their rows.</summary>
         public override bool SelectPatient(long idPatient)
         {
             CreateNewBadanieRow(idPatient);
-            return _kartaDaneWym.UpdatePatientSelected();
+            if (!_kartaDaneWym.UpdatePatientSelected())
+                return false;
+            CreateKartyDBData(_kartaDaneWym, _kartaW);
+            return true;
         }
     }
 }

@@ -36,6 +36,11 @@ namespace BridaZa.Documents
             Relations.Add("karta_main_karta_korp_pre_a_g", karta_main.Columns["id"], karta_korp_pre_a_g.Columns["id_karty"]);
             Relations.Add("karta_main_karta_korp_pd", karta_main.Columns["id"], karta_korp_pd.Columns["id_karty"]);
             Relations.Add("karta_main_karta_korp_o", karta_main.Columns["id"], karta_korp_o.Columns["id_karty"]);
+            // So do the rows of the summary cards (KOJR-P, KOZE-P) and of the KOZE cards.
+            Relations.Add("karta_main_karta_korp_p", karta_main.Columns["id"], karta_korp_p.Columns["id_karty"]);
+            Relations.Add("karta_main_karta_koze_p", karta_main.Columns["id"], karta_koze_p.Columns["id_karty"]);
+            Relations.Add("karta_main_karta_koze_ow", karta_main.Columns["id"], karta_koze_ow.Columns["id_kartyMain"]);
+            Relations.Add("karta_main_karta_koze_os", karta_main.Columns["id"], karta_koze_os.Columns["id_kartyMain"]);
             Tables.Add(new karta_korp_wDataTable());
             Tables.Add(new karta_plan_terapii_schematDataTable());
             Tables.Add(new karta_plan_terapiiDataTable());

@@ -310,6 +310,19 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
+        /// Gives the cards that store data their karta_main rows and their own rows, once the
+        /// study has its row and may be changed (as BadanieAC does before it shows a card).
+        /// </summary>
+        protected void CreateKartyDBData(params KartaBadania[] karty)
+        {
+            if (CurrentBadanieRow == null || !CanSave)
+                return;
+            foreach (var karta in karty)
+                if (karta != null && karta.KartaMainRowView == null)
+                    karta.CreateDBData();
+        }
+
+        /// <summary>
         /// Returns a message when the loaded data can't be shown, else null.
         /// </summary>
         public virtual string LoadValidateData()

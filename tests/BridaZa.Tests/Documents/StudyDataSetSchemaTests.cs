@@ -22,6 +22,36 @@ namespace BridaZa.Tests.Documents
                     Assert.Matches(@"\[?\b" + Regex.Escape(column.ColumnName.ToLower()) + @"\b\]? ", tables[name.ToLower()]);
         }
 
+        // A new card's rows start with the card's provisional id; its answers must follow the id the
+        // database gives the card's karta_main row when it is saved (the adapter reads it back).
+        [Fact]
+        public void AnswersOfANewCardFollowTheIdTheDatabaseGivesTheCard()
+        {
+            var data = new badanieDataSet();
+            var main = data.karta_main.NewTypedRow();
+            main.typ_karty = "KZ-OW";
+            data.karta_main.AddRow(main);
+            var ow = data.karta_koze_ow.NewTypedRow();
+            ow.id_kartyMain = main.id;
+            ow["A"] = "+";
+            data.karta_koze_ow.AddRow(ow);
+            var os = data.karta_koze_os.NewTypedRow();
+            os.id_kartyMain = main.id;
+            data.karta_koze_os.AddRow(os);
+            var summary = data.karta_korp_p.NewTypedRow();
+            summary.id_karty = main.id;
+            summary["wn1"] = "wnioski";
+            data.karta_korp_p.AddRow(summary);
+            var kozeP = data.karta_koze_p.NewTypedRow();
+            kozeP.id_karty = main.id;
+            data.karta_koze_p.AddRow(kozeP);
+
+            main.id = 57;
+
+            Assert.Equal(new[] { 57, 57, 57, 57 }, new[] { ow.id_kartyMain, os.id_kartyMain, summary.id_karty, kozeP.id_karty });
+            Assert.Equal("+", ow["A"]);
+        }
+
         // The card tables of the DJ and KOJD-AFA studies join the data set when their study first asks for them.
         private static DataTable Table(string name)
         {

@@ -58,7 +58,11 @@ namespace BridaZa.DataGov
         public override bool SelectPatient(long idPatient)
         {
             CreateNewBadanieRow(idPatient);
-            return _kartaDaneWym.UpdatePatientSelected();
+            if (!_kartaDaneWym.UpdatePatientSelected())
+                return false;
+            // The DJ cards make their rows when they are first shown.
+            CreateKartyDBData(_kartaDaneWym);
+            return true;
         }
 
         /// <summary>

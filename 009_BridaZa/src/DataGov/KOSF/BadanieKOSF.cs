@@ -1,6 +1,7 @@
 using BridaZa.DataGov.KOSF;
 using BridaZa.DataGov.TherapyProgram.Models;
 using BridaZa.Documents.General;
+using BridaZa.Documents.Studies.General.Cards;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
 
@@ -8,26 +9,46 @@ namespace BridaZa.DataGov
 {
     /// <summary>
     /// The KOSF study (phonemic hearing, ages 3;0 to 7;6): one card, KOSF-A, whose answers give
-    /// the points and the hearing level for the child's age.
+    /// the points and the hearing level for the child's age. As in the other studies, the
+    /// patient's card comes first and the approval card last.
     /// </summary>
     public class BadanieKOSF : BadanieViewModel
     {
         public override DocumentType TypBadania => DocumentType.KOSF;
 
         internal KartaBadaniaKOSF KartaKOSF { get; private set; }
+        internal KartaBadaniaDaneWymagane _kartaDaneWym { get; private set; }
+        internal KartaBadaniaZatwierdzanie _kartaZatwierdzanie { get; private set; }
 
         public BadanieKOSF(IBridaZaWindow mainWindow,
             DocumentOpenMode openMode = DocumentOpenMode.Edition,
             int? idBadania = null)
             : base(mainWindow, idBadania, openMode)
         {
+            _kartaDaneWym = new KartaBadaniaDaneWymagane(this, "KOSF-A");
+            _listKartyBadania.Add(_kartaDaneWym);
             KartaKOSF = new KartaBadaniaKOSF(this);
             _listKartyBadania.Add(KartaKOSF);
+            _kartaZatwierdzanie = new KartaBadaniaZatwierdzanie(this);
+            _listKartyBadania.Add(_kartaZatwierdzanie);
 
             if (idBadania.HasValue)
                 LoadKartyFromBase();
-            ShowKartaBadania(KartaKOSF);
+            ShowKartaBadania(_kartaDaneWym);
             UpdateViewControls();
+        }
+
+        /// <summary>
+        /// The study row for the patient is made first, then the patient's card takes the patient
+        /// (and the birth date the card's age level needs), then the cards get their rows.
+        /// </summary>
+        public override bool SelectPatient(long idPatient)
+        {
+            CreateNewBadanieRow(idPatient);
+            if (!_kartaDaneWym.UpdatePatientSelected())
+                return false;
+            CreateKartyDBData(_kartaDaneWym, KartaKOSF);
+            return true;
         }
 
         /// <summary>

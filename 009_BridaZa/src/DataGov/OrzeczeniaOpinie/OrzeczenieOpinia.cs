@@ -1,5 +1,6 @@
 using BridaZa.DataGov.OrzeczeniaOpinie;
 using BridaZa.Documents.General;
+using BridaZa.Documents.Studies.General.Cards;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Documents;
@@ -9,7 +10,8 @@ namespace BridaZa.DataGov
 {
     /// <summary>
     /// A ruling or opinion (orzeczenie / opinia): one document of the type chosen when it is
-    /// created, held in a single card whose layout follows that type.
+    /// created, held in a single card whose layout follows that type, followed by the approval
+    /// card that saves and locks it.
     /// </summary>
     public class OrzeczenieOpinia : BadanieViewModel
     {
@@ -27,6 +29,7 @@ namespace BridaZa.DataGov
             // The card reads the document type, so the cards are made before the stored study loads.
             KartaOrzeczeniaOpinii = new KartaOrzeczeniaOpinii(this, documentType.Name, languageDict.GetText("txt" + documentType.Name));
             _listKartyBadania.Add(KartaOrzeczeniaOpinii);
+            _listKartyBadania.Add(new KartaBadaniaZatwierdzanie(this));
 
             if (idBadania.HasValue)
             {
@@ -35,6 +38,16 @@ namespace BridaZa.DataGov
             }
             ShowKartaBadania(KartaOrzeczeniaOpinii);
             UpdateViewControls();
+        }
+
+        /// <summary>
+        /// The study row for the patient is made first, then the card gets its rows.
+        /// </summary>
+        public override bool SelectPatient(int idPatient)
+        {
+            base.SelectPatient(idPatient);
+            CreateKartyDBData(KartaOrzeczeniaOpinii);
+            return true;
         }
     }
 }

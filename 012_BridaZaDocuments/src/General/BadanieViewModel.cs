@@ -323,11 +323,12 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
-        /// Returns a message when the loaded data can't be shown, else null.
+        /// Returns a message when the loaded data can't be shown, else an empty text (the document
+        /// factory reads its length).
         /// </summary>
         public virtual string LoadValidateData()
         {
-            return CurrentBadanieRow == null ? "Brak danych badania." : null;
+            return CurrentBadanieRow == null ? "Brak danych badania." : "";
         }
 
         public virtual bool HasChanges() => datasetBadanie.HasChanges() || _listKartyBadania.Any(x => x.HasChanges());

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Data.SQLite;
+using BridaZa.Patients.Features.ListOfPatients.ViewModels;
 using BridaZa.Patients.Features.Profiles.ViewModels;
 using BridaZa.Stuff.Providers.Users;
 using Xunit;
@@ -47,6 +49,25 @@ namespace BridaZa.Tests.Patients
             Assert.True(again.UseLike);
             Assert.True(again.ShowDeleted);
             Assert.Equal(3, again.Department);
+        }
+
+        [Fact]
+        public void SelectedRowKeepsTheListWithinTheUsersPatients()
+        {
+            using var db = new SQLiteConnection("Data Source=:memory:");
+            db.Open();
+            new SQLiteCommand("CREATE TABLE pacjenci (id INTEGER, hidden INTEGER, ref_employee INTEGER);"
+                + "INSERT INTO pacjenci VALUES (1, 0, 7), (2, 0, 8), (3, 1, 7)", db).ExecuteNonQuery();
+            // User 7's patients with the hidden patient 3 selected: patient 2 is another user's.
+            var select = new SQLiteCommand("SELECT id FROM pacjenci WHERE (ref_employee = 7) AND "
+                + PatientsListViewModel.VisibleOrSelectedCondition(true) + " ORDER BY id", db);
+            select.Parameters.AddWithValue("@id", 3);
+            select.Parameters.AddWithValue("@hidden", false);
+            var ids = new List<long>();
+            using (var reader = select.ExecuteReader())
+                while (reader.Read())
+                    ids.Add(reader.GetInt64(0));
+            Assert.Equal(new long[] { 1, 3 }, ids);
         }
     }
 }

@@ -366,6 +366,14 @@ namespace BridaZa.Patients.Features.ListOfPatients.ViewModels
 
         protected override string GetDefaultSortColumnName() => "Number";
 
+        /// <summary>
+        /// The condition that follows the user's own patients in the patient query: the visible
+        /// patients (the hidden ones too when @hidden is set) and, with a selected row, that row
+        /// (@id). It stands in one bracket, so it only narrows the user's patients.
+        /// </summary>
+        public static string VisibleOrSelectedCondition(bool withSelected) =>
+            "(" + (withSelected ? "(pacjenci.id = @id) OR " : string.Empty) + "pacjenci.hidden = 0 OR pacjenci.hidden = @hidden)";
+
         protected override bool PrepareSqlCommand()
         {
             var columns = string.Join(", ", ColumnsCollection
@@ -429,15 +437,14 @@ namespace BridaZa.Patients.Features.ListOfPatients.ViewModels
 
             string like = filterShowDeleted.UseLike ? "LIKE " : "=";
 
-            // An Id of zero or more adds the selected row's id to the query text just before the
-            // hidden condition.
-            if (CurrentSelectDocument != null && CurrentSelectDocument.Id >= 0)
+            // An Id of zero or more keeps the selected row in the list beside the visible ones.
+            var withSelected = CurrentSelectDocument != null && CurrentSelectDocument.Id >= 0;
+            if (withSelected)
             {
-                sqlQueryPatient += " (pacjenci.id = @id) OR ";
                 sqlParameters.Add("@id", CurrentSelectDocument.Id);
             }
 
-            sqlQueryPatient += "(pacjenci.hidden = 0 OR pacjenci.hidden = @hidden)";
+            sqlQueryPatient += VisibleOrSelectedCondition(withSelected);
             // Deleted (hidden) records are included only when the filter asks for them and the
             // user also holds the Active right. With either one missing, @hidden is false.
             sqlParameters.Add("@hidden", filterShowDeleted.ShowDeleted && CanEditActive);

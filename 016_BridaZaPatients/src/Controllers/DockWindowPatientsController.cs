@@ -42,6 +42,8 @@ namespace BridaZa.Patients.Controllers
 
             PatientsListViewModel = new PatientsListViewModel(this, Thread.CurrentPrincipal as UserPrincipal);
             ComponentsManager.GetComponent<CurrentViewModelComponent>().CurrentViewModel = PatientsListViewModel;
+            // The inner window shows only registered views: the delete screen's is its reason form.
+            DataTemplateSelector.AddDataTemplate(typeof(PatientDeleteViewModel), typeof(BridaZa.Patients.Features.Profiles.Views.PatientDeleteView));
         }
 
         /// <summary>

@@ -21,5 +21,13 @@ namespace BridaZa.Patients.Views
         {
             (DataContext as PatientsListViewModel)?.OpenDocumentInPreviewMode();
         }
+
+        /// <summary>
+        /// A row's button acts on the selected row, so pressing it selects its row first.
+        /// </summary>
+        private void Row_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            ((ListViewItem)sender).IsSelected = true;
+        }
     }
 }

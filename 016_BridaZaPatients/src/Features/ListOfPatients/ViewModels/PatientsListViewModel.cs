@@ -282,6 +282,14 @@ namespace BridaZa.Patients.Features.ListOfPatients.ViewModels
         }
 
         /// <summary>
+        /// Editing asks for a selected row, so its buttons follow the selection.
+        /// </summary>
+        protected override void OnCurrentSelectDocumentChanged()
+        {
+            EditPatientCommand?.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
         /// Edit mode has no separate path. Editing opens the same preview as PreviewPatientCommand.
         /// </summary>
         public override void OpenDocumentInEditMode()

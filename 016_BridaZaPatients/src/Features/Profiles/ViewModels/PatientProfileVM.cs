@@ -1,10 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Database.Extensions;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Repositories.Enums;
 using BridaZa.Database.Schemas.Transfers.Contacts;
@@ -33,7 +36,13 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
         public PatientData Patient
         {
             get => patient;
-            private set => SetProperty(ref patient, value);
+            private set
+            {
+                // The copy being edited checks its contacts' PESEL and e-mail as they are typed.
+                foreach (var contact in Contacts(value))
+                    contact.InitializeValidationRule();
+                SetProperty(ref patient, value);
+            }
         }
 
         public string Title => LanguageDict.GetTextPath(PrefixResources.LANGUAGE_PREFIX_PATIENT_DATA, "Title");
@@ -87,6 +96,11 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
         /// </summary>
         public async Task SaveData()
         {
+            if (CheckDataToSave())
+            {
+                controller.ShowMessageBox(Title, string.Join(Environment.NewLine, Contacts(Patient).SelectMany(x => x.GetAllError()).Distinct()), MessageBoxButton.OK);
+                return;
+            }
             var repository = controller.RequestServiceFactory.Prepare().GetRepository<PatientRepository>();
             var userId = ((IUserIdentity)Thread.CurrentPrincipal.Identity).Id;
             if (controller.IdData < 0)
@@ -120,6 +134,13 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
         public void RejectChanges()
         {
             LoadData();
+        }
+
+        private static IEnumerable<ContactData> Contacts(PatientData data)
+        {
+            var extension = data?.ExtensionData;
+            return new[] { extension?.ContactToMother, extension?.ContactToFather, extension?.ContactToTutor,
+                extension?.Establishment, extension?.PernamentAddress, extension?.OtherAddress }.Where(x => x != null);
         }
     }
 }

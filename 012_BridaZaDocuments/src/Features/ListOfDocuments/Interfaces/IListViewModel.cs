@@ -1,12 +1,16 @@
+using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
+
 namespace BridaZa.Documents.Features.ListOfDocuments.Interfaces
 {
     /// <summary>
-    /// List a row hands its actions back to; each acts on the list's current row.
+    /// List a row hands its actions back to; each acts on the list's current row. A member just
+    /// joined to the list's element is handed to it to show.
     /// </summary>
     public interface IListViewModel
     {
         void OpenDocumentInPreviewMode();
         void OpenDocumentInEditMode();
         void DeleteDocument();
+        void AddElementToList(IObjectFinderElement element);
     }
 }

@@ -106,6 +106,8 @@ namespace BridaZa.Patients.Authentication.Groups.Teams.ViewModels
                 Header = GetDocumentHeaderViewModel();
                 // Access is kept per stored record, so a new one gets its finder after the first save.
                 Access = ObjectData.Id >= 0 ? GetFinderProxyForAccess() : null;
+                if (Access != null)
+                    Access.ElementAdded += AddElementExecute;
             }
         }
 
@@ -120,6 +122,17 @@ namespace BridaZa.Patients.Authentication.Groups.Teams.ViewModels
         {
             ObjectData = null;
             LoadData();
+        }
+
+        /// <summary>
+        /// A member found by the Access finder joins the record when it is saved.
+        /// </summary>
+        private void AddElementExecute(IObjectFinderElement element)
+        {
+            if (ObjectData?.Access == null || IsReadOnly)
+                return;
+            ObjectData.Access.Add(element);
+            ObjectData.SetIsChanged();
         }
 
         private void DeleteElementExecute(IObjectFinderElement element)

@@ -50,6 +50,8 @@ namespace BridaZa.Authentication.Controllers
             // created with it.
             var up = Thread.CurrentPrincipal as UserPrincipal;
             this.StoreViewModels.Register(listEmployee, new EmployeeListModelView(this, up));
+            // The list builds its filter and buttons and registers its view.
+            this.StoreViewModels.Resolve<EmployeeListModelView>(listEmployee).Initialize();
             // The first registered view model that is an IControl is shown. Here that is the
             // employee list. If there is none, the current view is null.
             this.ComponentsManager.GetComponent<CurrentViewModelComponent>().CurrentViewModel = this.StoreViewModels.ModelViews.FirstOrDefault(x => x.Value is IControl).Value as IControl;

@@ -1,3 +1,5 @@
+using DalbeBex.Content.DockWindows;
+using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
 using DalbeBex.Controls.Primitives.GridViews;
 using DalbeBex.Data;
@@ -7,11 +9,13 @@ using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Controllers;
 using BridaZa.Authentication.Features.Employees.Models;
 using BridaZa.Authentication.Principal;
+using BridaZa.Authentication.Users;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Documents.Features.ListOfDocuments.ViewModels;
 using BridaZa.Stuff.Features.Lists.Interfaces;
 using BridaZa.Stuff.Providers.Database;
 using BridaZa.Stuff.Providers.Users;
+using BridaZa.Stuff.Services.Activity;
 
 using Prism.Commands;
 
@@ -285,12 +289,50 @@ namespace BridaZa.Authentication.Features.Lists
 
         }
 
+        /// <summary>
+        /// As the lists of documents delete, with a reason: an employee is made inactive and keeps
+        /// the reason (as the profile's "inactive" does), a team is switched off. The only
+        /// administrator is not deleted.
+        /// </summary>
         public override void DeleteDocument()
         {
             if (CurrentSelectDocument != null)
             {
-                throw new NotImplementedException("Usuwanie pracownika nie jest zrealizowane.");
+                if (CurrentSelectDocument.Type == "employee" && new UserRole(DatabaseProvider).ImOnlyAdministrator(CurrentSelectDocument.Id))
+                {
+                    Controller.ShowMessageBox(LanguageDict.GetText("txt.Authentication.User.Role.Administrator"),
+                        LanguageDict.GetText("txt.Authentication.User.Role.NotRemoveOnlyAdministrator"), MessageBoxButton.OK);
+                    return;
+                }
+                var mbmv = new MessageBoxWithTextFieldModelView(LanguageDict.GetText("txt.BridaZa.Patients.Delete.ConfirmDelete", CurrentSelectDocument.Description),
+                    LanguageDict.GetText("txt.Authentication.Delete.Title"), MessageBoxButton.YesNo)
+                {
+                    NeedFillDescription = true,
+                    TextForDescription = LanguageDict.GetText("txt.Authentication.Delete.ReasonForDelete")
+                };
+                mbmv.ButtonAction += Mbmv_ButtonActionDelete;
+                ((IDockWindowWithInnerWindow)Controller).InnerWindow = mbmv;
             }
+        }
+
+        private void Mbmv_ButtonActionDelete(object sender, MessageBoxResultReturn e)
+        {
+            ((IDockWindowWithInnerWindow)Controller).InnerWindow = null;
+            var doc = CurrentSelectDocument;
+            if (e.Result != MessageBoxResult.Yes || doc == null)
+                return;
+            using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+            {
+                var command = doc.Type == "employee"
+                    ? new SqlCommand("UPDATE uzytkownicy SET hidden = 1, hidden_description = @reason WHERE id = @id", use.Connection, use.Transaction)
+                    : new SqlCommand("UPDATE employee_team SET status = 0 WHERE id = @id", use.Connection, use.Transaction);
+                command.Parameters.AddWithValue("@id", doc.Id);
+                command.Parameters.AddWithValue("@reason", (object)(sender as MessageBoxWithTextFieldModelView)?.Description ?? DBNull.Value);
+                command.ExecuteNonQuery();
+            }
+            if (doc.Type == "employee")
+                ((DockWindowEmployeeController)Controller).SessionService.Activity.LogActivity(EnumActivity.UserDelete, doc.Id);
+            RefreshData();
         }
 
         private bool CanCreateNewEmployeeExecute()

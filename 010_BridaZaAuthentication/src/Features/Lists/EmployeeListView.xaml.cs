@@ -20,5 +20,13 @@ namespace BridaZa.Authentication.Features.Lists
         {
             (DataContext as EmployeeListModelView)?.OpenDocumentInEditMode();
         }
+
+        /// <summary>
+        /// A row's button acts on the selected row, so pressing it selects its row first.
+        /// </summary>
+        private void Row_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            ((ListViewItem)sender).IsSelected = true;
+        }
     }
 }

@@ -140,6 +140,7 @@ namespace BridaZa.Authentication.Controllers
             DataTemplateSelector.AddDataTemplate(typeof(PrintEmptyDocumentViewModel), typeof(BridaZa.Documents.Features.Documents.Views.PrimaryDocumentView));
             DataTemplateSelector.AddDataTemplate(typeof(LackCertificateViewModel), typeof(LackCertificateView));
             DataTemplateSelector.AddDataTemplate(typeof(EmployeeProfilePrimaryDataViewModel), typeof(EmployeeProfilePrimaryDataView));
+            DataTemplateSelector.AddDataTemplate(typeof(EmployeeProfileModelView), typeof(EmployeeProfileFrame));
         }
 
         protected override void RefreshDataInDockWindow()

@@ -8,6 +8,8 @@ using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.Employees;
 using BridaZa.Documents.Enums;
 using Prism.Commands;
+using System;
+using System.Linq;
 using System.Security;
 using System.Threading.Tasks;
 using System.Windows;
@@ -61,7 +63,18 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
         private void Set<T>(ref T storage, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             if (SetProperty(ref storage, value, propertyName))
-                hasChanges = true;
+                HasChanges = true;
+        }
+
+        /// <summary>ZAPISZ follows whether there is a change to save.</summary>
+        private bool HasChanges
+        {
+            get => hasChanges;
+            set
+            {
+                hasChanges = value;
+                SaveCommand.RaiseCanExecuteChanged();
+            }
         }
 
         private async void LoadData()
@@ -72,7 +85,7 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
                 storedLogin = employee?.Username;
                 Login = storedLogin;
             }
-            hasChanges = false;
+            HasChanges = false;
         }
 
         /// <summary>Leaving the tab is refused while a change waits to be saved.</summary>
@@ -88,8 +101,14 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
         public async Task SaveData()
         {
             Validator.ValidateAll();
-            if (HasErrors || IsReadOnly)
+            if (IsReadOnly)
                 return;
+            if (HasErrors)
+            {
+                Controller.ShowMessageBox(LanguageDict.GetTextPath(ResourcesPrefix.LANGUAGE_PREFIX_STAFF_PRIMARY, "Save.Title"),
+                    string.Join(Environment.NewLine, Validator.GetAllErrors().Distinct()), MessageBoxButton.OK);
+                return;
+            }
             var repository = Controller.RequestServiceFactory.Prepare().GetRepository<EmployeeRepository>();
             string newHash = KomIdentity.GetPasswordHash(Login, WPFCommonFunctions.convertSecureStringToString(NewPassword1));
             if (IsNew)
@@ -98,7 +117,7 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
                 var answer = await repository.UpdateEmployeeData(employee, new EmployeeUserPasswordData(-1, null, Login, newHash)).ConfigureAwait(true);
                 if (!ShowFailure(answer))
                 {
-                    hasChanges = false;
+                    HasChanges = false;
                     (Controller as DockWindowEmployeeProfileController)?.ReloadDataAndShowPrimaryData(answer.GetAnswerObject<EmployeeData>().Id);
                 }
             }
@@ -111,7 +130,7 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
                 {
                     storedLogin = Login;
                     OldPassword = NewPassword1 = NewPassword2 = null;
-                    hasChanges = false;
+                    HasChanges = false;
                 }
             }
         }

@@ -155,16 +155,18 @@ namespace BridaZa.Authentication.Users.ChangeFunctionality
 					var rowTable = (DataSets.UserPrincipalValueRow)tableFunctValue.Rows[row];
 					if (rowsEmpty.Contains(rowTable))
 					{ //Wiersze dodane 'sztucznie' dla wyświetlenia wszystkich wartości w siatce, nie dla zapisu w bazie danych
-						// A placeholder that was never given a value is dropped. One that was
-						// edited is marked Added, so it is inserted instead of updated.
+						// A placeholder without a value stays unchanged, so its cell still edits
+						// it for a later save. One that was given a value is marked Added, so it
+						// is inserted instead of updated; from then on it is a stored row.
 						if (rowTable.IsValueNull())
 						{
-							tableFunctValue.Rows.Remove(rowTable);
+							rowTable.RejectChanges();
 						}
 						else
 						{
 							rowTable.AcceptChanges();
 							rowTable.SetAdded();
+							rowsEmpty.Remove(rowTable);
 						}
 					}
 					else

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using BridaZa.Database.Schemas.Entities.Dictionaries;
 using BridaZa.Database.Schemas.Entities.Employees;
+using BridaZa.Database.Schemas.Entities.Patients;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.Dictionaries;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
@@ -44,6 +45,24 @@ namespace BridaZa.Tests.Patients
 
             Assert.Empty(await repo().GetGroupPatientRangeDateByBranchId(branch.Id, id));
             Assert.Equal(new DateTime(2024, 9, 1), Assert.Single(await repo().GetGroupPatientRangeDateByBranchId(branch.Id, -1)).Start);
+        }
+
+        [Fact]
+        public async Task PatientFoundForTheGroupIsJoinedAndNotFoundAgain()
+        {
+            // The group's members button: find by the text typed, join the one chosen.
+            using var db = new DatabaseFixture();
+            var patient = new Patient { Firstname = "Jan", Lastname = "Kowalski", PESEL = "44051401359" };
+            var group = new PatientGroup { Status = 1 };
+            db.Save(patient, group);
+            var primary = new ObjectFinderPatientGroup { Id = group.Id };
+            var types = new List<string> { nameof(ObjectFinderPatient) };
+
+            var found = Assert.Single((await db.Repository<MemberRepository>().GetCollection("kowal", types, primary, 0, 20)).Items);
+            Assert.True(db.Repository<MemberRepository>().AddMember(primary, found));
+
+            // Joined now, so it is no longer offered.
+            Assert.Empty((await db.Repository<MemberRepository>().GetCollection("kowal", types, primary, 0, 20)).Items);
         }
     }
 }

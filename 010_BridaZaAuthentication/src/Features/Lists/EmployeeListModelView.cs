@@ -162,18 +162,18 @@ namespace BridaZa.Authentication.Features.Lists
                                         '' as date
                                 FROM uzytkownicy
                                 LEFT JOIN (SELECT CAST(1 AS BIT) as IsPin, * FROM pins) t3 ON t3.id_document = uzytkownicy.id AND t3.table_name = 'employee' AND t3.id_user = @id_user 
-                                WHERE (hidden = 0 OR @hidden = 1)";
+                                WHERE ((hidden = 0 OR @hidden = 1)";
             var userIdentity = (IBridaZaPrincipal)Thread.CurrentPrincipal;
             sqlParameters.Add("id_user", userIdentity.UserIdentity.Id);
 
             if (CurrentSelectDocument != null)
             {
-                // Appended after the WHERE clause, so the selected employee stays visible even
-                // when hidden; it is ORed with the hidden check and comes before the text filters
-                // joined with AND.
+                // ORed with the hidden check inside its bracket, so the selected employee stays
+                // visible even when hidden, and the text filters joined with AND narrow both.
                 commandEmployee += @" OR (uzytkownicy.id = @id)";
                 sqlParameters.Add("@id", CurrentSelectDocument.Id);
             }
+            commandEmployee += ")";
 
             // Hidden rows appear only when the user asks for them and also holds the permission.
             sqlParameters.Add("@hidden", (realFilter.ShowDeleted && CanShowInactiveEmployee));

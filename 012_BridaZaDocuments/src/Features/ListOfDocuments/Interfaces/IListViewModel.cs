@@ -1,7 +1,10 @@
+using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
+
 namespace BridaZa.Documents.Features.ListOfDocuments.Interfaces
 {
     /// <summary>
-    /// List a row hands its actions back to; each acts on the list's current row.
+    /// List a row hands its actions back to; each acts on the list's current row. A member just
+    /// joined to the list's element is handed to it to show.
     /// </summary>
     public interface IListViewModel
     {
@@ -11,5 +14,6 @@ namespace BridaZa.Documents.Features.ListOfDocuments.Interfaces
         void ShowDocumentActivity();
         /// <summary>Makes the row the list's current one.</summary>
         void SelectDocument(BridaZa.Stuff.Features.Lists.Interfaces.IListElement element);
+        void AddElementToList(IObjectFinderElement element);
     }
 }

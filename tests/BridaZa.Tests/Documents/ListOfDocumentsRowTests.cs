@@ -25,6 +25,7 @@ namespace BridaZa.Tests.Documents
             public void DeleteDocument() => Done.Add("delete " + Selected.Id);
             public void ShowDocumentActivity() => Done.Add("activity " + Selected.Id);
             public void ProtectUnprotect(PrimaryElementStudyModelView elem) => Done.Add("protect " + elem.Id);
+            public void AddElementToList(BridaZa.Database.Schemas.Transfers.GroupsAndTeams.IObjectFinderElement element) { }
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using BridaZa.Stuff.Services.Documents;
+using DalbeBex.Common;
 using DalbeBex.Content.Documents;
 
 namespace BridaZa.Documents.General
@@ -17,13 +18,15 @@ namespace BridaZa.Documents.General
 
         public KDokument(IDocumentMetadata docMetadata) : base(docMetadata)
         {
+            StyleDefinition = new StyleResources(DEFINICJE_STYLE_DEFAULT_PATH);
         }
 
         public KDokument(IDocumentMetadata docMetadata, KPageProperties pageProperties) : base(docMetadata, pageProperties)
         {
+            StyleDefinition = new StyleResources(DEFINICJE_STYLE_DEFAULT_PATH);
         }
 
-        public KDokument(Orientation orientation = Orientation.Vertical) : base(new Metadata(orientation))
+        public KDokument(Orientation orientation = Orientation.Vertical) : this(new Metadata(orientation))
         {
         }
 

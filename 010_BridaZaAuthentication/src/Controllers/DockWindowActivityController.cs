@@ -29,6 +29,7 @@ namespace BridaZa.Authentication.Controllers
             DataTemplateSelector.AddDataTemplate(typeof(ActivityListViewModel), typeof(EmployeeHistoryView));
             var history = new ActivityListViewModel(this, ActivityListViewType.Document, "Document", idDocument);
             StoreViewModels.Register(HISTORY, history);
+            history.Initialize();
             CurrentViewModel = history;
             Title = history.Title;
         }

@@ -47,8 +47,8 @@ namespace BridaZa.Documents.Controller
         }
 
         /// <summary>
-        /// Makes the data (a new document when the id is negative) and the bookmarks; called by
-        /// the module that opens the window, after construction.
+        /// Makes the data (a new document when the id is negative) and the bookmarks; called when
+        /// the controller is put in its dock window.
         /// </summary>
         public override void Initialize()
         {

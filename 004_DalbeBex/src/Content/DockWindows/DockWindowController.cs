@@ -71,6 +71,21 @@ namespace DalbeBex.Content.DockWindows
                 module.OnContentChanged(e.OldValue, e.NewValue);
             RaisePropertyChanged(nameof(CurrentViewModel));
             RefreshModules();
+            if (_dockWindow != null)
+                RefreshCurrentViewModel();
+        }
+
+        /// <summary>
+        /// The view model shown now (its maker or the store has initialised it) reads its data and
+        /// builds its content, as a save does.
+        /// </summary>
+        private void RefreshCurrentViewModel()
+        {
+            if (CurrentViewModel is IControlCommand command)
+            {
+                command.RefreshData();
+                command.RefreshContent();
+            }
         }
 
         protected void RefreshModules()
@@ -201,7 +216,11 @@ namespace DalbeBex.Content.DockWindows
                     _dockWindow.Title = _title;
                 if (_innerWindow != null)
                     _dockWindow.InnerWindow = _innerWindow;
+                var shown = CurrentViewModel;
                 Initialize();
+                // One chosen before the window existed is refreshed now that it is shown.
+                if (CurrentViewModel == shown)
+                    RefreshCurrentViewModel();
             }
 
             return new View.DockWindowControllerView { DataContext = this };

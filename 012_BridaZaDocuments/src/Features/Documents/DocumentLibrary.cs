@@ -12,7 +12,7 @@ namespace BridaZa.Documents.Features.Documents
     /// <summary>
     /// Opens document windows: checks the user's right for the way the document is opened (new,
     /// edit, preview), brings forward a window already open on the same document, or builds the
-    /// controller, initialises it and shows it in a new dock window.
+    /// controller and shows it in a new dock window (which initialises it).
     /// </summary>
     public static class DocumentLibrary
     {
@@ -40,7 +40,6 @@ namespace BridaZa.Documents.Features.Documents
             }
 
             var controller = (IDockWindowController)Activator.CreateInstance(library.ControllerType, window, openMode, id);
-            controller.Initialize();
             var dockWindow = new DockWindow
             {
                 Name = library.WindowName,

@@ -85,7 +85,7 @@ namespace BridaZa.Patients.Controllers
             if (e.NewChosenBookmark is PatientProfileVM && IdData >= 0 && OpenMode != OpenModeEnum.ReadOnly && !isLocked)
             {
                 var status = SessionService.CheckDocumentAndBlockIt(IdData, PrefixResources.TABLE_NAME);
-                isLocked = status.Status == SessionDataStatusEnum.Free;
+                isLocked = status.Status == SessionDataStatusEnum.Opened;
                 IsReadOnly = !isLocked;
                 if (!isLocked)
                     ShowMessageBox(Title, status.GetMessage(LanguageDict.GetTextPath(PrefixResources.LANGUAGE_PREFIX, "PatientInfo", Title)), MessageBoxButton.OK);

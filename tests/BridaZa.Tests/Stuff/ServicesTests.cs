@@ -1,7 +1,9 @@
 using System;
+using BridaZa.ElementySystemu.Session;
 using BridaZa.Stuff.PrismStuff.EventBases;
 using BridaZa.Stuff.Services.Modules;
 using BridaZa.Stuff.Services.Modules.Interfaces;
+using BridaZa.Stuff.Services.Session;
 using Prism.Events;
 using Xunit;
 
@@ -33,6 +35,24 @@ namespace BridaZa.Tests.Stuff
             ev.Publish("open");
             Assert.Equal("open", got);
             Assert.Throws<InvalidOperationException>(() => ev.Subscribe(x => { }, ThreadOption.BackgroundThread));
+        }
+
+        [Fact]
+        public void ALockTheSessionTakesReadsAsGrantedUnderEveryNameItsCallersTest()
+        {
+            // The session's answers: a lock it takes now, one it already holds, one another user holds.
+            var taken = new SessionDataStatus(SessionDataStatusEnum.Opened, "Jan Kowalski");
+            var own = new SessionDataStatus(SessionDataStatusEnum.Open);
+            var other = new SessionDataStatus(SessionDataStatusEnum.Busy, "Anna Nowak");
+
+            // Organisational unit and patient deletion (OK), list of documents (LockedWorking), dictionaries (BlockedByOwner).
+            Assert.True(taken.Status == SessionDataStatusEnum.OK && taken.Status == SessionDataStatusEnum.LockedWorking && taken.Status == SessionDataStatusEnum.BlockedByOwner);
+            Assert.True(own.Status == SessionDataStatusEnum.LockedByMyAppAddress && own.Status == SessionDataStatusEnum.LockedMe);
+            Assert.True(other.Status == SessionDataStatusEnum.BlockedByAnotherUser && other.Status == SessionDataStatusEnum.Locked);
+            // A granted lock shows no message; a refused one tells why.
+            Assert.Equal(string.Empty, taken.GetMessage("Pacjent"));
+            Assert.NotEqual(string.Empty, own.GetMessage("Pacjent"));
+            Assert.Contains("Anna Nowak", other.GetMessage("Pacjent"));
         }
     }
 }

@@ -21,6 +21,8 @@ namespace BridaZa.ElementySystemu.Session
             {
                 case SessionDataStatusEnum.Busy:
                     return $"Dokument ({dokumentType}) jest otwarty do edycji przez użytkownika {UserName}.";
+                case SessionDataStatusEnum.Open:
+                    return $"Dokument ({dokumentType}) jest już otwarty do edycji w innym oknie.";
                 case SessionDataStatusEnum.Deleted:
                     return $"Dokument ({dokumentType}) został usunięty.";
                 case SessionDataStatusEnum.Broken:

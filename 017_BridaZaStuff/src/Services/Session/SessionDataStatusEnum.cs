@@ -1,7 +1,7 @@
 namespace BridaZa.Stuff.Services.Session
 {
     /// <summary>
-    /// Lock states of a document. The members have no explicit values, so reordering them changes
+    /// Lock states of a document. The first seven have no explicit values, so reordering them changes
     /// their numbers.
     /// </summary>
     public enum SessionDataStatusEnum
@@ -14,34 +14,38 @@ namespace BridaZa.Stuff.Services.Session
         Broken,
         WrongOpen,
 
-        // States the callers test for, each its own value after the ones above.
-        Open,
-        Opened,
-        OK,
-        Blocked,
-        BlockedByUser,
-        BlockedByOwner,
-        BlockedByAnotherUser,
+        // Other names the callers give the same answers: a lock just taken (IsOpenNow), one this
+        // session already holds (IsOpened), one another user holds (Busy), a deleted document, a
+        // session without its database.
+        Open = IsOpened,
+        Opened = IsOpenNow,
+        OK = IsOpenNow,
+        Ok = OK,
+        LockedWorking = IsOpenNow,
+        BlockedByOwner = IsOpenNow,
+        Blocked = IsOpened,
+        LockedMe = IsOpened,
+        LockedByMyAppAddress = IsOpened,
+        Locked = Busy,
+        BlockedByAnotherUser = Busy,
+        OpenedByAnotherPerson = Busy,
+        Update = Busy,
+        Removed = Deleted,
+        ErrorInLocked = Broken,
+
+        // Other states, each its own value.
+        BlockedByUser = WrongOpen + 1,
         AllReadyBlockedByThisUser,
-        Locked,
-        LockedMe,
-        LockedWorking,
-        LockedByMyAppAddress,
         Viewing,
-        OpenedByAnotherPerson,
         DocumentIsLocked,
         DocumentIsDeleted,
-        Removed,
         New,
         Previous,
-        Update,
         HaveNoNewRecord,
         DataCanBeBlocked,
         Exception,
         Error,
-        ErrorInLocked,
         ErrorOfDBConnection,
         SessionKilled,
-        Ok = OK,
     }
 }

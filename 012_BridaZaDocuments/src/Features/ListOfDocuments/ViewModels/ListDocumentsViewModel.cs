@@ -78,7 +78,7 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
             if (CurrentSelectDocument == null)
                 return null;
             var status = sessionService.CheckDocumentAndBlockIt(CurrentSelectDocument.Id, CurrentSelectDocument.Type, !logActivity);
-            if (status != null && status.Status != BridaZa.Stuff.Services.Session.SessionDataStatusEnum.Free)
+            if (status != null && status.Status != BridaZa.Stuff.Services.Session.SessionDataStatusEnum.Opened)
             {
                 ShowMessage(status.GetMessage(CurrentSelectDocument.Type));
                 return null;

@@ -11,6 +11,7 @@ using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Activity;
 using BridaZa.Stuff.Services.Documents;
 using DalbeBex.Content.DockWindows;
+using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 
 namespace BridaZa.Documents.General
@@ -20,7 +21,7 @@ namespace BridaZa.Documents.General
     /// when an id is given, the dock window content (the list of cards beside the card shown),
     /// and saving with messages.
     /// </summary>
-    public partial class BadanieViewModel : IBadanieViewModel, IStudyViewModel
+    public partial class BadanieViewModel : IBadanieViewModel, IStudyViewModel, IDockWindowContentAction
     {
         private ContentControl _contentHost;
 
@@ -90,6 +91,28 @@ namespace BridaZa.Documents.General
             MainWindowRef.Session?.Activity?.LogActivity(activity, IdBadania, datasetBadanie);
             return true;
         }
+
+        #region IDockWindowContentAction
+
+        /// <summary>
+        /// A study with changes is checked and saved as its save button does.
+        /// </summary>
+        public void Save()
+        {
+            if (HasChanges())
+                CheckAndSaveBadanieWithMessages();
+        }
+
+        /// <summary>
+        /// A study with changes is saved as it stands, with no check and no message.
+        /// </summary>
+        public void AutoSave()
+        {
+            if (CanSave && HasChanges() && SaveBadanieToBaseWithoutCheck(false, false))
+                MainWindowRef.Session?.Activity?.LogActivity(EnumActivity.StudyAutoSave, IdBadania, datasetBadanie);
+        }
+
+        #endregion
 
         #region IDockWindowContent
 

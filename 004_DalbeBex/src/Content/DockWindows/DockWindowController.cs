@@ -13,6 +13,7 @@ using DalbeBex.Content.DockWindows.Components;
 using DalbeBex.Content.DockWindows.Events;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
+using DalbeBex.Content.DockWindows.Modules;
 using DalbeBex.Content.DockWindows.Selectors;
 using DalbeBex.Language;
 using Prism.Mvvm;
@@ -24,7 +25,7 @@ namespace DalbeBex.Content.DockWindows
     /// helper panel, the view model shown now), its modules (Save, Print, Help, Magnification),
     /// the view templates, the inner window and the closing sequence.
     /// </summary>
-    public class DockWindowController : BindableBase, IDockWindowController, IDockWindowContent
+    public class DockWindowController : BindableBase, IDockWindowController, IDockWindowContent, IDockWindowContentAction
     {
         private readonly CurrentViewModelComponent _currentViewModelComponent;
         private DockWindow _dockWindow;
@@ -141,6 +142,26 @@ namespace DalbeBex.Content.DockWindows
         {
             RefreshModules();
         }
+
+        #endregion
+
+        #region IDockWindowContentAction
+
+        /// <summary>
+        /// Saves what the window's save button saves, when it has changes to save.
+        /// </summary>
+        public virtual void Save()
+        {
+            if (this is IControlerDataLoadSave loadSave)
+            {
+                if (loadSave.CanSave && loadSave.HasChanges)
+                    loadSave.Save();
+            }
+            else if (GetModule<SaveModule>() is SaveModule saveModule && saveModule.SaveCommand.CanExecute())
+                saveModule.SaveCommand.Execute();
+        }
+
+        public virtual void AutoSave() => Save();
 
         #endregion
 

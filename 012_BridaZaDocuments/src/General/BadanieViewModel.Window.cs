@@ -126,6 +126,8 @@ namespace BridaZa.Documents.General
         /// </summary>
         public UIElement GetDockWindowContent(DockWindow parentOfContent)
         {
+            if (DockWindow != parentOfContent)
+                parentOfContent.OnClosed += (s, e) => CloseBadanie();
             DockWindow = parentOfContent;
             var cards = new ListBox { DisplayMemberPath = nameof(KartaBadania.Title), MinWidth = 150 };
             cards.ItemContainerStyle = new Style(typeof(ListBoxItem));
@@ -149,10 +151,15 @@ namespace BridaZa.Documents.General
             return panel;
         }
 
+        /// <summary>
+        /// Closes the study's window, which closes the study; a study never shown is closed here.
+        /// </summary>
         public void CloseContent()
         {
-            CloseBadanie();
-            DockWindow?.Close(this);
+            if (DockWindow == null)
+                CloseBadanie();
+            else
+                DockWindow.Close(this);
         }
 
         /// <summary>

@@ -88,8 +88,14 @@ namespace DalbeBex.Content.DockWindows
             }
             // Throws if the window was never added to a manager.
             _parentManager.NotifyDockWindowClose(this);
+            OnClosed?.Invoke(sender, new DockWindowClosedArgs(this));
             return true;
         }
+
+        /// <summary>
+        /// Raised once the window has closed, so that its content lets go of what it holds.
+        /// </summary>
+        public event EventHandler<DockWindowClosedArgs> OnClosed;
 
         private void btClose_Click(object sender, RoutedEventArgs e)
         {

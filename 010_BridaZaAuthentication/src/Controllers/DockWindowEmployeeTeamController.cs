@@ -1,6 +1,7 @@
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.Components;
 using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.Modules;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Features.Teams.Interfaces;
@@ -41,6 +42,8 @@ namespace BridaZa.Authentication.Controllers
             IdData = id;
             Title = LanguageDict.GetTextPath(ResourcesPrefix.LANGUAGE_PREFIX_TEAMS, "Title");
 
+            // The save button goes in the top menu bar.
+            ComponentsManager.AddComponent(new MenuBarModelView(System.Windows.Controls.Dock.Top));
             Modules.Add(new SaveModule(this));
             Modules.Add(new MagnificationModule(this));
 

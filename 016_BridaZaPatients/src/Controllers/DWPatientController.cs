@@ -2,6 +2,7 @@ using System.Windows;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.Components;
 using DalbeBex.Content.DockWindows.Interface;
+using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.Modules;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Documents.Enums;
@@ -44,6 +45,8 @@ namespace BridaZa.Patients.Controllers
             IdData = id;
             Title = LanguageDict.GetTextPath(PrefixResources.LANGUAGE_PREFIX_CASE, "Title");
 
+            // The save button goes in the top menu bar.
+            ComponentsManager.AddComponent(new MenuBarModelView(System.Windows.Controls.Dock.Top));
             Modules.Add(new SaveModule(this));
             Modules.Add(new MagnificationModule(this));
 

@@ -11,6 +11,7 @@ using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Activity;
 using BridaZa.Stuff.Services.Documents;
 using DalbeBex.Content.DockWindows;
+using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
 using BridaZa.ElementySystemu.Drukowanie;
@@ -23,7 +24,7 @@ namespace BridaZa.Documents.General
     /// when an id is given, the dock window content (the list of cards beside the card shown),
     /// and saving with messages.
     /// </summary>
-    public partial class BadanieViewModel : IBadanieViewModel, IStudyViewModel
+    public partial class BadanieViewModel : IBadanieViewModel, IStudyViewModel, IDockWindowContentAction
     {
         private ContentControl _contentHost;
 
@@ -108,6 +109,28 @@ namespace BridaZa.Documents.General
             return true;
         }
 
+        #region IDockWindowContentAction
+
+        /// <summary>
+        /// A study with changes is checked and saved as its save button does.
+        /// </summary>
+        public void Save()
+        {
+            if (HasChanges())
+                CheckAndSaveBadanieWithMessages();
+        }
+
+        /// <summary>
+        /// A study with changes is saved as it stands, with no check and no message.
+        /// </summary>
+        public void AutoSave()
+        {
+            if (CanSave && HasChanges() && SaveBadanieToBaseWithoutCheck(false, false))
+                MainWindowRef.Session?.Activity?.LogActivity(EnumActivity.StudyAutoSave, IdBadania, datasetBadanie);
+        }
+
+        #endregion
+
         #region IDockWindowContent
 
         public MenuBarModelView TopMenuBar { get; } = new MenuBarModelView(Dock.Top);
@@ -120,6 +143,8 @@ namespace BridaZa.Documents.General
         /// </summary>
         public UIElement GetDockWindowContent(DockWindow parentOfContent)
         {
+            if (DockWindow != parentOfContent)
+                parentOfContent.OnClosed += (s, e) => CloseBadanie();
             DockWindow = parentOfContent;
             var cards = new ListBox { DisplayMemberPath = nameof(KartaBadania.Title), MinWidth = 150 };
             cards.ItemContainerStyle = new Style(typeof(ListBoxItem));
@@ -143,10 +168,15 @@ namespace BridaZa.Documents.General
             return panel;
         }
 
+        /// <summary>
+        /// Closes the study's window, which closes the study; a study never shown is closed here.
+        /// </summary>
         public void CloseContent()
         {
-            CloseBadanie();
-            DockWindow?.Close(this);
+            if (DockWindow == null)
+                CloseBadanie();
+            else
+                DockWindow.Close(this);
         }
 
         /// <summary>

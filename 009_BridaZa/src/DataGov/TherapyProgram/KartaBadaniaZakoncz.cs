@@ -1,6 +1,7 @@
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.DataGov.BadanieContent;
 using BridaZa.Documents.General;
+using BridaZa.Documents.General.BadanieContents;
 using BridaZa.Stuff.Services.Documents;
 
 namespace BridaZa.DataGov.TherapyProgram
@@ -78,7 +79,7 @@ namespace BridaZa.DataGov.TherapyProgram
             {
                 // The state changes before the save so the stored record holds the finished
                 // status. The card is refreshed afterwards to show it.
-                Badanie.ChangeBadanieState(BadanieStatus.Zakonczone, null);
+                Badanie.ChangeBadanieState(BadanieStatus.Zakonczone);
                 Badanie.SaveBadanieToBaseWithoutCheck(false, true);
                 Badanie.RefreshCurrentKartaBadania();
             }

@@ -1,10 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using CSharpClasses.Common;
+using DalbeBex.Content.DockWindows;
 using DalbeBex.Controls.Visual.TreeHelper;
+using BridaZa.Documents.General;
 using BridaZa.MainContentGov;
 using BridaZa.MainContentGov.Badania;
-using BridaZa.MainContentGov.Controls;
 
 namespace BridaZa.DataGov.PlanTerapii.Sekcje
 {
@@ -30,9 +31,9 @@ namespace BridaZa.DataGov.PlanTerapii.Sekcje
         {
             using (new WaitCursor())
             {
-                // Resolves to null when the section is not inside a BadanieDockWindow, in which
+                // Resolves to null when the section is not inside a study's dock window, in which
                 // case the save is skipped.
-                KDokument dokument = KVisualTreeHelper.FindParent<BridaZa.MainContentGov.BadanieDockWindow>(this)?.GetDokument();
+                KDokument dokument = (KVisualTreeHelper.FindParent<DockWindow>(this)?.Content as BadanieViewModel)?.CurrentKarta?.Dokument;
                 if (dokument != null)
                 {
                     dokument.SaveScrollVerticalPosition();

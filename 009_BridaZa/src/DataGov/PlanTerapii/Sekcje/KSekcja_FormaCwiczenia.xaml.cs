@@ -1,5 +1,6 @@
 using DalbeBex.Controls.Visual.TreeHelper;
-using BridaZa.ElementySystemu.Pomocnik;
+using DalbeBex.Content.Documents;
+using BridaZa.Documents.Helpers;
 using BridaZa.MainContentGov;
 using BridaZa.MainContentGov.Badania;
 using System;

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using CSharpClasses;
 using CSharpClasses.Common.Xml;
 using CSharpClasses.Common;
-using CSharpClasses.Collections.ObjectModel;
+using DalbeBex.Content.Documents;
 using BridaZa;
 using BridaZa.ElementySystemu;
 using BridaZa.MainContentGov;

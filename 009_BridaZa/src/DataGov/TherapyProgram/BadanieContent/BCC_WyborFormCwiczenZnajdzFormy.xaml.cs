@@ -3,14 +3,11 @@ using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
-using KComponents.BridaZaElement.EditorAssistant.DataAssistants;
-using KDictionaries.BridaZa.DataDictionary;
-using KDocuments.BridaZa.Basic;
 using KDocuments.BridaZa.Schema.DocumentTherapy;
-using BridaZa.DataGov.Common;
-using BridaZa.DataGov.BridaZa.Services.Documents.Components;
+using BridaZa.Authentication;
 using BridaZa.DataGov.TherapyProgram.Structure;
 using BridaZa.ElementySystemu.Authorization;
+using BridaZa.Documents.General;
 using BridaZa.MainContentGov.Ustawienia;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services.Documents;
@@ -185,7 +182,7 @@ namespace BridaZa.DataGov.TherapyProgram.BadanieContent
                 myCo.FindForm.Items.Clear();
                 // The standard programme is built anew on every refresh, and the listed forms come
                 // from that instance.
-                Therapy therapy = Therapy.CreateTherapyProgram(myCo.TypBadania, 13, false);
+                Therapy therapy = Therapy.CreateTherapyProgram(DocumentVersions.StreamFromResource(DocumentVersions.GetPathForTherapyFile(myCo.TypBadania, 13)));
                 // Hyphens (ASCII and non-breaking), „ ” and straight quotes are removed from both
                 // the filter and the searched text. So "wielo-zmysłowy" matches "wielozmysłowy".
                 var split = Filter.Replace("‑", "").Replace("-", "").Replace("„", "").Replace("”", "").Replace("\"", "").Split(new []{' '},StringSplitOptions.RemoveEmptyEntries);

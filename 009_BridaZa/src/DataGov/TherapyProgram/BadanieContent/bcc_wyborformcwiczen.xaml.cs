@@ -10,7 +10,6 @@ using System.Windows.Documents;
 using DalbeBex.Common;
 using Prism.Commands;
 using KDocuments.BridaZa.Schema.DocumentElements;
-using KDocuments.BridaZa.Schema.DocumentElements.Authorization;
 using KDocuments.BridaZa.Schema.DocumentElements.CollectionManager;
 using KDocuments.BridaZa.Schema.DocumentCollection;
 using KDocuments.BridaZa.Schema.DocumentTherapy;
@@ -119,13 +118,13 @@ namespace BridaZa.DataGov.TherapyProgram.BadanieContent
                 umiejetnosc = new TherapyProgramUmiejetnosc { Description = NewFormaSelectedUmiejetnosc };
                 // New skills and forms take the Proba's CurrentModyfied as their IsModified
                 // marker.
-                umiejetnosc.IsModified = Umiejetnosci.FirstOrDefault().FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>().CurrentModyfied;
+                umiejetnosc.IsModified = (int)Umiejetnosci.FirstOrDefault().FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>().CurrentModyfied;
                 Umiejetnosci.FirstOrDefault()?.FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>()?.Umiejetnosci.Add(umiejetnosc);
 
                 umiejetnosci.Add(umiejetnosc);
             }
             var forma = new TherapyProgramFormaCwiczenia {
-                IsModified = Umiejetnosci.FirstOrDefault().FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>().CurrentModyfied,
+                IsModified = (int)Umiejetnosci.FirstOrDefault().FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>().CurrentModyfied,
                 CanEdit = true,
                 Cwiczenie = NewFormaSelectedCwiczenie, Pomoce = NewFormaSelectedPomoce };
 

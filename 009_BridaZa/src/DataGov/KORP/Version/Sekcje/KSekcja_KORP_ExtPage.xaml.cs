@@ -1,6 +1,5 @@
 #pragma warning disable CA1416
 using DalbeBex.Content.Documents;
-using KComponents.Documents.Wrappers;
 using BridaZa.DataGov.KORP.Version.Elementy;
 using System.Windows.Controls;
 

@@ -182,6 +182,45 @@ namespace BridaZa.Documents
             public karta_kold_wymowaDataTable() : base("karta_kold_wymowa", b => new karta_kold_wymowaRow(b), DjColumns(Strings("Srodglos"))) { }
         }
 
+        // The older KORP study (stored below version 5): its cards A and C keep one karta_korp_ac row (each sphere's age
+        // level {X}_age, its six marks {X}1..{X}6, the two comments), its PRE-P card one karta_korp_pre_p row; both follow
+        // their karta_main row, so a new card's id passes to them.
+        public karta_korp_acDataTable karta_korp_ac => OlderKorpTable<karta_korp_acDataTable>("karta_korp_ac");
+        public karta_korp_pre_pDataTable karta_korp_pre_p => OlderKorpTable<karta_korp_pre_pDataTable>("karta_korp_pre_p");
+
+        private T OlderKorpTable<T>(string name) where T : DataTable, new()
+        {
+            if (!Tables.Contains(name))
+                Relations.Add("karta_main_" + name, karta_main.Columns["id"], StudyTable<T>(name).Columns["id_karty"]);
+            return (T)Tables[name];
+        }
+
+        public class karta_korp_acRow : CardTableRow { internal karta_korp_acRow(DataRowBuilder b) : base(b) { } }
+        public class karta_korp_acDataTable : BadanieTable<karta_korp_acRow>
+        {
+            public karta_korp_acDataTable() : base("karta_korp_ac", b => new karta_korp_acRow(b), DjColumns(KorpAcColumns())) { }
+
+            private static (string, Type)[] KorpAcColumns()
+            {
+                var columns = new System.Collections.Generic.List<string>();
+                foreach (char sphere in "ABCDEFG")
+                {
+                    columns.Add(sphere + "_age");
+                    for (int i = 1; i <= 6; i++)
+                        columns.Add(sphere.ToString() + i);
+                }
+                columns.Add("comments1");
+                columns.Add("comments2");
+                return Strings(columns.ToArray());
+            }
+        }
+
+        public class karta_korp_pre_pRow : CardTableRow { internal karta_korp_pre_pRow(DataRowBuilder b) : base(b) { } }
+        public class karta_korp_pre_pDataTable : BadanieTable<karta_korp_pre_pRow>
+        {
+            public karta_korp_pre_pDataTable() : base("karta_korp_pre_p", b => new karta_korp_pre_pRow(b), DjColumns()) { }
+        }
+
         private static (string, Type)[] Strings(params string[] names)
         {
             var columns = new (string, Type)[names.Length];

@@ -25,4 +25,6 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
     public class karta_kojd_afa_ITableAdapter : karta_CardTableAdapter<badanieDataSet.karta_kojd_afa_IDataTable> { public karta_kojd_afa_ITableAdapter() : base("karta_kojd_afa_I") { } }
     public class karta_kojd_afa_IITableAdapter : karta_CardTableAdapter<badanieDataSet.karta_kojd_afa_IIDataTable> { public karta_kojd_afa_IITableAdapter() : base("karta_kojd_afa_II") { } }
     public class karta_kojd_afa_PBMTableAdapter : karta_CardTableAdapter<badanieDataSet.karta_kojd_afa_PBMDataTable> { public karta_kojd_afa_PBMTableAdapter() : base("karta_kojd_afa_PBM") { } }
+    public class karta_korp_acTableAdapter : karta_CardTableAdapter<badanieDataSet.karta_korp_acDataTable> { public karta_korp_acTableAdapter() : base("karta_korp_ac") { } }
+    public class karta_korp_pre_pTableAdapter : karta_CardTableAdapter<badanieDataSet.karta_korp_pre_pDataTable> { public karta_korp_pre_pTableAdapter() : base("karta_korp_pre_p") { } }
 }

@@ -3,7 +3,11 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
+using BridaZa.DataGov.General.Study.Cards;
+using BridaZa.DataGov.KORP.Elementy.Constans;
 using BridaZa.DataGov.KORP.Structure;
+using BridaZa.DataGov.KORP.Version;
+using BridaZa.Documents;
 using BridaZa.DataGov.Modules;
 using BridaZa.Documents.General;
 using BridaZa.ElementySystemu.XMLDictionary;
@@ -89,6 +93,80 @@ namespace BridaZa.Tests.StudyCards
                 Assert.Equal(13, rows.Count);
                 Assert.All(rows, row => Assert.NotNull(sfera.GetAbility(row.Attribute("age").Value).GetAttempt(row.Attribute("attempt").Value)));
             }
+        }
+
+        // The older study (stored below version 5): a card's karta_main row under its code and, for a card A/C,
+        // its karta_korp_ac row with the age level and marks of each sphere it tests.
+        private static badanieDataSet.karta_mainRow Card(badanieDataSet data, int id, string code)
+        {
+            var row = data.karta_main.NewTypedRow();
+            row.id = id;
+            row.typ_karty = code;
+            data.karta_main.AddRow(row);
+            return row;
+        }
+
+        private static DataRowView CardAC(badanieDataSet data, int id, params (char Sphere, string Age, string Marks)[] spheres)
+        {
+            Card(data, id, "KP-A");
+            var row = data.karta_korp_ac.DefaultView.AddNew();
+            row["id_karty"] = id;
+            foreach (var sphere in spheres)
+            {
+                row[sphere.Sphere + "_age"] = sphere.Age;
+                for (int i = 0; i < 6; i++)
+                    row[sphere.Sphere.ToString() + (i + 1)] = sphere.Marks[i].ToString();
+            }
+            row.EndEdit();
+            return row;
+        }
+
+        private static KORP_AnalysisResult Analysis(IList<DataRowView> cards, Dictionary<char, string> forC, Dictionary<char, int> forD, List<char> forPre)
+        {
+            return BadanieKORPAnalysis.AnalysisCards(cards, (sphere, age) => LoadSphere(sphere).GetAbility(age), forC, forD, forPre, out _);
+        }
+
+        [Fact]
+        public void OlderStudyOpensItsStoredCardsByTheirOldCodes()
+        {
+            var data = new badanieDataSet();
+            foreach (var card in new[] { (1, "KP-A"), (2, "KORP-A"), (3, "KP-C"), (4, "KP-C"), (5, "KP-D"), (6, "KP-P"), (7, "KP-PRE/A-G"), (8, "KP-A") })
+                Card(data, card.Item1, card.Item2);
+            var stored = BadanieKORPAnalysis.StoredAnalysisCards(data.karta_main);
+            Assert.Equal(new[] { (StudyCardTypes.TypeA, 1), (StudyCardTypes.TypeC, 3), (StudyCardTypes.TypeC, 4), (StudyCardTypes.TypeD, 5) },
+                stored.Select(x => (x.Key, x.Value)));
+        }
+
+        [Fact]
+        public void OlderRuleSendsALowSphereAnAgeLevelDownAndAnAchievedOneWithAMissToCardD()
+        {
+            var data = new badanieDataSet();
+            var cardA = CardAC(data, 1, ('A', "RZ_4", "++++++"), ('B', "RZ_4", "++++--"), ('C', "RZ_4", "+-----"));
+            var forC = new Dictionary<char, string>();
+            var forD = new Dictionary<char, int>();
+            var forPre = new List<char>();
+            Assert.Equal(KORP_AnalysisResult.OnlyKorpC, Analysis(new[] { cardA }, forC, forD, forPre));
+            Assert.Equal(new Dictionary<char, string> { { 'C', "RZ_3" } }, forC);
+            Assert.Equal(new Dictionary<char, int> { { 'B', 0 } }, forD);
+
+            var cardC = CardAC(data, 2, ('C', "RZ_3", "+++++-"));
+            forC.Clear();
+            forD.Clear();
+            Assert.Equal(KORP_AnalysisResult.Finish, Analysis(new[] { cardA, cardC }, forC, forD, forPre));
+            Assert.Equal(new Dictionary<char, int> { { 'B', 0 }, { 'C', 1 } }, forD);
+        }
+
+        [Fact]
+        public void OlderRuleNeedsTheLastCardFilledAndSendsTheYoungestLevelFailedToPre()
+        {
+            var data = new badanieDataSet();
+            var partly = CardAC(data, 1, ('A', "RZ_4", "++    "), ('B', "RZ_4", "++++++"));
+            Assert.Equal(KORP_AnalysisResult.NeedFillRealm, Analysis(new[] { partly }, new Dictionary<char, string>(), new Dictionary<char, int>(), new List<char>()));
+
+            var youngest = CardAC(data, 2, ('D', "MSC_1_2", "------"));
+            var forPre = new List<char>();
+            Assert.Equal(KORP_AnalysisResult.OnlyKorpPRE, Analysis(new[] { youngest }, new Dictionary<char, string>(), new Dictionary<char, int>(), forPre));
+            Assert.Equal(new[] { 'D' }, forPre);
         }
 
         [Fact]

@@ -24,6 +24,20 @@ namespace BridaZa.DataGov.BadanieContent
 
         public string ButtonText { get => tbButton.Text; set => tbButton.Text = value; }
 
+        /// <summary>
+        /// The card whose results are locked once the new card is made; none when empty.
+        /// </summary>
+        public string LastAnalysisCardName
+        {
+            get => _lastAnalysisCardName;
+            set
+            {
+                _lastAnalysisCardName = value;
+                tbLastCard.Text = string.IsNullOrEmpty(value) ? "" : $"Po utworzeniu karty nie można zmieniać wyników karty {value}.";
+            }
+        }
+        private string _lastAnalysisCardName;
+
         public StyleResources StyleDefinition => null;
 
         public FrameworkElement GetViewControl() => this;

@@ -7,11 +7,8 @@ using System.Data.SqlClient;
 using System.Windows;
 using System.Windows.Controls;
 using CSharpClasses.Common;
-using CSharpClasses.DataBase;
-using BridaZa.ElementySystemu.Pomocnik;
 using BridaZa.DataGov.BadanieContent;
 using BridaZa.MainContentGov.Badania;
-using BridaZa.Settings;
 using System.Windows.Data;
 using BridaZa.DataGov.KORP.Elementy;
 using BridaZa.Documents.General.Interface;
@@ -21,10 +18,16 @@ using BridaZa.DataGov.KORP.Sekcje;
 using BridaZa.DataGov.KORP.Interface;
 using BridaZa.DataGov.KORP.Structure;
 using BridaZa.MainContentGov.Badania.Konwertery.PoziomyWiekowe;
-using CSharpClasses.Komponents.PrintClasses;
+using BridaZa.Documents;
+using BridaZa.Documents.General;
+using BridaZa.Documents.General.BadanieContents;
+using BridaZa.Documents.Helpers;
+using BridaZa.Stuff.Services.Documents;
+using BridaZa.Stuff.General.Documents;
 
 namespace BridaZa.DataGov.KORP
 {
+    using BadanieKORP = BridaZa.DataGov.KORP.Version.BadanieKORP;
     /// <summary>
     /// KORP-A study card: one karta_korp_ac row holds the age level, the six ability marks and the
     /// two comments for each of the seven areas A to G.
@@ -56,16 +59,16 @@ namespace BridaZa.DataGov.KORP
         ///////////////////////////////////////////////////////////////////////////
         ///////////////////////////////////////////////////////////////////////////
         ///////////////////////////////////////////////////////////////////////////
-        public override IBadanieContent BeforeShowEvent()
+        public override IBadanieContentModelView BeforeShowEvent()
         {
             // While the study is on the KORP-PRE path this card cannot be filled in, so it offers
             // path activation instead of the document.
             if (BadanieKORP.GetWybranaSciezka() == BadanieKORPSciezka.SciezkaKORPPre)
             {
                 // Read-only or finished studies must not switch path, so only a message is shown.
-                if ((IsReadOnly & MainContentGov.Badania.Enums.CardState.PreviewOrNotWToku) != 0)
+                if ((IsReadOnly & DocumentOpenStatus.PreviewOrNotWToku) != 0)
                 {
-                    if ((IsReadOnly & MainContentGov.Badania.Enums.CardState.IsNotWToku) != 0)
+                    if ((IsReadOnly & DocumentOpenStatus.IsNotWToku) != 0)
                         return new BCC_MessageBox(Application.Current.FindResource("txtKartaNieBralaUdzialu").ToString());
                     else
                         return new BCC_MessageBox(Application.Current.FindResource("txtBadanieDoOdczytu").ToString());
@@ -119,7 +122,7 @@ namespace BridaZa.DataGov.KORP
             if (Dokument == null)
                 return;
 
-            if (BadanieKORP.GetKartaBadaniaState(this) == MainContentGov.Badania.Enums.StateEnum.IsWToku)
+            if ((BadanieKORP.GetKartaBadaniaState(this) & DocumentOpenStatus.PreviewOrNotWToku) == 0)
             {
                 PomocDoKarty.Add(new KartaElementPomocy(KartaElementPomocyTyp.Normal, "txtKORP-AZmianaPoziomuWieku", null, KartaElementPomocyMode.ModeOnlyEdit, KartaPomocyEnumsPriority.normal));
                 PomocDoKarty.Add(new KartaElementPomocy(KartaElementPomocyTyp.Normal, "txtKORPUzyskaneWyniki",
@@ -270,9 +273,9 @@ namespace BridaZa.DataGov.KORP
             _documentId.MaxDateStudy = ((BadanieKORP)Badanie).MaksymalnaDataDlaGrupyWiekowej();
         }
 
-        public override void CreateDBData()
+        public override bool CreateDBData()
         {
-            base.CreateDBData();
+            bool utworzona = base.CreateDBData();
             // Makes sure an age level is set before it is written into the new row.
             if (BadanieKORP.CurrentPrzedzialWiekowyInt < 0)
             {
@@ -302,6 +305,7 @@ namespace BridaZa.DataGov.KORP
                 // Commits the new row to the table so it becomes part of the data set.
                 _rowViewAC.EndEdit();
             }
+            return utworzona;
         }
 
         public override void LoadCardFromBase()
@@ -312,7 +316,7 @@ namespace BridaZa.DataGov.KORP
 
             if (KartaMainRowView != null)
             {
-                _rowViewAC = BadanieKORP.tableFragmentKartaKorpAC.DefaultView.FindRowViewF("id_karty", dbKartaMainRow.id);
+                _rowViewAC = FindRowView(BadanieKORP.tableFragmentKartaKorpAC.DefaultView, "id_karty", dbKartaMainRow.id);
                 if (_rowViewAC != null)
                 {
                     for (Char c = 'A'; c < 'H'; c++)

@@ -5,7 +5,6 @@ using System.Data;
 using System.Windows;
 using System.Windows.Controls;
 using CSharpClasses.Common;
-using CSharpClasses.DataBase;
 using System.Windows.Data;
 using BridaZa.MainContentGov.Badania;
 using BridaZa.DataGov.KORP.Sekcje;
@@ -15,11 +14,15 @@ using BridaZa.Documents.Views.Cards;
 using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.DataGov.KORP.Structure;
 using BridaZa.DataGov.KORP.Interface;
-using BridaZa.ElementySystemu.Pomocnik;
-using CSharpClasses.Komponents.PrintClasses;
+using BridaZa.Documents;
+using BridaZa.Documents.General;
+using BridaZa.Documents.Helpers;
+using BridaZa.Stuff.Services.Documents;
+using BridaZa.Stuff.General.Documents;
 
 namespace BridaZa.DataGov.KORP
 {
+    using BadanieKORP = BridaZa.DataGov.KORP.Version.BadanieKORP;
     /// <summary>
     /// KORP-C study card: shows only the areas listed in ListaSfer, each at its own age level, with
     /// a single comment block.
@@ -63,7 +66,7 @@ namespace BridaZa.DataGov.KORP
         ///////////////////////////////////////////////////////////////////////////
         ///////////////////////////////////////////////////////////////////////////
         ///////////////////////////////////////////////////////////////////////////
-        public override IBadanieContent BeforeShowEvent()
+        public override IBadanieContentModelView BeforeShowEvent()
         {
             if (Dokument == null)
                 PrepareDocument();
@@ -159,14 +162,14 @@ namespace BridaZa.DataGov.KORP
             Dokument.CreatePages(false);
         }
         
-        public override void CreateDBData()
+        public override bool CreateDBData()
         {
-            base.CreateDBData();
+            bool utworzona = base.CreateDBData();
             // A new row gets only the card id and the ordinal number; abilities are bound for each
             // area in ListaSfer.
             if (_rowViewAC == null)
             {
-                dbKartaMainRow.numer = _ordinalNumber;
+                dbKartaMainRow["numer"] = KartaIndex;
                 _rowViewAC = _badanieKORP.tableFragmentKartaKorpAC.DefaultView.AddNew();
                 _rowViewAC["id_karty"] = dbKartaMainRow.id;
                 _rowViewAC.EndEdit();
@@ -180,12 +183,13 @@ namespace BridaZa.DataGov.KORP
                     }
                 }
             }
+            return utworzona;
         }
 
         public override void CreateHelp()
         {
             base.CreateHelp();
-            if (_badanieKORP.GetKartaBadaniaState(this) == MainContentGov.Badania.Enums.StateEnum.IsWToku)
+            if ((_badanieKORP.GetKartaBadaniaState(this) & DocumentOpenStatus.PreviewOrNotWToku) == 0)
             {
                 PomocDoKarty.Add(new KartaElementPomocy(KartaElementPomocyTyp.Normal, "txtKORPUzyskaneWyniki",
                     new String[] { "KORP-C" }, KartaElementPomocyMode.ModeOnlyEdit, KartaPomocyEnumsPriority.normal));
@@ -247,10 +251,12 @@ namespace BridaZa.DataGov.KORP
         {
             Abilities.Clear();
             // Loads only the main card with the given id.
-            LoadCardFromBaseWhere(this, "id='" + kartaMainId + "'", out _kartaMainRowView, out _datyBadan);
-            if (_kartaMainRowView != null)
+            LoadCardFromBaseWhere(Badanie.DatabaseProvider, this, "id='" + kartaMainId + "'", out var kartaMainRowView, out var datyBadan);
+            KartaMainRowView = kartaMainRowView;
+            DatyBadan = datyBadan;
+            if (KartaMainRowView != null)
             {
-                _rowViewAC = _badanieKORP.tableFragmentKartaKorpAC.DefaultView.FindRowViewF("id_karty", dbKartaMainRow.id);
+                _rowViewAC = FindRowView(_badanieKORP.tableFragmentKartaKorpAC.DefaultView, "id_karty", dbKartaMainRow.id);
                 LoadDataForKORP_C(_rowViewAC);
             }
         }

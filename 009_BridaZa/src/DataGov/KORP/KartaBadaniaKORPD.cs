@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using CSharpClasses.Common;
-using BridaZa.Controls.TypePanel;
 using BridaZa.DataGov.BadanieContent;
 using BridaZa.DataGov.DJ.KSekcje;
 using BridaZa.DataGov.KORP.Elementy;
@@ -17,14 +16,20 @@ using BridaZa.DataGov.KORP.Interface;
 using BridaZa.DataGov.KORP.Sekcje;
 using BridaZa.DataGov.KORP.Structure;
 using BridaZa.ElementySystemu.KlasaPomocnicze;
-using BridaZa.ElementySystemu.Pomocnik;
-using BridaZa.ElementySystemu.XlDaneFiltr;
 using BridaZa.MainContentGov.Badania;
 using BridaZa.MainContentGov.Badania.Konwertery;
 using BridaZa.MainContentGov.Badania.Konwertery.PoziomyWiekowe;
+using BridaZa.Documents;
+using BridaZa.Documents.General;
+using BridaZa.Documents.General.BadanieContents;
+using BridaZa.Stuff.Services.Documents;
+using DalbeBex.Content.Documents;
+using BridaZa.Documents.badanieDataSetTableAdapters;
+using BridaZa.Stuff.General.Documents;
 
 namespace BridaZa.DataGov.KORP
 {
+    using BadanieKORP = BridaZa.DataGov.KORP.Version.BadanieKORP;
     class KartaBadaniaKORPD : KartaBadania, IKartaGeneral
     {
         public KartaBadaniaKORPD(BadanieKORP badanie)
@@ -65,7 +70,7 @@ namespace BridaZa.DataGov.KORP
 
         #region Interfaces production
 
-        public override IBadanieContent BeforeShowEvent()
+        public override IBadanieContentModelView BeforeShowEvent()
         {
             // Before any document is built, the analysis card must be filled and its analysis
             // finished, and at least one sphere must be flagged; otherwise a message is shown
@@ -220,7 +225,7 @@ namespace BridaZa.DataGov.KORP
                             {
                                 // New group rows are created only in edit mode; in other modes an
                                 // attempt without a stored row gets no field.
-                                if (Badanie.OpenMode == BadanieDataSetModeEnum.edit)
+                                if ((Badanie.OpenMode & DocumentOpenMode.Edit) == DocumentOpenMode.Edit)
                                 {
                                     Console.WriteLine("Tworze grupę " + group);
                                     drv = Badanie.datasetBadanie.karta_korp_pre_a_g.DefaultView.AddNew();
@@ -337,7 +342,7 @@ namespace BridaZa.DataGov.KORP
             // in Tag so it can be put back if the section moves off the bottom of a page.
             if (arg2.LastOnPage)
             {
-                cm.SetTagParamValue("LastBottonHeight",cm.uwagiBorder.BorderThickness);
+                TagExtensionCoder.SetTagParamValue(cm, "LastBottonHeight",cm.uwagiBorder.BorderThickness);
                 cm.uwagiBorder.BorderThickness=new Thickness(cm.uwagiBorder.BorderThickness.Left,
                     cm.uwagiBorder.BorderThickness.Top, cm.uwagiBorder.BorderThickness.Right,0);
             }
@@ -347,7 +352,7 @@ namespace BridaZa.DataGov.KORP
                 if (cm.Tag == null || !cm.Tag.ToString().Contains("LastBottonHeight")) return;
                 Thickness pos;
 
-                arg1.ControlElement.Tag.ToString().GetTagParamValue("LastBottonHeight", out pos);
+                TagExtensionCoder.GetTagParamValue(arg1.ControlElement.Tag.ToString(), "LastBottonHeight", out pos);
                 cm.uwagiBorder.BorderThickness = pos;
             }
         }
@@ -371,12 +376,13 @@ namespace BridaZa.DataGov.KORP
             _documentId.MaxDateStudy = ((BadanieKORP)Badanie).MaksymalnaDataDlaGrupyWiekowej();
         }
         #region Data base operation
-        public override void CreateDBData()
+        public override bool CreateDBData()
         {
-            base.CreateDBData();
+            bool utworzona = base.CreateDBData();
             if(BadanieKORP.CurrentPrzedzialWiekowyInt<0) BadanieKORP.UpdateCurrentPrzedzialWiekowy();
             if (RowViewD == null)
                 RowViewD = new List<DataRowView>();
+            return utworzona;
         }
         public override void LoadCardFromBase()
         {
@@ -388,7 +394,7 @@ namespace BridaZa.DataGov.KORP
             {
                 
                 badanieDataSet.karta_korp_pre_a_gDataTable ds = new badanieDataSet.karta_korp_pre_a_gDataTable();
-                new badanieDataSetTableAdapters.karta_korp_pre_a_gTableAdapter().FillByIdKarty(ds, (int)KartaMainRowView["id"]);
+                new karta_korp_pre_a_gTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() }.FillByIdKarty(ds, (int)KartaMainRowView["id"]);
                 foreach (DataRowView item in ds.DefaultView)
                 {
 
@@ -402,8 +408,8 @@ namespace BridaZa.DataGov.KORP
             base.SaveCardToBase();
             if (dbKartaMainRow != null && RowViewD != null)
             {
-                badanieDataSetTableAdapters.karta_korp_pre_a_gTableAdapter dataAdapter =
-                    new badanieDataSetTableAdapters.karta_korp_pre_a_gTableAdapter();
+                karta_korp_pre_a_gTableAdapter dataAdapter =
+                    new karta_korp_pre_a_gTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() };
                 
                 foreach (DataRowView item in RowViewD)
                 {

@@ -3,18 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using CSharpClasses;
-using CSharpClasses.ChartAPI;
-using CSharpClasses.ChartAPI.GoogleChart;
-using CSharpClasses.ChartAPI.GoogleChart.DataCommonElements;
-using CSharpClasses.ChartAPI.GoogleChart.StandardChart;
 using CSharpClasses.Controls;
-using CSharpClasses.Data;
-using DataGov.General.KORP.KORP_M;
-using KataForest;
 using BridaZa.DataGov.KORP.Elementy;
 using BridaZa.MainContentGov.Badania;
-using badanieDataSet = CSharpClasses.DBConnector.badanieDataSet;
-using BridaZa.Reference;
 using BridaZa.DataGov.KORP.Ogolne;
 
 namespace BridaZa.DataGov.KORP.Sekcje

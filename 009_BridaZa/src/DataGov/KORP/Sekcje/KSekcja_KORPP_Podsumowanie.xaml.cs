@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
+using DalbeBex.Content.Documents;
 using BridaZa.DataGov.General.Sekcje;
 using BridaZa.MainContentGov.Badania;
 

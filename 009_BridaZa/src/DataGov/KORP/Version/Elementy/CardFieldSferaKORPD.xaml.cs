@@ -7,6 +7,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using DalbeBex.Common;
 using DalbeBex.Controls;
+using BridaZa.MainContentGov.Badania.Konwertery.PoziomyWiekowe;
 
 namespace BridaZa.DataGov.KORP.Version.Elementy
 {

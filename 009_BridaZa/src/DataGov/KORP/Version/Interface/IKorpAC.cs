@@ -1,4 +1,3 @@
-using BridaZa.Documents.Views.Cards.Attitude;
 using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.DataGov.KORP.Version.Structure;
 using System;

@@ -1,42 +1,20 @@
 #pragma warning disable CA1416
 using DalbeBex.Content.Documents;
-using DalbeBex.Control.CustomControls.ExtendedControls;
-using DalbeBex.Logic.Dictionaries.Selectors;
-using KComponents.Documents.Wrappers;
 using BridaZa.Authentication;
 using BridaZa.Database;
 using BridaZa.Documents;
-using BridaZa.Documents.Models.Sekcje.EksportZBazy;
-using BridaZa.Documents.Version;
 using BridaZa.Documents.Views;
-using BridaZa.Documents.Views.CloningModes;
-using BridaZa.Documents.Views.Results.CardBasics;
-using BridaZa.DataGov.Assembler;
-using BridaZa.DataGov.General.Sekcje.Study.KartaP.Elementy;
-using BridaZa.DataGov.KORP.Obliczenia;
-using BridaZa.DataGov.KORP.Obliczenia.Factory;
 using BridaZa.DataGov.KORP.Version.Elementy;
-using BridaZa.DataGov.KORP.Version.Sekcje.Sekcje_Pomocnicze;
 using BridaZa.Documents.Views.Cards.Elements;
-using BridaZa.Documents.Views.Cards.Elements.Defaults;
-using BridaZa.Documents.Views.DocumentHeaderDefinition;
-using BridaZa.Dynamics;
-using BridaZa.Interfaces.Serwisy;
-using BridaZa.Patients.Controls;
 using BridaZa.Stuff;
-using BridaZa.UpdateElements;
-using BridaZa.WindowsDefinition;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Windows;
 using System.Windows.Controls;
-using DalbeBex.Document.DocumentFields;
-using BridaZa.Start;
 using System.Globalization;
 using CultureInfo = System.Globalization.CultureInfo;
 using DateTime = System.DateTime;
-using BridaZa.UpdateElements.ComboBoxes;
 
 namespace BridaZa.DataGov.KORP.Version.Sekcje {
     public partial class KSekcja_KORP_PRE_P : UserControl {

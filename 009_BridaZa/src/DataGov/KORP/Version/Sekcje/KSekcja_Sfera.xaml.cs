@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using BridaZa.MainContentGov.Badania.Konwertery.PoziomyWiekowe;
 
 namespace BridaZa.DataGov.KORP.Version.Sekcje
 {

@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using DalbeBex;
 using BridaZa.Documents;
 using BridaZa.Documents.General;
-using BridaZa.Documents.StandardMain;
 using PropertyChanged;
 
 namespace BridaZa.DataGov.KORP.Version.Structure {
@@ -237,7 +236,7 @@ namespace BridaZa.DataGov.KORP.Version.Structure {
         }
 
         private KorpSfera _korpSfera;
-        [DoNotNotify]
+        [field: DoNotNotify]
         [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
         [System.Diagnostics.DebuggerNonUserCode()]

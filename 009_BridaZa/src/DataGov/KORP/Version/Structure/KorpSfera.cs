@@ -163,7 +163,7 @@ namespace BridaZa.DataGov.KORP.Version.Structure {
                 return XmlSerialize.Deserialize<KorpSfera>(stream);
         }
 
-        [DoNotNotify]
+        [field: DoNotNotify]
         [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
         [System.Diagnostics.DebuggerNonUserCode()]

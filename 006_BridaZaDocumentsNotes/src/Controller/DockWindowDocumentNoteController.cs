@@ -201,6 +201,16 @@ namespace BridaZa.Documents.Notes.Controller
             DocumentNoteData = new DocumentNoteData();
         }
 
+        /// <summary>
+        /// The lock the save took on the note goes with its window.
+        /// </summary>
+        protected override void DockWindowClosed()
+        {
+            base.DockWindowClosed();
+            if (IdDocument >= 0)
+                SessionService.UnBlockStudy(IdDocument, "document");
+        }
+
 
 
 

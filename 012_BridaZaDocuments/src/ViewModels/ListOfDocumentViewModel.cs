@@ -569,7 +569,7 @@ namespace BridaZa.Documents.ViewModels
             // This permission is checked against the thread principal, not the injected principal.
             if (!((UserPrincipal)Thread.CurrentPrincipal).AllowedTo(Functionalities.ListOfDocument_OpenActivity))
             {
-                MessageBoxModelView mbm = new MessageBoxModelView(text: LanguageDict.GetText("txtOpenStudyLackRoleForActivity"), caption: LanguageDict.GetText("txtOpenStudyTitle"));
+                MessageBoxModelView mbm = new MessageBoxModelView(LanguageDict.GetText("txtOpenStudyLackRoleForActivity"), LanguageDict.GetText("txtOpenStudyTitle"), MessageBoxButton.OK);
                 mbm.ButtonAction += MbmvAcceptOK;
                 Controler.Response("ShwInnerWindow", mbm);
                 return;
@@ -750,10 +750,11 @@ namespace BridaZa.Documents.ViewModels
                     ShowMessageBoxWithOK(name, LanguageDict.GetTextPath(Resource.Language.Dic.LANGUAGE_PREFIX_LIST_DOC, "Title"));
                     break;
 
+                // The lock is held by this user's own window on the study, which keeps it.
                 case SessionDataStatusEnum.LockedMe:
                     ShowMessageBoxWithOK(LanguageDict.GetText("txtOpenStudyIsEditedByMe"),
                          LanguageDict.GetTextPath(Resource.Language.Dic.LANGUAGE_PREFIX_LIST_DOC, "Title"));
-                    break;
+                    return null;
 
                 // Only LockedWorking means this session now holds the block. The row is re-read
                 // from the database, so the check sees the current protection, not the cached list
@@ -784,7 +785,7 @@ namespace BridaZa.Documents.ViewModels
 
         private void ShowMessageBoxWithOK(string text, string title)
         {
-            MessageBoxModelView mbmv = new MessageBoxModelView(text: text, caption: title);
+            MessageBoxModelView mbmv = new MessageBoxModelView(text, title, MessageBoxButton.OK);
             mbmv.ButtonAction += MbmvAcceptOK;
             Controler.Response("ShwInnerWindow", mbmv);
         }

@@ -133,6 +133,7 @@ namespace BridaZa.Authentication.Controllers
             {
                 var history = new ActivityListViewModel(this, ActivityListViewType.Employee, "UserProfile", idEmployee);
                 StoreViewModels.Register(STAFF_HISTORY, history);
+                history.Initialize();
                 bookmark.AddBookmark(history);
                 DataTemplateSelector.AddDataTemplate(typeof(ActivityListViewModel), typeof(EmployeeHistoryView));
             }

@@ -18,14 +18,13 @@ namespace DalbeBex.Content.DockWindows.Selectors
             {
                 // FrameworkElements get no template and render themselves. Other items get the
                 // template registered for their runtime type with the nearest dock window
-                // controller, or null if there is none.
+                // controller; a window with none of its own (the main window, a study's) finds the
+                // view as a controller's selector does (resources, then the view by its name).
                 if (item is not FrameworkElement)
                 {
                     Interface.IDockWindowController viewProperties = DockWindowController.FindParentDockWindowController(container);
-                    if (viewProperties is not null)
-                    {
-                        return viewProperties.DataTemplateSelector.GetDataTemplate(item.GetType());
-                    }
+                    DataTemplate registered = viewProperties?.DataTemplateSelector.GetDataTemplate(item.GetType());
+                    return registered ?? new DockWindowContentSelector().SelectTemplate(item, container);
                 }
             }
             return null;

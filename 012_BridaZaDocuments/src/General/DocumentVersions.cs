@@ -25,9 +25,16 @@ namespace BridaZa.Documents.General
         public static string GetPathForCategoryFile(DocumentType type, int version) => GetPath(type, version, "Categories.xml");
         public static string GetPathForTherapyFile(DocumentType type, int version) => GetPath(type, version, "Therapy.xml");
 
+        /// <summary>
+        /// The sphere file of a document's variant (the prefix, e.g. KOGS' Group or the KOLD
+        /// programme's phone system) where the type has one, else the type's plain sphere file.
+        /// </summary>
         public static string GetPathForSphereFile(DocumentType type, string sphereKey, int version, string prefix)
         {
-            return GetPath(type, version, (prefix ?? "") + SpherePrefix + sphereKey + ".xml");
+            string path = GetPath(type, version, (prefix ?? "") + SpherePrefix + sphereKey + ".xml");
+            if (!string.IsNullOrEmpty(prefix) && !ResourceNames(typeof(DocumentVersions).Assembly).Contains(path.ToLowerInvariant()))
+                return GetPath(type, version, SpherePrefix + sphereKey + ".xml");
+            return path;
         }
 
         /// <summary>

@@ -369,7 +369,8 @@ namespace BridaZa.Documents.ViewModels
             {
                 new KeyValuePair<string, string>("", LanguageDict.GetText("txtAny", null))
             };
-            foreach (BadanieStatus status in Enum.GetValues(typeof(BadanieStatus)))
+            // A state the enum names several times (W_TOKU, Nowe, New ...) is offered once.
+            foreach (BadanieStatus status in Enum.GetValues(typeof(BadanieStatus)).Cast<BadanieStatus>().Distinct())
             {
                 template.Add(new KeyValuePair<string, string>(BadanieStatusDB.ConvertEnumToString(status), BadanieStatusDB.ConvertEnumToFullName(status)));
             }

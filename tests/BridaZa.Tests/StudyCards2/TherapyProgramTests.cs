@@ -53,6 +53,17 @@ namespace BridaZa.Tests.StudyCards2
             }
         }
 
+        // A programme reads its study's spheres under its variant's prefix (PTLD: the phone system, as
+        // TherapyProgramKOLD gives it); KOLD has no files of its own for it, KOGS has its groups' files.
+        [Fact]
+        public void ProgrammeReadsItsStudysSpheresUnderItsVariant()
+        {
+            foreach (string key in DocumentVersions.GetSphereKeys(DocumentType.KOLD))
+                using (var stream = DocumentVersions.StreamFromResource(DocumentVersions.GetPathForSphereFile(DocumentType.KOLD, key, -2, nameof(BridaZa.MainContentGov.Ustawienia.Settings.Definition.EnumPhoneSystem.IPA)), typeof(DocumentVersions)))
+                    Assert.Equal(key, (string)XDocument.Load(stream).Root.Attribute("Type"));
+            Assert.EndsWith("/GroupSphere_A.xml", DocumentVersions.GetPathForSphereFile(DocumentType.KOGS, "A", -2, "Group"));
+        }
+
         [Fact]
         public void StudyAttemptsBecomeOneTherapyCardPerSphereAgeAndCategory()
         {

@@ -508,9 +508,10 @@ namespace BridaZa.DataGov.KOGS
         public override bool SelectPatient(long idPatient)
         {
             CreateNewBadanieRow(idPatient);
-            // The parts' cards get their rows once the study has its row.
+            // The parts' cards and the interview card get their rows once the study has its row.
             foreach (var karta in _listKartyBadania.OfType<KartaBadaniaKOGSAB>())
                 karta.CreateDBData();
+            CreateKartyDBData(_kogsW);
             _kartaDaneWym.VisibleOnTab = System.Windows.Visibility.Collapsed;
             return _kartaDaneWym.UpdatePatientSelected();
         }

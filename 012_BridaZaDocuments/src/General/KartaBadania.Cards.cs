@@ -52,6 +52,22 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
+        /// Marks one karta_main row of a card and its study dates deleted (they go at the next save) and
+        /// lets go of them.
+        /// </summary>
+        public static void DeleteDBData(KartaBadania karta, ref DataRowView rowKarta, ref badanieDataSet.daty_badanDataTable datyBadan)
+        {
+            if (datyBadan != null)
+                foreach (DataRow row in datyBadan.Rows)
+                    if (row.RowState != DataRowState.Deleted)
+                        row.Delete();
+            if (rowKarta != null && rowKarta.Row.RowState != DataRowState.Deleted && rowKarta.Row.RowState != DataRowState.Detached)
+                rowKarta.Delete();
+            rowKarta = null;
+            datyBadan = null;
+        }
+
+        /// <summary>
         /// The full name of the study the card belongs to.
         /// </summary>
         public virtual string KartaFullName() => BridaZa.Stuff.General.Documents.DocumentType.GetName(Badanie.TypBadania);

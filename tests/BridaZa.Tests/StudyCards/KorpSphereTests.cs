@@ -130,10 +130,11 @@ namespace BridaZa.Tests.StudyCards
         public void OlderStudyOpensItsStoredCardsByTheirOldCodes()
         {
             var data = new badanieDataSet();
-            foreach (var card in new[] { (1, "KP-A"), (2, "KORP-A"), (3, "KP-C"), (4, "KP-C"), (5, "KP-D"), (6, "KP-P"), (7, "KP-PRE/A-G"), (8, "KP-A") })
+            foreach (var card in new[] { (1, "KP-A"), (2, "KORP-A"), (3, "KP-C"), (4, "KP-C"), (5, "KP-D"), (6, "KP-P"), (7, "KP-PRE/A-G"), (8, "KP-A"), (9, "KP-PRE/A-G"), (10, "KP-PRE/P") })
                 Card(data, card.Item1, card.Item2);
             var stored = BadanieKORPAnalysis.StoredAnalysisCards(data.karta_main);
-            Assert.Equal(new[] { (StudyCardTypes.TypeA, 1), (StudyCardTypes.TypeC, 3), (StudyCardTypes.TypeC, 4), (StudyCardTypes.TypeD, 5) },
+            // The PRE card opens once, from the first of its spheres' rows.
+            Assert.Equal(new[] { (StudyCardTypes.TypeA, 1), (StudyCardTypes.TypeC, 3), (StudyCardTypes.TypeC, 4), (StudyCardTypes.TypeD, 5), (StudyCardTypes.TypePreXX, 7) },
                 stored.Select(x => (x.Key, x.Value)));
         }
 

@@ -11,15 +11,20 @@ using BridaZa.Documents.Views.Cards;
 using BridaZa.Documents.Views.Cards.Elements;
 using BridaZa.DataGov.KORP.Sekcje;
 using BridaZa.DataGov.KORP.Structure;
-using BridaZa.ElementySystemu.Pomocnik;
-using BridaZa.KBazaSQLiteDataSetTableAdapters;
 using BridaZa.MainContentGov.Badania;
 using BridaZa.MainContentGov.Badania.Konwertery.PoziomyWiekowe;
 using Newtonsoft.Json.Linq;
-using badanieDataSetTableAdapters=BridaZa.badanieDataSetTableAdapters;
+using badanieDataSetTableAdapters=BridaZa.Documents.badanieDataSetTableAdapters;
+using BridaZa.Documents;
+using BridaZa.Documents.General;
+using BridaZa.Documents.General.BadanieContents;
+using BridaZa.Stuff.Services.Documents;
+using BridaZa.Stuff.General.Documents;
+using DalbeBex.Content.Documents;
 
 namespace BridaZa.DataGov.KORP
 {
+    using BadanieKORP = BridaZa.DataGov.KORP.Version.BadanieKORP;
     /// <summary>
     /// One card object holds seven area pages, A to G, each with its own main card row, exam dates
     /// and KARTA_KORP_PRE_A_G row, kept in _listPREAGData by index 0 to 6.
@@ -71,7 +76,7 @@ namespace BridaZa.DataGov.KORP
 
 
 
-        public override bool IsDocumentExists()
+        public bool IsDocumentExists()
         {
             foreach (var item in _listPREAGData)
                 if (item.Exists)
@@ -92,15 +97,15 @@ namespace BridaZa.DataGov.KORP
         /// <summary>
         /// Zdarzenie wywołwyane przed umieszczeniem karty na panelu podglądu.
         /// </summary>
-        public override IBadanieContent BeforeShowEvent()
+        public override IBadanieContentModelView BeforeShowEvent()
         {
             // Outside the PRE path the card shows a message or an activation prompt instead of the
             // document.
-            if (_badanieKORP.GetWybranaSciezka() != EKORP_Sciezka.ScieżkaPRE)
+            if (_badanieKORP.GetWybranaSciezka() == BadanieKORPSciezka.SciezkaKORP)
             {
 
-                if ((IsReadOnly & Enums.CardState.PreviewOrNotWToku) != 0)
-                    if ((IsReadOnly & Enums.CardState.IsNotWToku) != 0)
+                if ((IsReadOnly & DocumentOpenStatus.PreviewOrNotWToku) != 0)
+                    if ((IsReadOnly & DocumentOpenStatus.IsNotWToku) != 0)
                         return new BCC_MessageBox(Application.Current.FindResource("txtKartaNieBralaUdzialu").ToString());
                     else
                         return new BCC_MessageBox(Application.Current.FindResource("txtBadanieDoOdczytu").ToString());
@@ -196,8 +201,9 @@ namespace BridaZa.DataGov.KORP
             return rowView;
         }
 
-        public override void CreateDBData()
+        public override bool CreateDBData()
         {
+            return false;
         }
 
         /// <summary>
@@ -334,7 +340,7 @@ namespace BridaZa.DataGov.KORP
 
                 // Each area card is found by card type and its numer, 1 to 7, matching the index
                 // written in PrepareDocument.
-                KartaBadania.LoadCardFromBaseWhere(this, "typ_karty='" + KartaCode + "' AND numer=" + (i + 1), out kartaMainRowView, out tableDatyBadan);
+                KartaBadania.LoadCardFromBaseWhere(Badanie.DatabaseProvider, this, "typ_karty='" + KartaCode + "' AND numer=" + (i + 1), out kartaMainRowView, out tableDatyBadan);
 
 
                 DataRowView pReagRowView = null;
@@ -342,7 +348,7 @@ namespace BridaZa.DataGov.KORP
                 {
                     badanieDataSet.karta_korp_pre_a_gDataTable tableAG = new badanieDataSet.karta_korp_pre_a_gDataTable();
 
-                    new badanieDataSetTableAdapters.karta_korp_pre_a_gTableAdapter()
+                    new badanieDataSetTableAdapters.karta_korp_pre_a_gTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() }
                         .FillByIdKarty(tableAG, (int)kartaMainRowView["id"]);
 
                     // The row is merged into the shared table and then looked up there, so
@@ -391,7 +397,7 @@ namespace BridaZa.DataGov.KORP
         private KorpSfera prepareShowData(char sfera, int version)
         {
             string filename = "pack://application:,,,/BridaZa;component/Resources/DefinicjeKart/DefinicjeSferKartKORP_ABC/" +
-                              Badanie.XMLDictionary.GetKorpXmlFilename(sfera, version);
+                              _badanieKORP.XMLDictionary.GetKorpXmlFilename(sfera, version);
             KorpSfera sferaData = KorpSfera.Load(filename);
             // Returns null when the definition file does not load; callers then skip the area
             // result section.
@@ -410,13 +416,13 @@ namespace BridaZa.DataGov.KORP
         /// </summary>
         public override void SaveCardToBase()
         {
-            badanieDataSetTableAdapters.karta_korp_pre_a_gTableAdapter adapterPreAG = new badanieDataSetTableAdapters.karta_korp_pre_a_gTableAdapter();
+            badanieDataSetTableAdapters.karta_korp_pre_a_gTableAdapter adapterPreAG = new badanieDataSetTableAdapters.karta_korp_pre_a_gTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() };
 
             for (int i = 0; i < 7; ++i)
             {
                 if (_listPREAGData[i].Exists)
                 {
-                    KartaBadania.SaveDBData(_listPREAGData[i].KartaMainRow, _listPREAGData[i].tableDatyBadan);
+                    KartaBadania.SaveDBData(Badanie.DatabaseProvider, _listPREAGData[i].KartaMainRow, _listPREAGData[i].tableDatyBadan);
                     // Main rows are saved first so the detail row takes the id of the main row,
                     // which may be new.
                     _listPREAGData[i].rowViewPREAG["id_karty"] = _listPREAGData[i].rowViewKartaMain["id"];
@@ -570,12 +576,12 @@ namespace BridaZa.DataGov.KORP
         {
             get
             {
-                // Only the first area with a main row decides whether results are editable; with
-                // none, editing is allowed.
+                // With an area's main row the card's own flag decides whether results are editable
+                // (karta_main keeps none); with none, editing is allowed.
                 foreach (KartaPREAGData kartaPREAGData in _listPREAGData)
                 {
                     if (kartaPREAGData.rowViewKartaMain != null)
-                        return kartaPREAGData.KartaMainRow.canEdit;
+                        return base.CanEditResult;
                 }
                 return true;
             }

@@ -2,21 +2,25 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using CSharpClasses.Common;
-using BridaZa.badanieDataSetTableAdapters;
+using BridaZa.Documents.badanieDataSetTableAdapters;
 using BridaZa.DataGov.BadanieContent;
 using BridaZa.DataGov.KORP.Elementy;
 using BridaZa.Documents.Views.Cards;
 using BridaZa.DataGov.KORP.Sekcje;
-using BridaZa.DataGov.KORP.Sekcje.Common;
-using BridaZa.ElementySystemu.Pomocnik;
 using BridaZa.MainContentGov.Badania;
 using BridaZa.ElementySystemu;
 using System.Data;
-using BridaZa.DataGov.KORP.Sekcje.KORPPREP;
+using BridaZa.Documents;
+using BridaZa.Documents.General;
+using BridaZa.Documents.General.BadanieContents;
+using BridaZa.Documents.Helpers;
+using BridaZa.Stuff.Services.Documents;
+using BridaZa.Stuff.General.Documents;
 
 
 namespace BridaZa.DataGov.KORP
 {
+    using BadanieKORP = BridaZa.DataGov.KORP.Version.BadanieKORP;
     internal class KartaBadaniaKORPPREP : KartaBadania
     {
         private badanieDataSet.karta_korp_pre_pDataTable _tablePREP = null;
@@ -41,21 +45,21 @@ namespace BridaZa.DataGov.KORP
         }
 
 
-        public override IBadanieContent BeforeShowEvent()
+        public override IBadanieContentModelView BeforeShowEvent()
         {
             // Hides the missing-areas hint from a previous show; RefreshWyniki turns it on again
             // if areas are still missing.
             if (_podpowiedz_InfoND != null)
-                _podpowiedz_InfoND.WindowForHelp.Visibility = Visibility.Collapsed;
+                PomocDoKarty.Remove(_podpowiedz_InfoND);
 
-            if (_badanieKORP.GetWybranaSciezka() != EKORP_Sciezka.ScieżkaPRE)
+            if (_badanieKORP.GetWybranaSciezka() == BadanieKORPSciezka.SciezkaKORP)
             {
 
 
                 // Unlike the A-G card, the message chosen here depends on whether the whole study
                 // is finalized.
-                if ((IsReadOnly & Enums.CardState.PreviewOrNotWToku) != 0)
-                    if (Badanie.BadanieState == Enums.BadanieState.Finalized)
+                if ((IsReadOnly & DocumentOpenStatus.PreviewOrNotWToku) != 0)
+                    if (Badanie.BadanieState == BadanieStatus.ZatwierdzoneZakonczone)
                         return new BCC_MessageBox(Application.Current.FindResource("txtBadanieDoOdczytu").ToString());
                     else
                         return new BCC_MessageBox(Application.Current.FindResource("txtKartaNieBralaUdzialu").ToString());
@@ -159,7 +163,7 @@ namespace BridaZa.DataGov.KORP
             {
                 if (_podpowiedz_InfoND != null)
                 {
-                    _podpowiedz_InfoND.WindowForHelp.Visibility = Visibility.Visible;
+                    PomocDoKarty.Add(_podpowiedz_InfoND);
                 }
                 else
                 {
@@ -273,7 +277,7 @@ namespace BridaZa.DataGov.KORP
             {
                 // The loaded rows go straight into the shared dataset table, so the update in
                 // SaveCardToBase sees them.
-                new karta_korp_pre_pTableAdapter().FillByIdKarty(_tablePREP, this.dbKartaMainRow.id);
+                new karta_korp_pre_pTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() }.FillByIdKarty(_tablePREP, this.dbKartaMainRow.id);
                 this._rowViewPREP = WPFCommonFunctions.FindRowViewF(this._tablePREP.DefaultView, "id_karty", this.dbKartaMainRow.id);
             }
         }
@@ -283,7 +287,7 @@ namespace BridaZa.DataGov.KORP
             base.SaveCardToBase();
 
 
-            new karta_korp_pre_pTableAdapter().Update(this._tablePREP);
+            new karta_korp_pre_pTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() }.Update(this._tablePREP);
         }
 
         public override void Delete()

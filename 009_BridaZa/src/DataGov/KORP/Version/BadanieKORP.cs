@@ -22,13 +22,15 @@ namespace BridaZa.DataGov.KORP.Version
     /// <summary>
     /// The KORP study stored by a program version below 5. Its fixed cards (W, P, PD, approval, O) and the
     /// child's age level are the newer study's; its analysis cards are the older ones, stored as KP-A, KP-C
-    /// (numbered), KP-D with their rows in karta_korp_ac (A, C) and karta_korp_pre_a_g (D), over the sphere
-    /// definitions of DefinicjeSferKartKORP_ABC. The older rule (BadanieKORPAnalysis) reads them.
+    /// (numbered), KP-D with their rows in karta_korp_ac (A, C) and karta_korp_pre_a_g (D), and its PRE cards
+    /// (KP-PRE/A-G, one karta_main and karta_korp_pre_a_g row a sphere, and KP-PRE/P with karta_korp_pre_p),
+    /// over the sphere definitions of DefinicjeSferKartKORP_ABC. The older rule (BadanieKORPAnalysis) reads them.
     /// </summary>
     public class BadanieKORP : BridaZa.DataGov.BadanieKORP
     {
         private readonly Dictionary<char, KorpSfera> _sfery = new Dictionary<char, KorpSfera>();
         private readonly List<KartaBadania> _kartyAnalizy = new List<KartaBadania>();
+        private KartaBadaniaKORPPREP _kartaPREP;
 
         public BadanieKORP(IBridaZaWindow mainWindow, DocumentOpenMode OpenInReadOnly = DocumentOpenMode.Enabled, int? idBadania = null)
             : base(mainWindow, OpenInReadOnly, idBadania)
@@ -117,26 +119,30 @@ namespace BridaZa.DataGov.KORP.Version
                     return kartaC;
                 case StudyCardTypes.TypeD:
                     return new KartaBadaniaKORPD(this);
+                case StudyCardTypes.TypePreXX:
+                    return new KartaBadaniaKORPPREAG(this);
                 default:
                     return base.CreateNewCard(type);
             }
         }
 
         /// <summary>
-        /// The path choice makes card A as the older study does (once, TaskUaktywnijSciezkeKORP); the PRE path
-        /// as the newer study does.
+        /// The path choice makes card A, or the PRE card, as the older study does (TaskUaktywnijSciezkeKORP,
+        /// TaskUaktywnijSciezkeKORP_PRE).
         /// </summary>
         public override void CreateSecondaryCard()
         {
             if (KartaBadaniaChoicePath?.CurrentPathType == KartaPathType.PathA)
                 TaskUaktywnijSciezkeKORP();
+            else if (KartaBadaniaChoicePath?.CurrentPathType == KartaPathType.PathPRE)
+                TaskUaktywnijSciezkeKORP_PRE();
             else
                 base.CreateSecondaryCard();
         }
 
         /// <summary>
-        /// After the fixed cards, the stored cards A, C and D with the study's karta_korp_ac rows; card D
-        /// stands after them in any case, as it tells whether the study needs it.
+        /// After the fixed cards, the stored cards A, C, D and PRE with the study's karta_korp_ac rows; card D
+        /// and the PRE cards (A-G, then P) stand after them in any case, as they tell whether the study needs them.
         /// </summary>
         public override void LoadKartyFromBase()
         {
@@ -154,22 +160,56 @@ namespace BridaZa.DataGov.KORP.Version
             }
             if (!_kartyAnalizy.Any(x => x is KartaBadaniaKORPD))
                 DodajKarteAnalizy(CreateNewCard(StudyCardTypes.TypeD));
+            if (GetKartaBadaniaKORP_PRE_AG() == null)
+                DodajKarteAnalizy(CreateNewCard(StudyCardTypes.TypePreXX));
+            _kartaPREP = new KartaBadaniaKORPPREP(this);
+            _kartaPREP.LoadCardFromBase();
+            DodajKarteAnalizy(_kartaPREP);
         }
 
         /// <summary>
-        /// A card A or C goes before card D, card D after the others, all before the profile.
+        /// A card A or C goes before card D and the PRE cards, these after the others, all before the profile.
         /// </summary>
         private void DodajKarteAnalizy(KartaBadania karta)
         {
-            var kartaD = _kartyAnalizy.FirstOrDefault(x => x is KartaBadaniaKORPD);
-            if (kartaD == null || karta is KartaBadaniaKORPD)
+            var kartaD = karta is IKorpAC ? _kartyAnalizy.FirstOrDefault(x => !(x is IKorpAC)) : null;
+            if (kartaD == null)
                 AddStudyCard(karta);
             else
             {
                 _listKartyBadania.Insert(_listKartyBadania.IndexOf(kartaD), karta);
                 OnPropertyChanged(nameof(KartyBadania));
             }
-            _kartyAnalizy.Insert(kartaD == null || karta is KartaBadaniaKORPD ? _kartyAnalizy.Count : _kartyAnalizy.IndexOf(kartaD), karta);
+            _kartyAnalizy.Insert(kartaD == null ? _kartyAnalizy.Count : _kartyAnalizy.IndexOf(kartaD), karta);
+        }
+
+        /// <summary>
+        /// The cards the older rule reads: the cards A and C in the order they were made.
+        /// </summary>
+        public new List<KartaBadania> PrepareCardsListForAnalysis()
+        {
+            return _kartyAnalizy.Where(x => x is IKorpAC).ToList();
+        }
+
+        /// <summary>
+        /// The study's PRE card of the spheres A-G.
+        /// </summary>
+        public KartaBadaniaKORPPREAG GetKartaBadaniaKORP_PRE_AG()
+        {
+            return _kartyAnalizy.OfType<KartaBadaniaKORPPREAG>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The card the study goes on with after its PRE cards: card A on the PRE path; else the card the
+        /// analysis of the cards A/C asks for (C, D), or the profile.
+        /// </summary>
+        public string GetNameForCardAfterPre()
+        {
+            if (GetWybranaSciezka() == BridaZa.DataGov.BadanieKORPSciezka.SciezkaKORPPre)
+                return "KORP-A";
+            if (SferyForKorpC.Count > 0)
+                return "KORP-C";
+            return SferyForKorpD.Count > 0 ? "KORP-D" : "KORP-P";
         }
 
         /// <summary>
@@ -203,12 +243,14 @@ namespace BridaZa.DataGov.KORP.Version
         }
 
         /// <summary>
-        /// Only the last card A/C keeps its results editable, and none once card D is made from them.
+        /// Only the last card A/C keeps its results editable, and none once card D or the PRE card is made
+        /// from them.
         /// </summary>
         public void SetCanEditForAnalysisCards()
         {
             var karty = _kartyAnalizy.Where(x => x is IKorpAC).ToList();
-            bool kartaD = _kartyAnalizy.Any(x => x is KartaBadaniaKORPD && x.KartaMainRowView != null);
+            bool kartaD = _kartyAnalizy.Any(x => x is KartaBadaniaKORPD && x.KartaMainRowView != null)
+                || GetWybranaSciezka() == BridaZa.DataGov.BadanieKORPSciezka.SciazkaKORPplusPre;
             for (int i = 0; i < karty.Count; i++)
                 karty[i].CanEditResult = i == karty.Count - 1 && !kartaD;
         }
@@ -241,8 +283,8 @@ namespace BridaZa.DataGov.KORP.Version
         /// </summary>
         public void TaskUaktywnijSciezkeKORP()
         {
-            foreach (var row in TableFragmentKartaMain.Where(x => x.RowState != DataRowState.Deleted && x.typ_karty.Trim().StartsWith("KP-PRE")).ToList())
-                row.Delete();
+            GetKartaBadaniaKORP_PRE_AG()?.Delete();
+            _kartaPREP?.Delete();
             var kartaA = _kartyAnalizy.FirstOrDefault(x => x is KartaBadaniaKORPA);
             if (kartaA == null)
             {
@@ -250,6 +292,43 @@ namespace BridaZa.DataGov.KORP.Version
                 DodajKarteAnalizy(kartaA);
             }
             ShowKartaBadania(kartaA);
+        }
+
+        /// <summary>
+        /// The KORP-PRE path replaces the KORP path: the cards A and C go with their rows, and the PRE card is
+        /// made for every sphere and shown.
+        /// </summary>
+        public void TaskUaktywnijSciezkeKORP_PRE()
+        {
+            foreach (var karta in PrepareCardsListForAnalysis())
+            {
+                karta.Delete();
+                _kartyAnalizy.Remove(karta);
+                RemoveStudyCard(karta);
+            }
+            SferyForKorpPREAG.Clear();
+            UtworzKartePRE();
+        }
+
+        /// <summary>
+        /// The KORP path goes on with the PRE card of the spheres the analysis of the cards A/C sent to it;
+        /// the cards A/C stay, their results locked.
+        /// </summary>
+        public void TaskUaktywnijSciezkeKORP_I_KORP_PRE(object sender, System.Windows.RoutedEventArgs e)
+        {
+            UtworzKartePRE();
+        }
+
+        /// <summary>
+        /// The PRE card makes its spheres' rows as it builds its document, and is shown.
+        /// </summary>
+        private void UtworzKartePRE()
+        {
+            var kartaPRE = GetKartaBadaniaKORP_PRE_AG();
+            kartaPRE.Dokument = null;
+            kartaPRE.PrepareDocument();
+            SetCanEditForAnalysisCards();
+            ShowKartaBadania(kartaPRE);
         }
 
         /// <summary>

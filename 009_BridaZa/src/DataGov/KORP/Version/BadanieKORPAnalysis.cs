@@ -83,15 +83,15 @@ namespace BridaZa.DataGov.KORP.Version
         };
 
         /// <summary>
-        /// The study's stored cards A, C and D by their karta_main rows, in the order they were made: card A and
-        /// card D once, each card C.
+        /// The study's stored cards A, C, D and PRE by their karta_main rows, in the order they were made: card A,
+        /// card D and the PRE card (a row KP-PRE/A-G a sphere) once, each card C.
         /// </summary>
         public static List<KeyValuePair<StudyCardTypes, int>> StoredAnalysisCards(IEnumerable<badanieDataSet.karta_mainRow> kartaMain)
         {
             var cards = new List<KeyValuePair<StudyCardTypes, int>>();
             foreach (var row in kartaMain.Where(x => x.RowState != DataRowState.Deleted).OrderBy(x => x.id))
             {
-                if (!KodyKart.TryGetValue(row.typ_karty.Trim(), out var type) || type == StudyCardTypes.TypeP || type == StudyCardTypes.TypePreXX)
+                if (!KodyKart.TryGetValue(row.typ_karty.Trim(), out var type) || type == StudyCardTypes.TypeP)
                     continue;
                 if (type == StudyCardTypes.TypeC || cards.All(x => x.Key != type))
                     cards.Add(new KeyValuePair<StudyCardTypes, int>(type, row.id));

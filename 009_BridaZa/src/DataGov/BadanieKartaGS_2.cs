@@ -274,6 +274,17 @@ namespace BridaZa.DataGov
         }
 
         /// <summary>
+        /// The window closes: the lock taken on the KOGS study this one was made from is released,
+        /// as a therapy programme releases its parent's.
+        /// </summary>
+        public override void CloseBadanie()
+        {
+            if (MainWindowRef != null && CurrentBadanieRow != null && CurrentBadanieRow["id_BadanieParent"] is int idParent)
+                MainWindowRef.Session.UnBlockStudy(idParent, "planTerapi");
+            base.CloseBadanie();
+        }
+
+        /// <summary>
         /// After the study and its cards are written, writes the form's fields (karta_extension
         /// rows, which took the ids the database gave their cards).
         /// </summary>

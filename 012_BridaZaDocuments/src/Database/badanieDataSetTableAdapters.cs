@@ -122,6 +122,24 @@ namespace BridaZa.Documents.badanieDataSetTableAdapters
             FillById(table, id);
             return table;
         }
+
+        /// <summary>
+        /// Adds a patient with the data of a study's patient card (not deleted, no study numbered
+        /// yet); returns the id the database gave it.
+        /// </summary>
+        public int Insert(object imie, object nazwisko, object pesel, object dataUrodzenia, byte sex)
+        {
+            using (var command = new SqlCommand("INSERT INTO [pacjenci] ([imie], [nazwisko], [pesel], [data_urodzenia], [Sex], [hidden], [last_study_nr], [status], [created_date]) " +
+                "VALUES (@imie, @nazwisko, @pesel, @dataUrodzenia, @sex, 0, 0, 0, GETUTCDATE()); SELECT CAST(SCOPE_IDENTITY() AS int)", Connection, Transaction))
+            {
+                command.Parameters.AddWithValue("@imie", imie);
+                command.Parameters.AddWithValue("@nazwisko", nazwisko);
+                command.Parameters.AddWithValue("@pesel", pesel);
+                command.Parameters.AddWithValue("@dataUrodzenia", dataUrodzenia);
+                command.Parameters.AddWithValue("@sex", sex);
+                return (int)command.ExecuteScalar();
+            }
+        }
     }
 
     public class karta_mainTableAdapter : BadanieTableAdapter<badanieDataSet.karta_mainDataTable>

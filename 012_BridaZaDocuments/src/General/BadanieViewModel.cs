@@ -274,18 +274,19 @@ namespace BridaZa.Documents.General
         }
 
         /// <summary>
-        /// Adds the row of a new study, for the given patient when one is given, in progress from now.
+        /// Adds the row of a new study, for the given patient when one is given (a negative id: none),
+        /// in progress from now.
         /// </summary>
         public virtual DataRowView CreateNewBadanieRow(long? idPatient = null)
         {
             if (BadanieRowView != null)
             {
-                if (idPatient.HasValue)
+                if (idPatient >= 0)
                     CurrentBadanieRow.id_pacjenta = (int)idPatient.Value;
                 return BadanieRowView;
             }
             var view = datasetBadanie.badania.DefaultView.AddNew();
-            if (idPatient.HasValue)
+            if (idPatient >= 0)
                 view["id_pacjenta"] = (int)idPatient.Value;
             view["typ_badania"] = TypBadaniaString;
             view["badanie_wersja"] = NewDocumentVersion;
@@ -371,6 +372,9 @@ namespace BridaZa.Documents.General
             if (CurrentBadanieRow == null)
                 return false;
             SaveParameters();
+            // A study with no patient yet (the add-study screen) gets it from its patient's card first.
+            foreach (var karta in _listKartyBadania.OfType<Studies.General.Cards.KartaBadaniaDaneWymagane>())
+                karta.CreatePatientWhenNone();
             new badaniaTableAdapter { Connection = ConnectionProvider.GetConnection() }.Update(datasetBadanie.badania);
             foreach (var karta in _listKartyBadania.Where(x => x.KartaMainRowView != null))
                 if (karta.DbKartaMainRow["id_badania"] is int id && id != CurrentBadanieRow.id)

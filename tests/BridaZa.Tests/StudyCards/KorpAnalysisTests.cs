@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using BridaZa.DataGov.General.Sekcje.Study;
 using BridaZa.DataGov.General.Study;
 using BridaZa.Documents;
@@ -85,6 +86,27 @@ namespace BridaZa.Tests.StudyCards
             Assert.True(BadanieACAnalysis.CanChoosePath(DocumentOpenMode.Edit, true));
             Assert.False(BadanieACAnalysis.CanChoosePath(DocumentOpenMode.Preview, true));
             Assert.False(BadanieACAnalysis.CanChoosePath(DocumentOpenMode.New, false));
+        }
+
+        // A programme made from the study (PTRP) gets a therapy card per sphere, age level and category of
+        // the attempts not passed on a level below the norm; each card finds its detailed goal in the
+        // shipped programme by the sphere, the age code, the category and the attempt.
+        [Fact]
+        public void FailedAttemptsOfALowLevelBecomeTherapyCardsWithTheirGoals()
+        {
+            var low = Tested(LoadSphere('A'), "RZ_5", "+", "+", "-", "-", "-", "+");
+            var passed = Tested(LoadSphere('B'), "RZ_5", "+", "+", "+", "+", "-", "+");
+            Assert.Equal(Level.RESULT_N, low.ScoreClassification);
+
+            var cards = BadanieACAnalysis.ResultsForTherapyProgram(new[] { low, passed }).CardSpecyfications;
+            Assert.Equal(new[] { "A3", "A4", "A5" }, cards.SelectMany(x => x.Attempts));
+            XElement programme;
+            using (var stream = DocumentVersions.StreamFromResource(DocumentVersions.GetPathForTherapyFile(DocumentType.PTRP, -1), typeof(DocumentVersions)))
+                programme = XDocument.Load(stream).Root;
+            Assert.All(cards, card => Assert.Contains(programme.Elements("CelOgolny")
+                .Where(x => ((string)x.Attribute("Title")).StartsWith(card.SphereType + "."))
+                .Elements("CelSzczegolowy"), goal => (string)goal.Attribute("IdAge") == card.CodeAge && (int)goal.Attribute("IdCat") == card.IdCategory
+                    && goal.Elements("Proba").Any(x => card.Attempts.Contains((string)x.Attribute("Attempt")))));
         }
 
         [Fact]

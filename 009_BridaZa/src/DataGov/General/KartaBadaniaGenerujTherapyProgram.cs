@@ -186,9 +186,9 @@ namespace BridaZa.DataGov.General
                                 pacjenciTableAdapter tableAdapter = new pacjenciTableAdapter();
                                 tableAdapter.Connection = use.Connection;
                                 bridazaDataSet.pacjenciDataTable pacjenciDataTable = pacjenci;
-                                // Value throws InvalidOperationException when PatientID is null.
-                                // If no patient row is found, creation is not blocked.
-                                int num = this.Badanie.PatientID.Value;
+                                // A study with no patient yet (-1) finds no row; if no patient row
+                                // is found, creation is not blocked.
+                                int num = this.Badanie.PatientID ?? -1;
                                 tableAdapter.FillById(pacjenciDataTable, num);
                                 if (pacjenci.Count > 0 && pacjenci[0].hidden)
                                 {

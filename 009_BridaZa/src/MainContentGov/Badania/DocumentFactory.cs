@@ -353,20 +353,16 @@ namespace BridaZa.MainContentGov.Badania
                 return null;
             }
 
-            // Patient selection and quick save only happen for a document created for a patient
-            // with no parent document. If the patient is not selected, the result is null and no
-            // window opens.
-            if (_idPatient != null)
+            // A new document with no parent document takes its patient (none, -1, from the
+            // add-study screen: its row and card rows are made the same way and the patient's card
+            // makes the patient on the first save); quick save only for a patient given. If the
+            // patient is not selected, the result is null and no window opens.
+            if (_idBadania == null && this._parentBadanieViewModel == null)
             {
-                long id = _idPatient.Value;
-                if (this._parentBadanieViewModel == null)
-                {
-                    if (document.SelectPatient(id))
-                        document = SaveNewDocument(document);
-                    else
-                        document = null;
-                }
-
+                if (!document.SelectPatient(_idPatient ?? -1))
+                    document = null;
+                else if (_idPatient != null)
+                    document = SaveNewDocument(document);
             }
 
             if (document != null)

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Data;
 using System.Linq;
 using System.Windows;
+using BridaZa.DataGov.General.Interface;
 using BridaZa.DataGov.General.Primitive;
 using BridaZa.DataGov.General.Sekcje.Study;
 using BridaZa.DataGov.General.Sekcje.Study.KartaP;
@@ -28,7 +29,7 @@ namespace BridaZa.DataGov.General.Study
     /// description (PD). The card definitions (ages, categories, spheres) are read for the stored
     /// version of the study; the analysis of the filled cards decides the next card.
     /// </summary>
-    public abstract class BadanieAC : BadanieViewModel, IStudyAnalysis, IStudyViewModel
+    public abstract class BadanieAC : BadanieViewModel, IStudyAnalysis, IStudyViewModel, IStudyWithTherapy
     {
         private Age currentPrzedzialWiekowy;
         private StudyResult analysisCardResult;
@@ -119,6 +120,8 @@ namespace BridaZa.DataGov.General.Study
 
             CreatePrimaryCard();
             UpdateCurrentPrzedzialWiekowy();
+            // A birth date typed on the patient's card (a study with no patient yet) gives the age level.
+            DateChanged += (s, e) => UpdateCurrentPrzedzialWiekowy();
             if (idBadania.HasValue)
             {
                 LoadKartyFromBase();
@@ -138,6 +141,12 @@ namespace BridaZa.DataGov.General.Study
         /// The study may generate a therapy programme.
         /// </summary>
         public override bool HasTherapyProgram() => false;
+
+        /// <summary>
+        /// The failed attempts of the A/C cards' levels, as the programme made from the study takes them.
+        /// </summary>
+        public TherapyProgram.Models.TherapyCardsList GetResultsForTherapyProgram() =>
+            BadanieACAnalysis.ResultsForTherapyProgram(LevelsOfCards(PrepareCardsListForAnalysis()));
 
         /// <summary>
         /// Reads the ages, categories and spheres of the study type for the version (-1 the current one).
@@ -177,17 +186,6 @@ namespace BridaZa.DataGov.General.Study
             bool selected = ((KartaBadaniaDaneWymagane)_kartaDaneWymagane).UpdatePatientSelected();
             UpdateCurrentPrzedzialWiekowy();
             return selected;
-        }
-
-        /// <summary>
-        /// A new study opened with no patient (the add-study screen) gets its row as one made for a
-        /// patient does, and opens on the patient's card.
-        /// </summary>
-        public override void AfterCreationAfterSelectPatient()
-        {
-            if (CurrentBadanieRow == null && !IsPreviewMode)
-                CreateNewBadanieRow();
-            base.AfterCreationAfterSelectPatient();
         }
 
         /// <summary>

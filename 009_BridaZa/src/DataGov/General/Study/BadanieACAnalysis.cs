@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using BridaZa.DataGov.General.Sekcje.Study;
+using BridaZa.DataGov.TherapyProgram.Models;
 using BridaZa.Stuff.General.Documents;
 using KDocuments.BridaZa.Schema.DocumentElements;
 
@@ -74,6 +75,20 @@ namespace BridaZa.DataGov.General.Study
             if (canUp)
                 return StudyResult.CanCreateNewCardC;
             return StudyResult.Finish;
+        }
+
+        /// <summary>
+        /// What the study hands to its therapy programme: the attempts not passed (marked, not "+")
+        /// of the levels the analysis scores below the norm (N, or PRE when none passed), one
+        /// therapy card per sphere, age level and category.
+        /// </summary>
+        public static TherapyCardsList ResultsForTherapyProgram(IEnumerable<Level> levels)
+        {
+            var list = new TherapyCardsList();
+            foreach (var level in levels.Where(x => x.ScoreClassification == Level.RESULT_N || x.ScoreClassification == Level.RESULT_PRE))
+                foreach (var test in level.Tests.Where(x => x.Result != null && x.Result != "+"))
+                    list.AddTest(test);
+            return list;
         }
     }
 }

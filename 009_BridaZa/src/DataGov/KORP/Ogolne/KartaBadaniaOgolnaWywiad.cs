@@ -176,8 +176,9 @@ namespace BridaZa.DataGov.KORP.Ogolne
             badanieDataSet.karta_korp_wDataTable lastKartaW = new badanieDataSet.karta_korp_wDataTable();
             badanieDataSetTableAdapters.karta_korp_wTableAdapter adapterKartaW = new badanieDataSetTableAdapters.karta_korp_wTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() };
             // Looks up the patient's last interview; the current examination id is passed so the
-            // query can leave the current one out. An empty result means this is the first card.
-            adapterKartaW.FillLastByIdPatient(lastKartaW, Badanie.PatientID.Value, _badanie.CurrentBadanieRow.id);
+            // query can leave the current one out. An empty result (or a study with no patient yet,
+            // -1) means this is the first card.
+            adapterKartaW.FillLastByIdPatient(lastKartaW, Badanie.PatientID ?? -1, _badanie.CurrentBadanieRow.id);
 
             if (lastKartaW.Count == 0)
                 isFirstCard = true;
@@ -329,7 +330,7 @@ namespace BridaZa.DataGov.KORP.Ogolne
         {
             badanieDataSet.karta_korp_wDataTable lastKartaW = new badanieDataSet.karta_korp_wDataTable();
             badanieDataSetTableAdapters.karta_korp_wTableAdapter adapterKartaW = new badanieDataSetTableAdapters.karta_korp_wTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() };
-            adapterKartaW.FillLastByIdPatient(lastKartaW, Badanie.PatientID.Value, _badanie.CurrentBadanieRow.id);
+            adapterKartaW.FillLastByIdPatient(lastKartaW, Badanie.PatientID ?? -1, _badanie.CurrentBadanieRow.id);
 
             if (lastKartaW.Count == 0)
             {

@@ -39,13 +39,15 @@ namespace BridaZa.Documents.Studies.General.Cards
 
         /// <summary>
         /// Takes the data of the study's patient (name, surname, PESEL, birth date) into the study
-        /// row and the child's age; false when the study has no patient or the patient is not
-        /// found.
+        /// row and the child's age; false when the study has no row or its patient is not found. A
+        /// study with no patient yet (the add-study screen) has its data typed on this card.
         /// </summary>
         public bool UpdatePatientSelected()
         {
-            if (!Badanie.PatientID.HasValue || Badanie.CurrentBadanieRow == null)
+            if (Badanie.CurrentBadanieRow == null)
                 return false;
+            if (!Badanie.PatientID.HasValue)
+                return true;
             var patients = new badanieDataSet.pacjenciDataTable();
             new pacjenciTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() }.FillById(patients, Badanie.PatientID.Value);
             if (patients.Count == 0)
@@ -120,12 +122,25 @@ namespace BridaZa.Documents.Studies.General.Cards
                 return "Nazwisko osoby badanej musi być podane.";
             return base.CanSaveCardToBase();
         }
+        /// <summary>
+        /// A study with no patient linked makes its patient from the data typed into the study row
+        /// and is linked to it; the study calls this before it writes its row.
+        /// </summary>
+        internal void CreatePatientWhenNone()
+        {
+            if (LocalCommit || Badanie.PatientID.HasValue)
+                return;
+            var row = Badanie.CurrentBadanieRow;
+            row.id_pacjenta = new pacjenciTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() }
+                .Insert(row["imie"], row["nazwisko"], row["pesel"], row["data_urodzenia"], (byte)Badanie.Sex);
+            Badanie.UpdateViewControls();
+        }
+
         void UpdatePatientData()
         {
             badanieDataSet.pacjenciDataTable patientTB=new badanieDataSet.pacjenciDataTable();
             pacjenciTableAdapter taPat = new pacjenciTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() };
-            // Called from SaveCardToBase and reads PatientID.Value without a check, so a patient
-            // must be linked before saving.
+            // Called from SaveCardToBase; the study linked its patient before it wrote its row.
             taPat.FillById(patientTB, Badanie.PatientID.Value);
             if (patientTB.Count == 0)
             {

@@ -342,7 +342,11 @@ namespace BridaZa.DataGov.General
         {
             // Static so the base constructor and other cards can get the code without an instance.
             // For example, a study type "abc" gives "ABC‑P". The dash here is not an ASCII
-            // hyphen-minus, so any code compared with this one must use the same character.
+            // hyphen-minus, so any code compared with this one must use the same character. The
+            // older KORP generation (below version 5) stored its profile card, in the same table,
+            // as KP-P.
+            if (badanie is KORP.Version.BadanieKORP)
+                return "KP-P";
             return badanie.TypBadaniaString.ToUpper() + "‑P";
         }
 

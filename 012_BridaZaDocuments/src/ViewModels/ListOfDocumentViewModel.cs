@@ -228,8 +228,8 @@ namespace BridaZa.Documents.ViewModels
         {
             get {
                 var limit = ((IUserIdentity)principal.Identity).Settings.GetValue<int>("StudySearchLimit");
-                // A stored 0 is reported as -1 to bindings. RefreshSqlExecute and
-                // CanShowNextResult read the raw setting instead.
+                // A stored 0 (none set) is reported as -1, all rows, to bindings and to the
+                // query; CanShowNextResult reads the raw setting.
                 if (limit == 0)
                     return -1;
                 return limit;
@@ -393,16 +393,15 @@ namespace BridaZa.Documents.ViewModels
 
             using SqlCommand sqlCommand = new SqlCommand();
             string query = ListOfDocumentQuery.Where(sqlCommand, Controler, this, connectionProvider);
-            int countStep = ((IUserIdentity)principal.Identity).Settings.GetValue<int>("StudySearchLimit") * countNextShowMultiplyValue;
+            int countStep = StudySearchLimit * countNextShowMultiplyValue;
 
             // TOP is the paging window, the per-step limit times how many times "show more" was
             // pressed. With a limit of 50 and three presses, TOP(150) returns rows 1 to 150. Each
             // press reloads the whole range instead of appending to it.
             string cmdQuery = $"SELECT DISTINCT TOP({countStep}) {query}";
 
-            // StudySearchLimit reads a stored 0 as -1, but countStep reads the raw setting. So an
-            // unlimited result only arises from a negative value stored in settings, and a stored
-            // 0 yields TOP(0) and an empty list.
+            // StudySearchLimit reads a limit not set (0, a new user's) as -1, all rows, as the
+            // list's limit shows it.
             if (countStep < 0)
                 cmdQuery = $"SELECT DISTINCT {query}";
 

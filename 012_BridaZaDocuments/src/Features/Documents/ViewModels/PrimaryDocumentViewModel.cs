@@ -7,6 +7,7 @@ using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Documents.Features.Trees;
 using BridaZa.Documents.Features.Trees.Abstracts;
+using BridaZa.Stuff.Features.Lists.Interfaces;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
 using BridaZa.Stuff.Services.Documents;
@@ -19,7 +20,7 @@ namespace BridaZa.Documents.Features.Documents.ViewModels
     /// the buttons the action creator gives it; the subclass turns them on (RefreshCommandsStatus)
     /// and keeps the user's pins.
     /// </summary>
-    public abstract class PrimaryDocumentViewModel : TreeRootManager, IBookmark, IControl
+    public abstract class PrimaryDocumentViewModel : TreeRootManager, IBookmark, IControlCommand
     {
         protected readonly IBridaZaWindow bridaZaWindow;
         protected readonly IDockWindowWithInnerWindow dockWindow;
@@ -41,6 +42,21 @@ namespace BridaZa.Documents.Features.Documents.ViewModels
             Description = LanguageDict.GetTextPath(Resource.Language.Dic.LANGUAGE_PREFIX_TREE, name + ".Description");
             keysForPins = LoadPinsList();
             FillTree();
+            // An element saved in its window (a new patient, group, team) gives the tree its id.
+            if (dockWindow is IDockWindowControllerWithListOfDocument element && element is System.ComponentModel.INotifyPropertyChanged notify)
+                notify.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(element.IdData)) RefreshData(); };
+        }
+
+        /// <summary>
+        /// The buttons follow the window's element and the documents it has now (shown again, or
+        /// the element just saved).
+        /// </summary>
+        public void RefreshData()
+        {
+            if (dockWindow is IDockWindowControllerWithListOfDocument element)
+                dataId = element.IdData;
+            RaisePropertyChanged(nameof(BookmarkIsActive));
+            ApplyFilter();
         }
 
         /// <summary>The document types the window's element may have.</summary>

@@ -6,7 +6,9 @@ namespace BridaZa.Documents.Enums
     /// </summary>
     public enum DocumentPersonRelationTypeEnum : long
     {
-        Related = 0,
+        // The element a document is made for: the lists of a patient's, group's, team's and
+        // employee's documents join its documents by relation_type = 3.
+        Related = 3,
         Author = 1,
         Recipient = 2
     }

@@ -76,13 +76,18 @@ namespace BridaZa.Tests.Database
         {
             using var db = new DatabaseFixture();
             var repo = db.Repository<DocumentNoteRepository>();
+            // Made from a patient's tree, the note is related to the patient as the document factory relates it.
             var note = new DocumentNoteData { Description = "Wizyta", Content = "Notatka", Place = "Gdańsk", Date = new DateTime(2024, 3, 1),
-                Document = new DocumentData { DocumentType = "NOTE", DateCreate = new DateTime(2024, 3, 1) } };
+                Document = new DocumentData { DocumentType = "NOTE", DateCreate = new DateTime(2024, 3, 1),
+                    DocumentPatients = new() { new DocumentPatientData { IdPatient = 5, RelationType = (int)BridaZa.Documents.Enums.DocumentPersonRelationTypeEnum.Related } } } };
             var saved = await repo.UpdateDocumentNoteData(note);
             Assert.True(saved.Id > 0);
             var read = await db.Repository<DocumentNoteRepository>().GetDocumentNoteById(saved.Id);
             Assert.Equal(("Wizyta", "Notatka", "NOTE"), (read.Description, read.Content, read.Document.DocumentType));
             Assert.False(string.IsNullOrEmpty(read.Document.DocumentId));
+            // The patient's list of documents joins its notes by that relation (relation_type = 3).
+            using var session = db.SessionFactory.OpenSession();
+            Assert.Equal(1L, Convert.ToInt64(session.CreateSQLQuery("SELECT COUNT(*) FROM document_to_patient WHERE ref_patient = 5 AND relation_type = 3").UniqueResult()));
         }
 
         [Fact]

@@ -474,7 +474,7 @@ namespace BridaZa.Documents
                     columns.Add(($"A{i}_result", typeof(string)));
                     columns.Add(($"A{i}_notes", typeof(string)));
                 }
-                foreach (char sphere in "ABCDEFG")
+                foreach (char sphere in "ABCDEFGM")
                     columns.Add(($"{sphere}_comments", typeof(string)));
                 return columns.ToArray();
             }

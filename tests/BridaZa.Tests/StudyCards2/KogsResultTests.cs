@@ -46,5 +46,21 @@ namespace BridaZa.Tests.StudyCards2
             Assert.Equal(-3, level.Score);
             Assert.Equal(LevelState.NoComplete, level.State);
         }
+
+        [Fact]
+        public void EverySpheresCommentsHaveTheirColumnInTheCardsRow()
+        {
+            foreach (var key in DocumentVersions.GetSphereKeys(DocumentType.KOGS))
+            {
+                Sphere sphere;
+                using (var stream = DocumentVersions.StreamFromResource(DocumentVersions.GetPathForSphereFile(DocumentType.KOGS, key, -1, "Individual"), typeof(DocumentVersions)))
+                    sphere = XmlSerialize.Load<Sphere>(stream);
+                var row = new BridaZa.Documents.badanieDataSet().karta_ac.DefaultView.AddNew();
+                var level = sphere.Levels.First();
+                level.DataRowView = row;
+                level.Comments = "uwagi " + key;
+                Assert.Equal("uwagi " + key, row[sphere.Type + "_comments"]);
+            }
+        }
     }
 }

@@ -82,11 +82,11 @@ namespace BridaZa.DataGov.General
 			{
 				foreach (var item in KartaBadaniaPreSpheres)
 				{
-					// Detached or deleted main rows are skipped. The first live sphere decides the
-					// result, and with no live sphere the result can be edited.
+					// Detached or deleted main rows are skipped. With a live sphere the card's own flag
+					// decides the result (karta_main keeps none); with no live sphere it can be edited.
 					if (item.KartaViewMain.Row.RowState != DataRowState.Detached && item.KartaViewMain.Row.RowState != DataRowState.Deleted && item.KartaViewMain != null)
 					{
-						return (bool)item.KartaViewMain["canEdit"];
+						return base.CanEditResult;
 					}
 				}
 				return true;

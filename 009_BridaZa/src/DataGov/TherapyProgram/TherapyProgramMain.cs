@@ -318,6 +318,9 @@ namespace BridaZa.DataGov.TherapyProgram
             //Dane uzupełniane z okna karty pacjenta
             var dane = new KartaBadaniaDaneWymagane(this, null) { VisibleOnTab = Visibility.Collapsed };
             _listKartyBadania.Add(dane);
+            // A new programme's row takes its patient's data, which this card checks and writes back on save.
+            if (IdBadania < 0)
+                dane.UpdatePatientSelected();
 
             CreateDedicatedCard();
 

@@ -32,7 +32,7 @@ namespace BridaZa.DataGov.KOGS.Versions;
 /// individual studies also get extension cards. The class loads and saves them and derives
 /// laterality and sphere results per season.
 /// </summary>
-public class BadanieKOGS_1 : BadanieViewModel, Interface.IBadanieKOGS
+public class BadanieKOGS_1 : BadanieViewModel, Interface.IBadanieKOGS, BridaZa.DataGov.General.Interface.IStudyWithTherapy
 {
     private Parts.KartaBadaniaKOGSPpart KartaBadaniaKOGSPpartAutum1;
     private Parts.KartaBadaniaKOGSPpart KartaBadaniaKOGSPpartSpring1;

@@ -149,7 +149,8 @@ namespace BridaZa.DataGov.KORP.Version
             base.LoadKartyFromBase();
             using (var use = DatabaseProvider.DatabaseUseFactory.Use())
                 new karta_korp_acTableAdapter { Connection = use.Connection }.FillByIdBadania(tableFragmentKartaKorpAC, IdBadania);
-            foreach (var stored in BadanieKORPAnalysis.StoredAnalysisCards(TableFragmentKartaMain))
+            var storedCards = BadanieKORPAnalysis.StoredAnalysisCards(TableFragmentKartaMain);
+            foreach (var stored in storedCards)
             {
                 var karta = CreateNewCard(stored.Key);
                 if (karta is KartaBadaniaKORPC kartaC)
@@ -165,6 +166,10 @@ namespace BridaZa.DataGov.KORP.Version
             _kartaPREP = new KartaBadaniaKORPPREP(this);
             _kartaPREP.LoadCardFromBase();
             DodajKarteAnalizy(_kartaPREP);
+            // A study that holds its cards keeps the path they took (its cards are not the newer study's,
+            // whose load sets it), so the path card doesn't offer a choice that would drop them.
+            if (KartaBadaniaChoicePath != null && storedCards.Count > 0)
+                KartaBadaniaChoicePath.SetPath(GetWybranaSciezka() == BridaZa.DataGov.BadanieKORPSciezka.SciezkaKORPPre ? KartaPathType.PathPRE : KartaPathType.PathA);
         }
 
         /// <summary>

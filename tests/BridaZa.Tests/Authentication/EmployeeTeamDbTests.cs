@@ -45,5 +45,19 @@ namespace BridaZa.Tests.Authentication
             Assert.Empty((await repo().GetEmployeeTeamsRangeDateByDictEmpoyeeTeamId(dictionary.Id, id)).GetAnswerObject<List<DateTimeRange>>());
             Assert.Single((await repo().GetEmployeeTeamsRangeDateByDictEmpoyeeTeamId(dictionary.Id, -1)).GetAnswerObject<List<DateTimeRange>>());
         }
+
+        // The profile's save button asks whether the team has changed when the team tells of an edit.
+        [Fact]
+        public void AnEditedTeamReadsChangedWhenItTellsOfTheEdit()
+        {
+            var team = new EmployeeTeamData { Status = 1 };
+            team.ClearAllFlag();
+            bool changedWhenTold = false;
+            team.PropertyChanged += (s, e) => changedWhenTold |= e.PropertyName == nameof(team.DateTo) && team.IsStatusChanged;
+
+            team.DateTo = new DateTime(2025, 6, 30);
+
+            Assert.True(changedWhenTold);
+        }
     }
 }

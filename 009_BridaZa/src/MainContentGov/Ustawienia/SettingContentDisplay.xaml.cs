@@ -12,7 +12,7 @@ namespace BridaZa.MainContentGov.Ustawienia
     /// <summary>
     /// Interaction logic for SettingContentDisplay.xaml
     /// </summary>
-    public partial class SettingContentDisplay : UserControl, IDockWindowContentSetting
+    public partial class SettingContentDisplay : UserControl, IDockWindowContentSetting, IBridaZaSettingParent
     {
         public static readonly DependencyProperty ChildProperty =
     DependencyProperty.Register("Child", typeof(FrameworkElement), typeof(SettingContentDisplay));

@@ -64,11 +64,14 @@ namespace BridaZa.Database.Schemas.Transfers
             RefreshCollectionChanged();
         }
 
+        /// <summary>
+        /// The copy is marked changed before the change is told, so a listener (a save button) reads it changed.
+        /// </summary>
         protected override void OnPropertyChanged(PropertyChangedEventArgs args)
         {
-            base.OnPropertyChanged(args);
             if (args.PropertyName != nameof(IsStatusDeleted) && args.PropertyName != nameof(IsStatusChanged) && args.PropertyName != "HasErrors")
                 IsStatusChanged = true;
+            base.OnPropertyChanged(args);
         }
 
         /// <summary>

@@ -36,7 +36,14 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
         public EmployeeData Employee
         {
             get => employee;
-            private set => SetProperty(ref employee, value);
+            private set
+            {
+                if (employee != null)
+                    employee.PropertyChanged -= Employee_PropertyChanged;
+                SetProperty(ref employee, value);
+                if (employee != null)
+                    employee.PropertyChanged += Employee_PropertyChanged;
+            }
         }
 
         public string Title => LanguageDict.GetTextPath(ResourcesPrefix.LANGUAGE_PREFIX_STAFF_PROFIL, "Title");
@@ -105,6 +112,15 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
         }
 
         public void RejectChanges() => LoadData();
+
+        /// <summary>
+        /// An edit of the employee (names, roles, inactive) is a change to save, which the save button hears of.
+        /// </summary>
+        private void Employee_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(EmployeeData.HasErrors))
+                HasDataChanges = true;
+        }
 
         public void AddNextCertificate(string documentTypeCode)
         {

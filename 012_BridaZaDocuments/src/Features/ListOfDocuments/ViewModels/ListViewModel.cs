@@ -27,8 +27,8 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
 {
     /// <summary>
     /// A list filled from one SQL query that the subclass builds from its filter (PrepareSqlCommand
-    /// sets SqlCommand and SqlParameter). The query is counted, sorted by the chosen column and
-    /// cut to the filter's limit, one page more each time the next result is asked for.
+    /// sets SqlCommand and SqlParameter). Its rows are sorted by the chosen column and cut to the
+    /// filter's limit, one page more each time the next result is asked for.
     /// </summary>
     public abstract class ListViewModel<T> : BindableBase, IControlContent, IListViewModel where T : class, IListElement
     {
@@ -154,7 +154,7 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         /// Runs the list's query and fills the rows; a list whose rows need more than one query
         /// runs its own and hands the table to SortAndFillResult (it resets IsRefreshing itself).
         /// </summary>
-        protected virtual void SameExecute(Dispatcher dispatcher) => RefreshQuerySqlExecute();
+        protected virtual void SameExecute(Dispatcher dispatcher) => RefreshQuerySqlExecute(dispatcher);
 
         /// <summary>
         /// Fills the rows from a table the list read itself: sorted by the chosen column (else the
@@ -179,10 +179,11 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         }
 
         /// <summary>
-        /// The prepared query is wrapped whole, so a query with subqueries or UNIONs is counted and
-        /// sorted as one table: SELECT COUNT(*) FROM (query), SELECT TOP(n) * FROM (query) ORDER BY.
+        /// Runs the prepared query as it stands and hands its rows to SortAndFillResult, which sorts
+        /// and cuts them: a list's query may name a column twice (its id, type and status beside the
+        /// columns shown) or lack the default sort column, which a query wrapped in another SELECT refuses.
         /// </summary>
-        private void RefreshQuerySqlExecute()
+        private void RefreshQuerySqlExecute(Dispatcher dispatcher)
         {
             DataTable dt = null;
             try
@@ -190,36 +191,24 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
                 if (PrepareSqlCommand() && !string.IsNullOrWhiteSpace(SqlCommand?.CommandText))
                 {
                     using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+                    using (var reader = CreateCommand(SqlCommand.CommandText, use).ExecuteReader())
                     {
-                        var body = SqlCommand.CommandText;
-                        var count = CreateCommand($"SELECT COUNT(*) FROM ({body}) AS listCount", use);
-                        var rowCount = Convert.ToInt32(count.ExecuteScalar());
-
-                        var sortColumn = columnNames.FirstOrDefault(x => SortColumnHeader != null && Equals(x.HeaderText, SortColumnHeader))?.Header?.ToString()
-                            ?? GetDefaultSortColumnName();
-                        var direction = SortColumnDirection == ListSortDirection.Ascending ? "ASC" : "DESC";
-                        var limit = Filter != null && Filter.LimitSearch > 0 ? $"TOP({Filter.LimitSearch * (nextShowResult + 1)}) " : string.Empty;
-                        var select = CreateCommand($"SELECT {limit}* FROM ({body}) AS list ORDER BY [{sortColumn}] {direction}", use);
-                        using (var reader = select.ExecuteReader())
-                        {
-                            dt = new DataTable();
-                            dt.Load(reader);
-                        }
-
-                        ShowNextResultText = rowCount > dt.Rows.Count && Filter != null && Filter.LimitSearch > 0
-                            ? LanguageDict.GetText("txt.DalbeBex.Control.DataGrid.ShowMoreInfo", dt.Rows.Count.ToString(), rowCount.ToString(),
-                                Math.Min(Filter.LimitSearch, rowCount - dt.Rows.Count).ToString())
-                            : string.Empty;
+                        dt = new DataTable();
+                        dt.Load(reader);
                     }
                 }
             }
             catch (Exception ex)
             {
                 LogFile.Report(TraceEventType.Error, ex);
+                dt = null;
             }
             finally
             {
-                FillList(dt);
+                if (dt == null)
+                    FillList(null);
+                else
+                    SortAndFillResult(dispatcher, dt);
                 IsRefreshing = false;
             }
         }

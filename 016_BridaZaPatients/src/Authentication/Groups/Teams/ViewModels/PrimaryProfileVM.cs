@@ -125,7 +125,7 @@ namespace BridaZa.Patients.Authentication.Groups.Teams.ViewModels
         }
 
         /// <summary>
-        /// A member found by the Access finder joins the record when it is saved.
+        /// A member found by the Access finder joins the record when it is saved; the save button hears of the change.
         /// </summary>
         private void AddElementExecute(IObjectFinderElement element)
         {
@@ -133,12 +133,16 @@ namespace BridaZa.Patients.Authentication.Groups.Teams.ViewModels
                 return;
             ObjectData.Access.Add(element);
             ObjectData.SetIsChanged();
+            DataChangesChanged?.Invoke(this);
         }
 
         private void DeleteElementExecute(IObjectFinderElement element)
         {
             if (ObjectData?.Access != null && ObjectData.Access.Remove(element))
+            {
                 ObjectData.SetIsChanged();
+                DataChangesChanged?.Invoke(this);
+            }
         }
 
         /// <summary>

@@ -19,35 +19,36 @@ namespace CalviDor.DisfluencyAnalyzer
             _analyzer = analyzer;
         }
 
+        /// <summary>
+        /// The report as BridaZa's DJ-7 card imports it: three heading lines, then one line per value with its label,
+        /// the value and (for the counts with a share) the percentage, separated by tabs, in the card's order.
+        /// </summary>
         public string GenerateTextReport()
         {
             var report = new StringBuilder();
             report.AppendLine("Licznik niepłynności - raport");
-            report.AppendLine("Data urodzenia: " + _analyzer.DOB.ToShortDateString());
-            report.AppendLine("Data badania: " + _analyzer.DOD.ToShortDateString());
+            report.AppendLine("Data urodzenia: " + _analyzer.DOB.ToShortDateString() + ", data badania: " + _analyzer.DOD.ToShortDateString());
             report.AppendLine("Wiek: " + _analyzer.Age);
+            report.AppendLine("Wszystkich sylab\t" + _analyzer.TotalSyllables);
+            report.AppendLine("Poprawnych\t" + _analyzer.TotalCorrectSyllables + "\t" + _analyzer.CorrectSyllablesPercentage.ToString("P"));
+            report.AppendLine("Epizody jąkania\t" + _analyzer.TotalDisfluences + "\t" + _analyzer.DisfluencesPercentage.ToString("P"));
+            report.AppendLine("Blokady\t" + _analyzer.TotalBlocks + "\t" + _analyzer.BlocksPercentage.ToString("P"));
+            report.AppendLine("Prolongacje\t" + _analyzer.TotalProlongations + "\t" + _analyzer.ProlongationsPercentage.ToString("P"));
+            report.AppendLine("Powtórzenia\t" + _analyzer.TotalRepetitions + "\t" + _analyzer.RepetitionsPercentage.ToString("P"));
             report.AppendLine();
-            report.AppendLine("Wszystkich sylab: " + _analyzer.TotalSyllables);
-            report.AppendLine("Poprawnych: " + _analyzer.TotalCorrectSyllables + " (" + _analyzer.CorrectSyllablesPercentage.ToString("P") + ")");
-            report.AppendLine("Epizody jąkania: " + _analyzer.TotalDisfluences + " (" + _analyzer.DisfluencesPercentage.ToString("P") + ")");
-            report.AppendLine("Blokady: " + _analyzer.TotalBlocks + " (" + _analyzer.BlocksPercentage.ToString("P") + ")");
-            report.AppendLine("Prolongacje: " + _analyzer.TotalProlongations + " (" + _analyzer.ProlongationsPercentage.ToString("P") + ")");
-            report.AppendLine("Powtórzenia: " + _analyzer.TotalRepetitions + " (" + _analyzer.RepetitionsPercentage.ToString("P") + ")");
-            report.AppendLine();
-            report.AppendLine("Powtórzeń w wyrazach wielosylabowych/fraz: " + _analyzer.TotalRepetitionsInMultiSyllable);
-            report.AppendLine("Wypełniaczy: " + _analyzer.TotalEmbolofrazje);
-            report.AppendLine("Poprawek: " + _analyzer.TotalCorrections);
-            report.AppendLine();
+            report.AppendLine("Powtórzeń w wyrazach wielosylabowych/fraz\t" + _analyzer.TotalRepetitionsInMultiSyllable);
+            report.AppendLine("Wypełniaczy\t" + _analyzer.TotalEmbolofrazje);
+            report.AppendLine("Poprawek\t" + _analyzer.TotalCorrections);
             AppendTime(report, 1, _analyzer.DisfluencyTime1, _analyzer.DisfluencyTime1Text);
             AppendTime(report, 2, _analyzer.DisfluencyTime2, _analyzer.DisfluencyTime2Text);
             AppendTime(report, 3, _analyzer.DisfluencyTime3, _analyzer.DisfluencyTime3Text);
-            report.AppendLine("Średni czas trwania trzech najdłuższych epizodów jąkania [s]: " + _analyzer.AvgDisfluencyDurationText);
+            report.AppendLine("Średni czas trwania trzech najdłuższych epizodów jąkania [s]\t" + _analyzer.AvgDisfluencyDurationText);
             return report.ToString();
         }
 
         private void AppendTime(StringBuilder report, int number, TimeSpan time, string text)
         {
-            report.AppendLine("Czas trwania epizodu jąkania" + number + " [s]: " + text + " " + _analyzer.GetThresholdForTime(time));
+            report.AppendLine("Czas trwania epizodu jąkania" + number + " [s]: " + text + "\t" + _analyzer.GetThresholdForTime(time));
         }
     }
 }

@@ -80,13 +80,16 @@ namespace CalviDor.DisfluencyAnalyzer.Tests
         [Fact]
         public void ReportCarriesTheCounts()
         {
-            var report = new ReportProvider(Session()).GenerateTextReport();
+            // The lines as BridaZa's DJ-7 import reads them: 18 with the last empty, tab-separated values.
+            var lines = new ReportProvider(Session()).GenerateTextReport().Replace("\r", "").Split('\n');
 
-            Assert.Contains("Wszystkich sylab: 10", report);
-            Assert.Contains("Epizody jąkania: 2 (20.00 %)", report);
-            Assert.Contains("Blokady: 1 (50.00 %)", report);
-            Assert.Contains("Poprawek: 1", report);
-            Assert.Contains("jąkania1 [s]: 2.500 <2-3> sekund", report);
+            Assert.Equal(18, lines.Length);
+            Assert.EndsWith("\t10", lines[3]);
+            Assert.EndsWith("\t2\t20.00 %", lines[5]);
+            Assert.EndsWith("\t1\t50.00 %", lines[6]);
+            Assert.EndsWith("\t1", lines[12]);
+            Assert.EndsWith("\t<2-3> sekund", lines[13]);
+            Assert.Equal("", lines[17]);
         }
 
         private static Analyzer Session()

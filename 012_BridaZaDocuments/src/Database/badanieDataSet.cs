@@ -260,6 +260,8 @@ namespace BridaZa.Documents
                 // One answer column per area of KOZE-OW (A to J, IH), named as in OcenaWstepna.xml.
                 foreach (var area in new[] { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "IH" })
                     Columns.Add(area, typeof(string));
+                // A new card's row has an age level (none yet), which the card compares as a number before it sets it.
+                Columns["age"].DefaultValue = 0;
             }
         }
 

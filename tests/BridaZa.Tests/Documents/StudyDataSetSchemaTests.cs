@@ -29,6 +29,7 @@ namespace BridaZa.Tests.Documents
                         Assert.True(table.Columns.Contains(column.Groups[1].Value), table.TableName + "." + column.Groups[1].Value);
             }
             Assert.False((bool)new badanieDataSet().badania.NewRow()["hidden"]);
+            Assert.Equal(0, new badanieDataSet().karta_koze_ow.NewRow()["age"]);
         }
 
         // A new card's rows start with the card's provisional id; its answers must follow the id the

@@ -45,7 +45,8 @@ namespace BridaZa.DataGov.DJ
 			for (int i = currentIndex - 1; i >= 0; i--)
 			{
 				KartaBadaniaDJ_ViewModel otherCard = badanie.KartyBadania[i] as KartaBadaniaDJ_ViewModel;
-				if (otherCard == null) continue;
+				// A card never shown (nor stored with answers) has no row yet: it has nothing to give.
+				if (otherCard == null || otherCard.SpecificDataRow == null) continue;
 				if (!isDj22 && otherCard.KartaCode == "DJ-2.2")
 				{
 					CopyFrom22To8(otherCard.SpecificDataRow.Row);

@@ -64,6 +64,8 @@ namespace BridaZa.Documents.Features.Documents.Actions
             {
                 if (badanie is BadanieViewModel study && study.PreparePrintCard(type) is KartaBadania card)
                 {
+                    // The blank card gets its rows, as the study's own cards have them, for its document to bind.
+                    card.CreateDBData();
                     study.ShowKartaBadania(card);
                     System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(DalbeBex.Content.Documents.KDocumentMan.KPaginator.DISPATCHERPRIORITY_FOR_PDF_PRINTING,
                         new System.Action(() => { if (card.Dokument != null) new BridaZa.ElementySystemu.Drukowanie.PrintHelper().PrintClearDocument(card.Dokument); }));

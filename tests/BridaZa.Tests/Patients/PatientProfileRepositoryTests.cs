@@ -5,6 +5,7 @@ using BridaZa.Database.Schemas.Entities.Employees;
 using BridaZa.Database.Schemas.Entities.Patients;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Repositories.Enums;
+using BridaZa.Database.Schemas.Transfers.Patients;
 using BridaZa.Tests.Database;
 using Xunit;
 
@@ -50,6 +51,25 @@ namespace BridaZa.Tests.Patients
             Assert.Equal(patient.Id, await repo.UndeletePatient("Jan", "Kowalski", "44051401359", user.Id));
             Assert.Equal(PatientStateInDatabaseEnum.Occurs, (await repo.HasPatientByNameOrPESEL("Jan", "Kowalski", "44051401359", user.Id)).Key);
             Assert.Equal(PatientStateInDatabaseEnum.OccursWithRestict, (await repo.HasPatientByNameOrPESEL("Jan", "Kowalski", "44051401359", other.Id)).Key);
+        }
+
+        // The profile's save button is off for a patient as read and as saved; the edits of a stored
+        // patient (its own data and a contact's) reach the repository.
+        [Fact]
+        public async Task AStoredPatientsEditsAreSavedAndComeBackUnchanged()
+        {
+            using var db = new DatabaseFixture();
+            var repo = db.Repository<PatientRepository>();
+            var id = ((PatientData)await repo.UpdatePatientData(new PatientData { Firstname = "Jan", Lastname = "Kowalski" })).Id;
+            var patient = (await repo.GetPatientById(id)).GetAnswerObject<PatientData>();
+            Assert.False(patient.IsStatusChanged);
+
+            patient.Lastname = "Nowak";
+            patient.ExtensionData.ContactToMother.OneName = "Ewa";
+            Assert.False(((PatientData)await repo.UpdatePatientData(patient)).IsStatusChanged);
+
+            var read = (await repo.GetPatientById(id)).GetAnswerObject<PatientData>();
+            Assert.Equal(("Nowak", "Ewa"), (read.Lastname, read.ExtensionData.ContactToMother.OneName));
         }
     }
 }

@@ -30,6 +30,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
         private readonly DWPatientController controller;
         private PatientData patient;
         private bool isActive = true;
+        private bool hasDataChanges;
 
         public event IControlDataLoadSave.DataChangesChangedHandler DataChangesChanged;
 
@@ -41,7 +42,14 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
                 // The copy being edited checks its contacts' PESEL and e-mail as they are typed.
                 foreach (var contact in Contacts(value))
                     contact.InitializeValidationRule();
+                if (patient != null)
+                    patient.PropertyChanged -= Data_PropertyChanged;
                 SetProperty(ref patient, value);
+                if (patient != null)
+                    patient.PropertyChanged += Data_PropertyChanged;
+                // The contacts told of the new patient as they took it: a patient loaded or saved has no edits.
+                hasDataChanges = false;
+                DataChangesChanged?.Invoke(this);
             }
         }
 
@@ -59,7 +67,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
         public PatientProfileContact Establishment { get; }
         public PatientProfileContact PernamentAddress { get; }
 
-        public bool HasDataChanges => Patient != null && (Patient.IsStatusNew || Patient.IsStatusChanged);
+        public bool HasDataChanges => Patient != null && (hasDataChanges || Patient.IsStatusNew || Patient.IsStatusChanged);
         public bool CanDataSave => !IsReadOnly && Patient != null;
         public bool IsReadOnly => controller.IsReadOnly;
 
@@ -71,6 +79,8 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
             ContactToTutor = new PatientProfileContact(this, nameof(PatientExtensionData.ContactToTutor));
             Establishment = new PatientProfileContact(this, nameof(PatientExtensionData.Establishment));
             PernamentAddress = new PatientProfileContact(this, nameof(PatientExtensionData.PernamentAddress));
+            foreach (var contact in new[] { ContactToMother, ContactToFather, ContactToTutor, Establishment, PernamentAddress })
+                contact.PropertyChanged += Data_PropertyChanged;
         }
 
         public bool CheckDataToSave() => Patient == null || Patient.HasErrors || ContactToMother.HasErrors || ContactToFather.HasErrors
@@ -134,6 +144,18 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
         public void RejectChanges()
         {
             LoadData();
+        }
+
+        /// <summary>
+        /// An edit of the patient or of a contact (the mother's, the address ...) is a change to save,
+        /// which the save button hears of.
+        /// </summary>
+        private void Data_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(PatientData.HasErrors))
+                return;
+            hasDataChanges = true;
+            DataChangesChanged?.Invoke(this);
         }
 
         private static IEnumerable<ContactData> Contacts(PatientData data)

@@ -363,8 +363,16 @@ namespace BridaZa.Documents.ViewModels
 
         private void CreateListOfStatus()
         {
-            // The first entry has an empty key, which the query treats as "no status filter".
             listOfStatus.Clear();
+            listOfStatus.AddRange(GetListOfStatus());
+        }
+
+        /// <summary>
+        /// The statuses a list of documents is filtered by (the lists in a window offer the same).
+        /// </summary>
+        public static List<KeyValuePair<string, string>> GetListOfStatus()
+        {
+            // The first entry has an empty key, which the query treats as "no status filter".
             List<KeyValuePair<string, string>> template = new List<KeyValuePair<string, string>>
             {
                 new KeyValuePair<string, string>("", LanguageDict.GetText("txtAny", null))
@@ -374,7 +382,7 @@ namespace BridaZa.Documents.ViewModels
             {
                 template.Add(new KeyValuePair<string, string>(BadanieStatusDB.ConvertEnumToString(status), BadanieStatusDB.ConvertEnumToFullName(status)));
             }
-            listOfStatus.AddRange(template);
+            return template;
         }
 
         private void RefreshSqlExecute()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Threading;
@@ -9,8 +10,11 @@ using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 using BridaZa.Documents.Features.ListOfDocuments.Interfaces;
 using BridaZa.Documents.Features.Trees.Metadatas;
+using BridaZa.Documents.ViewModels;
 using BridaZa.Documents.ViewModels.ListOfDocuments;
+using BridaZa.Stuff.Defaults;
 using BridaZa.Stuff.Features.Lists.Interfaces;
+using BridaZa.Stuff.General.Data;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Services;
 
@@ -28,11 +32,27 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         protected string _prefix;
         private object header;
         private MemberRelationButton membersButton;
+        private Dictionary<int, string> schoolYears;
 
         /// <summary>The window the list is in (a patient's, group's, employee's or team's).</summary>
         public new IDockWindowControllerWithListOfDocument Controller => (IDockWindowControllerWithListOfDocument)base.Controller;
         public object Header { get => header; set => SetProperty(ref header, value); }
         public MemberRelationButton MembersButton { get => membersButton; set => SetProperty(ref membersButton, value); }
+        /// <summary>
+        /// The filter's values under the names the view of the list of documents binds (those of the
+        /// main list, ListOfDocumentViewModel): a value set reaches the filter, which queries again.
+        /// </summary>
+        public string TextFilter { get => DocumentFilter?.TextFilter; set => DocumentFilter.TextFilter = value; }
+        public int SchoolYear { get => DocumentFilter?.SchoolYear ?? 0; set => DocumentFilter.SchoolYear = value; }
+        public DateTime? StudySearchDateFrom { get => DocumentFilter?.StudySearchDateFrom; set => DocumentFilter.StudySearchDateFrom = value; }
+        public DateTime? StudySearchDateTo { get => DocumentFilter?.StudySearchDateTo; set => DocumentFilter.StudySearchDateTo = value; }
+        public string StudySearchDocumentStatus { get => DocumentFilter?.StudySearchDocumentStatus; set => DocumentFilter.StudySearchDocumentStatus = value; }
+        public int StudySearchLimit { get => Filter?.LimitSearch ?? 0; set => Filter.LimitSearch = value; }
+        public bool StudySearchShowDeleted { get => Filter?.ShowDeleted ?? false; set => Filter.ShowDeleted = value; }
+        public Dictionary<int, string> SchoolYearCollection => schoolYears ??= YearSchool.CreateWithAny(DatabaseProvider);
+        public List<KeyValuePair<string, string>> ListOfStatus => ListOfDocumentViewModel.GetListOfStatus();
+        public IEnumerable<FilterLimitSearch> FilterLimitSearchCollection => FilterLimitSearch.GetFilterLimitSearchCollection;
+        protected ListOfDocumentFilterViewModel DocumentFilter => Filter as ListOfDocumentFilterViewModel;
         protected LanguageDict LanguageDict => (LanguageDict)LanguageDict.Instance;
         /// <summary>The rows; a list puts a member it has just added at the top.</summary>
         public new System.Collections.ObjectModel.ObservableCollection<T> Documents => documents;

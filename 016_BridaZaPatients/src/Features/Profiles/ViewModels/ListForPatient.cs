@@ -112,6 +112,11 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
         public bool ShowOtherFilterFields => showOtherFilters;
 
         /// <summary>
+        /// The text box as the filter shows it (hidden in a patient's window).
+        /// </summary>
+        public Visibility ShowTextFilterField => DocumentFilter.ShowTextFilterField;
+
+        /// <summary>
         /// Domyślne kolumny.
         /// </summary>
         public static IEnumerable<GridViewColumnData> DefaultColumns

@@ -32,6 +32,11 @@ namespace BridaZa.Documents.Features.Documents
         /// <summary>
         /// The name of the window of this document, so that one document has one window.
         /// </summary>
-        public string WindowName => $"{ControllerType.Name}_{(Element.Id < 0 ? "new" : Element.Id.ToString())}";
+        public string WindowName => GetWindowName(Element.Id);
+
+        /// <summary>
+        /// The name of the window of the document of this id (a new one's window takes it once saved).
+        /// </summary>
+        public string GetWindowName(int id) => $"{ControllerType.Name}_{(id < 0 ? "new" : id.ToString())}";
     }
 }

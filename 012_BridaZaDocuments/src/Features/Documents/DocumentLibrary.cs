@@ -1,7 +1,9 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using BridaZa.Documents.Enums;
+using BridaZa.Stuff.Features.Lists.Interfaces;
 using BridaZa.Stuff.Providers.Users;
 using BridaZa.Stuff.Services;
 using DalbeBex.Content.DockWindows;
@@ -46,6 +48,13 @@ namespace BridaZa.Documents.Features.Documents
                 IconName = library.IconName,
                 Content = (IDockWindowContent)controller
             };
+            // A new document's window takes the id it is saved under in its name, by which it is found above.
+            if (id < 0 && controller is IDockWindowControllerWithListOfDocument saved && controller is INotifyPropertyChanged changes)
+                changes.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(saved.IdData) && saved.IdData >= 0)
+                        dockWindow.Name = library.GetWindowName(saved.IdData);
+                };
             window.DockWindowManager.AddDockWindow(dockWindow);
             window.DockWindowManager.ShowAndActivateDockWindow(dockWindow);
             return controller;

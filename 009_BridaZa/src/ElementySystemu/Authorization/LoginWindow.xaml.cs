@@ -43,8 +43,14 @@ namespace BridaZa.ElementySystemu.Authorization
                 Close();
                 return;
             }
-            if (SignInRememberedUser && ViewModel.UserName != null && ViewModel.LoginRemembered() != AuthenticationViewModel.LoginResult.Failed)
-                OpenMainWindow();
+            if (!SignInRememberedUser || ViewModel.UserName == null)
+                return;
+            AuthenticationViewModel.LoginResult result = ViewModel.LoginRemembered();
+            // An expired password is changed first, as at a sign-in by password.
+            if (result == AuthenticationViewModel.LoginResult.Failed
+                || result == AuthenticationViewModel.LoginResult.PasswordExpired && !ChangeExpiredPassword())
+                return;
+            OpenMainWindow();
         }
 
         private void btLogin_Click(object sender, RoutedEventArgs e)
@@ -52,15 +58,20 @@ namespace BridaZa.ElementySystemu.Authorization
             AuthenticationViewModel.LoginResult result = ViewModel.Login(passwordBox.GetPlainPassword());
             if (result == AuthenticationViewModel.LoginResult.Failed)
                 return;
-            if (result == AuthenticationViewModel.LoginResult.PasswordExpired
-                && new LoginChangePassword(ViewModel, ViewModel.Service, false, true) { Owner = this }.ShowDialog() != true)
-            {
-                ViewModel.Logout();
+            if (result == AuthenticationViewModel.LoginResult.PasswordExpired && !ChangeExpiredPassword())
                 return;
-            }
             if (result == AuthenticationViewModel.LoginResult.Authenticated)
                 ViewModel.ApplySavePassword();
             OpenMainWindow();
+        }
+
+        /// <summary>The new password the expired one gives way to; refused, the user is signed out and stays at the login form.</summary>
+        private bool ChangeExpiredPassword()
+        {
+            if (new LoginChangePassword(ViewModel, ViewModel.Service, false, true) { Owner = this }.ShowDialog() == true)
+                return true;
+            ViewModel.Logout();
+            return false;
         }
 
         private void OpenMainWindow()

@@ -119,7 +119,7 @@ namespace BridaZa
 
         private bool logoutRequested;
 
-        /// <summary>Signs out: the window closes as on exit, then the login window opens for the next user.</summary>
+        /// <summary>Signs out: the window closes as on exit and the login window opens for the next user; a dock window that refuses to close keeps the user signed in.</summary>
         private void miLogout_Click(object sender, RoutedEventArgs e)
         {
             logoutRequested = true;
@@ -178,6 +178,14 @@ namespace BridaZa
                 if (backup.AskUserIfNeeded() == MessageBoxResult.Yes)
                     backup.InteractiveBackup(UserIdentity);
             }
+            // The login window is shown before this window closes, so the application always has an open window.
+            if (logoutRequested)
+            {
+                var loginWindow = new LoginWindow(new AuthenticationViewModel(new AuthenticationService())) { SignInRememberedUser = false };
+                loginWindow.UpdateTitleWIthDbVer();
+                Application.Current.MainWindow = loginWindow;
+                loginWindow.Show();
+            }
         }
 
         private void Window_Closed(object sender, EventArgs e)
@@ -186,13 +194,6 @@ namespace BridaZa
             Session.DeactiveSession();
             ((IDisposable)ConnectionProvider).Dispose();
             _authentication.Logout();
-            if (logoutRequested)
-            {
-                var loginWindow = new LoginWindow(new AuthenticationViewModel(new AuthenticationService())) { SignInRememberedUser = false };
-                loginWindow.UpdateTitleWIthDbVer();
-                Application.Current.MainWindow = loginWindow;
-                loginWindow.Show();
-            }
         }
 
         #region IBridaZaWindow

@@ -176,7 +176,7 @@ namespace BridaZa
             {
                 var backup = new DatabaseBackupFacade(DatabaseFacade);
                 if (backup.AskUserIfNeeded() == MessageBoxResult.Yes)
-                    backup.InteractiveBackup(UserIdentity);
+                    backup.Backup(UserIdentity);
             }
             // The login window is shown before this window closes, so the application always has an open window.
             if (logoutRequested)

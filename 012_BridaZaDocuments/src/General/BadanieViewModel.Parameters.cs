@@ -62,5 +62,27 @@ namespace BridaZa.Documents.General
         }
 
         internal IEnumerable<KeyValuePair<string, bool>> UpdateDataFields => ListOfUpdateDataField();
+
+        /// <summary>
+        /// Takes the patient's data (UpdateDataFields) into the study row and the child's age, as
+        /// the patient card does; false when the study has no row or its patient is not found, true
+        /// for a study with no patient.
+        /// </summary>
+        protected internal bool TakePatientData()
+        {
+            if (CurrentBadanieRow == null)
+                return false;
+            if (!PatientID.HasValue)
+                return true;
+            var patients = new badanieDataSet.pacjenciDataTable();
+            new badanieDataSetTableAdapters.pacjenciTableAdapter { Connection = ConnectionProvider.GetConnection() }.FillById(patients, PatientID.Value);
+            if (patients.Count == 0)
+                return false;
+            foreach (var field in UpdateDataFields)
+                if (patients.Columns.Contains(field.Key) && CurrentBadanieRow.Table.Columns.Contains(field.Key))
+                    CurrentBadanieRow[field.Key] = patients[0][field.Key];
+            WiekMetrykalnyAccept();
+            return true;
+        }
     }
 }

@@ -41,11 +41,14 @@ namespace BridaZa.DataGov
         }
 
         /// <summary>
-        /// The study row for the patient is made first, then the card gets its rows.
+        /// The study row for the patient is made first and takes the patient's data (with no
+        /// patient card, as that card does in the other studies), then the card gets its rows.
         /// </summary>
         public override bool SelectPatient(int idPatient)
         {
             base.SelectPatient(idPatient);
+            if (!TakePatientData())
+                return false;
             CreateKartyDBData(KartaOrzeczeniaOpinii);
             return true;
         }

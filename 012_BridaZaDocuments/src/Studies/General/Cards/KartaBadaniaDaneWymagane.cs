@@ -42,22 +42,7 @@ namespace BridaZa.Documents.Studies.General.Cards
         /// row and the child's age; false when the study has no row or its patient is not found. A
         /// study with no patient yet (the add-study screen) has its data typed on this card.
         /// </summary>
-        public bool UpdatePatientSelected()
-        {
-            if (Badanie.CurrentBadanieRow == null)
-                return false;
-            if (!Badanie.PatientID.HasValue)
-                return true;
-            var patients = new badanieDataSet.pacjenciDataTable();
-            new pacjenciTableAdapter { Connection = Badanie.ConnectionProvider.GetConnection() }.FillById(patients, Badanie.PatientID.Value);
-            if (patients.Count == 0)
-                return false;
-            foreach (var field in Badanie.UpdateDataFields)
-                if (patients.Columns.Contains(field.Key) && Badanie.CurrentBadanieRow.Table.Columns.Contains(field.Key))
-                    Badanie.CurrentBadanieRow[field.Key] = patients[0][field.Key];
-            Badanie.WiekMetrykalnyAccept();
-            return true;
-        }
+        public bool UpdatePatientSelected() => Badanie.TakePatientData();
 
         #region Door shop
         public void RefreshData()

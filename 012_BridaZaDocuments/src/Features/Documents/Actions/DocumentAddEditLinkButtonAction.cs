@@ -67,6 +67,9 @@ namespace BridaZa.Documents.Features.Documents.Actions
                     // The blank card gets its rows, as the study's own cards have them, for its document to bind.
                     card.CreateDBData();
                     study.ShowKartaBadania(card);
+                    // A card that refuses to show alone (an OS card with no OW card) still lays out its document, as the study's print does.
+                    if (card.Dokument == null)
+                        card.PrepareDocument();
                     System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(DalbeBex.Content.Documents.KDocumentMan.KPaginator.DISPATCHERPRIORITY_FOR_PDF_PRINTING,
                         new System.Action(() => { if (card.Dokument != null) new BridaZa.ElementySystemu.Drukowanie.PrintHelper().PrintClearDocument(card.Dokument); }));
                 }

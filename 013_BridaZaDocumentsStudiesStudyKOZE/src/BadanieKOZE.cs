@@ -168,7 +168,10 @@ namespace BridaZa.Documents.Studies.StudyKOZE {
         /// </summary>
         /// <param name="sender"></param>
         private void _generujOW_OnBeforeShow(object sender) {
-            var genKOZEOW = new BCC_GenKOZEOW(this);
+            var genKOZEOW = new BCC_GenKOZEOW(this) {
+                TitleText = "Wybierz przedział wiekowy dziecka, dla którego zostanie wygenerowana karta KOZE‑OW.",
+                ButtonText = "Wygeneruj KOZE‑OW",
+            };
             ((FrameworkElement)genKOZEOW).DataContext = PoziomWiekowyKOZE.GetPeriod();
 
             var g = genKOZEOW;
@@ -216,6 +219,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE {
             // The OW card takes over the generator's slot, so card order is kept.
             _listKartyBadania.Insert(_listKartyBadania.IndexOf(_generujOW), _kozeOW);
             _listKartyBadania.Remove(_generujOW);
+            OnPropertyChanged(nameof(KartyBadania));
         }
 
         /// <summary>
@@ -236,6 +240,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE {
             // from the list and only a message is left.
             if (CurrentBadanieRow["status"] as string != "W_TOKU") {
                 _listKartyBadania.Remove(_generujOS);
+                OnPropertyChanged(nameof(KartyBadania));
                 _generujOS.BadanieContent = new BCC_MessageBox(title, "Badanie zostało już zamknięte. Nie można wygenerować nowych kart " + _kozeOW.Title + ".");
                 return;
             }
@@ -314,6 +319,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE {
             if (_kartyOS.Count != 0) {
                 _kozeOW.CanEditResult = false;
                 _listKartyBadania.Remove(_generujOS);
+                OnPropertyChanged(nameof(KartyBadania));
                 if (currentCard == null) {
                     ShowKartaBadania(_kartyOS[0]);
                 }

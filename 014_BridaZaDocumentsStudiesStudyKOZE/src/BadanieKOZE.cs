@@ -141,7 +141,11 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1
         }
         private void _generujOW_OnBeforeShow(object sender)
         {
-            BCC_GenKOZEOW cont = new BCC_GenKOZEOW(this);
+            BCC_GenKOZEOW cont = new BCC_GenKOZEOW(this)
+            {
+                TitleText = "Wybierz przedział wiekowy dziecka, dla którego zostanie wygenerowana karta KOZE‑OW.",
+                ButtonText = "Wygeneruj KOZE‑OW",
+            };
             cont.DataContext = PoziomWiekowyKOZE.GetPeriod();
             cont.btWygenerujKOZEOW.Click += btWygenerujKOZEOW_Click;
             _generujOW.BadanieContent = cont;
@@ -171,10 +175,11 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1
         {
             //utworzenie i wyświetlenie KOZE-OW.
             _kozeOW = new KartaBadaniaKOZEOW(this);
-            // KOZE-OW takes the exact list position of its generator, which is then removed;
-            // calling this twice fails because _generujOW is no longer in the list.
+            // KOZE-OW takes the exact list position of its generator, which is then removed (and
+            // gone from the list of cards shown, so it can't be run twice).
             _listKartyBadania.Insert(_listKartyBadania.IndexOf(_generujOW), _kozeOW);
             _listKartyBadania.Remove(_generujOW);
+            OnPropertyChanged(nameof(KartyBadania));
         }
         /// <summary>
         /// Checks run in order: no KOZE-OW results (negative), no areas flagged (zero), study
@@ -203,6 +208,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1
             if (CurrentBadanieRow["status"] as string != "W_TOKU")
             {
                 _listKartyBadania.Remove(_generujOS);
+                OnPropertyChanged(nameof(KartyBadania));
                 _generujOS.BadanieContent = new BCC_MessageBox("Badanie zostało już zamknięte. Nie można wygenerować nowych kart KOZE-OW.");
                 return;
             }
@@ -252,6 +258,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1
 
             _kozeOW.CanEditResult = false;
             _listKartyBadania.Remove(_generujOS);
+            OnPropertyChanged(nameof(KartyBadania));
 
             if (currentCard == null)
                 ShowKartaBadania(_kartyOS[0]);

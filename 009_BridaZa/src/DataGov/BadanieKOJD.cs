@@ -119,7 +119,7 @@ namespace BridaZa.DataGov
 
         /// <summary>
         /// Precondition: the chooser is still in the list. After a variant is picked, kojdWybor is
-        /// null and IndexOf(null) returns -1, which makes Insert throw.
+        /// null and the list of cards shows the chooser no more, so it can't be run again.
         /// </summary>
         private void ActivateCardICommandExecute()
         {
@@ -128,6 +128,7 @@ namespace BridaZa.DataGov
             // The new card takes its place.
             _listKartyBadania.Insert(_listKartyBadania.IndexOf(kojdWybor), _kojdKI);
             _listKartyBadania.Remove(kojdWybor);
+            OnPropertyChanged(nameof(KartyBadania));
             CreateKartyDBData(_kojdKI);
 
             ShowKartaBadania(_kojdKI);
@@ -138,6 +139,7 @@ namespace BridaZa.DataGov
             _kojdKII = new KartaBadaniaKOJDAFAII(this);
             _listKartyBadania.Insert(_listKartyBadania.IndexOf(kojdWybor), _kojdKII);
             _listKartyBadania.Remove(kojdWybor);
+            OnPropertyChanged(nameof(KartyBadania));
             CreateKartyDBData(_kojdKII);
 
             ShowKartaBadania(_kojdKII);

@@ -154,6 +154,12 @@ namespace BridaZa.Documents.General
             var itemStyle = new Style(typeof(ListBoxItem));
             itemStyle.Setters.Add(new Setter(UIElement.VisibilityProperty, new Binding(nameof(KartaBadania.VisibleOnTab))));
             cards.ItemContainerStyle = itemStyle;
+            // The cards are a plain list: a study tells of cards it inserted or removed, and the list reads them anew.
+            PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(KartyBadania))
+                    cards.Items.Refresh();
+            };
             cards.SelectionChanged += (s, e) =>
             {
                 if (cards.SelectedItem is KartaBadania karta && karta != _currentKarta && karta.Enabled)

@@ -67,6 +67,11 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1.Cards.Template
             set { SetValue(ButtonTextProperty, value); }
         }
 
+        /// <summary>
+        /// The age groups the list offers, each shown by its description.
+        /// </summary>
+        public List<PoziomWiekuKOZE> KOZEWiekMetryka { get; } = PoziomWiekowyKOZE.GetPeriod();
+
         public event PropertyChangedEventHandler BadanieContentChanged;
 
         /// <summary>

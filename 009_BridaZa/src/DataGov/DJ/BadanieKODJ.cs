@@ -12,21 +12,13 @@ namespace BridaZa.DataGov
 {
     /// <summary>
     /// The DJ study (diagnosis of stuttering): the cards DJ-1 to DJ-8.1;8.2, each with its own row
-    /// in the card table of its code (karta_dj_*), tied to its karta_main row by id_karty. A new
-    /// study holds one card of each code; a stored one holds the cards it was saved with. As in the
-    /// other studies, the patient's card comes first and the approval card last.
+    /// in the card table of its code (karta_dj_*), tied to its karta_main row by id_karty. A study
+    /// holds one card of each code (BadanieKODJKarty); a stored one opens its stored cards and a fresh
+    /// one of each code it holds no row of. As in the other studies, the patient's card comes first and
+    /// the approval card last.
     /// </summary>
     public class BadanieKODJ : BadanieViewModel
     {
-        /// <summary>
-        /// The DJ card codes in their order, with their card tables.
-        /// </summary>
-        private static readonly (string Code, string Table)[] Cards =
-        {
-            ("DJ-1", "karta_dj_1"), ("DJ-2.1", "karta_dj_21"), ("DJ-2.2", "karta_dj_22"), ("DJ-3", "karta_dj_3"), ("DJ-4", "karta_dj_4"),
-            ("DJ-5", "karta_dj_5"), ("DJ-6", "karta_dj_6"), ("DJ-7", "karta_dj_7"), ("DJ-8.1;8.2", "karta_dj_8")
-        };
-
         public override DocumentType TypBadania => DocumentType.DJ;
 
         internal KartaBadaniaDaneWymagane _kartaDaneWym { get; private set; }
@@ -45,7 +37,7 @@ namespace BridaZa.DataGov
             if (idBadania.HasValue)
                 LoadKartyFromBase();
             else
-                foreach (var card in Cards)
+                foreach (var card in BadanieKODJKarty.Cards)
                     _listKartyBadania.Insert(_listKartyBadania.IndexOf(_kartaZatwierdzanie), CreateCard(card.Code));
 
             ShowKartaBadania(_kartaDaneWym);
@@ -95,7 +87,7 @@ namespace BridaZa.DataGov
         /// </summary>
         public DataTable Get_DJ_DataTable(string kartaCode)
         {
-            var card = Cards.FirstOrDefault(x => x.Code == kartaCode);
+            var card = BadanieKODJKarty.Cards.FirstOrDefault(x => x.Code == kartaCode);
             if (card.Table == null)
                 return null;
             switch (card.Table)
@@ -113,23 +105,21 @@ namespace BridaZa.DataGov
         }
 
         /// <summary>
-        /// Reads the card tables of the study, then makes one card of each stored DJ karta_main row,
-        /// in the order they were stored.
+        /// Reads the card tables of the study, then makes its cards: one of each stored DJ karta_main
+        /// row, and a fresh one of each code with no row (a card not shown before the save).
         /// </summary>
         public override void LoadKartyFromBase()
         {
             base.LoadKartyFromBase();
             using (var use = DatabaseProvider.DatabaseUseFactory.Use())
-                foreach (var card in Cards)
+                foreach (var card in BadanieKODJKarty.Cards)
                     new karta_CardTableAdapter<DataTable>(card.Table) { Connection = use.Connection }.FillByIdBadania(Get_DJ_DataTable(card.Code), IdBadania);
 
-            foreach (DataRow row in TableFragmentKartaMain.Select("", "id"))
+            foreach (var card in BadanieKODJKarty.StoredCards(TableFragmentKartaMain))
             {
-                string code = row["typ_karty"].ToString().Trim();
-                if (!Cards.Any(x => x.Code == code))
-                    continue;
-                var karta = CreateCard(code);
-                karta.LoadCard_DJ_FromBase((int)row["id"]);
+                var karta = CreateCard(card.Code);
+                if (card.KartaMainId.HasValue)
+                    karta.LoadCard_DJ_FromBase(card.KartaMainId.Value);
                 _listKartyBadania.Insert(_listKartyBadania.IndexOf(_kartaZatwierdzanie), karta);
             }
         }
@@ -143,7 +133,7 @@ namespace BridaZa.DataGov
             if (!base.SaveBadanieToBaseOverride(showMessage))
                 return false;
             using (var use = DatabaseProvider.DatabaseUseFactory.Use())
-                foreach (var card in Cards)
+                foreach (var card in BadanieKODJKarty.Cards)
                 {
                     var table = Get_DJ_DataTable(card.Code);
                     if (table.GetChanges() != null)

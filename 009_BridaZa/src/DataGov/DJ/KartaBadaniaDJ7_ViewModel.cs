@@ -27,7 +27,7 @@ namespace BridaZa.DataGov.DJ
 		{
 			// Unless the counting program exists at the configured path, no import help is shown
 			// at all, including file and clipboard import.
-			if (!File.Exists(GlobalConfig.Current.InstallationConfig.LicznikNieplynnosciUri)) return;
+			if (!File.Exists(LicznikPath)) return;
 			// proces is static, so a DJ-7 card built while the program is running gets the "show
 			// program" buttons.
 			if (proces == null)
@@ -110,7 +110,7 @@ namespace BridaZa.DataGov.DJ
 			// The run button set is swapped for the show set. proces is assigned before
 			// myCreateHelp runs, so the else branch is taken.
 			this.PomocDoKarty.Remove(program);
-			proces = Process.Start(GlobalConfig.Current.InstallationConfig.LicznikNieplynnosciUri);
+			proces = Process.Start(LicznikPath);
 			// Without EnableRaisingEvents, Exited is never raised and the buttons would not switch
 			// back.
 			proces.EnableRaisingEvents = true;
@@ -133,6 +133,11 @@ namespace BridaZa.DataGov.DJ
 			{
 			}
 		}
+		/// <summary>
+		/// The counting program (the Disfluency Analyzer) by the installation setting; a bare name, as
+		/// the default LicznikNieplynnosci.exe, lies beside the program.
+		/// </summary>
+		private static string LicznikPath => Path.Combine(AppContext.BaseDirectory, GlobalConfig.Current.InstallationConfig.LicznikNieplynnosciUri);
 		private static Process proces;
 		private KartaElementPomocy program;
 		private KartaElementPomocy programStart;

@@ -145,7 +145,7 @@ namespace BridaZa.DataGov.General.Study
         /// <summary>
         /// The failed attempts of the A/C cards' levels, as the programme made from the study takes them.
         /// </summary>
-        public TherapyProgram.Models.TherapyCardsList GetResultsForTherapyProgram() =>
+        public virtual TherapyProgram.Models.TherapyCardsList GetResultsForTherapyProgram() =>
             BadanieACAnalysis.ResultsForTherapyProgram(LevelsOfCards(PrepareCardsListForAnalysis()));
 
         /// <summary>

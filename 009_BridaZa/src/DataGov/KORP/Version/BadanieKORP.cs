@@ -248,6 +248,15 @@ namespace BridaZa.DataGov.KORP.Version
         }
 
         /// <summary>
+        /// The failed attempts of the cards A and C by the older rule, as the programme made from the study
+        /// takes them (the inherited one reads the newer cards, which this study has none of).
+        /// </summary>
+        public override TherapyProgram.Models.TherapyCardsList GetResultsForTherapyProgram() =>
+            BadanieKORPAnalysis.ResultsForTherapyProgram(
+                KartyAC().Select(x => KartaBadania.FindRowView(tableFragmentKartaKorpAC.DefaultView, "id_karty", x.DbKartaMainRow.id)),
+                (sfera, age) => GetAbility(sfera, age, -1));
+
+        /// <summary>
         /// Only the last card A/C keeps its results editable, and none once card D or the PRE card is made
         /// from them.
         /// </summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using BridaZa.DataGov.KORP.Elementy.Constans;
 using BridaZa.DataGov.General.Study.Cards;
 using BridaZa.DataGov.KORP.Structure;
+using BridaZa.DataGov.TherapyProgram.Models;
 using BridaZa.Documents;
 
 namespace BridaZa.DataGov.KORP.Version
@@ -70,6 +71,31 @@ namespace BridaZa.DataGov.KORP.Version
             if (sferyForKorpC.Count > 0)
                 return KORP_AnalysisResult.OnlyKorpC;
             return KORP_AnalysisResult.Finish;
+        }
+
+        /// <summary>
+        /// What the study hands to its therapy programme (PTRP), as the newer study's
+        /// BadanieACAnalysis.ResultsForTherapyProgram does: on each card's row, every sphere marked below
+        /// WynikOsiagniety gives its attempts not marked "+", one therapy card per sphere, age level (the
+        /// programme's IdAge) and category.
+        /// </summary>
+        public static TherapyCardsList ResultsForTherapyProgram(IEnumerable<DataRowView> cards, Func<char, string, KorpAbility> getAbility)
+        {
+            var list = new TherapyCardsList();
+            foreach (var card in cards)
+                foreach (var ability in Abilities(card, getAbility))
+                {
+                    int result = ability.GetResult();
+                    if (result < 0 || result >= WynikOsiagniety)
+                        continue;
+                    for (int i = 1; i <= ability.Attempts.Count; i++)
+                        if (!ability.GetResultPositiveAt(i))
+                        {
+                            var attempt = ability.Attempts[i - 1];
+                            list.AddAttempt(ability.Sfera.ToString(), ability.Age, attempt.CategoryId, ability.Sfera + attempt.Attempt);
+                        }
+                }
+            return list;
         }
 
         /// <summary>

@@ -16,21 +16,23 @@ namespace BridaZa.DataGov.TherapyProgram.Models
         /// Puts the attempt on the card of its sphere, level age and category, which is made on
         /// the first attempt that needs it; an attempt already on its card is not added twice.
         /// </summary>
-        public void AddTest(Test test)
-        {
-            string sphereType = test.FindParent<Sphere>()?.Type;
-            string codeAge = test.FindParent<Level>()?.Age;
+        public void AddTest(Test test) => AddAttempt(test.FindParent<Sphere>()?.Type, test.FindParent<Level>()?.Age, test.IdCategory, test.Attempt);
 
+        /// <summary>
+        /// Puts the attempt (e.g. "A3") on the card of the sphere, age level code and category given.
+        /// </summary>
+        public void AddAttempt(string sphereType, string codeAge, int idCategory, string attempt)
+        {
             TherapyCardSpecyfication card = CardSpecyfications.FirstOrDefault(x =>
-                x.SphereType == sphereType && x.CodeAge == codeAge && x.IdCategory == test.IdCategory);
+                x.SphereType == sphereType && x.CodeAge == codeAge && x.IdCategory == idCategory);
             if (card == null)
             {
-                card = new TherapyCardSpecyfication { SphereType = sphereType, CodeAge = codeAge, IdCategory = test.IdCategory };
+                card = new TherapyCardSpecyfication { SphereType = sphereType, CodeAge = codeAge, IdCategory = idCategory };
                 CardSpecyfications.Add(card);
             }
 
-            if (!card.Attempts.Contains(test.Attempt))
-                card.Attempts.Add(test.Attempt);
+            if (!card.Attempts.Contains(attempt))
+                card.Attempts.Add(attempt);
         }
     }
 }

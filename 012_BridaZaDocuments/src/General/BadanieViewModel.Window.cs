@@ -15,6 +15,7 @@ using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Content.DockWindows.MenuBar.MenuItems;
 using BridaZa.ElementySystemu.Drukowanie;
+using BridaZa.Documents.Helpers;
 using Prism.Commands;
 
 namespace BridaZa.Documents.General
@@ -27,6 +28,8 @@ namespace BridaZa.Documents.General
     public partial class BadanieViewModel : IBadanieViewModel, IStudyViewModel, IDockWindowContentAction
     {
         private ContentControl _contentHost;
+        private StackPanel _helpHost;
+        private KartaBadania _helpKarta;
 
         public BadanieViewModel(IBridaZaWindow mainWindow, DocumentOpenMode openMode)
         {
@@ -166,10 +169,13 @@ namespace BridaZa.Documents.General
                     ShowKartaBadania(karta);
             };
             _contentHost = new ContentControl();
+            _helpHost = new StackPanel();
             ShowContent();
             var panel = new DockPanel();
             DockPanel.SetDock(cards, Dock.Left);
             panel.Children.Add(cards);
+            DockPanel.SetDock(_helpHost, Dock.Top);
+            panel.Children.Add(_helpHost);
             panel.Children.Add(_contentHost);
             return panel;
         }
@@ -205,6 +211,25 @@ namespace BridaZa.Documents.General
                 return;
             _contentHost.Content = BadanieContent is IBadanieContent content ? content.GetViewControl()
                 : BadanieContent is IKDocument document ? document.GetViewControl() : BadanieContent;
+            if (_helpKarta != null)
+                _helpKarta.PomocDoKarty.CollectionChanged -= PomocDoKarty_CollectionChanged;
+            _helpKarta = _currentKarta;
+            AutomaticHelpTextToCard();
+            if (_helpKarta != null)
+                _helpKarta.PomocDoKarty.CollectionChanged += PomocDoKarty_CollectionChanged;
+            ShowHelp();
+        }
+
+        private void PomocDoKarty_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) => ShowHelp();
+
+        /// <summary>
+        /// The card's horizontal hints (e.g. DJ-7's import from the Disfluency Analyzer) stand above it, with their buttons.
+        /// </summary>
+        private void ShowHelp()
+        {
+            _helpHost.Children.Clear();
+            foreach (var help in _helpKarta?.PomocDoKarty.Where(x => x.Typ == KartaElementPomocyTyp.HorizontalHelp).OrderByDescending(x => x.Priority) ?? Enumerable.Empty<KartaElementPomocy>())
+                _helpHost.Children.Add(help.CreateWindowForInformation());
         }
 
         #endregion

@@ -1,6 +1,4 @@
 using System.Security.Principal;
-using BridaZa.Authentication;
-using BridaZa.Authentication.Principal;
 using BridaZa.Documents.General.Extensions;
 using BridaZa.Stuff.General.Documents;
 using BridaZa.Stuff.Providers.Users;
@@ -28,21 +26,6 @@ namespace BridaZa.Tests.StudyCards
         public void APrincipalOfNoKnownKindIsNeverLetIn()
         {
             Assert.Equal(PermissionType.Unknown, new OtherPrincipal().HasPermissionForBadanie(DocumentType.KORP, Functionalities.DisplayDocument, DocumentOpenMode.ReadOnly));
-        }
-
-        [Fact]
-        public void TheSessionsUserNeedsTheLicenceWhateverTheOpenMode()
-        {
-            var identity = new KomIdentity(null) { LicenseStatusH = new NoLicences() };
-            IBridaZaPrincipal principal = new UserPrincipal(identity);
-            Assert.Equal(PermissionType.LackLicense, principal.HasPermissionForBadanie(DocumentType.KORP, Functionalities.DisplayDocument, DocumentOpenMode.ReadOnly));
-        }
-
-        private class NoLicences : BridaZa.Stuff.Services.ILicenseStatus
-        {
-            public string DBIdentifierForPeople => "";
-            public BridaZa.Stuff.Services.IModuleLicense FindActiveLicense(BridaZa.Stuff.General.Licenses.LicenseModuleCode moduleCode) => null;
-            public BridaZa.Stuff.Services.IModuleLicense GetAnyActiveLicense() => null;
         }
     }
 }

@@ -422,8 +422,9 @@ namespace BridaZa.MainContentGov.Badania
             IBridaZaPrincipal _identity = (IBridaZaPrincipal)Thread.CurrentPrincipal;
             IUserIdentity _UserIdentity = (IUserIdentity)_identity.Identity;
             // Deny, OnlyPreview and LackLicense stop the opening and put a prompt in the dock
-            // window. Any other result lets it go on.
-            var permissionKod = ((UserPrincipal)_identity).HasPermissionForBadanie(dt, func);
+            // window. Any other result lets it go on. A preview is checked with its open mode, so a
+            // lacking licence lets it through, as the licence prompt below offers it.
+            var permissionKod = ((UserPrincipal)_identity).HasPermissionForBadanie(dt, func, _openMode);
             switch (permissionKod)
             {
                 case PermissionType.LackRole:

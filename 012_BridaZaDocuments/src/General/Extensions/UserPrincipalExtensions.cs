@@ -22,12 +22,13 @@ namespace BridaZa.Documents.General.Extensions {
         /// <param name="principal">Aktualny użytkownik</param>
         /// <param name="func">funkcjonalność która użytkonik chce zrobić na badaniu</param>
         /// <param name="badanieType">Badania rozpatrywany </param>
+        /// <param name="needsLicence">false for a preview, which a lacking licence does not stop</param>
         /// <returns></returns>
-        public static PermissionType HasPermissionForBadanie(this UserPrincipal principal, DocumentType badanieType, Functionalities func) {
+        public static PermissionType HasPermissionForBadanie(this UserPrincipal principal, DocumentType badanieType, Functionalities func, bool needsLicence = true) {
 
 
             //Czy Licencja na znak pasuje do badania
-            if (!principal.FindAnyLicenceByBit(DocumentTypes.ConvertToStudy(badanieType))) {
+            if (needsLicence && !principal.FindAnyLicenceByBit(DocumentTypes.ConvertToStudy(badanieType))) {
 
                 return PermissionType.LackLicense;
             }
@@ -62,7 +63,7 @@ namespace BridaZa.Documents.General.Extensions {
             }
 
             //Dodatkowe sprawdzenie jak jest to tłokometria to trzeba sprawdzić jeszcze czy ma jakąkolwiek aktywną licencję
-            if (DocumentTypes.GetBadanieTypeGroup(badanieType) == DocumentTypeGroup.TLOKOMETRIA_N || DocumentTypes.GetBadanieTypeGroup(badanieType) == DocumentTypeGroup.TLOKOMETRIA) {
+            if (needsLicence && (DocumentTypes.GetBadanieTypeGroup(badanieType) == DocumentTypeGroup.TLOKOMETRIA_N || DocumentTypes.GetBadanieTypeGroup(badanieType) == DocumentTypeGroup.TLOKOMETRIA)) {
                 // Piston-gauge (TLOKOMETRIA) groups also require at least one active licence of
                 // any kind, checked after role and certificate.
                 if (!principal.FindAnyActiveLicence()) {
@@ -80,10 +81,14 @@ namespace BridaZa.Documents.General.Extensions {
 
         /// <summary>
         /// The same check for the principal of the session as the document openers hold it, with the
-        /// mode the document opens in; a principal of no known kind gives Unknown.
+        /// mode the document opens in; a principal of no known kind gives Unknown. A stored document
+        /// displayed in preview (DisplayDocument, the ReadOnly bit) needs no licence, as the licence
+        /// prompt offers that preview; its role and certificate are checked as for any opening.
         /// </summary>
         public static PermissionType HasPermissionForBadanie(this IBridaZaPrincipal principal, DocumentType badanieType, Functionalities func, DocumentOpenMode openMode) =>
-            principal is UserPrincipal userPrincipal ? userPrincipal.HasPermissionForBadanie(badanieType, func) : PermissionType.Unknown;
+            principal is UserPrincipal userPrincipal
+                ? userPrincipal.HasPermissionForBadanie(badanieType, func, func != Functionalities.DisplayDocument || (openMode & DocumentOpenMode.ReadOnly) != DocumentOpenMode.ReadOnly)
+                : PermissionType.Unknown;
 
         /// <summary>
         /// Wyszukuje czy użytkownik ma działającą jakąklwiek licencję do typu badań

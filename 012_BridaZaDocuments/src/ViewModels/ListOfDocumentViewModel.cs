@@ -115,6 +115,12 @@ namespace BridaZa.Documents.ViewModels
             set => SetProperty(ref header, value);
         }
 
+        /// <summary>
+        /// The main list belongs to no patient, group or team to join members to: it has no members
+        /// finder, which its view hides while there is none.
+        /// </summary>
+        public BridaZa.Documents.Features.ListOfDocuments.ViewModels.MemberRelationButton MembersButton => null;
+
         public object SortColumnHeader { get; set; }
         public ListSortDirection SortColumnDirection { get; set; }
 

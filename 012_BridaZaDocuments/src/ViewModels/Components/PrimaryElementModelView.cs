@@ -9,8 +9,9 @@ using Prism.Mvvm;
 namespace BridaZa.Documents.ViewModels.Components
 {
     /// <summary>
-    /// One row of a list of documents, read from the list query's columns (id, number,
-    /// description, type, status, priority, IsPin); a missing or NULL column leaves its default.
+    /// One row of a list of documents, read from the list query's columns (id, number or
+    /// Ordinal_study_number, description, type, status, priority, IsPin); a missing or NULL column
+    /// leaves its default.
     /// </summary>
     public class PrimaryElementModelView : BindableBase, IListDocumentElement
     {
@@ -49,7 +50,7 @@ namespace BridaZa.Documents.ViewModels.Components
             if (row == null)
                 return;
             Id = row.GetData("id", -1);
-            Number = row.GetData<object>("number", null)?.ToString();
+            Number = (row.GetData<object>("number", null) ?? row.GetData<object>("Ordinal_study_number", null))?.ToString();
             Description = row.GetData<object>("description", null)?.ToString();
             Type = row.GetData<object>("type", null)?.ToString();
             Status = row.GetData<object>("status", null)?.ToString();

@@ -1,4 +1,5 @@
 using System.Data;
+using DalbeBex.Common.Extensions;
 using DalbeBex.Language;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 using BridaZa.Documents.Features.ListOfDocuments.Interfaces;
@@ -13,6 +14,29 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
     {
         /// <summary>The row's table name ("badania", "document", "employee", ...).</summary>
         public string Typ_badania => Type;
+        /// <summary>The row's number (the query's number or Ordinal_study_number), in the view's number column.</summary>
+        public string Ordinal_study_number => Number;
+        /// <summary>
+        /// The row's text (a member's name, a note's description, a study's type), in the view's name
+        /// column; the queries return no surname apart from it, so Nazwisko stays empty.
+        /// </summary>
+        public string Imie => Description;
+        public string Nazwisko => null;
+        /// <summary>The query's date column, as text (dd.mm.yyyy; a group's "from - to").</summary>
+        public string Data_badania { get; }
+
+        /// <summary>
+        /// The member of the window's element the row stands for, by its type (a patient, group, team
+        /// or employee), which its delete removes from the element; null for a study or document.
+        /// </summary>
+        public IObjectFinderElement Member => Type switch
+        {
+            "pacjenci" or "patient" => new ObjectFinderPatient { Id = Id },
+            "patient_group" => new ObjectFinderPatientGroup { Id = Id },
+            "employee" => new ObjectFinderEmployee { Id = Id },
+            "employee_team" => new ObjectFinderEmployeeTeam { Id = Id },
+            _ => null,
+        };
         /// <summary>
         /// The document type's code (the query's DocumentTypeSymbol, Typ_badania or document_type
         /// column, the first that holds one), else the row's type.
@@ -22,6 +46,7 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
         public StudyElementModelView(IListViewModel parentViewModel, DataRow row) : base(parentViewModel, row)
         {
             DocumentTypeSymbol = Type;
+            Data_badania = row?.GetData<object>("date", null)?.ToString();
             foreach (var column in new[] { "document_type", "Typ_badania", "DocumentTypeSymbol" })
                 if (row != null && row.Table.Columns.Contains(column) && !row.IsNull(column))
                     DocumentTypeSymbol = row[column].ToString();

@@ -7,6 +7,7 @@ using System.Windows;
 using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.GroupsAndTeams;
 using BridaZa.Documents.Features.ListOfDocuments.Interfaces;
 using BridaZa.Documents.Features.Trees.Metadatas;
@@ -103,7 +104,8 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
                 ShowMessage(status.GetMessage(CurrentSelectDocument.Type));
                 return null;
             }
-            var row = GetRow(CurrentSelectDocument.Id);
+            // A member row (a group's patient, a team's employee ...) has no protection of its own.
+            var row = (CurrentSelectDocument as StudyElementModelView)?.Member == null ? GetRow(CurrentSelectDocument.Id) : null;
             int idUserProtected = 0;
             foreach (var column in new[] { "id_user_protected", "id_userProtected" })
                 if (row != null && row.Table.Columns.Contains(column) && !row.IsNull(column))
@@ -115,16 +117,20 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
 
         /// <summary>
         /// The answer of the delete question: Yes/OK hides the document (a study keeps the reason
-        /// typed), anything else only unlocks it; the list is read again after a delete.
+        /// typed) or, for a member row, removes the member from the window's element, as the
+        /// employee's list does; anything else only unlocks it; the list is read again after a delete.
         /// </summary>
         protected void Mbmv_ButtonActionDelete(object sender, MessageBoxResultReturn e)
         {
             var doc = CurrentSelectDocument;
             if (doc == null)
                 return;
+            var member = (doc as StudyElementModelView)?.Member;
             if (e.Result == MessageBoxResult.Yes || e.Result == MessageBoxResult.OK)
             {
-                using (var use = DatabaseProvider.DatabaseUseFactory.Use())
+                if (member != null)
+                    bridaZaWindow.RequestServiceFactory.Prepare().GetRepository<MemberRepository>().RemoveMember(GetObjectFinderPrimary(), member);
+                else using (var use = DatabaseProvider.DatabaseUseFactory.Use())
                 {
                     var reason = (sender as MessageBoxWithTextFieldModelView)?.Description;
                     var command = doc.Type == "badania"

@@ -21,8 +21,21 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         public string StudySearchDocumentStatus { get => GetProperty<string>(); set => SetProperty(value); }
         public string StudySearchDocumentType { get => GetProperty<string>(); set => SetProperty(value); }
         public int StudyListDateInterval { get => GetProperty<int>(); set => SetProperty(value); }
-        /// <summary>The school year (from 1 September of this year) an employee's list is limited to.</summary>
-        public int SchoolYear { get => GetProperty<int>(); set => SetProperty(value); }
+        /// <summary>
+        /// The school year (from 1 September of this year) the list is limited to; choosing another
+        /// switches the list to it (the current-year interval), as the main list does.
+        /// </summary>
+        public int SchoolYear
+        {
+            get => GetProperty<int>();
+            set
+            {
+                if (value == SchoolYear)
+                    return;
+                SetProperty(value);
+                StudyListDateInterval = (int)EnumTimeIntervalStudyList.CurYear;
+            }
+        }
         public DateTime? StudySearchDateFrom
         {
             get => GetProperty<DateTime?>();
@@ -42,8 +55,9 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
         public virtual void Initialize() { }
 
         /// <summary>
-        /// The dates the list is limited to (either may be null: no bound): this calendar year,
-        /// the last seven days, today, or the range given.
+        /// The dates the list is limited to (either may be null: no bound): the school year chosen
+        /// (1 September to 31 August, as the main list takes it; none for "any"), the last seven
+        /// days, today, or the range given.
         /// </summary>
         public Tuple<DateTime?, DateTime?> GetDateRange()
         {
@@ -51,7 +65,9 @@ namespace BridaZa.Documents.Features.ListOfDocuments.ViewModels
             switch ((EnumTimeIntervalStudyList)StudyListDateInterval)
             {
                 case EnumTimeIntervalStudyList.CurYear:
-                    return Tuple.Create<DateTime?, DateTime?>(new DateTime(today.Year, 1, 1), null);
+                    return SchoolYear > 0
+                        ? Tuple.Create<DateTime?, DateTime?>(new DateTime(SchoolYear, 9, 1), new DateTime(SchoolYear + 1, 9, 1))
+                        : Tuple.Create<DateTime?, DateTime?>(null, null);
                 case EnumTimeIntervalStudyList.Week:
                     return Tuple.Create<DateTime?, DateTime?>(today.AddDays(-7), null);
                 case EnumTimeIntervalStudyList.Day:

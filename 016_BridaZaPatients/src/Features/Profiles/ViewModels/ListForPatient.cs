@@ -580,6 +580,8 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
                                 LEFT JOIN(SELECT COUNT(karta_main.id) as countWywiad, karta_main.id_badania FROM karta_main where karta_main.typ_karty = 'KP-W' GROUP BY karta_main.id_badania) t2 ON t2.id_badania = badania.id
                                 LEFT JOIN(SELECT CAST(1 AS BIT) as IsPin, * FROM pins) t3 ON t3.id_document = badania.id AND t3.table_name = 'badania' AND t3.id_user = @id_user
                                 WHERE (badania.hidden = 0 OR badania.hidden = @hidden) AND (id_pacjenta = @idPatient OR @idPatient = NULL) 
+                                    AND (@dateSchoolMin is null OR @dateSchoolMin <= badania.data_badania)
+                                    AND (@dateSchoolMax is null OR @dateSchoolMax > badania.data_badania)
                                     AND (@documentType is null OR @documentType = badania.Typ_badania) ";
 
             // Group rows show their validity as "from - to" in style 104 (dd.mm.yyyy). A missing
@@ -619,7 +621,9 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
                                 INNER JOIN document_note dn ON dn.ref_document = d.id
                                 INNER JOIN document_to_patient dp ON dp.ref_patient = @idPatient AND dp.ref_document = d.id AND dp.relation_type = 3
                                 LEFT JOIN(SELECT CAST(1 AS BIT) as IsPin, * FROM pins) t3 ON t3.id_document = d.id AND t3.table_name = 'document' AND t3.id_user = @id_user
-                                WHERE (d.hidden = 0 OR @hidden = 1) AND (@documentType is null OR @documentType = d.document_type)";
+                                WHERE (d.hidden = 0 OR @hidden = 1) AND (@documentType is null OR @documentType = d.document_type)
+                                    AND (@dateSchoolMin is null OR @dateSchoolMin < d.date_create)
+                                    AND (@dateSchoolMax is null OR @dateSchoolMax > d.date_create)";
 
             // DISTINCT on the outer select removes duplicate rows, such as a group listed once per
             // joined document. WHERE (1=1) lets each filter be appended as " AND (...)".
@@ -677,7 +681,8 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
             }
 
             // Missing ends of the date range are sent as DBNull rather than null, so the
-            // parameters still exist.
+            // parameters still exist. The studies and documents parts of the union take the range
+            // (a study from its first day on, as the main list's), the patient's groups do not.
             var range = filter.GetDateRange();
             parameters.Add("@dateSchoolMin", !range.Item1.HasValue ? DBNull.Value : (object)range.Item1.Value);
             parameters.Add("@dateSchoolMax", !range.Item2.HasValue ? DBNull.Value : (object)range.Item2.Value);
@@ -688,17 +693,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
                 var list = new List<string>();
                 if (_columns.Any((x) => x.Header.ToString() == "Description"))
                 {
-                    list.Add("imie {1} {0}");
-                }
-
-                if (_columns.Any((x) => x.Header.ToString() == "Description"))
-                {
-                    list.Add("nazwisko {1} {0}");
-                }
-
-                if (_columns.Any((x) => x.Header.ToString() == "Description"))
-                {
-                    list.Add("pesel {1} {0}");
+                    list.Add("description {1} {0}");
                 }
 
                 if (_columns.Any((x) => x.Header.ToString() == "Ordinal_study_number"))

@@ -147,6 +147,8 @@ namespace KDictionaries.Models.Initialization
                 row.name = item.Name;
                 // Kind is copied as the raw int from the file.
                 row.kind = item.Kind;
+                // Active, as a job title added in the dictionary is.
+                row.status = 1;
                 dest.Adddict_job_titleRow(row);
             }
         }

@@ -1,12 +1,14 @@
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Resources.Language;
+using BridaZa.Database.Extensions;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.Dictionaries;
 using BridaZa.Database.Schemas.Transfers.Employees;
 using BridaZa.Documents.Enums;
 using BridaZa.Stuff.General.Documents;
 using Prism.Mvvm;
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -92,8 +94,14 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
 
         public async Task SaveData()
         {
-            if (!CanDataSave || CheckDataToSave())
+            if (!CanDataSave)
                 return;
+            if (CheckDataToSave())
+            {
+                Controller.ShowMessageBox(LanguageDict.GetTextPath(ResourcesPrefix.LANGUAGE_PREFIX_STAFF_PRIMARY, "Save.Title"),
+                    string.Join(Environment.NewLine, Employee.GetAllError().Concat(Certificates.SelectMany(x => x.Certificate.GetAllError())).Distinct()), MessageBoxButton.OK);
+                return;
+            }
             // The only administrator keeps the role: saving it away would leave nobody to manage users.
             if (RolesManager.HasRemovedOneAdminRole())
             {

@@ -4,6 +4,7 @@ using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Controllers;
 using BridaZa.Authentication.Resources.Language;
 using BridaZa.Authentication.Users;
+using BridaZa.Database.Extensions;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.Employees;
 using BridaZa.Documents.Enums;
@@ -114,6 +115,13 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
             if (IsNew)
             {
                 var employee = new EmployeeData { Username = Login, Firstname = Firstname, Lastname = Lastname, Phone = Phone, Email = Email, Role = UserRole.USER };
+                employee.Validator.ValidateAll();
+                if (employee.HasErrors)
+                {
+                    Controller.ShowMessageBox(LanguageDict.GetTextPath(ResourcesPrefix.LANGUAGE_PREFIX_STAFF_PRIMARY, "Save.Title"),
+                        string.Join(Environment.NewLine, employee.GetAllError().Distinct()), MessageBoxButton.OK);
+                    return;
+                }
                 var answer = await repository.UpdateEmployeeData(employee, new EmployeeUserPasswordData(-1, null, Login, newHash)).ConfigureAwait(true);
                 if (!ShowFailure(answer))
                 {

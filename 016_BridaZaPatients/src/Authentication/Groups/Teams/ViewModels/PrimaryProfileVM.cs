@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows;
 using DalbeBex.Content.DockWindows.Interface;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Data;
@@ -113,6 +114,12 @@ namespace BridaZa.Patients.Authentication.Groups.Teams.ViewModels
 
         public async Task SaveData()
         {
+            if (CheckDataToSave())
+            {
+                if (ObjectData != null)
+                    _controller.ShowMessageBox(Title, ObjectData.GetAllError(), MessageBoxButton.OK);
+                return;
+            }
             await SaveDataToBase();
             await LoadData();
             DataChangesChanged?.Invoke(this);

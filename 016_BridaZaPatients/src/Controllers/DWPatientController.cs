@@ -18,7 +18,8 @@ namespace BridaZa.Patients.Controllers
     /// <summary>
     /// Controller of one patient's window: the patient's documents, adding a document or a study
     /// and the profile. The patient record (table "pacjenci") is locked while the profile is
-    /// edited and released when the user leaves it or closes the window.
+    /// edited and released when the user leaves it or closes the window; a preview is read-only
+    /// and takes no lock.
     /// </summary>
     public class DWPatientController : DockWindowBookmarksController, IDockWindowControllerWithListOfDocument, IListDocumentPatientInfo
     {
@@ -43,6 +44,7 @@ namespace BridaZa.Patients.Controllers
             SessionService = bridaZaWindow.Session;
             OpenMode = openMode;
             IdData = id;
+            IsReadOnly = IsPreview;
             Title = LanguageDict.GetTextPath(PrefixResources.LANGUAGE_PREFIX_CASE, "Title");
 
             // The save button goes in the top menu bar.
@@ -71,6 +73,8 @@ namespace BridaZa.Patients.Controllers
             bookmark.CurrentBookmarkSelected = id < 0 ? profile : StoreViewModels.Resolve<IBookmark>(PATIENT_LIST);
         }
 
+        private bool IsPreview => OpenMode == OpenModeEnum.Preview || OpenMode == OpenModeEnum.ReadOnly;
+
         protected override void RefreshDataInDockWindow()
         {
             base.RefreshDataInDockWindow();
@@ -85,7 +89,7 @@ namespace BridaZa.Patients.Controllers
         /// </summary>
         protected override void BookmarkChanging(object sender, BookmarkChangingkEventArgs e)
         {
-            if (e.NewChosenBookmark is PatientProfileVM && IdData >= 0 && OpenMode != OpenModeEnum.ReadOnly && !isLocked)
+            if (e.NewChosenBookmark is PatientProfileVM && IdData >= 0 && !IsPreview && !isLocked)
             {
                 var status = SessionService.CheckDocumentAndBlockIt(IdData, PrefixResources.TABLE_NAME);
                 isLocked = status.Status == SessionDataStatusEnum.Opened;

@@ -4,6 +4,7 @@ using System.Windows.Input;
 using DalbeBex.Content.DockWindows.Components;
 using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication.Principal;
+using BridaZa.Documents.Enums;
 using BridaZa.Patients.Controllers.Interface;
 using BridaZa.Patients.Features.ListOfPatients.ViewModels;
 using BridaZa.Patients.Features.Profiles.ViewModels;
@@ -61,6 +62,9 @@ namespace BridaZa.Patients.Controllers
             switch (type)
             {
                 case "prevPatient":
+                    Publish("BridaZa.Documents.Show.Patient", selected.Id, (int)OpenModeEnum.Preview);
+                    break;
+                case "editPatient":
                     Publish("BridaZa.Documents.Show.Patient", selected.Id);
                     break;
                 case "prevPatientGroup":
@@ -89,12 +93,13 @@ namespace BridaZa.Patients.Controllers
         }
 
         /// <summary>
-        /// An id of zero or more opens that record for edit (mode 2); -1 opens a new one (mode 0).
+        /// An id of zero or more opens that record for edit (mode 2) or in the mode given; -1 opens
+        /// a new one (mode 0).
         /// </summary>
-        private void Publish(string name, int id)
+        private void Publish(string name, int id, int openMode = 2)
         {
             if (id >= 0)
-                BridaZaWindow.EventAggregator.GetEvent<OpenElementEvent>().Publish(new OpenElement(name, id, this, 2));
+                BridaZaWindow.EventAggregator.GetEvent<OpenElementEvent>().Publish(new OpenElement(name, id, this, openMode));
             else
                 BridaZaWindow.EventAggregator.GetEvent<OpenElementEvent>().Publish(new OpenElement(name, this, 0));
         }

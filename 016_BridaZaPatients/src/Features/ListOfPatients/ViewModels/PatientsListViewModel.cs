@@ -290,11 +290,14 @@ namespace BridaZa.Patients.Features.ListOfPatients.ViewModels
         }
 
         /// <summary>
-        /// Edit mode has no separate path. Editing opens the same preview as PreviewPatientCommand.
+        /// Editing opens a patient for edit; a group opens as its preview does.
         /// </summary>
         public override void OpenDocumentInEditMode()
         {
-            OpenDocumentInPreviewMode();
+            if (CurrentSelectDocument?.Type == "pacjenci")
+                Controller.Response("editPatient");
+            else
+                OpenDocumentInPreviewMode();
         }
 
         public override void OpenDocumentInPreviewMode()

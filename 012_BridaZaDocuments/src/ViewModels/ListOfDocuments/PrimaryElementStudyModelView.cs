@@ -20,7 +20,7 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
         public DocumentElementCommand ButtonsAction { get; }
         public DelegateCommand ProtectStudyCommand { get; }
         /// <summary>The list protects its rows and the user may protect or unprotect documents.</summary>
-        public bool CanChangeProtected => ParentViewModel is IListViewStudyModel<PrimaryElementStudyModelView>
+        public virtual bool CanChangeProtected => ParentViewModel is IListViewStudyModel<PrimaryElementStudyModelView>
             && ((IBridaZaPrincipal)Thread.CurrentPrincipal).AllowedTo(Functionalities.CanUnprotectOrProtectDocument);
 
         public PrimaryElementStudyModelView(IListViewModel parentViewModel, DataRow row) : base(parentViewModel, row)

@@ -37,6 +37,8 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
             "employee_team" => new ObjectFinderEmployeeTeam { Id = Id },
             _ => null,
         };
+        /// <summary>A member row (a group's patient, a team's employee ...) is no document to protect.</summary>
+        public override bool CanChangeProtected => Member == null && base.CanChangeProtected;
         /// <summary>
         /// The document type's code (the query's DocumentTypeSymbol, Typ_badania or document_type
         /// column, the first that holds one), else the row's type.

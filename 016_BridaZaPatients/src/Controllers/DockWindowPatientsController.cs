@@ -65,7 +65,7 @@ namespace BridaZa.Patients.Controllers
                     Publish("BridaZa.Documents.Show.Patient", selected.Id, (int)OpenModeEnum.Preview);
                     break;
                 case "editPatient":
-                    Publish("BridaZa.Documents.Show.Patient", selected.Id);
+                    Publish("BridaZa.Documents.Show.Patient", selected.Id, (int)OpenModeEnum.Edit);
                     break;
                 case "prevPatientGroup":
                     Publish("BridaZa.Documents.Show.PatientGroup", selected.Id);
@@ -93,8 +93,8 @@ namespace BridaZa.Patients.Controllers
         }
 
         /// <summary>
-        /// An id of zero or more opens that record for edit (mode 2) or in the mode given; -1 opens
-        /// a new one (mode 0).
+        /// An id of zero or more opens that record in the mode given (2, PreViewMode, unless told);
+        /// -1 opens a new one (mode 0). The document library asks the right of the mode.
         /// </summary>
         private void Publish(string name, int id, int openMode = 2)
         {

@@ -31,7 +31,7 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
         /// </summary>
         public IObjectFinderElement Member => Type switch
         {
-            "pacjenci" or "patient" => new ObjectFinderPatient { Id = Id },
+            "pacjenci" => new ObjectFinderPatient { Id = Id },
             "patient_group" => new ObjectFinderPatientGroup { Id = Id },
             "employee" => new ObjectFinderEmployee { Id = Id },
             "employee_team" => new ObjectFinderEmployeeTeam { Id = Id },

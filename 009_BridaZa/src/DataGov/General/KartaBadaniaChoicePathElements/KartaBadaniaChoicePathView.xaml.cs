@@ -20,7 +20,7 @@ namespace BridaZa.DataGov.General.KartaBadaniaChoicePathElements
             InitializeComponent();
         }
 
-        public DalbeBex.Common.StyleResources StyleDefinition => throw new System.NotSupportedException();
+        public DalbeBex.Common.StyleResources StyleDefinition => null;
 
         /// <summary>
         /// The control serves as its own view content, so callers get this instance back.

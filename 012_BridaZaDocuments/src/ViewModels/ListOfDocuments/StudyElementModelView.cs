@@ -56,14 +56,15 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
 
         /// <summary>
         /// A member found in the object finder: its id, number and name; the type is the finder
-        /// class's name without "ObjectFinder", in snake case (ObjectFinderEmployee -> employee).
+        /// class's name without "ObjectFinder", in snake case (ObjectFinderEmployee -> employee),
+        /// a patient's "pacjenci" as the queries name it, so its delete removes the membership.
         /// </summary>
         public StudyElementModelView(IListViewModel parentViewModel, IObjectFinderElement element, ILanguageDict languageDict) : base(parentViewModel, null)
         {
             Id = (int)element.Id;
             Number = element.DocumentId;
             Description = element.Name;
-            Type = DalbeBex.Common.Extensions.StringExtension.ToSnakeCaseFromPascalCase(element.GetType().Name.Substring("ObjectFinder".Length));
+            Type = element is ObjectFinderPatient ? "pacjenci" : DalbeBex.Common.Extensions.StringExtension.ToSnakeCaseFromPascalCase(element.GetType().Name.Substring("ObjectFinder".Length));
             DocumentTypeSymbol = Type;
         }
     }

@@ -140,6 +140,7 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
                     new GridViewColumnData(){Header = "Type", GridUnitType = System.Windows.GridUnitType.Star, Width = 3, CanSort = true, CanResize = true},
                     new GridViewColumnData(){Header = "Status", ColumnName = "doc_status", GridUnitType = System.Windows.GridUnitType.Star, Width = 3, CanSort = true, CanResize = true},
                     new GridViewColumnData(){Header = "Priority", ColumnName = "priority", GridUnitType = System.Windows.GridUnitType.Star, Width = 3, CanSort = true, CanResize = true},
+                    new GridViewColumnData(){Header = "Date", GridUnitType = System.Windows.GridUnitType.Star, Width = 3, CanSort = true, CanResize = true},
                     new GridViewColumnData(){Header = "ButtonsAction", GridUnitType = System.Windows.GridUnitType.Pixel, Width = 120, CanSort = false, CanResize = false},
                 };
 
@@ -287,7 +288,7 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
                                         isPin as IsPin,
                                         null as Typ_badania,
                                         4 as priority,
-                                        null as Data_badania 
+                                        null as date 
 	                            FROM pacjenci p
                                 INNER JOIN patient_group_to_patient pgtp ON pgtp.ref_group = @idPatientGroup AND pgtp.ref_patient = p.id
                                 LEFT JOIN badania bad ON bad.id_pacjenta = p.id
@@ -309,7 +310,7 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
                                     IsPin,
                                     d.document_type as Typ_badania,
                                     d.priority as priority,
-                                    d.date_create as Data_badania 
+                                    Convert(nvarchar(max), d.date_create, 104) as date 
 	                            FROM document d
                                 INNER JOIN document_note dn on dn.ref_document = d.id
                                 INNER JOIN document_to_patient_group dp ON dp.ref_document = d.id AND dp.ref_group = @idPatientGroup AND dp.relation_type = 3

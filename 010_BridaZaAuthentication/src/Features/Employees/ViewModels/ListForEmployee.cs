@@ -804,19 +804,6 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
             OpenDocumentFromSelectedItem(DocumentOpenMode.EditMode, metadata);
         }
 
-        protected override DataRow GetRow(int id)
-        {
-            using (var db = DatabaseProvider.DatabaseUseFactory.Use())
-            {
-                DataTable table = new DataTable();
-
-                if (table.Rows.Count == 0)
-                    return null;
-
-                return table.Rows[0];
-            }
-        }
-
         // Jeżeli ma wartość -1 lub nie ma tej wartości to zwróci null
         private DateTime? GetDate(string name)
         {

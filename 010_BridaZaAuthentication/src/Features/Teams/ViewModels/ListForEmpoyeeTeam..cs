@@ -196,6 +196,47 @@ namespace BridaZa.Authentication.Features.Teams.ViewModels
             return "Data_badania";
         }
 
+        // The team's employees and notes; both carry doc_status (none, typed as a study's status text), which a
+        // status choice filters on.
+        // Employee rows carry no document type, so "@documentType is null" hides every member
+        // as soon as a document type filter is set.
+        internal const string EmployeesAndNotes = @"SELECT DISTINCT
+                                          e.id as id
+                                        , CAST(e.id as nvarchar(max)) as number
+                                        , t3.IsPin as isPin --Pinezka
+		                                , e.imie + ' ' + e.nazwisko as description --Nazwa
+		                                , 'employee' as type
+		                                , (1 - e.hidden) as status
+                                        , NULL as priority
+                                        , '' as date
+                                        , null as id_userProtected
+                                        , cast(null as nvarchar(255)) as doc_status
+                FROM uzytkownicy e
+                    INNER JOIN employee_team_to_employee ette ON ette.ref_employee = e.id AND ette.ref_team = @idEmployeeTeam
+		            -- pinezka
+                    LEFT JOIN(SELECT CAST(1 AS BIT) as IsPin, * FROM pins) t3 ON t3.id_document = e.id AND t3.table_name = 'employee' AND t3.id_user = @id_user
+                WHERE (e.hidden = 0 OR @status = 1)
+                    AND (@documentType is null)"
+            + @" UNION SELECT 
+                                    d.id as id,
+                                    d.document_id as number,
+                                    IsPin,
+                                    dn.description as description,
+                                    'document' as type,
+                                    ((1-d.hidden)*d.status) as status,
+                                    d.priority as priority,
+                                    COALESCE(convert(nvarchar(MAX), [d].[date_create], 104),'')  as date,
+                                    d.id_user_protected as id_userProtected,
+                                    null as doc_status
+	                            FROM document d
+                                INNER JOIN document_to_employee_team dp ON dp.ref_document = d.id AND dp.ref_team = @idEmployeeTeam AND dp.relation_type = 3
+                                INNER JOIN document_note dn ON dn.ref_document = d.id
+                                LEFT JOIN(SELECT CAST(1 AS BIT) as IsPin, * FROM pins) t3 ON t3.id_document = d.id AND t3.table_name = 'document' AND t3.id_user = @id_user
+                                WHERE (d.hidden = 0 OR @status = 1)
+                                    AND (@dateSchoolMin is null OR @dateSchoolMin < d.date_create)
+                                    AND (@dateSchoolMax is null OR @dateSchoolMax > d.date_create)
+                                    AND (@documentType is null OR @documentType = d.document_type)";
+
         protected override bool PrepareSqlCommand()
         {
             // Without explicit columns no query is built, even though GetColumnsData falls back to
@@ -211,43 +252,7 @@ namespace BridaZa.Authentication.Features.Teams.ViewModels
             var csvColumn = string.Join(", ", _columns.Where(x => x.CanSort).Select(x => x.ColumnName));
             var param = new Dictionary<string, object>();
 
-            // Employee rows carry no document type, so "@documentType is null" hides every member
-            // as soon as a document type filter is set.
-            string q = $@"SELECT DISTINCT
-                                          e.id as id
-                                        , CAST(e.id as nvarchar(max)) as number
-                                        , t3.IsPin as isPin --Pinezka
-		                                , e.imie + ' ' + e.nazwisko as description --Nazwa
-		                                , 'employee' as type
-		                                , (1 - e.hidden) as status
-                                        , NULL as priority
-                                        , '' as date
-                                        , null as id_userProtected
-                FROM uzytkownicy e
-                    INNER JOIN employee_team_to_employee ette ON ette.ref_employee = e.id
-		            -- pinezka
-                    LEFT JOIN(SELECT CAST(1 AS BIT) as IsPin, * FROM pins) t3 ON t3.id_document = e.id AND t3.table_name = 'employee' AND t3.id_user = @id_user
-                WHERE (e.hidden = 0 OR @status = 0)
-                    AND (@documentType is null)";
-
-            q +=   @" UNION SELECT 
-                                    d.id as id,
-                                    d.document_id as number,
-                                    IsPin,
-                                    dn.description as description,
-                                    'document' as type,
-                                    ((1-d.hidden)*d.status) as status,
-                                    d.priority as priority,
-                                    COALESCE(convert(nvarchar(MAX), [d].[date_create], 104),'')  as date,
-                                    d.id_user_protected as id_userProtected                                   
-	                            FROM document d
-                                INNER JOIN document_to_employee_team dp ON dp.ref_document = d.id AND dp.ref_team = @idEmployeeTeam AND dp.relation_type = 3
-                                INNER JOIN document_note dn ON dn.ref_document = d.id
-                                LEFT JOIN(SELECT CAST(1 AS BIT) as IsPin, * FROM pins) t3 ON t3.id_document = d.id AND t3.table_name = 'document' AND t3.id_user = @id_user
-                                WHERE (d.hidden = 0 OR @status = 1)
-                                    AND (@dateSchoolMin is null OR @dateSchoolMin < d.date_create)
-                                    AND (@dateSchoolMax is null OR @dateSchoolMax > d.date_create)
-                                    AND (@documentType is null OR @documentType = d.document_type)";
+            string q = EmployeesAndNotes;
             // The inner UNION is wrapped so the AND clauses appended later (act_userId,
             // doc_status, description filters) apply to both the employee rows and the document
             // rows; WHERE (1=1) makes the first appended AND valid.
@@ -438,18 +443,6 @@ namespace BridaZa.Authentication.Features.Teams.ViewModels
             Controller.Response("ShowInnerWindow", null);
         }
         #endregion
-        protected override System.Data.DataRow GetRow(int id)
-        {
-            using (IDatabaseUse conn = DatabaseProvider.DatabaseUseFactory.Use())
-            {
-                DocumentTableAdapter ta = new DocumentTableAdapter(conn);
-                var temp = new BridaZa.Database.Documents.badaniaDataTable();
-                ta.FillByIdBadania(temp, id);
-                if (temp.Rows.Count == 0)
-                    return null;
-                return temp.Rows[0];
-            }
-        }
         /// <summary>
         /// A negative stored value means no date; any other value is read as DateTime ticks.
         /// </summary>

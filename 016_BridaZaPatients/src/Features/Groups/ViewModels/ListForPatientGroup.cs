@@ -561,23 +561,6 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
         }
 
         /// <summary>
-        /// Returns null when no study row has this id; otherwise the first row found.
-        /// </summary>
-        protected override DataRow GetRow(int id)
-        {
-            using (IDatabaseUse sqlCommand = DatabaseProvider.DatabaseUseFactory.Use())
-            {
-                var dad = new DocumentTableAdapter((IConnectionParameters)sqlCommand);
-                var tm = new Database.Documents.badaniaDataTable();
-                var sources = dad.FillByIdBadania(tm, id);
-                if (tm.Rows.Count == 0)
-                    return null;
-                else
-                    return tm.Rows[0];
-            }
-        }
-
-        /// <summary>
         /// Reads a date kept as ticks in the user settings. Any negative value stands for no date,
         /// which matches the -1 that SetDate stores for null.
         /// </summary>

@@ -597,8 +597,8 @@ namespace BridaZa.Patients.Features.ListOfPatients.ViewModels
         protected override PatientElementModelView CreateRow(System.Data.DataRow row)
         {
             var rowPatient = new PatientElementModelView(this, row);
-            // Double-clicking or activating a row goes through the edit path, which in this class
-            // opens the preview.
+            // A row's default action is the edit path: a patient opens for edit, a group as its
+            // preview. The list view's double click reads no default action: it opens the preview.
             rowPatient.DefaultAction = new DelegateCommand(OpenDocumentInEditMode);
             return rowPatient;
         }

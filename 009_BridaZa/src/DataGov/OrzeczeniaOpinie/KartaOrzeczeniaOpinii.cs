@@ -139,6 +139,9 @@ namespace BridaZa.DataGov.OrzeczeniaOpinie
              // against the document.
              OOView.DataContext = this;
 
+            // The committee (chair and members) is one section, the same for every layout, before
+            // the layout's own sections.
+            Dokument.AddSekcje(new KSekcja(new Views.Items.OOZespol()), this);
             // Sections are taken from the layout after its DataContext is set, so that bindings
             // are already in place when the sections wrap its elements.
             Dokument.AddSekcje(GetKSekcje(), this); // texts assigment code 
@@ -352,6 +355,22 @@ namespace BridaZa.DataGov.OrzeczeniaOpinie
             CzlonkowieZespoluTable = null;
 
             base.CloseKartaBadania();
+        }
+
+        /// <summary>
+        /// The chair's name, in the one row of PrzewodniczacyZespoluTable; the row is made when a
+        /// chair is first chosen.
+        /// </summary>
+        public string Przewodniczacy
+        {
+            get { return PrzewodniczacyZespoluTable?.FirstOrDefault()?.imie_nazwisko; }
+            set
+            {
+                var row = PrzewodniczacyZespoluTable.FirstOrDefault();
+                if (row == null)
+                    PrzewodniczacyZespoluTable.AddRow(row = PrzewodniczacyZespoluTable.NewTypedRow());
+                row.imie_nazwisko = value;
+            }
         }
 
         public IReadOnlyList<string> UserListForCzlonkowieZespolu

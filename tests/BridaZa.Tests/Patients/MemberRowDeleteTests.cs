@@ -14,7 +14,8 @@ namespace BridaZa.Tests.Patients
 {
     /// <summary>
     /// Deleting a patient's row in a group's list of documents: the list (a WPF type that can't load here) hands the
-    /// row's member to MemberRepository.RemoveMember with the group, and hides a document only for a row that has none.
+    /// row's member, read or just added by the members button, to MemberRepository.RemoveMember with the group, and hides
+    /// a document only for a row that has none.
     /// </summary>
     public class MemberRowDeleteTests
     {
@@ -45,6 +46,8 @@ namespace BridaZa.Tests.Patients
             table.Rows.Add(patient.Id, "document");
             var member = new StudyElementModelView(new GroupList(), table.Rows[0]).Member;
             Assert.Null(new StudyElementModelView(new GroupList(), table.Rows[1]).Member);
+            // A patient the members button has just put at the top of the list (its finder element) is such a member row too.
+            Assert.IsType<ObjectFinderPatient>(new StudyElementModelView(new GroupList(), new ObjectFinderPatient { Id = patient.Id }, null).Member);
 
             Assert.True(db.Repository<MemberRepository>().RemoveMember(primary, member));
             // No longer in the group, so the members button offers the patient again.

@@ -174,13 +174,13 @@ internal class DitDostepKontrahentDataFiller : IKontrahentDataFiller
 		}
 		else
 		{
-			// These name values are overwritten below by the untruncated attribute text.
+			// These name values are overwritten below by the attribute text, the short name again cut to 50 characters.
 			oKon.Nazwa = (nazwa == null) ? null : nazwa.SubstringWE(0, 50);
 			oKon.NazwaPelna = nazwa;
 		}
 
 		oKon.Nip = nip;
-		oKon.Nazwa = xKon.Attributes["kontrahent_nazwa"]?.InnerXml;
+		oKon.Nazwa = xKon.Attributes["kontrahent_nazwa"]?.InnerXml.SubstringWE(0, 50);
 		oKon.NazwaPelna = xKon.Attributes["kontrahent_nazwa"]?.InnerXml;
 		oKon.Ulica = xKon.Attributes["kontrahent_ulica"]?.InnerXml;
 		oKon.NrDomu = xKon.Attributes["kontrahent_nrdom"]?.InnerXml;

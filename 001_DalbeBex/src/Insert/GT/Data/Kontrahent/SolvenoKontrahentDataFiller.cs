@@ -58,7 +58,7 @@ namespace DalbeBex.Insert.GT.Data.Kontrahent
                 {
                     int tlClCount = tele.Liczba;
                     bool isFaks = false;
-                    if (string.Equals(teleNodeKey[i], "Faks"))
+                    if (string.Equals(teleNodeKey[i], "f_Faks"))
                     {
                         isFaks = true;
                     }

@@ -35,7 +35,7 @@ namespace DalbeBex.Insert.GT.Data.Zamowienia
 
 
         /// <summary>
-        /// Walks every sibling starting at the first orderItems node, adding one line per item with
+        /// Walks every orderItems sibling starting at the first orderItems node, adding one line per item with
         /// quantity 1 and the item's gross price. The first failing item stops the loop and
         /// rethrows; lines added before it stay.
         /// </summary>
@@ -108,6 +108,8 @@ namespace DalbeBex.Insert.GT.Data.Zamowienia
                     throw new Exception(" - nazwa: " + nazwaTowaru + " symbol: " + symbolSubiekta, ex);
                 }
                 activeNode = activeNode.NextSibling;
+                while (activeNode != null && activeNode.Name != "orderItems")
+                    activeNode = activeNode.NextSibling;
 
             } while (activeNode != null);
         }

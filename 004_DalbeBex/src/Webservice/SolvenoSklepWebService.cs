@@ -478,8 +478,8 @@ namespace DalbeBex.Webservice
             string opisAdresuDostawy = "";
             string odbiorcaLikeNabywca = activeNode["f_odb_LikeNab"]?.InnerText;
             string typDokumentu = activeNode["f_TypDokumentu"]?.InnerText;
-            // If several addresses match, the last one wins. An address of type 2 is ignored for
-            // an invoice whose recipient differs from the buyer.
+            // A separate shipping address (type 3) wins wherever it stands in the list. An address
+            // of type 2 is ignored for an invoice whose recipient differs from the buyer.
             foreach (XmlNode adres in activeNode["adresy"])
             {
                 typAdresu = adres.Attributes["typ"].Value;
@@ -494,7 +494,7 @@ namespace DalbeBex.Webservice
                 }
                 else if (typAdresu == "2") // jeżeli mamy podany jako adres dostawy adres do faktury
                 {
-                    if (!(typDokumentu == TYP_DOKUMENTU_FAKTURA && odbiorcaLikeNabywca != "1")) // jeżeli odb_LikeNab == 1 to znaczy że odbiorca nie ma podanego innego adresu
+                    if (!(typDokumentu == TYP_DOKUMENTU_FAKTURA && odbiorcaLikeNabywca != "1") && opisAdresuDostawy == "") // jeżeli odb_LikeNab == 1 to znaczy że odbiorca nie ma podanego innego adresu
                     {
                         opisAdresuDostawy = "UWAGA ! Adres dostawy jak do faktury: ";
                         opisAdresuDostawy = opisAdresuDostawy + adres["dka_Nazwa"].InnerXml + " ";

@@ -129,6 +129,27 @@ namespace BridaZa.Tests.DalbeBex
             Assert.Contains("Adres dostawy jak do faktury: Logo Polna 1 30-001 Kraków", (string)dokument.Uwagi);
         }
         [Fact]
+        public void AFaxStaysAFaxAndASeparateShippingAddressWinsOverTheInvoiceOne()
+        {
+            using var server = new SklepServerStandIn(Zamowienie.Replace("<f_Faks/>", "<f_Faks>126000000</f_Faks>").Replace("<adresy>",
+                @"<adresy><adres typ=""3""><dka_Nazwa>Magazyn</dka_Nazwa><dka_Ulica>Leśna 2</dka_Ulica><dka_Kod>31-002</dka_Kod><dka_Miasto>Kraków</dka_Miasto><dka_State>MP</dka_State></adres>"));
+            var ws = Shop(server);
+            ((IOrdersWebService)ws).FetchNodes(false);
+            ws.SetActiveNode(0);
+            var gt = new InsERT.GT();
+            var sfera = new Sfera(gt);
+            sfera.Connect();
+
+            dynamic kontrahent = sfera.DodajKontrahent();
+            ws.GetKontrahentDataFiller().Fill(kontrahent, 42);
+            dynamic zk = sfera.DodajZK();
+            ws.GetZamowienieDataFiller().InsertZamowienieDataWithSubiekt(sfera, (object)zk);
+
+            Assert.Equal<object>(true, ((IEnumerable<dynamic>)kontrahent.Telefony.Elementy).Single(t => t.Numer == "126000000").Rodzaj);
+            Assert.Contains("UWAGA ! Adres dostawy: Magazyn Leśna 2 31-002 Kraków", (string)zk.Uwagi);
+        }
+
+        [Fact]
         public void OrderIsFoundWithItsInvoiceAndLicenceIdentifiersAreNotedOnBoth()
         {
             var gt = new InsERT.GT();

@@ -112,7 +112,7 @@ namespace DalbeBex.Insert.GT.Data.Zamowienia
 			string f_odb_LikeNab		= node["f_odb_LikeNab"]?.InnerText;
 			string dok_TypDokumentu		= node["f_TypDokumentu"]?.InnerText;
 
-			// When several addresses match, the last one in the list decides the delivery note.
+			// A separate shipping address decides the delivery note, whatever its place in the list.
 			foreach (XmlNode addr in node["adresy"])
 			{
 				String adr_type = addr.Attributes["typ"].Value;
@@ -128,8 +128,8 @@ namespace DalbeBex.Insert.GT.Data.Zamowienia
 				{
 					// The invoice address becomes the delivery note only when the document is not
 					// an invoice or the recipient is the same as the buyer.
-					if (dok_TypDokumentu != SolvenoSklepWebService.TYP_DOKUMENTU_FAKTURA
-						|| f_odb_LikeNab == "1")
+					if ((dok_TypDokumentu != SolvenoSklepWebService.TYP_DOKUMENTU_FAKTURA
+						|| f_odb_LikeNab == "1") && String.IsNullOrEmpty(text_dodatkowy))
 					{ // adres faktury jako adres dostawy textowo poinformujemy w uwagach
 						text_dodatkowy = "UWAGA ! Adres dostawy jak do faktury: ";
 						text_dodatkowy += addr["dka_Nazwa"].InnerXml + " ";

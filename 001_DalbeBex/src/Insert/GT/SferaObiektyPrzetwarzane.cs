@@ -72,7 +72,7 @@ namespace DalbeBex.Insert.GT
     {
       // Only obiektyPrzetwarzane[4] is consulted. A non-string flag gives false, and the
       // comparison ignores case.
-      if (obiektyPrzetwarzane[4].FlagaNazwa is string && String.Equals((string)obiektyPrzetwarzane[4].FlagaNazwa, "anulowane", StringComparison.OrdinalIgnoreCase))
+      if (obiektyPrzetwarzane[4] != null && obiektyPrzetwarzane[4].FlagaNazwa is string && String.Equals((string)obiektyPrzetwarzane[4].FlagaNazwa, "anulowane", StringComparison.OrdinalIgnoreCase))
       {
         return true;
       } else {

@@ -133,7 +133,7 @@ namespace KDictionaries.ViewModels.EntityVM
 
 
         /// <summary>
-        /// Rolls back the row, then each of its document-type rows that is not deleted or detached.
+        /// Rolls back the row, then each of its document-type rows that is not detached, deleted ones included.
         /// </summary>
         public override void RejectChanges()
         {
@@ -142,7 +142,10 @@ namespace KDictionaries.ViewModels.EntityVM
             {
                 if (tsvm.Model is TypeOfSpecialistModel tsm)
                 {
-                    var docs = tsm.TableDocument.Where(x => x.RowState != DataRowState.Deleted && x.RowState != DataRowState.Detached && x.ref_dict_specialists == Id).ToList();
+                    var docs = tsm.TableDocument.Where(x => x.RowState != DataRowState.Detached
+                        && (x.RowState == DataRowState.Deleted
+                            ? Convert.ToInt64(x["ref_dict_specialists", DataRowVersion.Original]) == Id
+                            : x.ref_dict_specialists == Id)).ToList();
                     foreach(dict_specialists_document_typesRow docRow in docs)
                     {
                         docRow.RejectChanges();

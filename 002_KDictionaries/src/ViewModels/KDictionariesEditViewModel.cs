@@ -188,7 +188,7 @@ public class KDictionariesEditViewModel : BindableBase
         // passed.
         if (HasErrors())
         {
-            View.ExposeErrors();
+            View?.ExposeErrors();
             return false;
         }
 

@@ -194,9 +194,21 @@ namespace BridaZa.NDiscoveryServantService
             }
             catch (Exception e)
             {
-                // Any exception, including one from EndReceive, lands here and ends the receive
-                // loop for this socket.
+                // Any exception, including one from EndReceive, lands here; unless the service is
+                // stopping, a new receive is posted so the loop continues.
                 log(MethodInfo.GetCurrentMethod().Name, e);
+
+                if (shutdown == false)
+                {
+                    try
+                    {
+                        udpSocket?.BeginReceive(new AsyncCallback(ReceivedData), null);
+                    }
+                    catch (Exception ex)
+                    {
+                        log(nameof(ReceivedData), ex);
+                    }
+                }
             }
         }
 

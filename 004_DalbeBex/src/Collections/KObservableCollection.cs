@@ -95,10 +95,6 @@ namespace DalbeBex.Collections
             using (BlockReentrancy())
             {
                 OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-
-                var index = 0;
-                foreach (var item in this)
-                    OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index++));
             }
         }
 

@@ -59,7 +59,7 @@ namespace DalbeBex.Collections
                 // Assigning the value already stored raises nothing.
                 if (Equals(t, value)) { return; }
                 dict[key] = value;
-                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, new KeyValuePair<TKey, TValue>(key, value)));
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, new KeyValuePair<TKey, TValue>(key, value), new KeyValuePair<TKey, TValue>(key, t)));
             }
         }
 
@@ -81,7 +81,7 @@ namespace DalbeBex.Collections
                 dict.TryGetValue((TKey)key, out TValue t);
                 if (Equals(t, value)) { return; }
                 dict[(TKey)key] = (TValue)value;
-                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, new KeyValuePair<object, object>(key, value)));
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, new KeyValuePair<object, object>(key, value), new KeyValuePair<object, object>(key, t)));
             }
         }
 
@@ -120,7 +120,7 @@ namespace DalbeBex.Collections
                 return;
             }
             dict.Add(key, value);
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new KeyValuePair<TKey, TValue>(key, value), Count));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new KeyValuePair<TKey, TValue>(key, value)));
             OnPropertyChanged(new PropertyChangedEventArgs("Count"));
         }
 

@@ -84,6 +84,8 @@ namespace DalbeBex.Collections.Trees
         {
             // Parent is compared by reference with this node's data.
             var findChildren = _root.TreeCollection.Where(x => x.Parent == Node).ToList();
+            foreach (var stale in allChildren.Where(x => !findChildren.Contains(x.Node)).ToList())
+                allChildren.Remove(stale);
             foreach (var node in findChildren)
             {
                 int position = findChildren.IndexOf(node);
@@ -119,7 +121,7 @@ namespace DalbeBex.Collections.Trees
             {
                 // A pinned child is returned. A group child is never searched further, even when
                 // it is not pinned.
-                if (child is ITreeDataPinElement pin)
+                if (child.Node is ITreeDataPinElement pin)
                 {
                     if (pin.IsPin)
                         yield return child;

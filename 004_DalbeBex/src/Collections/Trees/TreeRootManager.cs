@@ -242,11 +242,11 @@ public abstract class TreeRootManager : BindableBase, ITreeRootManager, ITreeCol
     // sets IsPin.
     if (isInEditMode == false) {
       var data = new List<string>();
-      foreach (var item in treeCollection.Where(x => x is ITreeDataPinElement { IsPin: true })) {
+      foreach (var item in treeCollectionAll.Where(x => x is ITreeDataPinElement { IsPin: true })) {
         data.Add(item.Id);
       }
 
-      // Saves only pinned records that pass the current filter, in collection order. For example,
+      // Saves every pinned record, including those hidden by the filter, in collection order. For example,
       // records with ids 3 and 7 pinned give "3;7".
       keysForPins = string.Join(";", data);
       SavePinsList(keysForPins);
@@ -311,7 +311,7 @@ public abstract class TreeRootManager : BindableBase, ITreeRootManager, ITreeCol
       // Words are split on spaces, and a record matches if its Title contains any one word,
       // ignoring case. For example, "ab cd" matches "xAB" and also "CDy".
       var filters = filter.Split(' ',StringSplitOptions.RemoveEmptyEntries);
-      foreach (var item in treeCollectionAll.Where(x => filters.Any(y => x.Title.Contains(y, StringComparison.OrdinalIgnoreCase))).ToList())
+      foreach (var item in treeCollectionAll.Where(x => filters.Any(y => x.Title != null && x.Title.Contains(y, StringComparison.OrdinalIgnoreCase))).ToList())
         AddParent(item);
     }
     else {

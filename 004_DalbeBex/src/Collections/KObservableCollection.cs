@@ -114,7 +114,13 @@ namespace DalbeBex.Collections
             var toSorted = new List<T>(this);
             toSorted.Sort(comparison);
             for (var i = 0; i < toSorted.Count; i++)
-                Move(IndexOf(toSorted[i]), i);
+            {
+                // Searched from i onwards, so an equal item already placed before i is not moved away.
+                var oldIndex = i;
+                while (!EqualityComparer<T>.Default.Equals(this[oldIndex], toSorted[i]))
+                    oldIndex++;
+                Move(oldIndex, i);
+            }
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
     }

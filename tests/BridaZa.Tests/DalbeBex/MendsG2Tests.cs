@@ -1,5 +1,7 @@
+using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using DalbeBex.Collections;
+using DalbeBex.Common.Extensions;
 using Xunit;
 
 namespace BridaZa.Tests.DalbeBex;
@@ -17,5 +19,15 @@ public class MendsG2Tests
 
         Assert.Equal("2", dictionary["a"]);
         Assert.Equal(NotifyCollectionChangedAction.Replace, raised.Action);
+    }
+
+    [Fact]
+    public void SortKeepsEqualItemsInOrder()
+    {
+        var collection = new ObservableCollection<int> { 3, 1, 1, 2 };
+
+        collection.Sort((a, b) => a.CompareTo(b));
+
+        Assert.Equal(new[] { 1, 1, 2, 3 }, collection);
     }
 }

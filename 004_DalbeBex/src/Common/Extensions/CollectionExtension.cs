@@ -8,7 +8,7 @@ namespace DalbeBex.Common.Extensions
     {
         /// <summary>
         /// Reorders the items in place with Move, so bound views see moves rather than a reset.
-        /// Items are located with IndexOf, which matches by Equals.
+        /// Items are located from the current position onwards, matching by Equals.
         /// </summary>
         public static void Sort<T>(this ObservableCollection<T> collection, Comparison<T> comparison)
         {
@@ -18,7 +18,9 @@ namespace DalbeBex.Common.Extensions
             for (int i = 0; i < sortableList.Count; i++)
             {
                 T item = sortableList[i];
-                int oldIndex = collection.IndexOf(item);
+                int oldIndex = i;
+                while (!EqualityComparer<T>.Default.Equals(collection[oldIndex], item))
+                    oldIndex++;
                 collection.Move(oldIndex, i);
             }
         }

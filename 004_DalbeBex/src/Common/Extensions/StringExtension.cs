@@ -102,7 +102,7 @@ namespace DalbeBex.Common.Extensions
                     }
                     else
                     {
-                        hadDigits = false;
+                        hadDigits = char.IsDigit(c);
                     }
 
                     sb.Append(c);

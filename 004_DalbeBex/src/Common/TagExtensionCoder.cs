@@ -64,9 +64,9 @@ namespace DalbeBex.Common
 
         public static bool GetTagParamValue(string tagStr, string paramName, out string value)
         {
-            // Compares the name with itself, so a leading space is always added; " W" then cannot
+            // A leading space is added when the name lacks one; " W" then cannot
             // match a name such as "BW".
-            if (paramName.SubstringWE(0, paramName.Length) != paramName)
+            if (!paramName.StartsWith(" "))
             {
                 paramName = " " + paramName;
             }
@@ -78,6 +78,8 @@ namespace DalbeBex.Common
                 value = null;
                 return false;
             }
+            // A name at the very start of the tag has no space before it.
+            tagStr = " " + tagStr;
 
             // The extra 1 counts the "(" following the name.
             int paramNameLength = paramName.Length + 1;
@@ -107,7 +109,7 @@ namespace DalbeBex.Common
         /// </summary>
         public static bool HasTagParam(string tagStr, string paramName)
         {
-            return tagStr.Contains(paramName);
+            return tagStr?.Contains(paramName) == true;
         }
 
         public static string RemoveTagParam(string tag, string tagToRemove)
@@ -180,12 +182,12 @@ namespace DalbeBex.Common
             if (tagStr == null)
                 tagStr = string.Empty;
 
-            // Here the name is matched without the leading space, unlike the reader.
+            // Here the name is matched after a space or at the tag's start, like the reader.
             int paramNameLength = paramName.Length + 1;
 
             //sprawdź czy już istnieje taki parametr
             int indexOfparamName;
-            indexOfparamName = tagStr.IndexOf(paramName + "(");
+            indexOfparamName = (" " + tagStr).IndexOf(" " + paramName + "(");
             if (indexOfparamName != -1)
             {
                 //wyodrębnij początek bez parametru

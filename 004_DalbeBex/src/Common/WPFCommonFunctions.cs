@@ -305,14 +305,14 @@ namespace DalbeBex.Common
             for (int i = 0, count = container.Items.Count; i < count; i++)
             {
                 TreeViewItem? subContainer;
-                // Under virtualisation only the scrolling is done and no container is taken, so
-                // the recursion does not go down into virtualised subtrees.
+                // Under virtualisation the item is scrolled into view first so that its container
+                // is generated, and then that container is taken.
                 if (virtualizingPanel != null)
                 {
                     // This causes the visibility to be set to IsVisible = true for the item:
                     virtualizingPanel.BringIndexIntoViewPublic(i);
 
-                    subContainer = null;
+                    subContainer = (TreeViewItem?)container.ItemContainerGenerator.ContainerFromIndex(i);
                 }
                 else
                 {
@@ -951,7 +951,14 @@ namespace DalbeBex.Common
             // StaticResource gives no DynamicResourceExtension, so the result is null.
             object dPropValue = dObj.ReadLocalValue(dp);
             ResourceReferenceExpressionConverter resEC = new ResourceReferenceExpressionConverter();
-            return (resEC.ConvertTo(dPropValue, typeof(MarkupExtension)) as DynamicResourceExtension)?.ResourceKey as string;
+            try
+            {
+                return (resEC.ConvertTo(dPropValue, typeof(MarkupExtension)) as DynamicResourceExtension)?.ResourceKey as string;
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
         }
     }
 }

@@ -64,7 +64,7 @@ namespace DalbeBex.Common.Xml
 
                 // Decoded as UTF-8 because the writer's default encoding is UTF-8; no declaration
                 // is written that would state it.
-                result = Encoding.UTF8.GetString(ms.ToArray());
+                result = Encoding.UTF8.GetString(ms.ToArray()).TrimStart('\uFEFF');
             }
 
             return result;

@@ -101,6 +101,10 @@ namespace DalbeBex.Content.DockWindows.Modules
 					OnPropertyChanged(nameof(CurrentPageString));
 					OnPropertyChanged(nameof(CurrentPage));
 					OnPropertyChanged(nameof(CurrentZoom));
+					PageUpCommand.RaiseCanExecuteChanged();
+					PageDownCommand.RaiseCanExecuteChanged();
+					PageZoomInCommand.RaiseCanExecuteChanged();
+					PageZoomOutCommand.RaiseCanExecuteChanged();
 
 					if (pluggedKDocument is not null)
 					{

@@ -20,7 +20,7 @@ namespace DalbeBex.Content.DockWindows.Selectors
             DataTemplate retdt = base.SelectTemplate(item, container);
             if (retdt != null) return retdt;
 
-            if (container is FrameworkElement fe)
+            if (item != null && container is FrameworkElement fe)
             {
                 return fe.TryFindResource("DataTemplate" + item.GetType().Name) as DataTemplate;
             }

@@ -250,7 +250,11 @@ namespace DalbeBex.Content.Documents.KDocumentMan
 
             if (slicing.NeedPlaceInDocumentList != null)
             {
+                KSekcja.ValidateKSekcjaPositionInfo(slicing.PagesWithSections);
+
                 KManipulator<KSekcja>.PlaceSectionsOnPages((IPageManipulator<KSekcja>)_pagesDividerRef, slicing.PagesWithSections);
+
+                _pagesDividerRef.UpdatePageNumbers();
 
                 // Uwaga, z powodu, BB-445 K2-867, musimy w takiej sytuacji dopuścić do jak najczęstszego odmierzania
                 // i przygotowania do stronicowania z minimalnymi konsekwencjami, dlatego odblokowujemy _updatingPages,
@@ -354,6 +358,7 @@ namespace DalbeBex.Content.Documents.KDocumentMan
             }
             catch (Exception e)
             {
+                _updatingPages = false;
                 LogFile.Report(TraceEventType.Error, e);
                 MessageBox.Show(e.Message + "\n" + e.StackTrace, "KPaginator: Internal error", MessageBoxButton.OK, MessageBoxImage.Error);
             }

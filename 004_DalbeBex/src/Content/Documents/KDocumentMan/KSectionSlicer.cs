@@ -244,6 +244,10 @@ namespace DalbeBex.Content.Documents.KDocumentMan
                     {
                         StarCondition = true;
                     }
+                    if (SinglePageSections.Count != 0 && listSection[i].OptionsAutoTopMargin != 0)
+                    {
+                        HeightOfSectionsOnSinglePage += listSection[i].OptionsAutoTopMargin;              // dodatkowy margines bierzący (LIST-EL)
+                    }
                     SinglePageSections.Add(listSection[i]);                       // Dodajemy sekcję do aktualnej strony
                     HeightOfSectionsOnSinglePage += CurrentBox.MeasureHeight;     // Dodajemy wysokość sekcji do aktualnej strony 
                     if (listSection[i].OptionsAutoBottomMargin != 0)

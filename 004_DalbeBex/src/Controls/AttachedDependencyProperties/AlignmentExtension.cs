@@ -29,6 +29,10 @@ public class AlignmentExtension : DependencyObject
         private static void OnVerticalAlignmentWhenMaxHeightChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             FrameworkElement element = (FrameworkElement) d;
+            element.Loaded -= ElementLoaded;
+            element.Loaded += ElementLoaded;
+            element.Unloaded -= ElementUnloaded;
+            element.Unloaded += ElementUnloaded;
 
             // Removal uses the same condition as the add below, so handlers stay paired one to
             // one.
@@ -70,6 +74,25 @@ public class AlignmentExtension : DependencyObject
                 element.VerticalAlignment = (VerticalAlignment)preview;
             }
 
+        }
+
+        private static void ElementLoaded(object sender, RoutedEventArgs e)
+        {
+            FrameworkElement element = (FrameworkElement) sender;
+            DependencyPropertyDescriptor dpd =
+                DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(FrameworkElement));
+            dpd.RemoveValueChanged(element, ActualHeightChanged);
+            if (GetVerticalAlignmentWhenMaxHeight(element) != VAWMHDefault)
+            {
+                dpd.AddValueChanged(element, ActualHeightChanged);
+                ActualHeightChanged(element, null);
+            }
+        }
+
+        private static void ElementUnloaded(object sender, RoutedEventArgs e)
+        {
+            DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(FrameworkElement))
+                .RemoveValueChanged((FrameworkElement) sender, ActualHeightChanged);
         }
 
         /// <summary>

@@ -72,13 +72,16 @@ namespace DalbeBex.Controls
 
             _forTextPos = forPos +1;
             Inline result;
-            // The address comes from the lowercased tag text, so letter case in the URL is lost.
+            // The address comes from the original tag text, so letter case in the URL is kept.
             if(bbTagLower.Length >4 && bbTagLower.Substring(0,4) =="url=")
             {
-                var hyper = new Hyperlink(Convert(text))
+                var url = text.Substring(pos + 5, forPos - pos - 5);
+                var hyper = new Hyperlink(Convert(text));
+                Uri uri;
+                if (Uri.TryCreate(url, UriKind.Absolute, out uri))
                 {
-                    NavigateUri = new Uri(bbTagLower.Substring(4))
-                };
+                    hyper.NavigateUri = uri;
+                }
                 hyper.RequestNavigate += hyper_RequestNavigate;
 
                   result = hyper;

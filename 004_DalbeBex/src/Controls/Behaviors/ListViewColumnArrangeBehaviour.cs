@@ -288,7 +288,7 @@ namespace DalbeBex.Controls.Behaviors
                 return;
             }
 
-            ResizeColumn();
+            ResizeColumn(gvc);
 
             // Saving is deferred at Loaded priority and folded into one pending call, so a drag
             // that fires many width changes produces a single save.
@@ -324,7 +324,8 @@ namespace DalbeBex.Controls.Behaviors
                     // object makes the cast yield null here.
                     gridViewColumnConfiguration.ColumnSortName = (SortColumnHeader as GridViewColumnData).Header.ToString();
                 }
-                ColumnConfiguration = MultiDataContractSerializer.Serialize(gridViewColumnConfiguration, MultiDataContractSerializerType.Json);
+                columnLastConfiguration = MultiDataContractSerializer.Serialize(gridViewColumnConfiguration, MultiDataContractSerializerType.Json);
+                ColumnConfiguration = columnLastConfiguration;
 
                 CanResizeColumnSetting();
             }
@@ -642,7 +643,7 @@ namespace DalbeBex.Controls.Behaviors
             // last Star column stay fixed.
             foreach (GridViewColumn gvc in grid.Columns.Reverse())
             {
-                var gridViewColumnData = ColumnsCollection.FirstOrDefault(x => object.Equals(x.HeaderText, gvc.Header));
+                var gridViewColumnData = ColumnsCollection.FirstOrDefault(x => object.Equals(x, gvc.Header));
                 if (gridViewColumnData != null)
                 {
                     // & here is the boolean AND, so the column's own CanResize setting can only
@@ -690,6 +691,15 @@ namespace DalbeBex.Controls.Behaviors
             this.AssociatedObject.AddHandler(ButtonBase.ClickEvent, columnHeaderRoutedEventHandler);
             this.AssociatedObject.AddHandler(Control.PreviewMouseDownEvent, rowRoutedEventHandler);
 
+            if (this.AssociatedObject.View is GridView loadedGrid)
+            {
+                foreach (GridViewColumn column in loadedGrid.Columns)
+                {
+                    RemoveGridViewColumnProperty(column);
+                    AddGridViewColumnProperty(column);
+                }
+            }
+
             // The current View is hooked straight away, because the ViewProperty listener only
             // fires on later changes.
             ViewChanged(sender, e);
@@ -716,6 +726,8 @@ namespace DalbeBex.Controls.Behaviors
 
         protected override void OnDetaching()
         {
+            AssociatedObject.Loaded -= AssociatedObject_Loaded;
+            AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
             RemoveAllHandler();
         }
 

@@ -52,7 +52,7 @@ namespace DalbeBex.Controls.Behaviors;
             if (parent != null)
             {
                 _canvas = parent;
-                _offset = new Point(e.GetPosition(AssociatedObject).X, e.GetPosition(AssociatedObject).X);
+                _offset = new Point(e.GetPosition(AssociatedObject).X, e.GetPosition(AssociatedObject).Y);
                 _isMoving = true;
                 // Capture keeps MouseMove and MouseLeftButtonUp arriving after the pointer leaves
                 // the element.
@@ -72,11 +72,13 @@ namespace DalbeBex.Controls.Behaviors;
         {
             if (_isMoving)
             {
-                _position.X = e.GetPosition(AssociatedObject).X - _offset.X;
+                _position.X = e.GetPosition(_canvas).X - _offset.X;
                 var y = _position.Y;
-                y = e.GetPosition(_canvas).Y;
+                y = e.GetPosition(_canvas).Y - _offset.Y;
+                _position.Y = y;
 
                 Canvas.SetLeft(AssociatedObject, _position.X);
+                Canvas.SetTop(AssociatedObject, _position.Y);
                 // This stops AssociatedObject_SizeChanged from re-placing the element after a
                 // drag.
                 _isMoved = true;

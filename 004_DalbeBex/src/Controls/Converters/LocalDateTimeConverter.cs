@@ -23,7 +23,7 @@ namespace DalbeBex.Controls.Converters {
         {
             // Parses with the current thread culture. A non-string value throws
             // InvalidCastException.
-            return DateTime.Parse((string)value);
+            return DateTime.Parse((string)value).ToUniversalTime();
         }
     }
 }

@@ -164,6 +164,7 @@ namespace DalbeBex.Controls
             if(senderTB != null && senderTB.groupManager != null )
             {
                 senderTB.groupManager.selectionStartObjectOrder = -1;
+                senderTB.groupManager.WasMouseDown = false;
             }
         }
 

@@ -463,7 +463,7 @@ namespace DalbeBex.Controls
                 }
 
                 string genText = text;
-                double fontSize = currentTextBox.MaxFontSize;
+                double fontSize = currentTextBox.MaxFontSize > 0 ? currentTextBox.MaxFontSize : currentTextBox.FontSize;
                 // Empty text returns without changing FontSize.
                 if (genText == null || genText == "")
                 {

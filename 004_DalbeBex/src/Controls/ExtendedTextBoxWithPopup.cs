@@ -160,12 +160,18 @@ namespace DalbeBex.Controls
                 PlacementTarget = this,
                 DataContext = this.DataContext
             };
+            _popup.Closed += Popup_Closed;
             base.AddLogicalChild(_popup);
             base.AddVisualChild(_popup);
 
             //Content
             _contentPopupWrapper.Content = this.ContentPopup;
             _contentPopupWrapper.ContentTemplate = this.ContentPopupTemplate;
+        }
+
+        private void Popup_Closed(object sender, EventArgs e)
+        {
+            if (sender == _popup) PopupIsOpen = false;
         }
 
         private void ExtendedTextBoxWithPopup_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
@@ -232,6 +238,7 @@ namespace DalbeBex.Controls
                     Mouse.Capture(null);
                     if (_popup != null)
                     {
+                        _popup.Closed -= Popup_Closed;
                         _popup.IsOpen = false;
                         base.RemoveLogicalChild(_popup);
                         base.RemoveVisualChild(_popup);

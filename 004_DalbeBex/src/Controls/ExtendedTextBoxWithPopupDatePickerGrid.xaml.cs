@@ -295,7 +295,10 @@ namespace DalbeBex.Controls
             {
                 // Keeps at least _minNumberOfDate rows, one by default, so the control never shows
                 // an empty list.
+                int countBefore = ItemsSource.Count;
                 CreateDateTimeRow();
+                if (ItemsSource.Count <= countBefore)
+                    break;
             }
 
             Button newValue;

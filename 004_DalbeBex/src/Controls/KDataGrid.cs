@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Media;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -101,7 +102,7 @@ namespace DalbeBex.Controls
             set { SetValue(SortColumnProperty, value); }
         }
         public static DependencyProperty SortColumnOrderProperty = DependencyProperty.Register(nameof(SortColumnOrder), typeof(bool), typeof(KDataGrid),
-            new FrameworkPropertyMetadata(defaultValue: true, propertyChangedCallback: (sender, e) => OnSortColumnChanged(sender, e)));
+            new FrameworkPropertyMetadata(defaultValue: true, propertyChangedCallback: (sender, e) => (sender as KDataGrid)?.RefreshSqlList()));
 
         public static DependencyProperty MaxRowsProperty = DependencyProperty.Register(nameof(MaxRows), typeof(int), typeof(KDataGrid),
             new FrameworkPropertyMetadata(defaultValue: int.MaxValue));
@@ -393,7 +394,8 @@ namespace DalbeBex.Controls
                 // This is the position just past "SELECT " (7 characters). A missing keyword gives
                 // -1 + 7 = 6, which the check below rejects.
                 int selectIndex = SqlQuery.IndexOf("SELECT ", StringComparison.OrdinalIgnoreCase) + 7;
-                int fromIndex = SqlQuery.IndexOf(" FROM ", StringComparison.OrdinalIgnoreCase);
+                Match fromMatch = Regex.Match(SqlQuery, @"\sFROM\s", RegexOptions.IgnoreCase);
+                int fromIndex = fromMatch.Success ? fromMatch.Index : -1;
                 if (selectIndex < 7 || selectIndex < 0) throw new Exception("Zapytanie nie zawiera poprawnej składni.");
 
                 // Batch size times pages shown, capped by MaxRows. For example, SqlLimit 100,
@@ -407,9 +409,11 @@ namespace DalbeBex.Controls
                 }
                 else
                 {
-                    // TOP goes in right after the first SELECT: "SELECT * FROM t" becomes "SELECT
+                    // TOP goes in right after the first SELECT (or SELECT DISTINCT): "SELECT * FROM t" becomes "SELECT
                     // TOP(100) * FROM t".
-                    qu = SqlQuery.Substring(0, selectIndex) + "TOP(" + limit + ") " + SqlQuery.Substring(selectIndex);
+                    Match distinctMatch = Regex.Match(SqlQuery.Substring(selectIndex), @"^\s*DISTINCT\s", RegexOptions.IgnoreCase);
+                    int topIndex = selectIndex + (distinctMatch.Success ? distinctMatch.Length : 0);
+                    qu = SqlQuery.Substring(0, topIndex) + "TOP(" + limit + ") " + SqlQuery.Substring(topIndex);
                 }
 
                 // A non-negative CurrentRowId overrides selectId and forces that row into the
@@ -422,7 +426,9 @@ namespace DalbeBex.Controls
                     int whereIndex = qu.IndexOf(" WHERE ", StringComparison.OrdinalIgnoreCase) + 1;
                     if (whereIndex < 1)
                     {
-                        qu = $"{ qu } WHERE id = {i}";
+                        Match tailMatch = Regex.Match(qu, @"\s(GROUP|ORDER)\s+BY\s", RegexOptions.IgnoreCase);
+                        int tailIndex = tailMatch.Success ? tailMatch.Index : qu.Length;
+                        qu = $"{ qu.Substring(0, tailIndex) } WHERE id = {i}{ qu.Substring(tailIndex) }";
                     }
                     else
                     {
@@ -483,7 +489,8 @@ namespace DalbeBex.Controls
 
                     // The count runs on SqlQuery as set, without TOP, the id clause or the chosen
                     // sort. It takes the text from " FROM " up to "ORDER".
-                    int whereIndex = SqlQuery.IndexOf("ORDER");
+                    Match orderMatch = new Regex(@"\sORDER\s+BY\s", RegexOptions.IgnoreCase).Match(SqlQuery, Math.Max(fromIndex, 0));
+                    int whereIndex = orderMatch.Success ? orderMatch.Index : -1;
                     string quCount;
                     if (whereIndex < 1) {
                         quCount = "SELECT COUNT(*) " + SqlQuery.Substring(fromIndex);

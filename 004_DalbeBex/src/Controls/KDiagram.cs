@@ -295,10 +295,11 @@ namespace DalbeBex.Controls
       DependencyPropertyChangedEventArgs e) {
       FrameworkUIElement2 child = d as FrameworkUIElement2;
       if (child != null) {
-        // Only a child whose visual parent is a KDiagram triggers a new arrange.
+        // Only a child whose visual parent is a KDiagram triggers a new measure and arrange.
         KDiagram flowDiagram = VisualTreeHelper.GetParent(child) as KDiagram;
 
         if (flowDiagram != null) {
+          flowDiagram.InvalidateMeasure();
           flowDiagram.InvalidateArrange();
         }
       }

@@ -32,11 +32,16 @@ namespace DalbeBex.Controls
 
       // Runs after every layout pass, so rows follow children that are added or removed after the
       // property is set.
-      grid.LayoutUpdated += (s, e2) => {
+      EventHandler handler = null;
+      handler = (s, e2) => {
+        if ((int)grid.GetValue(ItemsPerRowProperty) != itemsPerRow) {
+          grid.LayoutUpdated -= handler;
+          return;
+        }
         int childCount = grid.Children.Count;
-        // Integer division. Example: 7 children at 3 per row give 2 rows, and the children get
+        // Rounded-up division. Example: 7 children at 3 per row give 3 rows, and the children get
         // rows 0,0,0,1,1,1,2.
-        int rowCount = childCount / itemsPerRow;
+        int rowCount = (childCount + itemsPerRow - 1) / itemsPerRow;
         // Rows are rebuilt only when the count changes, so the layout pass this triggers does not
         // rebuild them again.
         if (rowCount != grid.RowDefinitions.Count) {
@@ -44,11 +49,12 @@ namespace DalbeBex.Controls
           for (int i = 0; i < rowCount; i++) {
             grid.RowDefinitions.Add(new RowDefinition());
           }
-          for (int j = 0; j < childCount; j++) {
-            Grid.SetRow(grid.Children[j] as FrameworkElement, j / itemsPerRow);
-          }
+        }
+        for (int j = 0; j < childCount; j++) {
+          Grid.SetRow(grid.Children[j] as FrameworkElement, j / itemsPerRow);
         }
       };
+      grid.LayoutUpdated += handler;
     }
   }
 }

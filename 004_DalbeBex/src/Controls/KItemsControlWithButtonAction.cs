@@ -178,7 +178,7 @@ namespace DalbeBex.Controls
             // The converter receives the whole view rather than a single row, so
             // CurrentDisplayData is rebuilt on every list change.
             if (Converter != null)
-                CurrentDisplayData = Converter.Convert(ItemsSource, ItemsSource.GetType(), null, CultureInfo.DefaultThreadCurrentCulture);
+                CurrentDisplayData = Converter.Convert(ItemsSource, ItemsSource?.GetType() ?? typeof(DataView), null, CultureInfo.DefaultThreadCurrentCulture);
         }
         /// <summary>
         /// Obsługa zmiany właściwości

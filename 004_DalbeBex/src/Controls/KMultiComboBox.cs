@@ -148,10 +148,9 @@ namespace DalbeBex.Controls
             if (Template.FindName("PART_Selector", this) is Selector partSelector)
                 WeakEventManager<Selector, SelectionChangedEventArgs>.AddHandler(partSelector, nameof(partSelector.SelectionChanged), SelectionChanged);
 
-            // This assignment applies only when the part is a Selector; for a plain ItemsControl
-            // it is left to the Items-based updates.
-            if (Template.FindName("PART_SelectedItems", this) is Selector PART_SelectedItems)
-                PART_SelectedItems.ItemsSource = ItemsSelected;
+            // The selected-items part is filled through Items, whether it is a Selector or a
+            // plain ItemsControl.
+            UpdateItemsSelected();
 
             UpdateAvaliableItems();
         }
@@ -237,17 +236,16 @@ namespace DalbeBex.Controls
             {
                 if (Template.FindName("PART_Selector", this) is Selector selector)
                 {
-                    // Choices are rebuilt from scratch on every call; if ItemsSelected is null the
-                    // selector stays empty rather than listing every source item.
+                    // Choices are rebuilt from scratch on every call; if ItemsSelected is null every
+                    // source item is listed.
                     selector.Items.Clear();
                     if (ItemsSource != null)
                     {
-                        if (ItemsSelected == null) return;
                         foreach (var item in ItemsSource)
                         {
                             bool equal = false;
 
-                            foreach (var itemSelected in ItemsSelected)
+                            foreach (var itemSelected in ItemsSelected ?? new object[0])
                             {
                                 // Chosen items are matched with object.Equals, so items that are
                                 // equal but are different objects are also hidden from the

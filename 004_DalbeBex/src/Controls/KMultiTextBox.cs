@@ -379,6 +379,17 @@ namespace DalbeBex.Controls
                 case Key.Delete:
 #region delete
                     
+                        if (multiCur.SelectionLength > 0)
+                        {
+                            // A cross-box selection is removed as with Backspace, so TextBox
+                            // deletes no further character.
+                            if (MainControl.SelectedTextBoxObject.Count > 0)
+                            {
+                                RemoveSelectedText();
+                                e.Handled = true;
+                            }
+                            break;
+                        }
                         multiCur.Cut();
                         // Delete merges only with the caret at the end of the box.
                         if (multiCur.CaretIndex != multiCur.Text.Length)
@@ -730,10 +741,20 @@ namespace DalbeBex.Controls
             {
                 multi.CaretIndex = StartRefresh;
                 TextToCut = null;
+                KMultiTextBox multiRest = multi.GetBesideTextBox(true);
+                string restText = GetTextFromNextedTextBox(multiRest);
+                if (restText != "")
+                {
+                    multiRest.AnalysingText = true;
+                    SetMultiText(multiRest, restText);
+                    multiRest.AnalysingText = false;
+                    RefreshView(multi);
+                    return;
+                }
                 multi.ClearNextTextBox();
                 return;
             }
-            KMultiTextBox multiNext = GetBesideTextBox(true);
+            KMultiTextBox multiNext = multi.GetBesideTextBox(true);
             if (multiNext == null)
             {
                 // A new continuation box copies Style and Template so its measurement matches this
@@ -797,6 +818,8 @@ namespace DalbeBex.Controls
             while (multi != null)
             {
                 multi.AnalysingText = true;
+                if (multi.HasFirstEnter)
+                    resultText += Environment.NewLine;
                 resultText += multi.Text;
                 multi.AnalysingText = false;
                 multi = multi.GetBesideTextBox(true);

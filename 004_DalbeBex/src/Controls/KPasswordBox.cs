@@ -187,9 +187,9 @@ namespace DalbeBex.Controls
                 passwBox._isUpdate = true;
                 var password = passwBox.Password?.Copy() ?? new SecureString();
 
-                // Newlines become null characters, so a pasted multi-line value stays one run of
+                // Newlines are dropped, so a pasted multi-line value stays one run of
                 // characters; carriage returns are handled by AddToSecureString.
-                passwBox.AddToSecureString(password, Clipboard.GetText().Replace('\n', '\0'));
+                passwBox.AddToSecureString(password, Clipboard.GetText().Replace("\n", string.Empty));
                 passwBox.MaskAllDisplayText(password);
                 // Assigning a fresh instance is what raises PasswordChanged and updates two-way
                 // bindings; in-place edits alone would not.

@@ -50,6 +50,8 @@ namespace DalbeBex.Controls
             if (rtb == null) return;
             if (rtb.IsUpdatedRtf) return;
             rtb.IsUpdatedRtf = true;
+            try
+            {
 
             // Detached while the document is reloaded so the load is not written straight back
             // into Rtf.
@@ -69,9 +71,14 @@ namespace DalbeBex.Controls
             // Every load and every edit forces the control's font size and family onto the whole
             // document, overriding sizes or families in the RTF.
             DefaultSettings(rtb);
+            }
+            finally
+            {
+            rtb.TextChanged -= new TextChangedEventHandler(KRichTextBox_TextChanged);
             rtb.TextChanged += new TextChangedEventHandler(KRichTextBox_TextChanged);
 
             rtb.IsUpdatedRtf = false;
+            }
         }
 
         private static void KRichTextBox_TextChanged(object sender, TextChangedEventArgs e)

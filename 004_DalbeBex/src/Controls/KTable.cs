@@ -116,18 +116,22 @@ namespace DalbeBex.Controls
         }
         private static void UpdateDataType_PropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
-            if (e.OldValue is INotifyCollectionChanged oldBindingList)
+            if (e.OldValue is INotifyCollectionChanged oldBindingList && obj is KTable oldTable)
             {
-                oldBindingList.CollectionChanged -= Source_CollectionChanged;
+                oldBindingList.CollectionChanged -= oldTable.Table_SourceCollectionChanged;
             }
-            if (e.NewValue is INotifyCollectionChanged newBindingList)
+            if (e.NewValue is INotifyCollectionChanged newBindingList && obj is KTable newTable)
             {
-                newBindingList.CollectionChanged += Source_CollectionChanged;
+                newBindingList.CollectionChanged += newTable.Table_SourceCollectionChanged;
             }
             if (obj is KTable tab)
             {
                 tab.RefreshView();
             }
+        }
+        private void Table_SourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            Source_CollectionChanged(this, e);
         }
         private static void Source_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -140,13 +144,13 @@ namespace DalbeBex.Controls
         {
             foreach (var k in this.rowPaginationControl)
             {
-                foreach (var r in this.rowPaginationControl)
+                foreach (UIElement r in k.Children)
                 {
-                    var co = Grid.GetColumn(r);
-                    var ro = Grid.GetRow(r);
-                    var coS = Grid.GetColumnSpan(r);
-                    var roS = Grid.GetRowSpan(r);
-                    if (co >= column && co < (coS + co) && ro >= row && ro < (roS + ro))
+                    var co = KTable.GetColumn(r);
+                    var ro = KTable.GetRow(r);
+                    var coS = KTable.GetColumnSpan(r);
+                    var roS = KTable.GetRowSpan(r);
+                    if (column >= co && column < (coS + co) && row >= ro && row < (roS + ro))
                     {
                         return true;
                     }
@@ -326,7 +330,7 @@ namespace DalbeBex.Controls
                     //Zmniejszenei o border w inner
                     desiredWidth = Math.Max(desiredWidth - borderSpace.Left - borderSpace.Right, 0);
                     desiredHeight = Math.Max(desiredHeight - borderSpace.Top - borderSpace.Bottom, 0);
-                    ((UIElement)depObj).Measure(new Size(desiredWidth - 2, desiredHeight));
+                    ((UIElement)depObj).Measure(new Size(Math.Max(desiredWidth - 2, 0), desiredHeight));
                     maxHeight = Math.Ceiling(Math.Max(((UIElement)depObj).DesiredSize.Height + borderSpace.Top + borderSpace.Bottom, maxHeight));
                 }
             }

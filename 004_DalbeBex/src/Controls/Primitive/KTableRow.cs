@@ -89,7 +89,7 @@ namespace DalbeBex.Controls.Primitive
                     {
                         ltX += kTable.ColumnsWidth[i];
                     }
-                    for (int i = column; i < column + count; i++)
+                    for (int i = column; i < column + count && i < kTable.ColumnsWidth.Length; i++)
                     {
                         rbX += kTable.ColumnsWidth[i];
                     }
@@ -260,7 +260,7 @@ namespace DalbeBex.Controls.Primitive
                 // Columns covered by a span are added into the width and skipped, so no line is
                 // drawn inside the span.
                 int thComlums = Math.Max(jumpGroup[i], 1);
-                for (int j = 0; j < thComlums; j++)
+                for (int j = 0; j < thComlums && i + j < kTable.ColumnsWidth.Length; j++)
                 {
                     width += kTable.ColumnsWidth[i + j];
                 }

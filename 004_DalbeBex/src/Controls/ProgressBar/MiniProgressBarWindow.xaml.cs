@@ -35,7 +35,7 @@ namespace DalbeBex.Controls.ProgressBar
         private void MiniProgressBarVM_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName != "Complete") return;
-            if(ViewModel.Complete)
+            if(((MiniProgressBarVM)sender).Complete)
             {
                 // PropertyChanged may be raised on a worker thread, and Close must run on the
                 // window's dispatcher.

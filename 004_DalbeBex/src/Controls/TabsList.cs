@@ -81,7 +81,7 @@ namespace DalbeBex.Controls
     {
       // In RaiseChangeEvents mode the tab is never selected or restyled. OnTabChanging and then
       // OnTabChanged are raised whatever raiseEvent says, even if the tab is already selected.
-      if (tab.Mode == TabsListTabMode.RaiseChangeEvents)
+      if (tab != null && tab.Mode == TabsListTabMode.RaiseChangeEvents)
       {
         TabListTabChangingEventArgs ea = new TabListTabChangingEventArgs();
         ea.CurrentSelectedTab = SelectedTab;
@@ -112,7 +112,7 @@ namespace DalbeBex.Controls
 
         // A tab that is not in this list is swapped for the listed tab with the same TabObject. If
         // there is none, the call does nothing.
-        if (!stackContener.Children.Contains(tab))
+        if (tab != null && !stackContener.Children.Contains(tab))
         {
           tab = FindTabByObject(tab.TabObject);
           if (tab == null)

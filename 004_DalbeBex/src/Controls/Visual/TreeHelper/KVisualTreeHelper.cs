@@ -50,6 +50,10 @@ namespace DalbeBex.Controls.Visual.TreeHelper
             foundChild = (T)child;
             break;
           }
+
+          // recursively drill down the non-matching child's subtree
+          foundChild = FindChild<T>(child, childName);
+          if (foundChild != null) break;
         }
         else
         {

@@ -83,14 +83,14 @@ namespace DalbeBex.Controls.Wizard
       // The default target is the following page. A non-empty link replaces it, and a link that
       // does not resolve (-1) leaves the wizard in place.
       int newPageIndex = _currentPageIndex + 1;
-      if (!CurrentPage.PreviousPage.IsEmpty)
+      if (!CurrentPage.NextPage.IsEmpty)
       {
-        if (CurrentPage.PreviousPage.Type == WizardPageLinkType.Content)
-          newPageIndex = FindPageIndex(CurrentPage.PreviousPage.Content);
-        else if (CurrentPage.PreviousPage.Type == WizardPageLinkType.Name)
-          newPageIndex = FindPageIndex(CurrentPage.PreviousPage.Name);
-        else if (CurrentPage.PreviousPage.Type == WizardPageLinkType.Page)
-          newPageIndex = FindPageIndex(CurrentPage.PreviousPage.Page);
+        if (CurrentPage.NextPage.Type == WizardPageLinkType.Content)
+          newPageIndex = FindPageIndex(CurrentPage.NextPage.Content);
+        else if (CurrentPage.NextPage.Type == WizardPageLinkType.Name)
+          newPageIndex = FindPageIndex(CurrentPage.NextPage.Name);
+        else if (CurrentPage.NextPage.Type == WizardPageLinkType.Page)
+          newPageIndex = FindPageIndex(CurrentPage.NextPage.Page);
       }
       if (newPageIndex == -1)
         return;

@@ -34,7 +34,7 @@ namespace DalbeBex.Insert.GT.Data.Kontrahent
             }
             else
             {
-                nazwa = node["invoiceShortName"]?.InnerXml;
+                nazwa = node["invoiceShortName"]?.InnerText;
                 if (string.IsNullOrWhiteSpace(nazwa))
                 {
                     nazwa = node["invoiceName"]?.InnerText;
@@ -310,10 +310,10 @@ namespace DalbeBex.Insert.GT.Data.Kontrahent
                 oKon.CrmAdresKorespondencyjny = true;
                 // Postal codes are cut to 6 characters and names to 50, for example "00-950" fits
                 // exactly.
-                doKonS["CrmKodPocztowy"] = node["invoicePostalCode"]?.InnerXml.SubstringWE(0, 6);
-                doKonS["CrmMiejscowosc"] = node["invoiceCity"].InnerXml;
-                doKonS["CrmNazwa"] = node["invoiceShortName"]?.InnerXml.SubstringWE(0, 50);
-                doKonS["CrmUlica"] = node["invoiceAddress"].InnerXml;
+                doKonS["CrmKodPocztowy"] = node["invoicePostalCode"]?.InnerText.SubstringWE(0, 6);
+                doKonS["CrmMiejscowosc"] = node["invoiceCity"].InnerText;
+                doKonS["CrmNazwa"] = node["invoiceShortName"]?.InnerText.SubstringWE(0, 50);
+                doKonS["CrmUlica"] = node["invoiceAddress"].InnerText;
             }
 
             // The delivery address is the owner's and is only set when the owner differs from the
@@ -321,10 +321,10 @@ namespace DalbeBex.Insert.GT.Data.Kontrahent
             if (!ownerSameInstitution)
             {
                 oKon.AdresDostawy = true;
-                doKonS["AdrDostKodPocztowy"] = node["ownerPostalCode"]?.InnerXml.SubstringWE(0, 6);
-                doKonS["AdrDostMiejscowosc"] = node["ownerCity"].InnerXml;
-                doKonS["AdrDostNazwa"] = node["ownerName"].InnerXml.SubstringWE(0, 50);
-                doKonS["AdrDostUlica"] = node["ownerAddress"].InnerXml;
+                doKonS["AdrDostKodPocztowy"] = node["ownerPostalCode"]?.InnerText.SubstringWE(0, 6);
+                doKonS["AdrDostMiejscowosc"] = node["ownerCity"].InnerText;
+                doKonS["AdrDostNazwa"] = node["ownerName"].InnerText.SubstringWE(0, 50);
+                doKonS["AdrDostUlica"] = node["ownerAddress"].InnerText;
             }
 
             doKonI["Osoba"] = typ;

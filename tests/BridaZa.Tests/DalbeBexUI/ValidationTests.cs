@@ -50,4 +50,12 @@ public class ValidationTests
         parent.UnregisterValidator(child.Validator);
         Assert.False(parent.HasErrors);
     }
+
+    [Fact]
+    public void RegisteringNoValidatorLeavesTheTreeWalkable()
+    {
+        var parent = new ValidatorHelper();
+        parent.RegisterValidator(null);
+        Assert.False(parent.HasErrors);
+    }
 }

@@ -228,7 +228,7 @@ namespace DalbeBex.MVVM.Validator
 			if (!validatorHelpers.Contains(validator))
 			{
 				if (validator == this || validatorHelpers.Contains(validator)) { return; }
-				validatorHelpers.Add(validator as ValidatorHelper);
+				if (validator is ValidatorHelper helper) { validatorHelpers.Add(helper); }
 			}
 		}
 

@@ -209,9 +209,8 @@ namespace DalbeBex.Webservice
         }
         public string KontrahentEmail()
         {
-            // There is no null-conditional after the indexer, so a missing kontrahent_email
-            // attribute throws instead of returning null.
-            return xmlNodes?[iActiveNode]?.Attributes["kontrahent_email"].InnerXml;
+            // A missing kontrahent_email attribute returns null.
+            return xmlNodes?[iActiveNode]?.Attributes["kontrahent_email"]?.InnerXml;
         }
         public string KontrahentNip()
         {
@@ -220,20 +219,20 @@ namespace DalbeBex.Webservice
         public void InsertPozycjeToZamowienie(Sfera sfera, dynamic pozycjeZamowienia, Log log)
         {
             var node = GetActiveNode();
-            var xmlNodeCount = this.NodesCount();
+            XmlNodeList products = node?.SelectNodes("produkt");
+            var xmlNodeCount = products?.Count ?? 0;
             dynamic towar = null;
             dynamic x;
 
             XmlNode product = null;
             string symbol = null, cenaBruttoPrzedRabatem = null;
 
-            // Runs once per order in the feed, but every pass reads the "produkt" element of the
-            // active order.
+            // Runs once per "produkt" element of the active order.
             for (int i = 0; i < xmlNodeCount; i++)
             {
                 try
                 {
-                    product = GetActiveNode()?["produkt"];
+                    product = products[i];
                     symbol = product?.Attributes["produkt_symbol"]?.InnerXml;
                     // The decimal point becomes a comma for the ERP, so "49.99" becomes "49,99". A
                     // missing price attribute throws.

@@ -130,7 +130,7 @@ namespace DalbeBex.Webservice
 
                 xmlDocument = FetchNodes(_uri, new Dictionary<string,string>()
                 {
-                    {"additionalObjectToGetParam", fetchNodeByDays }
+                    {"additionalObjectToGetParam", Uri.EscapeDataString(fetchNodeByDays) }
                 }, onlySecure);
             }
             catch (Exception)
@@ -164,7 +164,7 @@ namespace DalbeBex.Webservice
         {
             try
             {
-                var uriNumer = new Uri(uri.AbsoluteUri.ToString() + "&orderNumber=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(orderNumber)));
+                var uriNumer = new Uri(uri.AbsoluteUri.ToString() + "&orderNumber=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(orderNumber))));
                 xmlDocument = FetchNodes(uriNumer, onlySecure);
             }
             catch (Exception)

@@ -121,7 +121,7 @@ namespace DalbeBex.Webservice
                 // null list serializes to "null".
                 string additionalObjectToGetParam = Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(additionalObjectToGet)));
                 Uri _uri = new Uri(uri.AbsoluteUri.ToString() + "&action=changedstatus&days=" + days.ToString());
-                xmlDocument = this.GetNodes(_uri, new Dictionary<string, string>() { { "additionalObjectToGetParam", additionalObjectToGetParam } }, onlySecure);
+                xmlDocument = this.GetNodes(_uri, new Dictionary<string, string>() { { "additionalObjectToGetParam", Uri.EscapeDataString(additionalObjectToGetParam) } }, onlySecure);
             }
             catch (Exception)
             {
@@ -154,8 +154,8 @@ namespace DalbeBex.Webservice
             {
                 var bytes = System.Text.Encoding.UTF8.GetBytes(orderNumber);
                 // The order number goes into the query as UTF-8 bytes encoded in Base64. Base64
-                // can contain '+', '/' and '=', and these are appended without escaping.
-                Uri _uri = new Uri(uri.AbsoluteUri.ToString() + "&orderNumber=" + System.Convert.ToBase64String(bytes));
+                // can contain '+', '/' and '=', so the value is escaped before it is appended.
+                Uri _uri = new Uri(uri.AbsoluteUri.ToString() + "&orderNumber=" + Uri.EscapeDataString(System.Convert.ToBase64String(bytes)));
                 xmlDocument = this.GetNodes(_uri, onlySecure);
             }
             catch (Exception)

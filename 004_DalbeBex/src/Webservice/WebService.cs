@@ -87,6 +87,7 @@ namespace DalbeBex.Webservice
                             {
                                 protocolRedirectUri = new Uri(location);
                             }
+                            response.Close();
                             break;
 
                         default:

@@ -16,9 +16,10 @@ namespace KDocuments.BridaZa.Functions
 
             for (int i = 0; i < sortableList.Count; i++)
             {
-                // IndexOf finds the first equal item, so duplicate values can be moved more than
-                // once.
-                collection.Move(collection.IndexOf(sortableList[i]), i);
+                // Search from i onward so equal items already in place are not moved again.
+                int j = i;
+                while (!EqualityComparer<T>.Default.Equals(collection[j], sortableList[i])) j++;
+                collection.Move(j, i);
             }
         }
     }

@@ -127,7 +127,7 @@ namespace KDocuments.BridaZa.Schema.DocumentCollection
                 nameof(TherapyCollection.CeleOgolne));
             // tutaj się dzieje magia - czy mam klonować rodzica czy nie
             if (cloneParent
-                && Parent != null)
+                && cloneTherapyColection.Parent != null)
             {
                 // The cast assumes the source document's Parent is a DocumentSchemaManager; any
                 // other parent type throws here.
@@ -140,7 +140,7 @@ namespace KDocuments.BridaZa.Schema.DocumentCollection
 
                 // If AgeCollection is null the ?. yields null and the foreach throws rather than
                 // skipping.
-                foreach (Age age in ((DocumentSchemaManager)Parent).AgeCollection?.Ages)
+                foreach (Age age in parent.AgeCollection?.Ages)
                 {
                     manager.AgeCollection.Ages.Add(age.Clone());
                 }
@@ -150,12 +150,12 @@ namespace KDocuments.BridaZa.Schema.DocumentCollection
             // ale tu dzieją się magia - metoda .Clone() jest wirtualna - a więc tutaj wywołuje sklonowanie dzieci
             // a te dzieci mają właściwości swojego typu - czyli np jeżeli jest jakiś strict override to wszystko 
             // tutaj sie skleja.
+            CeleOgolne = new ObservableCollection<TherapyProgramCelOgolny>();
             if (withChildren)
             {
-                // CeleOgolne here is the collection copied from the source, so new clones are
-                // added to the list being enumerated, which throws on the next iteration unless
-                // the list is empty.
-                foreach (TherapyProgramCelOgolny celOgolny in CeleOgolne)
+                // The source's goals are enumerated and their clones are added to this
+                // document's own fresh list.
+                foreach (TherapyProgramCelOgolny celOgolny in cloneTherapyColection.CeleOgolne)
                 {
                     TherapyProgramCelOgolny cloneCeleOgolny = celOgolny.Clone(true, false);
                     CeleOgolne.Add(cloneCeleOgolny);
@@ -301,7 +301,7 @@ namespace KDocuments.BridaZa.Schema.DocumentCollection
                         oldProbaFromTherapyCollection.Attempt = proba.Attempt;
                         oldProbaFromTherapyCollection.AttemptType = proba.AttemptType;
                         oldProbaFromTherapyCollection.Description = proba.Description;
-                        oldProbaFromTherapyCollection.Comment = oldProbaFromTherapyCollection.Comment;
+                        oldProbaFromTherapyCollection.Comment = proba.Comment;
                         SetIsChanged();
                         return true;
                     }
@@ -323,15 +323,12 @@ namespace KDocuments.BridaZa.Schema.DocumentCollection
             return Clone(true, true);
         }
         /// <summary>
-        /// The object initializer runs after the cloning constructor and replaces CeleOgolne with
-        /// an empty list, detaching any children the constructor cloned.
+        /// The cloning constructor gives the clone its own goal list and fills it with cloned
+        /// children when requested.
         /// </summary>
         internal TherapyCollection Clone(bool withChildren, bool cloneParent)
         {
-            return new TherapyCollection(this, withChildren, cloneParent)
-            {
-                CeleOgolne = new ObservableCollection<TherapyProgramCelOgolny>()
-            };
+            return new TherapyCollection(this, withChildren, cloneParent);
         }
         
         public override IEnumerable<SchemaElementChanged> GetChildren()

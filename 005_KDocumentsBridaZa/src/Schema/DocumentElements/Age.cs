@@ -96,7 +96,7 @@ namespace KDocuments.BridaZa.Schema.DocumentElements
 
         public Age Clone()
         {
-            return CreateByCode(this.AgeCodeName);
+            return new Age { From = From, To = To, ShowInYear = ShowInYear, AgeCodeName = AgeCodeName, SpecialShortName = SpecialShortName };
         }
 
         object IValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)
@@ -122,14 +122,16 @@ namespace KDocuments.BridaZa.Schema.DocumentElements
             if (age.From < age.To)
                 ret += (ret.Length > 0 ? "-" : "") + age.To.ToString();
             // The code is rebuilt from the numbers, e.g. years 3 to 5 gives "RZ_3_5" and text "3-5
-            // r.ż.".
+            // r.ż."; with no numbers the code is kept as it is.
             var names = ret.Replace('-', '_');
             if (age.ShowInYear)
             {
-                age.AgeCodeName = "RZ_" + names;
+                if (ret.Length != 0)
+                    age.AgeCodeName = "RZ_" + names;
                 return (ret.Length != 0) ? ret += " r.ż." : NoFillAge;
             }
-            age.AgeCodeName = "MSC_" + names;
+            if (ret.Length != 0)
+                age.AgeCodeName = "MSC_" + names;
             return (ret.Length != 0) ? ret += " m.ż." : NoFillAge;
         }
 

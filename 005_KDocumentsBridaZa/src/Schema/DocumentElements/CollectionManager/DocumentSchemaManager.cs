@@ -32,6 +32,7 @@ public class DocumentSchemaManager : SchemaElementChanged
         Study = studyViewModel;
         AgeCollection.Parent = this;
         CategoryCollection.Parent = this;
+        Therapy.Parent = this;
         CategoryNew = new DelegateCommand(CategoryNewExecute);
         SferaNew = new DelegateCommand(SferaNewExecute);
         AgeNew = new DelegateCommand(AgeNewExecute);

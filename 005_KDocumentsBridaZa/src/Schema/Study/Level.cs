@@ -323,8 +323,9 @@ namespace KDocuments.BridaZa.Schema.Study
                 IsChanged = true;
                 OnPropertyChanged("Comments");
                 OnPropertyChanged("DataRowView");
-                // Setting a null row throws here, after the old handler has already been removed.
-                _dataRowView.PropertyChanged += _dataRowView_PropertyChanged;
+                // A null row gets no subscription; the old handler has already been removed.
+                if (_dataRowView != null)
+                    _dataRowView.PropertyChanged += _dataRowView_PropertyChanged;
                 AnalisysResult();
             }
         }
@@ -356,7 +357,7 @@ namespace KDocuments.BridaZa.Schema.Study
 
             // A missing age marks the level empty, but the loop below still runs and its result
             // replaces this one.
-            if (string.IsNullOrEmpty(GetValueFromRow(DataRowView, Parent.Type + "_age").ToString()))
+            if (string.IsNullOrEmpty(Convert.ToString(GetValueFromRow(DataRowView, Parent.Type + "_age"))))
             {
                 State = LevelState.Empty;
                 Score = -2;

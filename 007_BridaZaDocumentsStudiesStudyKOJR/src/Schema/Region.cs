@@ -206,6 +206,7 @@ namespace BridaZa.Documents.Studies.StudyKOJR.Schema
 
 			if (Regions != null && Regions.Count > 0)
 			{
+				localText = "";
 				foreach (var item in Regions)
 					item.GetSummary(fieldType, ref localText);
 

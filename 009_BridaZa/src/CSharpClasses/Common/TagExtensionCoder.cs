@@ -40,8 +40,8 @@ namespace CSharpClasses.Common
             if(!GetTagParamValue(tagStr, paramName, out strValue)) return false;
             try
             {
-                // A value with fewer than four parts throws IndexOutOfRangeException, which the
-                // FormatException handler does not catch.
+                // A value with fewer than four parts throws IndexOutOfRangeException, which is
+                // handled below like a FormatException.
                 String[] arr = strValue.Split(Char.Parse(","));
                 value.Left = XmlConvert.ToDouble(arr[0]);
                 value.Top = XmlConvert.ToDouble(arr[1]);
@@ -50,6 +50,10 @@ namespace CSharpClasses.Common
                 return true;
             }
             catch (FormatException)
+            {
+                return false;
+            }
+            catch (IndexOutOfRangeException)
             {
                 return false;
             }
@@ -126,9 +130,9 @@ namespace CSharpClasses.Common
             if (posParam != -1)
             {
                 String newStr = tagStr.Substring(0, posParam + lenPN);
-                // ToString uses the current culture, so a comma decimal separator conflicts with
-                // the comma delimiter and the invariant parsing used by the reader.
-                newStr += value.Left.ToString() + "," + value.Top.ToString() + "," + value.Right.ToString() + "," + value.Bottom.ToString() + ")";
+                // XmlConvert writes culture-invariant numbers, matching the comma delimiter and the
+                // invariant parsing used by the reader.
+                newStr += XmlConvert.ToString(value.Left) + "," + XmlConvert.ToString(value.Top) + "," + XmlConvert.ToString(value.Right) + "," + XmlConvert.ToString(value.Bottom) + ")";
                 int posEnd = tagStr.IndexOf(")", posParam + lenPN);
                 if (posEnd != -1)
                     newStr += tagStr.Substring(posEnd+1);
@@ -143,7 +147,7 @@ namespace CSharpClasses.Common
             }
             else
             {
-                tagStr = tagStr + " " + paramName + "(" + value.Left.ToString() + "," + value.Top.ToString() + "," + value.Right.ToString() + "," + value.Bottom.ToString() + ")";
+                tagStr = tagStr + " " + paramName + "(" + XmlConvert.ToString(value.Left) + "," + XmlConvert.ToString(value.Top) + "," + XmlConvert.ToString(value.Right) + "," + XmlConvert.ToString(value.Bottom) + ")";
                 return true;
             }
         }

@@ -191,8 +191,8 @@ namespace DalbeBex.Common
     /// </summary>
     public WiekMetrykalny(DateTime? birdDate, DateTime? studyDate)
     {
-      this._birdDate = birdDate;
-      this._studyDate = studyDate;
+      this.BirdDate = birdDate;
+      this.StudyDate = studyDate;
       this.ObliczWiek();
     }
 

@@ -195,8 +195,8 @@ namespace CSharpClasses.Common
         public WiekMetrykalny() { }
         public WiekMetrykalny(DateTime? birdDate, DateTime? studyDate)
         {
-            _birdDate = birdDate;
-            _studyDate = studyDate;
+            BirdDate = birdDate;
+            StudyDate = studyDate;
             ObliczWiek();
         }
 

@@ -54,10 +54,12 @@ namespace CSharpClasses.Common.Xml
 			using (MemoryStream stream = new MemoryStream())
 			{
 				// The writer is disposed inside SerializeToStream, so the stream holds the full
-				// flushed XML before ToArray is read.
+				// flushed XML before it is read.
 				SerializeToStream(obj, stream);
 
-				return Encoding.UTF8.GetString(stream.ToArray());
+				stream.Position = 0;
+				using (StreamReader reader = new StreamReader(stream, Encoding.UTF8))
+					return reader.ReadToEnd();
 			}
 		}
 

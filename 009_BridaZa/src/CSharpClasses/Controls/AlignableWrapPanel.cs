@@ -109,13 +109,13 @@ namespace CSharpClasses.Controls
 
                     if (sz.Width > arrangeBounds.Width) // if it's just one child
                     {
-                        // ++i pushes past the oversized child, so it is arranged alone and
-                        // firstInLine points to the child after it. The loop's own i++ then skips
-                        // one index, so the child right after an oversized one is never added to
-                        // curLineSize.
-                        ArrangeLine(accumulatedV, sz, arrangeBounds.Width, i, ++i);
+                        // The oversized child is arranged alone and firstInLine points to the
+                        // child after it, which then starts a fresh, empty row.
+                        ArrangeLine(accumulatedV, sz, arrangeBounds.Width, i, i + 1);
                         accumulatedV += sz.Height;                        
                         curLineSize = new Size();
+                        firstInLine = i + 1;
+                        continue;
                     }
                     firstInLine = i;
                 }

@@ -60,7 +60,8 @@ namespace CSharpClasses.Controls
             }
 
             // Tags compare case-insensitively; [B] and [b] are the same.
-            string tag = text.Substring(startPos + 1, endPos - startPos - 1).ToLower();
+            string rawTag = text.Substring(startPos + 1, endPos - startPos - 1);
+            string tag = rawTag.ToLower();
 
             // line break
             if (tag == "br")
@@ -89,12 +90,12 @@ namespace CSharpClasses.Controls
 
             if (tag.Length > 4 && tag.Substring(0, 4) == "url=")
             {
-                // Only the next inline becomes the link text. new Uri throws on a target that is
-                // not a valid absolute URI.
-                Hyperlink hyper = new Hyperlink(Convert(text))
-                {
-                    NavigateUri = new Uri(tag.Substring(4))
-                };
+                // Only the next inline becomes the link text. A target that is not a valid URI
+                // leaves the link without an address.
+                Hyperlink hyper = new Hyperlink(Convert(text));
+                Uri uri;
+                if (Uri.TryCreate(rawTag.Substring(4), UriKind.RelativeOrAbsolute, out uri))
+                    hyper.NavigateUri = uri;
                 hyper.RequestNavigate += hyper_RequestNavigate;
                 inline = hyper;
             }

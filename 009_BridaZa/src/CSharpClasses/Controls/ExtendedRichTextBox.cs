@@ -111,6 +111,7 @@ namespace CSharpClasses.Controls
             if (erCurrent.groupManager != null)
             {
                 erCurrent.groupManager.selectionStartObjectOrder = -1;
+                erCurrent.groupManager.WasMouseDown = false;
             }
         }
         private void ExtendedRichTextBox_MouseEnter(object sender, MouseEventArgs e)

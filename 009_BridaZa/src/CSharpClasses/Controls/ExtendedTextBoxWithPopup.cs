@@ -114,13 +114,22 @@ namespace CSharpClasses.Controls
                 StaysOpen = false,
                 PopupAnimation = PopupAnimation.Slide,
                 AllowsTransparency = true,
-                PlacementTarget = this,
-                DataContext = this.DataContext
+                PlacementTarget = this
             };
+            _popup.SetBinding(FrameworkElement.DataContextProperty, new Binding("DataContext") { Source = this });
+            _popup.Closed += Popup_Closed;
             // Adding the popup as a logical and visual child lets it inherit resources and lets
             // focus inside it be traced back to this box.
             AddLogicalChild(_popup);
             AddVisualChild(_popup);
+        }
+
+        private void Popup_Closed(object sender, System.EventArgs e)
+        {
+            _mouseDown = false;
+            Mouse.Capture(null);
+            Focus();
+            OnPropertyChanged("PopupIsOpen");
         }
 
         /// <summary>

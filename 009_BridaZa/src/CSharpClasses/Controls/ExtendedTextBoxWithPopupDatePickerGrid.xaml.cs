@@ -82,7 +82,12 @@ namespace CSharpClasses.Controls
             // Fills up to the minimum with default dates before any row is drawn.
             while (this.ItemsSource.Count < this._minNumberOfDate)
             {
+                int countBefore = this.ItemsSource.Count;
                 this.CreateDateTimeRow();
+                if (this.ItemsSource.Count <= countBefore)
+                {
+                    break;
+                }
             }
 
             try
@@ -233,7 +238,7 @@ namespace CSharpClasses.Controls
             else if ((datePicker.SelectedDate < _minDateStudy) || (datePicker.SelectedDate > _maxDateStudy))
             {
                 // An unset bound compares as false, so the check applies only when a bound is set.
-                System.Windows.MessageBox.Show("Wprowadzona data musi być z przedziału od " + _minDateStudy.Value.ToString("yyyy-MM-dd") + " do " + _maxDateStudy.Value.ToString("yyyy-MM-dd") + ".", "Badanie", MessageBoxButton.OK, MessageBoxImage.Warning);
+                System.Windows.MessageBox.Show("Wprowadzona data musi być z przedziału od " + string.Format("{0:yyyy-MM-dd}", _minDateStudy) + " do " + string.Format("{0:yyyy-MM-dd}", _maxDateStudy) + ".", "Badanie", MessageBoxButton.OK, MessageBoxImage.Warning);
                 // Resetting to null re-enters this handler and deletes the row.
                 datePicker.SelectedDate = null;
             }

@@ -193,7 +193,11 @@ namespace CSharpClasses.Controls
                     textDelete(e, selectionStart, selectionLength);
             }
             else if (e.Command == ApplicationCommands.Paste)
-                textInput(e, (string)Clipboard.GetDataObject().GetData(typeof(string)));
+            {
+                var pasteText = Clipboard.GetDataObject().GetData(typeof(string)) as string;
+                if (pasteText != null)
+                    textInput(e, pasteText);
+            }
             else if (PreviewUndoEnabled)
             {
                 if (e.Command == ApplicationCommands.Undo)

@@ -96,7 +96,7 @@ namespace CSharpClasses.Controls
         private void _SelectTab(TabsListTab tab, Boolean raiseEvent = true)
         {
             //tryb = Button
-            if (tab.Mode == TabsListTabMode.Button)
+            if ((tab != null) && (tab.Mode == TabsListTabMode.Button))
             {
                 //event - OnTabChanging  >>
                 TabListTabChangingEventArgs e = new TabListTabChangingEventArgs() { CurrentSelectedTab = _selectedTab, NewSelectedTab = tab };
@@ -130,7 +130,7 @@ namespace CSharpClasses.Controls
 
             // A tab not in this list is swapped for the listed tab carrying the same TabObject; if
             // none exists nothing changes.
-            if (!this.stackContener.Children.Contains(tab))
+            if ((tab != null) && !this.stackContener.Children.Contains(tab))
             {
                 tab = FindTabByObject(tab.TabObject);
                 if (tab == null)

@@ -227,13 +227,13 @@ namespace BridaZa.DataGov
                 if (!string.IsNullOrEmpty(p.Value))
                 {
                     // Position mapping: the first entry goes to parCor, the last to parBad, and
-                    // only indices 1 through Count-3 go to parNeu. With five entries, indices 1
-                    // and 2 reach parNeu, index 3 is written nowhere and index 4 goes to parBad.
+                    // indices 1 through Count-2 go to parNeu. With five entries, indices 1, 2
+                    // and 3 reach parNeu and index 4 goes to parBad.
                     if (index == 0)
                         SetValueData(parCor, titleSphere + p.Value);//Cor
                     else if (index == (resDescToCorrect.ResultDescription.Count - 1))
                         SetValueData(parBad, titleSphere + p.Value);//Bad
-                    else if (index > 0 && index < (resDescToCorrect.ResultDescription.Count - 2))
+                    else if (index > 0 && index < (resDescToCorrect.ResultDescription.Count - 1))
                         SetValueData(parNeu, titleSphere + p.Value);//Neu
                     //Endif index
                 }

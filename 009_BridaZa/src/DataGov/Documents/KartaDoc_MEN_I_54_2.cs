@@ -286,10 +286,10 @@ namespace BridaZa.DataGov.Documents
             if (base.CreateDBData())
             {                
                 //uzupełnij również datę rozpoczęcia i zakończenia roku programowego wg badania 
-                if (Badanie.WiekMetryka.StudyDateMonth > 9)
+                if (Badanie.WiekMetryka.StudyDateMonth >= 9)
                 {
-                    // A study month after September opens a new programme year. Month 10 of year Y
-                    // gives "Y/Y+1", while month 9 of year Y gives "Y-1/Y".
+                    // A study month from September on opens a new programme year. Month 9 of year Y
+                    // gives "Y/Y+1", while month 8 of year Y gives "Y-1/Y".
                     this.TermTime = Badanie.WiekMetryka.StudyDateYear.ToString() + @"/" + (Badanie.WiekMetryka.StudyDateYear + 1).ToString();
                 }
                 else

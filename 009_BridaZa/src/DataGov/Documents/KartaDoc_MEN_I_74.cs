@@ -40,9 +40,9 @@ namespace BridaZa.DataGov.Documents
         {
             if (base.CreateDBData())
             {
-                // Months above 9 start a new pair. For example, month 10 of 2023 gives
-                // "2023/2024", while months 1 to 9 of 2023 give "2022/2023".
-                if (Badanie.WiekMetryka.StudyDateMonth > 9)
+                // Months from 9 on start a new pair. For example, month 9 of 2023 gives
+                // "2023/2024", while months 1 to 8 of 2023 give "2022/2023".
+                if (Badanie.WiekMetryka.StudyDateMonth >= 9)
                     TermTime = Badanie.WiekMetryka.StudyDateYear + "/" + (Badanie.WiekMetryka.StudyDateYear + 1);
                 else
                     TermTime = (Badanie.WiekMetryka.StudyDateYear - 1) + "/" + Badanie.WiekMetryka.StudyDateYear;

@@ -349,7 +349,7 @@ namespace BridaZa.DataGov.Documents
             {
                 // Derives the school year from the examination date. An examination in October
                 // 2023 gives "2023/2024"; one in March 2024 also gives "2023/2024".
-                if (this.Badanie.WiekMetryka.StudyDateMonth > 9)
+                if (this.Badanie.WiekMetryka.StudyDateMonth >= 9)
                     TermTime = $"{this.Badanie.WiekMetryka.StudyDateYear}/{this.Badanie.WiekMetryka.StudyDateYear + 1}";
                 else
                     TermTime = $"{this.Badanie.WiekMetryka.StudyDateYear - 1}/{this.Badanie.WiekMetryka.StudyDateYear}";

@@ -229,8 +229,9 @@ namespace BridaZa.DataGov.General
                 {
                     can = false;
                 }
-                if ((int)Badanie.MainWindowRef.Session.CheckDocumentIsState(Badanie.CurrentBadanieRow.id,
-                    SessionDocumentType.HasPlanTerapii).Status != 0)
+                var state = Badanie.MainWindowRef.Session.CheckDocumentIsState(Badanie.CurrentBadanieRow.id,
+                    SessionDocumentType.HasPlanTerapii);
+                if (state != null && (int)state.Status != 0)
                 {
                     can = false;
                 }

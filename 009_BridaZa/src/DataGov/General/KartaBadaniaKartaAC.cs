@@ -433,10 +433,12 @@ namespace BridaZa.DataGov.General
                     // Field_1 starting empty.
                     if (GetDataRowViewExtension() == null)
                     {
-                        var karta_extension = Badanie.datasetBadanie.karta_extension.DefaultView.AddNew().Row as BridaZa.Documents.badanieDataSet.karta_extensionRow;
+                        var extensionRowView = Badanie.datasetBadanie.karta_extension.DefaultView.AddNew();
+                        var karta_extension = extensionRowView.Row as BridaZa.Documents.badanieDataSet.karta_extensionRow;
                         karta_extension.Field_1 = string.Empty;
                         karta_extension.Id_karty = DbKartaMainRow.id;
                         karta_extension.EndEdit();
+                        extensionRowView.EndEdit();
                     }
                 }
             }

@@ -222,7 +222,7 @@ namespace BridaZa.DataGov.General
         {
             var keys = ((BadanieAC)Badanie).SphereForExtendCardD.Keys.ToList();
             // Sorted so follow-up rows are appended in ascending sphere-key order. Rows are
-            // appended on every call, whether the table was just created or loaded.
+            // appended only when the table holds no live data rows.
             keys.Sort((x, y) => x.CompareTo(y));
             if (DataTableD == null)
             {
@@ -232,6 +232,7 @@ namespace BridaZa.DataGov.General
                 UpdateReadOnlyWhenIsPositiveResult(null);
             }
 
+            if (HasDataRow()) return;
             foreach (var sphereKey in keys)
             {
                 var levelSphere = ((BadanieAC)Badanie).SphereForExtendCardD[sphereKey];

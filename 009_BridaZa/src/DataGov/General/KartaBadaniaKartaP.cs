@@ -93,8 +93,9 @@ namespace BridaZa.DataGov.General
         public override void SaveCardToBase()
         {
             base.SaveCardToBase();
-            // Saving needs both the main card row and the profile row.
-            if (DbKartaMainRow != null && RowViewKartaP != null)
+            // Saving needs both the main card row and the profile row, or a profile row that
+            // Remove marked deleted (Remove clears both references).
+            if ((DbKartaMainRow != null && RowViewKartaP != null) || _tableKorpP.GetChanges(DataRowState.Deleted) != null)
             {
                 using (var dd = Badanie.DatabaseProvider.DatabaseUseFactory.Use())
                 {
@@ -362,7 +363,7 @@ namespace BridaZa.DataGov.General
         {
             // With no date rows the getter returns the current UTC time from the database
             // provider. Otherwise it returns the date of the first row.
-            get { return DatyBadan == null ? Badanie.DatabaseProvider.GetUTCDateTime() : ((daty_badanRow) DatyBadan?.Rows[0]).data; }
+            get { return DatyBadan == null || DatyBadan.Rows.Count == 0 ? Badanie.DatabaseProvider.GetUTCDateTime() : ((daty_badanRow) DatyBadan?.Rows[0]).data; }
             set
             {
                 // An equal value is ignored so no change notification is raised.

@@ -71,9 +71,10 @@ namespace BridaZa.DataGov.General
         public override void SaveCardToBase()
         {
             base.SaveCardToBase();
-            if (DbKartaMainRow == null || RowViewPD == null)
+            if (DbKartaMainRow != null && RowViewPD != null)
+                RowViewPD["id_karty"] = DbKartaMainRow.id;
+            else if (Badanie.datasetBadanie.karta_korp_pd.GetChanges(DataRowState.Deleted) == null)
                 return;
-            RowViewPD["id_karty"] = DbKartaMainRow.id;
             using (var use = Badanie.DatabaseProvider.DatabaseUseFactory.Use())
                 new karta_korp_pdTableAdapter { Connection = use.Connection }.Update(Badanie.datasetBadanie.karta_korp_pd);
         }

@@ -461,8 +461,9 @@ namespace BridaZa.DataGov.KORP.Version
         {
             base.SaveCardToBase();
 
-            // Nothing is written until both the main row and the summary row exist.
-            if (this.DbKartaMainRow != null && this._rowViewKorpP != null)
+            // Nothing is written until both the main row and the summary row exist, unless Remove
+            // marked the summary row deleted.
+            if ((this.DbKartaMainRow != null && this._rowViewKorpP != null) || _tableKorpP.GetChanges(DataRowState.Deleted) != null)
             {
                 using (IDatabaseUse dbu = this.Badanie.DatabaseProvider.DatabaseUseFactory.Use())
                 {

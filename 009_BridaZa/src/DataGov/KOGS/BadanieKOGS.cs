@@ -176,8 +176,8 @@ namespace BridaZa.DataGov.KOGS
 
                 _isDataChanging = true;
 
-                _listKartyBadania.First(x => x is KartaBadaniaKOGSAB && ((KartaBadaniaKOGSAB)x).StudyType == KOGSStudyType.Autumn).WiekMetrykalny.BirdDate = base.WiekMetryka.BirdDate.Value;
-                _listKartyBadania.First(x => x is KartaBadaniaKOGSAB && ((KartaBadaniaKOGSAB)x).StudyType == KOGSStudyType.Spring).WiekMetrykalny.BirdDate = base.WiekMetryka.BirdDate.Value;
+                _listKartyBadania.First(x => x is KartaBadaniaKOGSAB && ((KartaBadaniaKOGSAB)x).StudyType == KOGSStudyType.Autumn).WiekMetrykalny.BirdDate = base.WiekMetryka.BirdDate;
+                _listKartyBadania.First(x => x is KartaBadaniaKOGSAB && ((KartaBadaniaKOGSAB)x).StudyType == KOGSStudyType.Spring).WiekMetrykalny.BirdDate = base.WiekMetryka.BirdDate;
 
                 _isDataChanging = false;
             }

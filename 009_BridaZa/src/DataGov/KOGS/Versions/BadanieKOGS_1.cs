@@ -437,9 +437,9 @@ public class BadanieKOGS_1 : BadanieViewModel, Interface.IBadanieKOGS, BridaZa.D
 
     private void UpdatePartResult(KOGSStudyType studyType)
     {
-        var part = studyType == KOGSStudyType.Autumn ? KartaBadaniaKOGSPpartAutum : KartaBadaniaKOGSPpartSpring;
+        var part = studyType == KOGSStudyType.Autumn || studyType == KOGSStudyType.AutumnExp ? KartaBadaniaKOGSPpartAutum : KartaBadaniaKOGSPpartSpring;
 
-        // The part is chosen by comparing only with Autumn, so every other type uses the spring
+        // Autumn and its extension use the autumn part, and every other type uses the spring
         // part.
         if (part == null)
             throw new Exception("Wystąpił błąd przy tworzeniu wyników dla części karty KOGS.");
@@ -502,13 +502,13 @@ public class BadanieKOGS_1 : BadanieViewModel, Interface.IBadanieKOGS, BridaZa.D
                 resultsList.Add(result.ScoreClassification);
             }
 
-            // Individual studies append a second entry per sphere, with "X" where the sphere has
-            // no level for this age.
+            // Individual studies append a second entry per sphere for the part's extension (the
+            // type two above), with "X" where the sphere has no level for that age.
             if(_kartaPathSelect.StudyType == EnumKOGSStudyType.Individual)
             {
                 foreach (Sphere item in this.DocumentSchemaManager.Spheres)
                 {
-                    var result = item.Levels.SingleOrDefault(x => x.Age == PrimitiveKartaBadaniaKOGS.CreateAgeName(studyType));
+                    var result = item.Levels.SingleOrDefault(x => x.Age == PrimitiveKartaBadaniaKOGS.CreateAgeName(studyType + 2));
                     if(result == null)
                     {
                         resultsList.Add("X");

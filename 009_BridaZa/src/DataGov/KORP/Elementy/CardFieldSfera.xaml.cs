@@ -38,8 +38,8 @@ namespace BridaZa.DataGov.KORP.Elementy
         }
 
         /// <summary>
-        /// Backspace, Delete and Space clear the score on key release. Backspace steps focus back
-        /// to the previous field; the others go forward.
+        /// Backspace and Delete clear the score on key release. Backspace steps focus back
+        /// to the previous field; Delete goes forward. Space is handled on key press.
         /// </summary>
         private void ExtTextBox_KeyUp(object sender, KeyEventArgs e)
         {
@@ -48,7 +48,7 @@ namespace BridaZa.DataGov.KORP.Elementy
                 return;
             }
 
-            if (e.Key == Key.Back || e.Key == Key.Delete || e.Key == Key.Space)
+            if (e.Key == Key.Back || e.Key == Key.Delete)
             {
                 textBox.Text = "";
                 e.Handled        = true;

@@ -93,8 +93,7 @@ public partial class KOSF_OneAnswer
     {
         if (popTextBox.IsReadOnly) return;
         // KeyDown ignores Back and Delete, so clearing with them happens here on key release.
-        bool ch = e.Key == Key.Back || e.Key == Key.Delete ||
-            e.Key == Key.Space;
+        bool ch = e.Key == Key.Back || e.Key == Key.Delete;
         if (ch)
         {
             popTextBox.Text = "";
@@ -259,8 +258,7 @@ public partial class KOSF_ResAnswer
     private void popTextBox_KeyUp(object sender, KeyEventArgs e)
     {
         if (popTextBox.IsReadOnly) return;
-        bool ch = e.Key == Key.Back || e.Key == Key.Delete ||
-            e.Key == Key.Space;
+        bool ch = e.Key == Key.Back || e.Key == Key.Delete;
         if (ch)
         {
             popTextBox.Text = "";

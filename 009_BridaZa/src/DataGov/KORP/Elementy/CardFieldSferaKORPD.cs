@@ -43,14 +43,14 @@ namespace BridaZa.DataGov.KORP.Elementy
         }
 
         /// <summary>
-        /// Back, Delete and Space clear the score on key release; Back sends focus to the previous
-        /// field, the others to the next.
+        /// Back and Delete clear the score on key release; Back sends focus to the previous
+        /// field, Delete to the next. Space is handled on key press.
         /// </summary>
         private void ExtTextBox_KeyUp(object sender, KeyEventArgs e)
         {
             if (textBox.IsReadOnly)
                 return;
-            if (e.Key == Key.Back | e.Key == Key.Delete | e.Key == Key.Space)
+            if (e.Key == Key.Back | e.Key == Key.Delete)
             {
                 textBox.Text = "";
                 e.Handled = true;

@@ -564,9 +564,10 @@ namespace BridaZa.DataGov.KORP
                 kartaPREAGData.Clean();
             }
 
-            // Clearing the table also drops rows still pending deletion, so this step must come
-            // after the deletions above are processed.
-            _tablePREAG.Clear();
+            // Only rows not pending deletion are removed here, so the deletions above still reach
+            // the database on save.
+            foreach (DataRow row in _tablePREAG.Select())
+                _tablePREAG.Rows.Remove(row);
 
             base.Delete();
         }

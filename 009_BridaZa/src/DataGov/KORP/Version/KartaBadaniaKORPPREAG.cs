@@ -591,7 +591,9 @@ namespace BridaZa.DataGov.KORP.Version
                 pREAGData.Clean();
             }
 
-            _tablePREAG.Clear();
+            // Rows pending deletion stay, so their deletions still reach the database on save.
+            foreach (DataRow row in _tablePREAG.Select())
+                _tablePREAG.Rows.Remove(row);
             base.Remove();
         }
 

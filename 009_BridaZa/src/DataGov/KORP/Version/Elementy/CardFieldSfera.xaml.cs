@@ -30,8 +30,8 @@ namespace BridaZa.DataGov.KORP.Version.Elementy
                 return;
 
             // Back and Delete are swallowed in KeyDown, so clearing happens here. Back moves focus
-            // to the previous field; Delete and Space move it to the next.
-            if (e.Key == Key.Back || e.Key == Key.Delete || e.Key == Key.Space)
+            // to the previous field; Delete moves it to the next.
+            if (e.Key == Key.Back || e.Key == Key.Delete)
             {
                 textBox.Text = "";
                 e.Handled = true;

@@ -75,8 +75,8 @@ namespace BridaZa.DataGov.KORP.Version.Elementy
             if (textBox.IsReadOnly) return;
             // Back and Delete take effect only here, on release, because KeyDown marks them
             // handled without setting a value. Back returns focus to the previous field; Delete
-            // and Space go to the next.
-            if (e.Key == Key.Back | e.Key == Key.Delete | e.Key == Key.Space)
+            // goes to the next.
+            if (e.Key == Key.Back | e.Key == Key.Delete)
             {
                 textBox.Text = "";
                 e.Handled = true;

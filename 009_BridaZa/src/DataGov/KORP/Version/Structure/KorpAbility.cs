@@ -219,7 +219,7 @@ namespace BridaZa.DataGov.KORP.Version.Structure {
             var data = GetDataRowAC();
             if (data == null) 
                 throw new Exception("Stage.GetResultPositiveAt: Niepoprawna definicja wieku lub brak danych");
-            return data[$"A{attemptNumber.ToString()}"].ToString() == "+";
+            return data[$"A{attemptNumber.ToString()}_result"].ToString() == "+";
         }
 
         [XmlIgnore]

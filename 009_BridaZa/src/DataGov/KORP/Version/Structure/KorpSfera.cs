@@ -115,6 +115,7 @@ namespace BridaZa.DataGov.KORP.Version.Structure {
         }
 
         public KorpAbility GetAbility(string age, int version = -1) {
+            if (Ability == null) return null;
             // ReSharper disable once LoopCanBePartlyConvertedToQuery
             foreach (var ability in Ability) {
                 if (ability.Age != age) continue;

@@ -47,7 +47,8 @@ namespace BridaZa.DataGov.KOSF
             {
                 // Over 4 years the 5–6 range is added directly, and no add or remove element is
                 // offered.
-                DocumentSchemaManager.Therapy.Age.Add("RZ_5_6");
+                if (DocumentSchemaManager.Therapy.Age.IndexOf("RZ_5_6") < 0)
+                    DocumentSchemaManager.Therapy.Age.Add("RZ_5_6");
             }
             else if (_poziomWyzej == null)
             {

@@ -37,11 +37,13 @@ namespace BridaZa.DataGov.KOSF.Versions
                 DocumentSchemaManager.Therapy.Age.Add("RZ_3_4");
             }
 
-            // For a child older than 4, the 5–6 range is added without any check for an existing
-            // entry.
+            // For a child older than 4, the 5–6 range is added if it is not already present.
             if (Badanie.WiekMetryka.WiekMetrykalnyRok > 4)
             {
-                DocumentSchemaManager.Therapy.Age.Add("RZ_5_6");
+                if (DocumentSchemaManager.Therapy.Age.IndexOf("RZ_5_6") < 0)
+                {
+                    DocumentSchemaManager.Therapy.Age.Add("RZ_5_6");
+                }
             }
             else if (_poziomWyzej == null)
             {

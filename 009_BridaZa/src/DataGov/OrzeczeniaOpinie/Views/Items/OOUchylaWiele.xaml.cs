@@ -134,11 +134,11 @@ namespace BridaZa.DataGov.OrzeczeniaOpinie.Views.Items
             set { SetValue(UchylaZDniaProperty, value); }
         }
         /// <summary>
-        /// The registered default, new DateTime(), equals DateTime.MinValue. The change callback
+        /// The registered default is null, which is the empty date. The change callback
         /// does not run for a default, so reads return that value until something is assigned.
         /// </summary>
         public static readonly DependencyProperty UchylaZDniaProperty =
-           DependencyProperty.Register("UchylaZDnia", typeof(DateTime?), typeof(OOUchylaWiele), new FrameworkPropertyMetadata(new DateTime(), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+           DependencyProperty.Register("UchylaZDnia", typeof(DateTime?), typeof(OOUchylaWiele), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                UchylaZDniaPropertyChanged));
         /// <summary>
         /// Folds DateTime.MinValue into null, so an empty date is always stored as null. Assigning
@@ -179,7 +179,7 @@ namespace BridaZa.DataGov.OrzeczeniaOpinie.Views.Items
         /// handlers below rely on null meaning nothing is selected.
         /// </summary>
         public static readonly DependencyProperty UchylaZajeciaRWZespoloweProperty =
-           DependencyProperty.Register("UchylaZajeciaRWZespolowe", typeof(bool?), typeof(OOUchylaWiele), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+           DependencyProperty.Register("UchylaZajeciaRWZespolowe", typeof(bool?), typeof(OOUchylaWiele), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
         
         
         

@@ -96,7 +96,7 @@ namespace BridaZa.DataGov.OrzeczeniaOpinie.Views.Items
     public partial class OODodatkoweInformacje : UserControl, IKSekcjaGetter
     {
         public static readonly DependencyProperty DodatkoweInformacjeTextProperty = DependencyProperty.Register(nameof(DodatkoweInformacjeText), typeof(string), typeof(OODodatkoweInformacje));
-        public static readonly DependencyProperty WyjasnienieTextProperty = DependencyProperty.Register(nameof(WyjasnienieText), typeof(string), typeof(OOZalecenie));
+        public static readonly DependencyProperty WyjasnienieTextProperty = DependencyProperty.Register(nameof(WyjasnienieText), typeof(string), typeof(OODodatkoweInformacje));
 
         public static readonly DependencyProperty HintTextProperty = DependencyProperty.Register(nameof(HintText), typeof(string), typeof(OODodatkoweInformacje));
         /// <summary>

@@ -20,12 +20,12 @@ namespace BridaZa.DataGov.PlanTerapii.BadanieContent.Elems
         }
 
         /// <summary>
-        /// The getter and setter read and write ContentProperty, not AdditionalContentProperty.
+        /// The getter and setter read and write AdditionalContentProperty.
         /// </summary>
         public object AdditionalContent
         {
-            get => GetValue(ContentProperty);
-            set => SetValue(ContentProperty, value);
+            get => GetValue(AdditionalContentProperty);
+            set => SetValue(AdditionalContentProperty, value);
            
         }
 

@@ -241,7 +241,7 @@ namespace BridaZa.DataGov.PlanTerapii.BadanieContent
             {
                 return;
             }
-            PlanTerapiiUmiejetnosc t = new PlanTerapiiUmiejetnosc() { CurrentModyfied=Proba.CurrentModyfied, IsModified = (int)Proba.CurrentModyfied, CanEdit=true };
+            PlanTerapiiUmiejetnosc t = new PlanTerapiiUmiejetnosc() { CurrentModyfied=Proba.CurrentModyfied, IsModified = (int)Proba.CurrentModyfied, CanEdit=true, FindAndAddExecute = BtFindAndAddExecute };
             Proba.Umiejetnosci.Add(t);
         }
 

@@ -58,5 +58,25 @@ namespace BridaZa.Tests.StudyCards2
 
             Assert.Equal(new[] { 2 }, data.karta_plan_terapii.Where(x => x.RowState != System.Data.DataRowState.Deleted).Select(x => x.Id_incResult));
         }
+
+        // A stored plan merged with a newer template takes the template's texts in every goal.
+        [Fact]
+        public void NewerTemplateUpdatesEveryMatchingGoalOnMerge()
+        {
+            PlanTerapii Plan(int version, string text)
+            {
+                string Goal(int id) => $@"<CelSzczegolowy Id=""{id}"" IdCat=""1"" IdAge=""RZ_3_4""><Proba Id=""0"" Attempt=""SF1"" Description=""{text}"" /></CelSzczegolowy>";
+                var plan = PlanTerapii.CreatePlanTerapii(new MemoryStream(Encoding.UTF8.GetBytes(
+                    $@"<PlanTerapii typBadania=""PTSF""><CelOgolny Id=""1"" Title=""A"">{Goal(1)}{Goal(2)}</CelOgolny><CelOgolny Id=""2"" Title=""B"">{Goal(1)}</CelOgolny></PlanTerapii>")));
+                var data = new badanieDataSet();
+                PlanTerapii.PrepareDataToSaveInBase(plan, data.karta_plan_terapii_schemat, data.karta_plan_terapii, 7);
+                plan.PlanTerapiiSchemaRow.Version = version;
+                return plan;
+            }
+
+            var stored = Plan(1, "old");
+            Assert.True(stored.Merge(Plan(2, "new")));
+            Assert.All(stored.CeleOgolne.SelectMany(x => x.CeleSzczegolowe).SelectMany(x => x.Proba), x => Assert.Equal("new", x.Description));
+        }
     }
 }

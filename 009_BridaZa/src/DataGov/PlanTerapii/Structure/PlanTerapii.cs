@@ -473,9 +473,8 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
                         && (celOgolny.Title == merCele.Title)
                         && (celOgolny.SubTitle == merCele.SubTitle))
                     {
-                        // Once updated is true, later Merge calls are skipped by the
-                        // short-circuit.
-                        updated = updated || celOgolny.Merge(merCele, canUpdate);
+                        // The nested Merge runs for every matched goal, even once updated is true.
+                        updated = celOgolny.Merge(merCele, canUpdate) || updated;
                         jest = true;
                         break;
                     }

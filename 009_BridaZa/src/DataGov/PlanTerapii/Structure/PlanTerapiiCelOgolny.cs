@@ -148,8 +148,8 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
                     // test is always false, so only IdAge is copied.
                     if ((szglowy.Id == szczegolowyMer.Id) && (szglowy.IdCat == szczegolowyMer.IdCat))
                     {
-                        // Once updated is true the nested Merge is skipped by the short-circuit.
-                        updated = updated || szglowy.Merge(szczegolowyMer, canUpdate);
+                        // The nested Merge runs for every matched goal, even once updated is true.
+                        updated = szglowy.Merge(szczegolowyMer, canUpdate) || updated;
                         if (canUpdate)
                             if ((szglowy.IdAge != szczegolowyMer.IdAge) || (szglowy.IdCat != szczegolowyMer.IdCat))
                             {

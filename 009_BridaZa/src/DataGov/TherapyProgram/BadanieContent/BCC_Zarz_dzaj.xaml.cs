@@ -331,7 +331,8 @@ namespace BridaZa.DataGov.TherapyProgram.BadanieContent
             {
                 CurrentModyfied = Proba.CurrentModyfied, 
                 IsModified = (int)Proba.CurrentModyfied,
-                CanEdit = true
+                CanEdit = true,
+                FindAndAddExecute = BtFindAndAddExecute
             };
             Proba.Umiejetnosci.Add(newU);
         }

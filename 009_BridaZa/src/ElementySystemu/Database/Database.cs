@@ -457,8 +457,8 @@ namespace BridaZa.ElementySystemu.Database
 
         private static string GetDatabaseOptionsAlterString(string dbName)
         {
-            // Only bracket escaping happens here. Callers pass a name that already has its single
-            // quotes doubled.
+            // Only bracket escaping happens here. Callers pass the name with its single quotes
+            // left as they are.
             string name = dbName.Replace("]", "]]");
             // These options are appended to CREATE DATABASE and sent as one batch, so they take
             // effect right after the database is created.
@@ -501,10 +501,10 @@ namespace BridaZa.ElementySystemu.Database
 				if (ce.LocalDB)
 				{
 					// Single quotes are doubled for the string literals; closing brackets are
-					// doubled again only for the bracketed identifier. Both escapings are needed,
-					// because the same name goes into both kinds of position.
+					// doubled only for the bracketed identifier, which keeps single quotes as
+					// they are. Each position gets its own escaping.
 					string dbName = KKConfig.GetLocalDBFilename().Replace("'", "''");
-					string dbIdentifier = dbName.Replace("]", "]]");
+					string dbIdentifier = KKConfig.GetLocalDBFilename().Replace("]", "]]");
 					string dbLogName;
 					// For an .mdf path the log file takes the same directory and base name, so
 					// "C:\d\x.mdf" gives the log file "C:\d\x_log.ldf". Any other name is used as
@@ -542,7 +542,7 @@ namespace BridaZa.ElementySystemu.Database
                         "LOG ON  " +
                         "( NAME = N'" + dbLogName + "_log', FILENAME = N'" + dbLogName + "_log.ldf' , " +
                             "SIZE = 1024KB , FILEGROWTH = 10%)" +
-                        " COLLATE Polish_100_CI_AS " + GetDatabaseOptionsAlterString(dbName), this.GetConnectionWDB()))
+                        " COLLATE Polish_100_CI_AS " + GetDatabaseOptionsAlterString(KKConfig.GetLocalDBFilename()), this.GetConnectionWDB()))
 					{
                         cmd.ExecuteNonQuery();
 
@@ -559,9 +559,9 @@ namespace BridaZa.ElementySystemu.Database
 				else
 				{
 					string dbName = ce.DatabaseRdb.Replace("'", "''");
-					string dbIdentifier = dbName.Replace("]", "]]");
+					string dbIdentifier = ce.DatabaseRdb.Replace("]", "]]");
                     using (cmd = new SqlCommand("CREATE DATABASE [" + dbIdentifier + "]" +
-						" COLLATE Polish_100_CI_AS " + GetDatabaseOptionsAlterString(dbName),
+						" COLLATE Polish_100_CI_AS " + GetDatabaseOptionsAlterString(ce.DatabaseRdb),
 						this.GetConnectionWDB()))
 					{
 						cmd.ExecuteNonQuery();

@@ -99,9 +99,9 @@ namespace BridaZa.ElementySystemu.Drukowanie
     /// </summary>
     public int PageCountToPrint
     {
-      // Counts every page in the collection, not only pages marked ToPrint. Example: 4 pages and 3
+      // Counts only pages marked ToPrint. Example: 4 marked pages and 3
       // copies gives 12.
-      get { return PrintViewModel.DocumentPagesCollection.Count * PrintViewModel.CopyCount; }
+      get { return PrintViewModel.DocumentPagesCollection.OfType<PrintPage>().Count(p => p.ToPrint) * PrintViewModel.CopyCount; }
     }
     #endregion Wybór stron do druku
 
@@ -327,9 +327,8 @@ namespace BridaZa.ElementySystemu.Drukowanie
 									int to;
 									if (!Int32.TryParse(range_[range_.Length - 1], out to))
 									{
-										// A range end that does not parse, such as "2--", throws
-										// instead of being ignored.
-										throw new Exception("Błędny przedział stron.");
+										// A range end that does not parse is ignored.
+										continue;
 									}
 									if (to > PrintViewModel.DocumentPagesCollection.Count) to = PrintViewModel.DocumentPagesCollection.Count;
 									to--;

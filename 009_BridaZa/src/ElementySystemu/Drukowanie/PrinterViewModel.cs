@@ -241,13 +241,13 @@ namespace BridaZa.ElementySystemu.Drukowanie
                     // media size; otherwise the requested margins are used unchanged.
                     if (PrintCapabilities.OrientedPageMediaWidth.HasValue && PrintCapabilities.OrientedPageMediaHeight.HasValue)
                     {
-                        // Each side takes the smaller of the printer's unprintable edge and the
+                        // Each side takes the larger of the printer's unprintable edge and the
                         // requested margin, e.g. width 816, origin 20, extent 770 gives a right
-                        // edge of 26, so a requested right margin of 40 becomes 26.
-                        minMargin = new Thickness(Math.Min(PrintCapabilities.PageImageableArea.OriginWidth, minMargin.Left), //margines z lewej musi być bardziej na lewo
-                                                  Math.Min(PrintCapabilities.PageImageableArea.OriginHeight, minMargin.Top), //margines na górze musi być bardziej na górze
-                                                  Math.Min(PrintCapabilities.OrientedPageMediaWidth.Value - PrintCapabilities.PageImageableArea.ExtentWidth - PrintCapabilities.PageImageableArea.OriginWidth, minMargin.Right),
-                                                  Math.Min(PrintCapabilities.OrientedPageMediaHeight.Value - PrintCapabilities.PageImageableArea.ExtentHeight - PrintCapabilities.PageImageableArea.OriginHeight, minMargin.Bottom));
+                        // edge of 26, so a requested right margin of 10 becomes 26.
+                        minMargin = new Thickness(Math.Max(PrintCapabilities.PageImageableArea.OriginWidth, minMargin.Left), //margines z lewej nie może być mniejszy niż obszar niedrukowalny
+                                                  Math.Max(PrintCapabilities.PageImageableArea.OriginHeight, minMargin.Top), //margines na górze nie może być mniejszy niż obszar niedrukowalny
+                                                  Math.Max(PrintCapabilities.OrientedPageMediaWidth.Value - PrintCapabilities.PageImageableArea.ExtentWidth - PrintCapabilities.PageImageableArea.OriginWidth, minMargin.Right),
+                                                  Math.Max(PrintCapabilities.OrientedPageMediaHeight.Value - PrintCapabilities.PageImageableArea.ExtentHeight - PrintCapabilities.PageImageableArea.OriginHeight, minMargin.Bottom));
                     }
                 }
 

@@ -67,7 +67,7 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
                 return state;
 
             string sql = state.Status == StuffSession.SessionDataStatusEnum.Free
-                ? "INSERT INTO sesja (uid, rf_uzytkownicy, id, tabela, utworzono, aktualizacja, waznosc, user_name) VALUES (@uid, @user, @id, @tabela, GETDATE(), GETDATE(), DATEADD(SECOND, @update, GETDATE()), @userName)"
+                ? "INSERT INTO sesja (uid, rf_uzytkownicy, id, tabela, utworzono, aktualizacja, waznosc, user_name) SELECT @uid, @user, @id, @tabela, GETDATE(), GETDATE(), DATEADD(SECOND, @update, GETDATE()), @userName WHERE NOT EXISTS (SELECT 1 FROM sesja WITH (UPDLOCK, HOLDLOCK) WHERE tabela = @tabela AND id = @id)"
                 : "UPDATE sesja SET aktualizacja = GETDATE(), waznosc = DATEADD(SECOND, @update, GETDATE()) WHERE tabela = @tabela AND id = @id AND uid = @uid";
             using (var cmd = new SqlCommand(sql, _connection))
             {
@@ -77,7 +77,9 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
                 cmd.Parameters.AddWithValue("@tabela", documentType);
                 cmd.Parameters.AddWithValue("@update", _config.DbConnectSessionTimeUpdate);
                 cmd.Parameters.AddWithValue("@userName", (object)GetUserDetailName() ?? DBNull.Value);
-                cmd.ExecuteNonQuery();
+                // The insert skips a lock another session took since the check above.
+                if (cmd.ExecuteNonQuery() == 0 && state.Status == StuffSession.SessionDataStatusEnum.Free)
+                    return new DataStatus(StuffSession.SessionDataStatusEnum.Busy);
             }
             if (state.Status == StuffSession.SessionDataStatusEnum.Open)
                 return state;

@@ -120,13 +120,13 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
         public SessionReturnState CreateSession()
         {
             isReady = true;
+            if (_connection != null)
+                CloseSession();//zamknij jak bylo otwarte.
+
             // Removing before adding keeps exactly one Elapsed handler when CreateSession is
             // called more than once.
             timerForUpdate.Elapsed -= timerForUpdate_Elapsed;
             timerForUpdate.Elapsed += timerForUpdate_Elapsed;
-
-            if (_connection != null)
-                CloseSession();//zamknij jak bylo otwarte.
 
             // The existing connection is already closed at this point, so an unauthenticated call
             // leaves no session at all.
@@ -327,18 +327,21 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
             catch { }
             #endregion
 
-            // Check and insert are separate statements, so two clients may both see Free before
-            // either inserts.
+            // Check and insert are separate statements; the insert itself skips a lock taken
+            // meanwhile by another client.
             SessionDataStatus documentState = CheckDocumentIsState(id, type);
             switch (documentState.Status)
             {
                 case SessionDataStatusEnum.Free:
                     try
                     {
-                        using (SqlCommand cmd = new SqlCommand("INSERT INTO sesja (uid, rf_uzytkownicy, id, tabela, utworzono, aktualizacja, waznosc, user_name) VALUES ('" + uid + "', '" + UserAuthenticationViewModel.UserPrincipal.Identity.Id + "', " + id + ", '" + GetSessionTableName(type) + "',  GETDATE(), GETDATE(), " + ExpiriedTime() + ", @user)", _connection))
+                        using (SqlCommand cmd = new SqlCommand("INSERT INTO sesja (uid, rf_uzytkownicy, id, tabela, utworzono, aktualizacja, waznosc, user_name) SELECT '" + uid + "', '" + UserAuthenticationViewModel.UserPrincipal.Identity.Id + "', " + id + ", '" + GetSessionTableName(type) + "',  GETDATE(), GETDATE(), " + ExpiriedTime() + ", @user WHERE NOT EXISTS (SELECT 1 FROM sesja WITH (UPDLOCK, HOLDLOCK) WHERE tabela = @tabela AND id = @id)", _connection))
                         {
                             cmd.Parameters.AddWithValue("@user", GetUserDetailName());
-                            cmd.ExecuteNonQuery();
+                            cmd.Parameters.AddWithValue("@tabela", GetSessionTableName(type));
+                            cmd.Parameters.AddWithValue("@id", id);
+                            if (cmd.ExecuteNonQuery() == 0)
+                                return new SessionDataStatus(SessionDataStatusEnum.Busy);
                         }
                     }
                     catch (Exception e)
@@ -423,14 +426,14 @@ namespace BridaZa.ElementySystemu.KlasaPomocnicze
             // A therapy plan is keyed by the study id, so the study table is read but with the
             // THERAPY lock tag.
             if(type == SessionDocumentType.HasPlanTerapii)
-                query = "SELECT hidden, s.uid, s.user_name FROM " + GetTableName(SessionDocumentType.Badanie) + " b LEFT JOIN sesja s ON b.id = s.id WHERE b.id=" + id + " AND (s.tabela = '" + GetSessionTableName(type) + "' OR s.tabela is null)";
+                query = "SELECT hidden, s.uid, s.user_name FROM " + GetTableName(SessionDocumentType.Badanie) + " b LEFT JOIN sesja s ON b.id = s.id AND s.tabela = '" + GetSessionTableName(type) + "' WHERE b.id=" + id;
             else
-                query = "SELECT hidden, s.uid, s.user_name FROM " + GetTableName(type) + " b LEFT JOIN sesja s ON b.id = s.id WHERE b.id=" + id + " AND (s.tabela = '" + GetSessionTableName(type) + "' OR s.tabela is null)";
+                query = "SELECT hidden, s.uid, s.user_name FROM " + GetTableName(type) + " b LEFT JOIN sesja s ON b.id = s.id AND s.tabela = '" + GetSessionTableName(type) + "' WHERE b.id=" + id;
             
             SqlCommand cmd = new SqlCommand(query, _connection);
             using (SqlDataReader returnReader = cmd.ExecuteReader())
             {
-                // No row, for example a document with a lock of another type only, falls through
+                // No row, for example a missing document, falls through
                 // to Free.
                 if (returnReader.Read())
                 {

@@ -59,11 +59,11 @@ namespace BridaZa.MainContentGov.Badania
             // recalculated on the next arrange.
             _starsNeedCalculate = true;
 
-            // With star rows the control claims all available height; only with none and unbounded
-            // height does it report the sum of fixed heights.
+            // With bounded height the control claims all available height; with unbounded height it
+            // reports the sum of fixed heights plus the measured heights of star rows.
             return new Size(double.IsPositiveInfinity(availableSize.Width) ? maxWidth : availableSize.Width,
-                            double.IsPositiveInfinity(availableSize.Height) && _elemsStarSize.Count == 0 ?
-                            childHeight : availableSize.Height);
+                            double.IsPositiveInfinity(availableSize.Height) ?
+                            childHeight + _elemsStarSize.Sum(el => el.UIElem.DesiredSize.Height) : availableSize.Height);
         }
 
         bool _starsNeedCalculate = false;

@@ -274,6 +274,10 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseSettings
                     // current form into it.
                     machineConfig.SaveEmptyAndLoad();
                     ViewModel.SaveTo(machineConfig, PasswordFromField);
+                    if (PasswordFromField == EMPTY_PASSWORD_WATERMARK && !string.IsNullOrEmpty(ViewModel.GetPassword()))
+                    {
+                        machineConfig.ProtectedConfiguration.PasswordRdb = ViewModel.GetPassword();
+                    }
                     machineConfig.Save();
 
                 }

@@ -129,9 +129,9 @@ namespace BridaZa.MainContentGov.Ustawienia.Dictionaries
 
         bool IDockWindowContentSetting.CanChange
         {
-            // Returns the edit view model's HasChanges result. When there is no edit view model
-            // yet, it is false.
-            get => VM.DictionariesEditVM?.HasChanges() ?? false;
+            // Returns the negation of the edit view model's HasChanges result. When there is no edit view model
+            // yet, it is true.
+            get => !(VM.DictionariesEditVM?.HasChanges() ?? false);
         }
         #endregion IDockWindowContentSetting
 

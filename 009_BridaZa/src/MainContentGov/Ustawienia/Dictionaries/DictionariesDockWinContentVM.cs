@@ -179,6 +179,7 @@ public class DictionariesDockWinContentVM : BindableBase
         {
             CurrentContent = new LoadingErrorContent { Message = ex.Message };
             UnlockSessionIfLocked();
+            CanSave = false;
         }
     }
 

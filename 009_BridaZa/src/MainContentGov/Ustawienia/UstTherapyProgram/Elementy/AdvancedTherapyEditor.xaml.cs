@@ -269,9 +269,9 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
                                     forma.ResourceName = resourceFileName;
                                  }
                               }
-                           }
 
-                           forma.ResourceName = resourceFileName;
+                              forma.ResourceName = resourceFileName;
+                           }
                         }
                      }
                   }
@@ -340,14 +340,14 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
                   }
                }
             }
+
+            CeleOgolneWinContent.DocumentSchemaManager.AcceptChanged();
          }
          catch (Exception e)
          {
             LogFile.Report(TraceEventType.Error, e.HResult, e.Message + "\n" + e.StackTrace);
             MessageBox.Show(LanguageDict.GetText("errSystemErrorFileOpen", openFileDlg.FileName), LanguageDict.GetText("txtTherapyProgramTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
          }
-
-         CeleOgolneWinContent.DocumentSchemaManager.AcceptChanged();
       }
 
       private void NewPlanExecute()
@@ -357,6 +357,10 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
          if (null == CeleOgolneWinContent.DocumentSchemaManager)
          {
             PrepareNewPlanTherapy();
+            if (null == CeleOgolneWinContent.DocumentSchemaManager)
+            {
+               return;
+            }
          }
 
          TherapyProgramCelOgolny celOgolny = new TherapyProgramCelOgolny();
@@ -522,7 +526,7 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
                            line = streamReader.ReadLine();
                            int oldLen = array.Length;
                            string[] localArray = line.Split('\t');
-                           Array.Resize(ref array, oldLen + localArray.Length);
+                           Array.Resize(ref array, oldLen + localArray.Length - 1);
                            Array.Copy(localArray, 1, array, oldLen, localArray.Length - 1);
                            array[j] += "\n" + localArray[0];
                            --j;
@@ -925,6 +929,8 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
             return;
          }
 
+         try
+         {
          using (StreamWriter streamWriter = new StreamWriter(saveFileDlg.FileName))
          {
             streamWriter.WriteLine("Karta\tnazwa pliku\tFilmik\tUmiejetnosc\tMateriały\tSkrócona nazwa\tl.powt\tForma bezosobowa\tTresc zadania");
@@ -954,6 +960,12 @@ namespace BridaZa.MainContentGov.Ustawienia.UstTherapyProgram.Elementy
                   }
                }
             }
+         }
+         }
+         catch (Exception e)
+         {
+            LogFile.Report(TraceEventType.Error, e);
+            MessageBox.Show(e.Message, "Plany Terapii", MessageBoxButton.OK, MessageBoxImage.Error);
          }
       }
 

@@ -9,9 +9,9 @@ namespace BridaZa.Resources.Style.Default.Converters
         public object Convert(object[] values,
             Type targetType, object parameter, CultureInfo culture)
         {
-            foreach (bool value in values)
+            foreach (object value in values)
             {
-                if (value)
+                if (value is bool b && b)
                     return true;
             }
             return false;

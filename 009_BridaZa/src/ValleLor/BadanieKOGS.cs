@@ -185,6 +185,7 @@ namespace BridaZa.ValleLor
             this._kartaPathSelect.PropertyChanged += _kartaPathSelect_PropertyChanged;
 
             _kartaDaneWym = new BridaZa.Documents.Studies.General.Cards.KartaBadaniaDaneWymagane(this, "KOGS‑W");
+            this._listKartyBadania.Add(_kartaDaneWym);
             _kogsW = new BridaZa.Documents.Studies.General.Cards.KartaBadaniaKartaW(this);
             this._listKartyBadania.Add(_kogsW);
 
@@ -432,13 +433,13 @@ namespace BridaZa.ValleLor
         #endregion
 
         /// <summary>
-        /// Builds the result summary for one part of the study. The Autumn type fills the autumn
-        /// part and every other type fills the spring part, so the calls in AnalysisCards that come
-        /// later overwrite what the earlier ones set on the same part object.
+        /// Builds the result summary for one part of the study. The Autumn and AutumnExp types fill
+        /// the autumn part and the other types fill the spring part, so the calls in AnalysisCards
+        /// that come later overwrite what the earlier ones set on the same part object.
         /// </summary>
         private void UpdatePartResult(KOGSStudyType studyType)
         {
-            KartaBadaniaKOGSPpart part = studyType == KOGSStudyType.Autumn ? KartaBadaniaKOGSPpartAutum : KartaBadaniaKOGSPpartSpring;
+            KartaBadaniaKOGSPpart part = studyType == KOGSStudyType.Autumn || studyType == KOGSStudyType.AutumnExp ? KartaBadaniaKOGSPpartAutum : KartaBadaniaKOGSPpartSpring;
             if (part == null)
                 throw new Exception("Wystąpił błąd przy tworzeniu wyników dla części karty KOGS.");
 

@@ -202,13 +202,14 @@ namespace BridaZa.ValleLor.KOLD.Letter.Elementy
                 switch (i)
                 {
                     case 0:
-                        // Each assignment writes the joined value back to the row. After the first
-                        // half is set, the row briefly holds the new first half with the old
-                        // second half.
-                        Srodglos1 = splitted[i];
+                        // The backing fields are set directly, so filling the halves does not
+                        // write a joined value back to the row.
+                        _srodglos1 = splitted[i];
+                        OnPropertyChanged(nameof(Srodglos1));
                         break;
                     case 1:
-                        Srodglos2 = splitted[i];
+                        _srodglos2 = splitted[i];
+                        OnPropertyChanged(nameof(Srodglos2));
                         break;
                 }
             }

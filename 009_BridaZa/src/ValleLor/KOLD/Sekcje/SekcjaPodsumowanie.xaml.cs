@@ -24,7 +24,7 @@ DependencyProperty.Register("ExtensionData", typeof(IExtensionCardData), typeof(
 new PropertyMetadata(null));
 
         public static readonly DependencyProperty DefaultValueProperty =
-DependencyProperty.Register("DefaultValueProperty", typeof(DataRowView), typeof(SekcjaPodsumowanie),
+DependencyProperty.Register("DefaultValue", typeof(DataRowView), typeof(SekcjaPodsumowanie),
     new PropertyMetadata(null));
 
         #endregion

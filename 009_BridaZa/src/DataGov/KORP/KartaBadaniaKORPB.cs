@@ -50,7 +50,7 @@ namespace BridaZa.DataGov.KORP
             base.PrepareDocument();
 
             // The third character of CurrentSfera selects the sphere by its Type.
-            var findSphere = _badanieKORP.DocumentSchemaManager.Spheres.FirstOrDefault(x => x.Type == CurrentSfera[2].ToString());
+            var findSphere = (CurrentSfera == null || CurrentSfera.Length < 3) ? null : _badanieKORP.DocumentSchemaManager.Spheres.FirstOrDefault(x => x.Type == CurrentSfera[2].ToString());
             if (CurrentSfera != null && CurrentSfera.Length < 3 || findSphere == null)
             {
                 return;

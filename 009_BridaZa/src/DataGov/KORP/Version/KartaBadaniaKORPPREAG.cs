@@ -535,11 +535,11 @@ namespace BridaZa.DataGov.KORP.Version
                 if (sD == "+")
                     return (i + 1);
             }
-            // If no "+" was found, sD still holds the value of P1 after the loop. A P1 that is not
-            // empty gives 1, and that includes the single space written by WyczyscSfere. Only an
-            // empty P1 gives 0.
+            // If no "+" was found, sD still holds the value of P1 after the loop. No level is
+            // ticked then, so any P1 value, including the single space written by WyczyscSfere,
+            // gives 0.
             if (!string.IsNullOrEmpty(sD))
-                return 1;
+                return 0;
             return 0;
         }
         public String ZnajdzNajwyzszyPoziomPW(Char sferaChar)

@@ -302,8 +302,8 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
 						currproba.AttemptType == proba.AttemptType &&
 						currproba.Comment == proba.Comment)
 					{
-						// Short-circuit: once ch is true, later matches do not call Merge at all.
-						ch = ch || currproba.Merge(proba);
+						// Merge is called for every match, even once ch is already true.
+						ch = currproba.Merge(proba) || ch;
 
 						if (canUpdate)
 						{

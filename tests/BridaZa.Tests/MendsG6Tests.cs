@@ -14,6 +14,17 @@ namespace BridaZa.Tests
                 + attempts + "</CelSzczegolowy></CelOgolny></PlanTerapii>"))).CeleOgolne[0].CeleSzczegolowe[0];
 
         [Fact]
+        public void AttemptWithNoSkillsTakesTheTemplatesSkill()
+        {
+            var attempt = Goal(@"<Proba Id=""0"" Attempt=""SF1"" />").Proba[0];
+            var template = Goal(@"<Proba Id=""0"" Attempt=""SF1""><Umiejetnosc Id=""1"" Description=""u"" /></Proba>").Proba[0];
+
+            attempt.Merge(template);
+
+            Assert.Equal(new[] { "u" }, attempt.Umiejetnosci.Select(x => x.Description));
+        }
+
+        [Fact]
         public void EveryMatchingAttemptTakesTheTemplatesNewSkillWhenAnUpdateWasFound()
         {
             var goal = Goal(@"<Proba Id=""0"" Attempt=""SF1""><Umiejetnosc Id=""1"" Description=""u"" /></Proba>"

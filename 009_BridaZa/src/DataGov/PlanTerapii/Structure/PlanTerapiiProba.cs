@@ -261,7 +261,7 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
 
 			// Captured once. Every moved skill goes before the item that was last at the start of
 			// the merge. With 3 skills at the start, each insert goes at index 2. With an empty
-			// list, the index would be -1.
+			// list, each insert goes at index 0.
 			var umierCnt = Umiejetnosci.Count;
 
 			for (var i = merProba.Umiejetnosci.Count - 1; i >= 0; i--)
@@ -281,7 +281,7 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
 						    continue;
 						}
 
-                        ch = ch || currUmier.Merge(umier);
+                        ch = currUmier.Merge(umier) || ch;
 
                         if (canUpdate)
                         {
@@ -303,7 +303,7 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
 						umier.Parent.Umiejetnosci.Remove(umier);
 					}
 
-					Umiejetnosci.Insert(umierCnt - 1, umier);
+					Umiejetnosci.Insert(Math.Max(umierCnt - 1, 0), umier);
 				}
 			}
 

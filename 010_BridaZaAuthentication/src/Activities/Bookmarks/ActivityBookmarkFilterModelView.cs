@@ -62,8 +62,8 @@ namespace BridaZa.Authentication.Activities.Bookmarks
         }
 
         /// <summary>
-        /// activityGroups may be null only for an empty loop; the inner foreach would throw on
-        /// null, so callers outside the Employee view must pass groups.
+        /// activityGroups may be null, as for the Employee view; then only the "any" entry is
+        /// listed.
         /// </summary>
         public ActivityBookmarkFilterModelView(IEnumerable<ActivityGroup>? activityGroups, IUserSetting setting, DalbeBex.Language.ILanguageDict language, string settingName)
             : base("HistoryBookmark_" + settingName, setting)
@@ -77,13 +77,13 @@ namespace BridaZa.Authentication.Activities.Bookmarks
             // above it, e.g. group 300 takes activities 300 to 400.
             foreach (var item in Enum.GetValues<EnumActivity>().Distinct())
             {
-                foreach (var elm in activityGroups)
+                foreach (var elm in activityGroups ?? Array.Empty<ActivityGroup>())
                 {
                     if ((int)elm <= (int)item && (int)item <= (int)elm + 100)
                     {
-                        // Overlapping group ranges would add the same key twice and make Add
-                        // throw, as at a shared value like 400.
-                        kindOfActivities.Add((int)item, language.GetText($"txtActivity{item}"));
+                        // Overlapping group ranges would add the same key twice, as at a shared
+                        // value like 400, so the entry is added only once.
+                        kindOfActivities.TryAdd((int)item, language.GetText($"txtActivity{item}"));
                     }
                 }
             }

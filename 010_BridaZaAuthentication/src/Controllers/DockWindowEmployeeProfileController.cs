@@ -205,6 +205,7 @@ namespace BridaZa.Authentication.Controllers
                 this.employeeName = string.Empty;
                 this.employeeHidden = false;
             }
+            UpdateTitle();
         }
 
         internal void ReloadDataAndShowPrimaryData(int idEmployee)

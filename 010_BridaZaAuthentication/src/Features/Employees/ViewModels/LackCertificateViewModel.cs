@@ -37,8 +37,7 @@ public class LackCertificateViewModel : ValidationBindableBase, IEmployeeCertifi
     private string documentTypeCode;
     private MenuBarModelView menuBarModelView;
     /// <summary>
-    /// Invoked with false on cancel and with true once the save attempt finishes, whether or not it
-    /// succeeded.
+    /// Invoked with false on cancel and with true once the save succeeds.
     /// </summary>
     private Action<bool> action;
 
@@ -201,6 +200,7 @@ public class LackCertificateViewModel : ValidationBindableBase, IEmployeeCertifi
         var id = ((IUserIdentity)bridaZaWindow.UserPrincipal.Identity!).Id;
         using (new WaitCursor())
         {
+            bool saved = false;
             try
             {
                 var requestForDatabase = bridaZaWindow.RequestServiceFactory.Prepare();
@@ -209,15 +209,22 @@ public class LackCertificateViewModel : ValidationBindableBase, IEmployeeCertifi
                 await requestForDatabase.GetRepository<EmployeeRepository>().AddNewCertificateNumber(id, DocumentTypeCode, CertificateNumber);
                 EmployeeData e = await requestForDatabase.GetRepository<EmployeeRepository>().GetEmployeeByIdAsync(bridaZaWindow.UserIdentity.Id);
                 bridaZaWindow.UserIdentity.UpdateData(e);
+                saved = true;
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBoxVM mbox = new MessageBoxVM(LanguageDict.GetTextPath(ResourcesPrefix.LANGUAGE_PREFIX_STAFF_LACK_CERTIFICATE, "Errors", "\n- " + ex.Message), LanguageDict.GetTextPath(ResourcesPrefix.LANGUAGE_PREFIX_STAFF_LACK_CERTIFICATE, "Title", documentTypeName), MessageBoxButton.OK);
+                mbox.ButtonAction += Mbox_ButtonActionError;
+                Controller.InnerWindow = mbox;
+            }
             finally
             {
                 // Runs even on failure so the user record is never left blocked.
                 bridaZaWindow.Session.UnBlockStudy(id, "uzytkownic");
             }
 
-            action(true);
+            if (saved)
+                action(true);
         }
     }
 

@@ -181,13 +181,13 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
 
         private bool CanAddExecute(UserRoleElement role)
         {
-            return true;
+            return _profile.IsRolesReadOnly is false;
         }
 
 
         private bool CanRemoveExecute(UserRoleElement role)
         {
-            // Only removal respects the profile's read-only flag; adding is always allowed.
+            // Removal respects the profile's read-only flag, as adding does.
             return _profile.IsRolesReadOnly is false;
         }
 

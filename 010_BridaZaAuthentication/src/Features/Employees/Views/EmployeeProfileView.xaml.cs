@@ -114,7 +114,8 @@ namespace BridaZa.Authentication.Features.Employees.Views
                 if (viewModel != null)
                     if (e.AddedItems.Count > 0)
                         foreach (UserRoleElement item in e.AddedItems)
-                            viewModel.RolesManager.AddRoleCommand.Execute(item);
+                            if (viewModel.RolesManager.AddRoleCommand.CanExecute(item))
+                                viewModel.RolesManager.AddRoleCommand.Execute(item);
             }
         }
     }

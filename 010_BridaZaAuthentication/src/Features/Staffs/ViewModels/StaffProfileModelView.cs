@@ -187,8 +187,8 @@ namespace BridaZa.Authentication.Features.Staffs.ViewModels
 			new DataSetsTableAdapters.dict_specialityTableAdapter { Connection = this.controller.ConnectionProvider.Connection }.Fill(this.dataTableSpeciality);
 
 			// Role holds a comma-separated list of role types; a null Role leaves CheckedRoleType
-			// null, which role checkboxes then dereference.
-			this.CheckedRoleType = this.StaffCurrentDataRow.Role?.Split(',').ToList();
+			// as an empty list.
+			this.CheckedRoleType = this.StaffCurrentDataRow.Role?.Split(',').ToList() ?? new List<string>();
 		}
 
 		/// <summary>
@@ -218,7 +218,6 @@ namespace BridaZa.Authentication.Features.Staffs.ViewModels
 			if (statusDoc.Status == SessionDataStatusEnum.Locked || statusDoc.Status == SessionDataStatusEnum.Viewing)
 			{
 				SetProperty(ref this.isReadOnly, value);
-				this.controller.SessionService.UnBlockStudy(this.row.id, documentType);
 			}
 			else
 			{

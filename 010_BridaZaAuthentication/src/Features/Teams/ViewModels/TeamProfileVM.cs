@@ -128,7 +128,7 @@ namespace BridaZa.Authentication.Features.Teams.ViewModels
         protected override async Task SaveDataToBase()
         {
 
-            var result = await _controller.RequestServiceFactory.Prepare().GetRepository<EmployeeRepository>().UpdateTeamEmployeeData(ObjectData).ConfigureAwait(false);
+            var result = await _controller.RequestServiceFactory.Prepare().GetRepository<EmployeeRepository>().UpdateTeamEmployeeData(ObjectData).ConfigureAwait(true);
 
             if (result.IsSuccessStatusCode)
             {
@@ -138,6 +138,10 @@ namespace BridaZa.Authentication.Features.Teams.ViewModels
 
                 // Jeśli oczywiście dane zostaly dodane
                 _controller.IdData = ObjectData.Id;
+            }
+            else
+            {
+                Controller.ShowMessageBox("Błąd zapisu danych", $"Wystąpił błąd przy zapisie danych. Kod błędu {result.Code}", MessageBoxButton.OK);
             }
         }
 

@@ -299,6 +299,7 @@ namespace BridaZa.Database.Basics
             OnPropertyChanged(nameof(FatherContactRow));
             OnPropertyChanged(nameof(TutorContactRow));
             OnPropertyChanged(nameof(EstablishmentContactRow));
+            OnPropertyChanged(nameof(OtherAddressContactRow));
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -581,9 +581,9 @@ namespace BridaZa.Database.Main
                 }
                 catch
                 {
-                    // A failure during recovery returns true even though the restore did not
+                    // A failure during recovery still returns false, since the restore did not
                     // succeed.
-                    return true;
+                    return false;
                 }
             }
 

@@ -20,6 +20,7 @@ namespace BridaZa.Database.Requests.Paths
             using var session = _rfd.SessionFactory.OpenSession();
             using var tx = session.BeginTransaction();
             session.FlushMode = NHibernate.FlushMode.Commit;
+            bool failed = false;
             try
             {
                 switch (_rq.RequestType)
@@ -50,13 +51,17 @@ namespace BridaZa.Database.Requests.Paths
             }
             catch (Exception ex)
             {
-                // Errors become a 500 answer; the transaction is still committed by the finally
+                // Errors become a 500 answer; the transaction is rolled back by the finally
                 // block.
+                failed = true;
                 _rfd.AddAnswer(HttpStatusCode.InternalServerError, ex.Message);
             }
             finally
             {
-                tx?.Commit();
+                if (failed)
+                    tx?.Rollback();
+                else
+                    tx?.Commit();
             }
         }
     }

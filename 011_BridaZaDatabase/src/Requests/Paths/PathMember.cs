@@ -40,11 +40,13 @@ namespace BridaZa.Database.Requests.Paths
                 }
                 catch (Exception ex)
                 {
+                    session.GetCurrentTransaction()?.Rollback();
                     this._rfd.AddAnswer(HttpStatusCode.InternalServerError, ex.Message);
                 }
                 finally
                 {
-                    session.GetCurrentTransaction()?.Commit();
+                    if (session.GetCurrentTransaction()?.IsActive == true)
+                        session.GetCurrentTransaction().Commit();
                 }
             }
         }

@@ -99,6 +99,14 @@ namespace BridaZa.Tests.Database
         }
 
         [Fact]
+        public async Task FailedPatientRequestIsAnsweredWithAnError()
+        {
+            using var db = new DatabaseFixture();
+            var answer = await ((IRequestServiceExecute)db.Prepare()).ExecuteAsync(new RequestQuery(RequestQueryType.GET).AddPath("patient", "nothing"));
+            Assert.Equal(HttpStatusCode.InternalServerError, answer.Code);
+        }
+
+        [Fact]
         public async Task DocumentRepositoryUpdatesKnownLinksAndAddsNewOnes()
         {
             using var db = new DatabaseFixture();

@@ -11,6 +11,7 @@ using NHibernate.Mapping;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Net;
 
 namespace BridaZa.Database.Requests.Paths;
 
@@ -63,8 +64,8 @@ public class PathPatient
                             OptionForGroup(session);
                             return;
                         default:
-                            // Any other segment throws here; the catch below rolls back, so the
-                            // caller gets no answer for it.
+                            // Any other segment throws here; the catch below rolls back and
+                            // answers 500.
                             throw new Exception("Brak obsługi żądania " + path + " dla pracownika.");
                     }
 
@@ -125,9 +126,10 @@ public class PathPatient
             }
             catch (Exception ex)
             {
-                // Rolls back without adding an answer. The finally block then finds no active
-                // transaction, so it does not commit.
+                // Rolls back and answers 500 with the message. The finally block then finds no
+                // active transaction, so it does not commit.
                 session.GetCurrentTransaction()!.Rollback();
+                rfd.AddAnswer(HttpStatusCode.InternalServerError, ex.Message);
             }
             finally
             {

@@ -58,14 +58,14 @@ public class PathSetting
             }
             catch (Exception ex)
             {
-                // Unlike the patient handler, a failure returns status 500 with the message, but
-                // nothing is rolled back. The finally block still commits whatever the session
-                // holds.
+                // A failure returns status 500 with the message and rolls back whatever the
+                // session holds, so the finally block has nothing left to commit.
+                if (transaction.IsActive) transaction.Rollback();
                 rfd.AddAnswer(HttpStatusCode.InternalServerError, ex.Message);
             }
             finally
             {
-                session.GetCurrentTransaction()?.Commit();
+                if (transaction.IsActive) transaction.Commit();
             }
         }
     }

@@ -33,6 +33,7 @@ namespace BridaZa.Database.Requests
         private Dictionary<Guid, IRequestQuery> queres = new Dictionary<Guid, IRequestQuery>();
         private Dictionary<Guid, IRequestQuery> queresSended = new Dictionary<Guid, IRequestQuery>();
         private Dictionary<Guid, IRequestAnswer> results = new Dictionary<Guid, IRequestAnswer>();
+        private readonly object sync = new object();
         public RequestToServiceCreator RequestToServiceCreator { get; }
 
 
@@ -48,9 +49,12 @@ namespace BridaZa.Database.Requests
         /// </summary>
         void ITransferServiceAnswer.AddAnswer(Guid guid, IRequestAnswer answer)
         {
-            if (queresSended.ContainsKey(guid)) queresSended.Remove(guid);
-            if (results.ContainsKey(guid)) results[guid] = answer;
-            else results.Add(guid, answer);
+            lock (sync)
+            {
+                if (queresSended.ContainsKey(guid)) queresSended.Remove(guid);
+                if (results.ContainsKey(guid)) results[guid] = answer;
+                else results.Add(guid, answer);
+            }
             UpdateStatus();
         }
         private void AddResultServer(IRequestQuery rq, ITransferData result)
@@ -59,33 +63,44 @@ namespace BridaZa.Database.Requests
             // receiver can rebuild derived transfer types.
             string answer = JsonConvert.SerializeObject(result,
             new JsonSerializerSettings() { ReferenceLoopHandling = ReferenceLoopHandling.Ignore, TypeNameHandling = TypeNameHandling.Auto });
-            if (queresSended.ContainsKey(rq.Guid)) queresSended.Remove(rq.Guid);
             IRequestAnswer requestAnswer = new RequestAnswer(HttpStatusCode.OK, answer);
-            if (results.ContainsKey(rq.Guid)) results[rq.Guid] = requestAnswer;
-            else results.Add(rq.Guid, requestAnswer);
+            lock (sync)
+            {
+                if (queresSended.ContainsKey(rq.Guid)) queresSended.Remove(rq.Guid);
+                if (results.ContainsKey(rq.Guid)) results[rq.Guid] = requestAnswer;
+                else results.Add(rq.Guid, requestAnswer);
+            }
             UpdateStatus();
         }
         private void RequestForDatabase_EventReturn(object? sender, EventResultDBArgs e)
         {
-            if (results.ContainsKey(e.Guid))
+            lock (sync)
             {
-                var rq = results[e.Guid];
-                results.Remove(e.Guid);
-                var ans = new RequestAnswer(HttpStatusCode.OK, e.JsonDataResult);
-                UpdateStatus();
+                if (results.ContainsKey(e.Guid))
+                {
+                    var rq = results[e.Guid];
+                    results.Remove(e.Guid);
+                    var ans = new RequestAnswer(HttpStatusCode.OK, e.JsonDataResult);
+                }
             }
+            UpdateStatus();
         }
         private void SendQueries()
         {
             // Every queued query is sent, including ones added by other callers, not only the one
             // being awaited.
-            while (queres.Count > 0)
+            while (true)
             {
-                IRequestQuery rq = queres.FirstOrDefault().Value;
-                queres.Remove(rq.Guid);
-                // Moved to the sent set before sending, so an answer arriving during SendQuery
-                // still finds and clears it.
-                queresSended.Add(rq.Guid, rq);
+                IRequestQuery rq;
+                lock (sync)
+                {
+                    if (queres.Count == 0) break;
+                    rq = queres.FirstOrDefault().Value;
+                    queres.Remove(rq.Guid);
+                    // Moved to the sent set before sending, so an answer arriving during SendQuery
+                    // still finds and clears it.
+                    queresSended.Add(rq.Guid, rq);
+                }
                 RequestToServiceCreator.SendQuery(rq, this);
             }
         }
@@ -94,26 +109,33 @@ namespace BridaZa.Database.Requests
             SendQueries();
             int i = 0;
             // Polls every 100 ms and gives up after 51 checks, roughly five seconds, by throwing.
-            while (!results.ContainsKey(guid))
+            while (!HasResult(guid))
             {
                 i++;
                 if (i > 50) throw new Exception("Brak wyników :(");
                 await Task.Delay(100).ConfigureAwait(false);
             }
         }
+        private bool HasResult(Guid guid)
+        {
+            lock (sync) return results.ContainsKey(guid);
+        }
         public async Task<IRequestAnswer> ExecuteAsync(IRequestQuery requestQuery)
         {
-            queres.Add(requestQuery.Guid, requestQuery);
+            lock (sync) queres.Add(requestQuery.Guid, requestQuery);
             UpdateStatus();
             await DispatchAndWaitAsync(requestQuery.Guid).ConfigureAwait(false);
             // Stays null only if the result was removed between the wait loop and this check.
             IRequestAnswer answer = null;
-            if (results.ContainsKey(requestQuery.Guid))
+            lock (sync)
             {
-                // Copied into a fresh RequestAnswer and then removed, so each result is handed out
-                // once.
-                answer = new RequestAnswer(results[requestQuery.Guid].Code, results[requestQuery.Guid].PlainAnswerInJSON);
-                results.Remove(requestQuery.Guid);
+                if (results.ContainsKey(requestQuery.Guid))
+                {
+                    // Copied into a fresh RequestAnswer and then removed, so each result is handed out
+                    // once.
+                    answer = new RequestAnswer(results[requestQuery.Guid].Code, results[requestQuery.Guid].PlainAnswerInJSON);
+                    results.Remove(requestQuery.Guid);
+                }
             }
 
             UpdateStatus();
@@ -141,7 +163,9 @@ namespace BridaZa.Database.Requests
         }
         void UpdateStatus()
         {
-            if (queres.Count > 0 || queresSended.Count > 0) Status = RequestStatusEnum.Waiting;
+            bool waiting;
+            lock (sync) waiting = queres.Count > 0 || queresSended.Count > 0;
+            if (waiting) Status = RequestStatusEnum.Waiting;
             else Status = RequestStatusEnum.None;
         }
 

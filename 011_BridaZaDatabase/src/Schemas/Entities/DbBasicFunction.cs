@@ -7,6 +7,7 @@ namespace BridaZa.Database.Schemas.Entities
 {
     static class DbBasicFunction
     {
+        private static readonly object DocumentIdentifierLock = new object();
         /// <summary>
         /// Gives the entity a yearly sequential number of the form "number/year", e.g. the fifth
         /// "X" document in 2024 gets "5/24"; one counter row is kept per signature and year.
@@ -19,6 +20,7 @@ namespace BridaZa.Database.Schemas.Entities
                 return; // nieistotne zdarza sie ze numery wielokrotnie pobrane zostaja i wtedy jest takie info oraz 
                         // to nie ulega zmianie
 
+            lock (DocumentIdentifierLock)
             using (var newSession = session.SessionFactory.OpenSession())
             using (var transaction = newSession.BeginTransaction())
             {

@@ -21,9 +21,9 @@ namespace BridaZa.Database.Schemas.Entities.Employees
             {
                 this.Id(x => x.Id).Column("id");
                 this.References(x => x.Employee).Column("ref_employee");
-                // Cascade.All means saving or deleting this row also saves or deletes the
-                // referenced dictionary job title.
-                this.References(x => x.Profession).Column("ref_dict_profession").Cascade.All();
+                // Cascade.SaveUpdate means saving this row also saves the referenced
+                // dictionary job title; deleting this row leaves the job title in place.
+                this.References(x => x.Profession).Column("ref_dict_profession").Cascade.SaveUpdate();
                 this.Table("employee_profession");
             }
         }

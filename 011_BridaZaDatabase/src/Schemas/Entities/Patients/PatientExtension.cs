@@ -24,8 +24,8 @@ namespace BridaZa.Database.Schemas.Entities.Patients
 				Map(x => x.AddressAttention, "address_attention");
                 Map(x => x.AssignedToContact, "assigned_to_address");
 				Map(x => x.HasPernamentAddress, "has_pernament_address");
-				// Cascade.All: saving or deleting the extension also saves or deletes its patient.
-				References(x => x.Patient).Column("ref_patient").Cascade.All();
+				// Cascade.SaveUpdate: saving the extension also saves its patient; deleting it leaves the patient.
+				References(x => x.Patient).Column("ref_patient").Cascade.SaveUpdate();
 				// Each contact is owned by this extension: AllDeleteOrphan deletes the contact row
 				// when the reference is replaced or cleared, so a Contact must not be shared
 				// between extensions or fields.

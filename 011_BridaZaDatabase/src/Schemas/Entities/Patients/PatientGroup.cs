@@ -34,13 +34,13 @@ namespace BridaZa.Database.Schemas.Entities.Patients
 				References(x => x.Branch).Column("ref_dict_branch");
 				References(x => x.Room).Column("ref_dict_room");
 
-				// Cascade.All reaches the patients themselves: deleting a group also deletes every
-				// patient in it, and saving it saves them.
+				// Cascade.SaveUpdate reaches the patients themselves: saving a group saves every
+				// patient in it; deleting it removes only the link rows.
 				HasManyToMany(x => x.Patients)
 					.Table("patient_group_to_patient")
 					.ParentKeyColumn("ref_group")
 					.ChildKeyColumn("ref_patient")
-					.Cascade.All().LazyLoad();
+					.Cascade.SaveUpdate().LazyLoad();
 
 				// Cascade.None: only the link rows in patient_group_to_employee are written.
 				HasManyToMany(x => x.Employees)

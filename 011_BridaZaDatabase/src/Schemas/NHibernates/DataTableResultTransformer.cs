@@ -20,7 +20,7 @@ namespace BridaZa.Database.Schemas.NHibernates
 			// Rows built by TransformTuple are only added here, after all tuples are transformed.
 			collection.Cast<DataRow>().ToList().ForEach( ( DataRow dataRow ) => { dataTable.Rows.Add( dataRow ); } );
 
-			return new List<DataTable>() { dataTable };
+			return new List<DataTable>() { dataTable ?? new DataTable() };
 		}
 
 		public object TransformTuple( object[] tuple, string[] aliases )

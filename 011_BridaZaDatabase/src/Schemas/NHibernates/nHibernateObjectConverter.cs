@@ -1,6 +1,7 @@
 using NHibernate.Proxy;
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
 
@@ -16,12 +17,12 @@ namespace BridaZa.Database.Schemas.NHibernates
 		{
 			DataSet dataSet = new DataSet();
 			dataSet.BeginInit();
-			CreateTable<T>( data, dataSet );
+			CreateTable<T>( data, dataSet, new HashSet<object>( ReferenceEqualityComparer.Instance ) );
 			dataSet.EndInit();
 			return dataSet;
 		}
 
-		private static void CreateTable<T>( T data, DataSet dataSet )
+		private static void CreateTable<T>( T data, DataSet dataSet, HashSet<object> expanded )
 		{
 			// A lazy proxy is mapped under its base entity type so the table gets the entity's
 			// name.
@@ -29,7 +30,10 @@ namespace BridaZa.Database.Schemas.NHibernates
 				data.GetType().BaseType :
 				data.GetType();
 
-			if( !dataSet.Tables.Contains( dataType.Name ) )
+			bool tableCreated = !dataSet.Tables.Contains( dataType.Name );
+			// Each entity's collections are walked once, so entities that point back at each other end.
+			bool firstVisit = expanded.Add( data );
+			if( tableCreated )
 			{
 				DataTable dataTable = new DataTable( dataType.Name );
 				dataSet.Tables.Add( dataTable );
@@ -50,7 +54,7 @@ namespace BridaZa.Database.Schemas.NHibernates
 						// recursing; a null collection throws here.
 						foreach( object singleValue in ( IEnumerable )info.GetValue( data, null ) )
 						{
-							CreateTable<object>( singleValue, dataSet );
+							CreateTable<object>( singleValue, dataSet, expanded );
 						}
 
 						continue;
@@ -79,11 +83,18 @@ namespace BridaZa.Database.Schemas.NHibernates
 				if( typeof( IEnumerable ).IsAssignableFrom( info.PropertyType )
 					&& !typeof( string ).IsAssignableFrom( info.PropertyType ) )
 				{
+					if( !tableCreated && firstVisit )
+					{
+						foreach( object singleValue in ( IEnumerable )info.GetValue( data, null ) )
+						{
+							CreateTable<object>( singleValue, dataSet, expanded );
+						}
+					}
 					continue;
 				}
 
-				// A null value is not turned into DBNull here.
-				dataRow[info.Name] = info.GetValue( data );
+				// A null value is stored as DBNull.
+				dataRow[info.Name] = info.GetValue( data ) ?? DBNull.Value;
 			}
 			dtToUpdate.Rows.Add( dataRow );
 		}

@@ -29,7 +29,7 @@ namespace BridaZa.Database.Schemas.Transfers.Dictionaries
             // A caller that passes an already-loaded list of rooms gets that existing room back
             // instead of a copy, so the session keeps one object per row. Negative ids skip the
             // lookup.
-            if (entity != null && Id >= default(int))
+            if (Id >= default(int))
             {
                 DictionaryRoom item = (parameters.FirstOrDefault(x => x is IEnumerable<DictionaryRoom>) as IEnumerable<DictionaryRoom>)?.
                     ToList().FirstOrDefault(x => x.Id == Id);

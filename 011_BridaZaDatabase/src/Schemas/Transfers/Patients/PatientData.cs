@@ -25,16 +25,16 @@ namespace BridaZa.Database.Schemas.Transfers.Patients
         public string Firstname
         {
             get => firstname;
-            // Also raises a change notice named after GetPatientFullName so views bound to the
+            // Also raises a change notice for FullPatientName so views bound to the
             // display name refresh when the first name changes.
-            set => SetProperty(ref firstname, value, () => OnPropertyChanged(nameof(PatientData.GetPatientFullName)));
+            set => SetProperty(ref firstname, value, () => OnPropertyChanged(nameof(PatientData.FullPatientName)));
         }
 
         private string lastname;
         public string Lastname
         {
             get => lastname;
-            set => SetProperty(ref lastname, value, () => OnPropertyChanged(nameof(PatientData.GetPatientFullName)));
+            set => SetProperty(ref lastname, value, () => OnPropertyChanged(nameof(PatientData.FullPatientName)));
         }
 
         private byte sex;
@@ -49,7 +49,7 @@ namespace BridaZa.Database.Schemas.Transfers.Patients
         {
             get => pesel;
             // PESEL is part of the display name, so a change here also raises the name notice.
-            set => SetProperty(ref pesel, value, () => OnPropertyChanged(nameof(PatientData.GetPatientFullName)));
+            set => SetProperty(ref pesel, value, () => OnPropertyChanged(nameof(PatientData.FullPatientName)));
         }
 
         private DateTime? dateOfBird;

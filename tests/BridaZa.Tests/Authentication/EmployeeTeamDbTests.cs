@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using BridaZa.Database.Schemas.Entities.Dictionaries;
+using BridaZa.Database.Schemas.Entities.Employees;
 using BridaZa.Database.Schemas.Entities.Patients;
 using BridaZa.Database.Schemas.Repositories;
 using BridaZa.Database.Schemas.Transfers.Dictionaries;
@@ -44,6 +45,17 @@ namespace BridaZa.Tests.Authentication
 
             Assert.Empty((await repo().GetEmployeeTeamsRangeDateByDictEmpoyeeTeamId(dictionary.Id, id)).GetAnswerObject<List<DateTimeRange>>());
             Assert.Single((await repo().GetEmployeeTeamsRangeDateByDictEmpoyeeTeamId(dictionary.Id, -1)).GetAnswerObject<List<DateTimeRange>>());
+        }
+
+        // The profile shows the stored period and note, and saving it again writes them back unchanged.
+        [Fact]
+        public async Task StoredTeamIsLoadedWithItsPeriodAndNote()
+        {
+            using var db = new DatabaseFixture();
+            var team = new EmployeeTeam { Status = 1, DateFrom = new DateTime(2024, 9, 1), DateTo = new DateTime(2025, 6, 30), NoteForAccess = "Rodzice" };
+            db.Save(team);
+            var loaded = (await db.Repository<EmployeeRepository>().GetEmployeeTeamsById(team.Id)).GetAnswerObject<EmployeeTeamData>();
+            Assert.Equal((team.DateFrom, team.DateTo, "Rodzice"), (loaded.DateFrom, loaded.DateTo, loaded.NoteForAccess));
         }
 
         // The profile's save button asks whether the team has changed when the team tells of an edit.

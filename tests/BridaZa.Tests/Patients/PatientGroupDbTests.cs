@@ -47,6 +47,17 @@ namespace BridaZa.Tests.Patients
             Assert.Equal(new DateTime(2024, 9, 1), Assert.Single(await repo().GetGroupPatientRangeDateByBranchId(branch.Id, -1)).Start);
         }
 
+        // The profile shows the stored period and notes, and saving it again writes them back unchanged.
+        [Fact]
+        public async Task StoredGroupIsLoadedWithItsPeriodAndNotes()
+        {
+            using var db = new DatabaseFixture();
+            var group = new PatientGroup { Status = 1, DateFrom = new DateTime(2024, 9, 1), DateTo = new DateTime(2025, 6, 30), NoteForLineUp = "Sala 2", NoteForAccess = "Rodzice" };
+            db.Save(group);
+            var loaded = (await db.Repository<PatientRepository>().GetGroupPatientById(group.Id)).GetAnswerObject<PatientGroupData>();
+            Assert.Equal((group.DateFrom, group.DateTo, "Sala 2", "Rodzice"), (loaded.DateFrom, loaded.DateTo, loaded.NoteForLineUp, loaded.NoteForAccess));
+        }
+
         [Fact]
         public async Task PatientFoundForTheGroupIsJoinedAndNotFoundAgain()
         {

@@ -66,6 +66,9 @@ public class EmployeeTeamData : ValidationDocumentPrimaryTransferData<EmployeeTe
     protected internal override void FillToTransfer(EmployeeTeam source, params object[] param)
     {
         base.FillToTransfer(source, param);
+        DateFrom = source.DateFrom;
+        DateTo = source.DateTo;
+        NoteForAccess = source.NoteForAccess;
         // Nested records are created only when the stored team has them, so Name and Room keep
         // their earlier values otherwise.
         if (source.DictionaryEmployeeTeam != null)

@@ -72,6 +72,13 @@ namespace BridaZa.Database.Schemas.Transfers.Patients
         protected internal override void FillToTransfer(PatientGroup source, params object[] param)
         {
             base.FillToTransfer(source, param);
+            if (source is not null)
+            {
+                DateFrom = source.DateFrom;
+                DateTo = source.DateTo;
+                NoteForLineUp = source.NoteForLineUp;
+                NoteForAccess = source.NoteForAccess;
+            }
             // Branch and room are replaced only when the source has them, so otherwise the
             // previous values stay.
             if (source?.Branch is not null)

@@ -56,15 +56,17 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
 
                 // The bounds are integers built by the code, not user text. Gaps in ids can leave
                 // a page empty, which is skipped.
-                var dtAkt = this.LoadDataFromDB("SELECT * FROM aktywnosc where id > " + (pagination * amount) + " AND id <= " + ((pagination + 1) * amount));
+                var dtAkt = this.LoadDataFromDB("SELECT * FROM aktywnosc where id > " + (pagination * amount) + " AND id <= " + ((pagination + 1) * amount) + " ORDER BY Data, id");
 
                 if (dtAkt.Rows.Count == 0)
                     continue;
 
                 // The last row is assumed to hold the latest date for the page. History up to one
-                // minute after it is loaded, and dateStart advances so the next page starts there.
+                // minute after it is loaded (on the last page, all later history), and dateStart
+                // advances so the next page starts there.
                 var last = (DateTime)dtAkt.Rows[dtAkt.Rows.Count - 1]["Data"];
-                var dtHist = this.LoadDataFromDB("SELECT * FROM history where DateChanged >= '" + dateStart.ToString("yyyy-MM-ddTHH\\:mm\\:ss.fff") + "' AND DateChanged < '" + last.AddMinutes(1).ToString("yyyy-MM-ddTHH\\:mm\\:ss.fff") + "'");
+                var dtHist = this.LoadDataFromDB("SELECT * FROM history where DateChanged >= '" + dateStart.ToString("yyyy-MM-ddTHH\\:mm\\:ss.fff") + "'"
+                    + (pagination == maxPage - 1 ? "" : " AND DateChanged < '" + last.AddMinutes(1).ToString("yyyy-MM-ddTHH\\:mm\\:ss.fff") + "'") + " ORDER BY DateChanged");
                 
                 dateStart = last;
                 
@@ -139,6 +141,31 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
 
                     this.CreateNewRowFromAktywnosc(dtActivity, dataRowAkt);
 
+                }
+
+                // On the last page, history later than every activity row is emitted at the end.
+                if (pagination == maxPage - 1)
+                {
+                    for (; iterHist < dtHist.Rows.Count; iterHist++)
+                    {
+                        DataRow rowHist = dtHist.Rows[iterHist];
+                        string nazwa = null;
+                        var obj = rowHist["UserId"];
+                        if (obj is int)
+                        {
+                            var id = (int)obj;
+                            nazwa = (dict.ContainsKey(id)) ? dict[id] : null;
+                        }
+                        else
+                        {
+                            rowHist["UserFirstname"] = "SYSTEM";
+                            rowHist["UserSurname"] = "PROCEDURE";
+                            nazwa = "SYSTEM";
+                        }
+
+                        this.CreateNewRowFromHistory(dtActivity, rowHist, nazwa);
+                        lastRow = rowHist;
+                    }
                 }
 
                 var da = new SqlDataAdapter();
@@ -253,15 +280,15 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
         }
 
         /// <summary>
-        /// The filtered copy is built but not used, and the full row is passed to
+        /// A filtered copy of the row, without the columns in noColumn, is passed to
         /// updActivityHistory.
         /// </summary>
         private updActivityHistory CreateActivity(DataRow row, string[] noColumn = null)
         {
-            var dt = new DataTable();
+            var dt = new DataTable(row.Table.TableName);
             foreach (DataColumn col in row.Table.Columns)
             {
-                if (noColumn == null || string.IsNullOrWhiteSpace(col.ColumnName) || noColumn.Contains(col.ColumnName))
+                if (string.IsNullOrWhiteSpace(col.ColumnName) || (noColumn != null && noColumn.Contains(col.ColumnName)))
                     continue;
                 dt.Columns.Add(col.ColumnName, col.DataType);
             }
@@ -269,7 +296,7 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
             var dataRow = dt.NewRow();
             this.CopyDataRowToPersonaliseDataRow(dataRow, dt.Columns, row);
 
-            return new updActivityHistory(row);
+            return new updActivityHistory(dataRow);
         }
 
         private void CopyDataRowToPersonaliseDataRow(DataRow row, DataColumnCollection columns, DataRow rowToCopy)

@@ -64,7 +64,7 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
                 ProgressBarModelView.Value = i + 1;
                 // Paging needs a stable ORDER BY; ties on ref_patient can make OFFSET return
                 // overlapping or skipped rows between batches.
-                DataTable loaded = LoadDataFromDB($"SELECT * FROM patient_branch_access ORDER BY ref_patient OFFSET {i * interval} ROWS FETCH NEXT {interval} ROWS ONLY");
+                DataTable loaded = LoadDataFromDB($"SELECT * FROM patient_branch_access ORDER BY ref_patient, ref_dict_branch OFFSET {i * interval} ROWS FETCH NEXT {interval} ROWS ONLY");
                 if (loaded.Rows.Count == 0) continue;
 
                 foreach (DataRow rowRead in loaded.Rows)
@@ -97,7 +97,7 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
                 DataTable saveTable = LoadDataFromDB("SELECT TOP(0) * FROM patient_group_to_employee");
                 ProgressBarModelView.Value = i + 1;
                 // Same paging as for patients, ordered by ref_employee.
-                DataTable loaded = LoadDataFromDB($"SELECT * FROM employee_branch_access ORDER BY ref_employee OFFSET {i * interval} ROWS FETCH NEXT {interval} ROWS ONLY");
+                DataTable loaded = LoadDataFromDB($"SELECT * FROM employee_branch_access ORDER BY ref_employee, ref_dict_branch OFFSET {i * interval} ROWS FETCH NEXT {interval} ROWS ONLY");
 
                 if (loaded.Rows.Count == 0) continue;
 
@@ -132,9 +132,8 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
             foreach(DataRow row in uniqBranch.Rows) 
             {
                 int idBranch = (int)row[0];
-                // The existing-group check compares the branch id with ref_dict_room, not
-                // ref_dict_branch.
-                if (!savedTable.AsEnumerable().Any(x => x.Field<int?>("ref_dict_room") == idBranch))
+                // The existing-group check compares the branch id with ref_dict_branch.
+                if (!savedTable.AsEnumerable().Any(x => x.Field<int?>("ref_dict_branch") == idBranch))
                 {
                     DataRow newRow = savedTable.NewRow();
                     newRow["ref_dict_branch"] = idBranch;

@@ -58,7 +58,7 @@ namespace BridaZa.Database.Update
             }
             catch (Exception ex)
             {
-                ProgressBarVM.StateText = ProgressBarVM.Language.GetText("txtDBUpdateFailedCont", ex.Message);
+                ProgressBarVM.StateText = ProgressBarVM.Language?.GetText("txtDBUpdateFailedCont", ex.Message) ?? ex.Message;
                 ProgressBarVM.State = DatabaseUpdateFacadeProgressBarStateTypeEnum.Error;
                 ProgressBarVM.Log?.Report(TraceEventType.Error, ex);
             }
@@ -92,7 +92,7 @@ namespace BridaZa.Database.Update
                 Functions.DatabaseRawFunctions.SetUserAccessMode(lconn.Connection, Functions.DatabaseRawFunctions.UserAccessMode.MULTI_USER);
             }
 
-            ProgressBarVM.StateText = ProgressBarVM.Language.GetText("txtDBUpdateSuccessCont", 100.ToString());
+            ProgressBarVM.StateText = ProgressBarVM.Language?.GetText("txtDBUpdateSuccessCont", 100.ToString()) ?? "Aktualizacja bazy danych zakończona.";
             ProgressBarVM.State = DatabaseUpdateFacadeProgressBarStateTypeEnum.Complete;
         }
 
@@ -111,7 +111,7 @@ namespace BridaZa.Database.Update
             if (uc.CanUpdateQuestion() == CanUpdateAnswers.NO_DBVER_EQUAL_APPVER)
             {
                 ProgressBarVM.State = DatabaseUpdateFacadeProgressBarStateTypeEnum.Complete;
-                ProgressBarVM.StateText = ProgressBarVM.Language.GetText("txtDBUpdateSuccessCont", 100.ToString());
+                ProgressBarVM.StateText = ProgressBarVM.Language?.GetText("txtDBUpdateSuccessCont", 100.ToString()) ?? "Aktualizacja bazy danych zakończona.";
             }
             else
             {

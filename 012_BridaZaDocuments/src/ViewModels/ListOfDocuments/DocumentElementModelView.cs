@@ -150,7 +150,7 @@ namespace BridaZa.Documents.ViewModels.ListOfDocuments
         /// <summary>
         /// Czy zalogowany użytkownik może wykonywać aktywności.
         /// </summary>
-        public bool CanChangeProtected => parentViewModel.Principal.AllowedTo(CanUnprotectOrProtectDocument);
+        public bool CanChangeProtected => !hidden && parentViewModel.Principal.AllowedTo(CanUnprotectOrProtectDocument);
 
         private DocumentElementCommand buttonsAction;
 

@@ -93,7 +93,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.Cards.Template
                 // throws on any other type.
                 foreach (PoziomWiekuKOZE item in lista.Items)
                 {
-                    if (item.id == DefaultSelect)
+                    if (item.id == defaultSelect)
                     {
                         lista.SelectedItem = item;
                         break;

@@ -68,7 +68,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.Cards
             }
             // Dokument stays null when the XML has no matching Age/Stage, which yields this
             // message instead of an empty card.
-            if (Dokument == null && CurrentPrzedzialWiekowy.Trim().Length == 0)
+            if (Dokument == null)
             {
                 var errorDoc = new BCC_MessageBox("Karta KOZE-OS nie jest dostępna dla danego przedziału wiekowego.");
                 BadanieContent = errorDoc;

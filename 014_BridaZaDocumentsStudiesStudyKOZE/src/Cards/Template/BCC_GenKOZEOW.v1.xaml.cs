@@ -113,7 +113,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1.Cards.Template
                 defaultSelect = value;
                 foreach (PoziomWiekuKOZE item in lista.Items)
                 {
-                    if (item.id == DefaultSelect)
+                    if (item.id == defaultSelect)
                     {
                         lista.SelectedItem = item;
                         return;

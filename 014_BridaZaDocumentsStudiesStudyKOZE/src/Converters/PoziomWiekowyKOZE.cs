@@ -55,8 +55,8 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1.Converters
         /// <returns>Wartość dla przełącznika KOZE</returns>
         public object Convert(object value, Type targetType = null, object parameter = null, CultureInfo culture = null)
         {
-            // Only the four const fields count, and matching is by exact, case-sensitive field
-            // name. For example, "Szkolny" returns "szkolny".
+            // Only the four const fields count, and matching is by field name, ignoring case.
+            // For example, "Szkolny" returns "szkolny".
             var allNames = GetAllDocTypes();
 
             if (value == null)
@@ -68,7 +68,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1.Converters
             {
                 // A non-string value makes this cast throw. A string matching no const name falls
                 // through to the exception below.
-                if (item.Name == (string)value)
+                if (string.Equals(item.Name, (string)value, StringComparison.OrdinalIgnoreCase))
                 {
                     return (String)item.GetValue(null);
                 }

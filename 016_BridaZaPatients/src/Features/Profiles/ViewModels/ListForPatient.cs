@@ -579,7 +579,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
                                 FROM badania JOIN pacjenci ON badania.id_pacjenta = pacjenci.id
                                 LEFT JOIN(SELECT COUNT(karta_main.id) as countWywiad, karta_main.id_badania FROM karta_main where karta_main.typ_karty = 'KP-W' GROUP BY karta_main.id_badania) t2 ON t2.id_badania = badania.id
                                 LEFT JOIN(SELECT CAST(1 AS BIT) as IsPin, * FROM pins) t3 ON t3.id_document = badania.id AND t3.table_name = 'badania' AND t3.id_user = @id_user
-                                WHERE (badania.hidden = 0 OR badania.hidden = @hidden) AND (id_pacjenta = @idPatient OR @idPatient = NULL) 
+                                WHERE (badania.hidden = 0 OR badania.hidden = @hidden) AND (id_pacjenta = @idPatient OR @idPatient IS NULL) 
                                     AND (@dateSchoolMin is null OR @dateSchoolMin <= badania.data_badania)
                                     AND (@dateSchoolMax is null OR @dateSchoolMax > badania.data_badania)
                                     AND (@documentType is null OR @documentType = badania.Typ_badania) ";

@@ -282,13 +282,19 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
             }
             else
             {
-                // contact is left pointing at the old object here; only the first contact is
-                // cleared.
+                // Both contacts are cleared so no edit reaches the previous patient's data.
+                if (contact is not null)
+                {
+                    contact.ErrorsChanged -= Contact_ErrorChanged;
+                    contact.PropertyChanged -= Contact_PropertyChanged;
+                }
+                contact = null;
                 contactFirst = null;
             }
         }
         private void Contact_ErrorChanged(object? sender, DataErrorsChangedEventArgs e)
         {
+            ErrorsChanged?.Invoke(this, e);
             RaisePropertyChanged(nameof(HasErrors));
         }
 

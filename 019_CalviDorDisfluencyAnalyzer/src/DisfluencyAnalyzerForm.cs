@@ -158,6 +158,9 @@ namespace CalviDor.DisfluencyAnalyzer {
             lblAge.DataBindings.Clear();
 
             _analyzer = new Analyzer();
+            _analyzer.DOB = dtpDOB.Value;
+            _analyzer.DOD = dtpDOD.Value;
+            UpdateAge();
 
             lblTotalSyllables.DataBindings.Add("Text", _analyzer, "TotalSyllables");
             lblTotalBlocks.DataBindings.Add("Text", _analyzer, "TotalBlocks");
@@ -392,19 +395,19 @@ namespace CalviDor.DisfluencyAnalyzer {
 
         /// <summary>
         /// Computes age as whole years, then whole months past the last birthday, by stepping
-        /// forward until DOB plus the step reaches DOD and then stepping back one. Example: born on
-        /// the 15th, examined on the 20th five years and two months later. The year loop stops at 6
-        /// and steps back to 5; the month loop stops at 3 and steps back to 2, giving 5 years 2
-        /// months. If DOB is not before DOD, both results stay 0. Both picker values include a time
+        /// forward while DOB plus the next step does not pass DOD. Example: born on the 15th,
+        /// examined on the 20th five years and two months later. The year loop stops at 5 and the
+        /// month loop stops at 2, giving 5 years 2 months. If DOB is not before DOD, both results
+        /// stay 0. Both picker values include a time
         /// of day, which can tip a comparison on the boundary day.
         /// </summary>
         private void UpdateAge() {
             
                 int yr = 0;
-                while (dtpDOB.Value.AddYears(yr) < dtpDOD.Value) { yr++; } if (yr != 0) yr--;
+                while (dtpDOB.Value.AddYears(yr + 1) <= dtpDOD.Value) { yr++; }
                 DateTime dttest = dtpDOB.Value.AddYears(yr);
                 int mo = 0;
-                while (dttest.AddMonths(mo) < dtpDOD.Value) { mo++; } if (mo != 0) mo--;
+                while (dttest.AddMonths(mo + 1) <= dtpDOD.Value) { mo++; }
 
                 _analyzer.AgeYears = yr;
                 _analyzer.AgeMonths = mo;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BridaZa.Tests.DalbeBex;
 
-public class MendsG2Tests
+public class ObservableCollectionTests
 {
     [Fact]
     public void DictionaryIndexerReplacesAndAnnouncesTheOldValue()

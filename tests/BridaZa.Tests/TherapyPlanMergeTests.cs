@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BridaZa.Tests
 {
-    public class MendsG6Tests
+    public class TherapyPlanMergeTests
     {
         private static PlanTerapiiCelSzczegolowy Goal(string attempts) =>
             PlanTerapii.CreatePlanTerapii(new MemoryStream(Encoding.UTF8.GetBytes(

@@ -60,17 +60,17 @@ namespace DalbeBex.Controls
             RefreshSqlList();
         }
 
-        private DataTable? kq;
+        private DataTable? dataTable;
         /// <summary>
         /// Wyświetlana tablica danych sql.
         /// </summary>
         public DataTable? DataTable
         {
-            get => kq;
+            get => dataTable;
             private set
             {
-                if (Equals(kq, value)) return;
-                kq = value;
+                if (Equals(dataTable, value)) return;
+                dataTable = value;
                 OnDataTableChanged();
                 OnPropertyChanged();
             }
@@ -154,17 +154,17 @@ namespace DalbeBex.Controls
 
         #region ConnectionString
 
-        private string? kr;
+        private string? connectionString;
         /// <summary>
         /// Ciąg połączenia z bazą danych
         /// </summary>
         public string? ConnectionString
         {
-            get => kr;
+            get => connectionString;
             set
             {
-                if (string.Equals(kr, value, StringComparison.Ordinal)) return;
-                kr = value;
+                if (string.Equals(connectionString, value, StringComparison.Ordinal)) return;
+                connectionString = value;
                 OnPropertyChanged();
             }
         }

@@ -26,7 +26,7 @@ public abstract class TreeRootManager : BindableBase, ITreeRootManager, ITreeCol
   private bool isInEditMode;
   private TreeNode? selected;
   private string? filter;
-  private ReadOnlyCollection<ITreeDataBase> tg;
+  private ReadOnlyCollection<ITreeDataBase> treeCollectionReadOnly;
   protected List<ITreeDataBase> treeCollectionAll;
   private ObservableCollection<ITreeDataBase> treeCollection;
   private ObservableCollection<TreeNode> treeNodes;
@@ -47,17 +47,17 @@ public abstract class TreeRootManager : BindableBase, ITreeRootManager, ITreeCol
     treeCollectionAll = new List<ITreeDataBase>();
     treeCollection = new ObservableCollection<ITreeDataBase>();
     treeCollection.CollectionChanged += TreeCollection_CollectionChanged;
-    tg = new ReadOnlyCollection<ITreeDataBase>(treeCollection);
+    treeCollectionReadOnly = new ReadOnlyCollection<ITreeDataBase>(treeCollection);
     treeNodes = new ObservableCollection<TreeNode>();
     Children = new ReadOnlyObservableCollection<TreeNode>(treeNodes);
   }
 
   /// <inheritdoc />
   public ReadOnlyCollection<ITreeDataBase> TreeCollection {
-    get => tg;
+    get => treeCollectionReadOnly;
     private set {
-      if (Equals(tg, value)) return;
-      tg = value;
+      if (Equals(treeCollectionReadOnly, value)) return;
+      treeCollectionReadOnly = value;
       RaisePropertyChanged();
     }
   }

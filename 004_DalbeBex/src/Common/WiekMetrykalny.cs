@@ -17,7 +17,7 @@ namespace DalbeBex.Common
     private const string NoCorrectDate = "Wprowadzona data jest błędna.";
     private const string NoDate = "Data jest pusta.";
     private const string DateBirdIsAfterOfDateStudy = "Data badania jest wcześniejsza niż data urodzenia.";
-    private ShowDaneWymaganeWiek qc;
+    private ShowDaneWymaganeWiek _showWiekMetrykalny;
     private DateTime? _birdDate;
     private DateTime? _studyDate;
     private int _birdDateDay;
@@ -40,12 +40,12 @@ namespace DalbeBex.Common
 
     public ShowDaneWymaganeWiek ShowWiekMetrykalny
     {
-      get => this.qc;
+      get => this._showWiekMetrykalny;
       set
       {
-        if (object.Equals((object) this.qc, (object) value))
+        if (object.Equals((object) this._showWiekMetrykalny, (object) value))
           return;
-        this.qc = value;
+        this._showWiekMetrykalny = value;
         this.RaisePropertyChanged("IsShowWiekSkorygowany");
         this.RaisePropertyChanged(nameof (ShowWiekMetrykalny));
       }

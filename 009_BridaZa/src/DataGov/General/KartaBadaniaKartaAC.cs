@@ -46,34 +46,34 @@ namespace BridaZa.DataGov.General
         /// </summary>
         internal override bool IsRemovable => Type == StudyCardTypes.TypeC;
 
-        StudyCardTypes bsk;
+        StudyCardTypes type;
         public StudyCardTypes Type
         {
             private set
             {
-                if (bsk != value)
+                if (type != value)
                 {
-                    bsk = value;
+                    type = value;
                     // IsRemovable depends on Type, so its change is raised too.
                     OnPropertyChanged(nameof(IsRemovable));
                     OnPropertyChanged(nameof(Type));
                 }
             }
-            get => bsk;
+            get => type;
         }
 
-        List<KDocuments.BridaZa.Schema.DocumentElements.Level> bsl = new List<KDocuments.BridaZa.Schema.DocumentElements.Level>();
+        List<KDocuments.BridaZa.Schema.DocumentElements.Level> levels = new List<KDocuments.BridaZa.Schema.DocumentElements.Level>();
         public List<KDocuments.BridaZa.Schema.DocumentElements.Level> Levels
         {
             private set
             {
-                if (!Equals(bsl, value))
+                if (!Equals(levels, value))
                 {
-                    bsl = value;
+                    levels = value;
                     OnPropertyChanged(nameof(Levels));
                 }
             }
-            get => bsl;
+            get => levels;
         }
 
         /// <summary>

@@ -44,12 +44,12 @@ namespace BridaZa.DataGov.General
 
         internal DataTable DataTableD
         {
-            get => btf;
+            get => dataTableD;
             private set
             {
                 // Raises the change notification only when a different table instance is assigned.
-                if (Equals(btf, value)) return;
-                btf = value;
+                if (Equals(dataTableD, value)) return;
+                dataTableD = value;
                 OnPropertyChanged(nameof(DataTableD));
             }
         }
@@ -325,7 +325,7 @@ namespace BridaZa.DataGov.General
         }
 
         private KartaElementPomocy _needFill;
-        private DataTable btf;
+        private DataTable dataTableD;
 
         public override void CreateHelp()
         {

@@ -29,14 +29,14 @@ namespace BridaZa.DataGov.General
     public class KartaBadaniaKartaP : KartaBadania, IKartaGeneral
     {
 
-        private DataRowView btp;
+        private DataRowView rowViewKartaP;
         /// <summary>
         /// Widok wiersza w tabeli karta_korp_p
         /// </summary>
         internal DataRowView RowViewKartaP
         {
-            private set { SetProperty(ref btp, value, () => RowViewKartaP); }
-            get { return btp; }
+            private set { SetProperty(ref rowViewKartaP, value, () => RowViewKartaP); }
+            get { return rowViewKartaP; }
         }
 
 

@@ -14,7 +14,7 @@ namespace BridaZa.DataGov.General.KartaBadaniaChoicePathElements
         private readonly KartaBadaniaChoicePath kartaBadaniaChoicePath;
         private readonly string title;
         private readonly Primitive.KartaPathType pathType;
-        private ICommand ccp;
+        private ICommand setPathCommand;
 
         #region Properties
 
@@ -22,11 +22,11 @@ namespace BridaZa.DataGov.General.KartaBadaniaChoicePathElements
         {
             private set
             {
-                if (Equals(ccp, value)) return;
-                ccp = value;
+                if (Equals(setPathCommand, value)) return;
+                setPathCommand = value;
                 OnPropertyChanged(nameof(SetPathCommand));
             }
-            get { return ccp; }
+            get { return setPathCommand; }
         }        
 
         public string Title

@@ -36,12 +36,12 @@ namespace BridaZa.DataGov.KORP
         /// <summary>
         /// Badanie for customParam
         /// </summary>
-        private BadanieAC bka;
+        private BadanieAC badanieAC;
 
         /// <summary>
         /// Dane dla rozszerzonej karty podsumowania
         /// </summary>
-        private IExtensionCardData bkb;
+        private IExtensionCardData extensionCardData;
         #endregion
 
         public KartaBadaniaKORPP(BadanieViewModel badanie)
@@ -54,13 +54,13 @@ namespace BridaZa.DataGov.KORP
         {
             set
             {
-                if (object.Equals(bka, value)) return;
-                bka = value;
+                if (object.Equals(badanieAC, value)) return;
+                badanieAC = value;
                 OnPropertyChanged(() => BadanieAC);
             }
             get
             {
-                return bka;
+                return badanieAC;
             }
         }
 
@@ -156,13 +156,13 @@ namespace BridaZa.DataGov.KORP
         {
             private set
             {
-                if (object.Equals(bkb, value)) return;
-                bkb = value;
+                if (object.Equals(extensionCardData, value)) return;
+                extensionCardData = value;
                 OnPropertyChanged(() => ExtensionCardData);
             }
             get
             {
-                return bkb;
+                return extensionCardData;
             }
         }
 

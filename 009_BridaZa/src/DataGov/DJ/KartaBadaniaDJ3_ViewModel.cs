@@ -34,8 +34,8 @@ namespace BridaZa.DataGov.DJ
 			}
 		}
 		private KartaElementPomocy canFill;
-		private System.Data.DataRow PreviousCard { set { cdq = value; OnPropertyChanged(nameof(PreviousCard)); } get { return cdq; } }
-		private System.Data.DataRow cdq;
+		private System.Data.DataRow PreviousCard { set { previousCard = value; OnPropertyChanged(nameof(PreviousCard)); } get { return previousCard; } }
+		private System.Data.DataRow previousCard;
 
 		/// <summary>
 		/// Picks the DJ-3 card listed just before this one among the study's DJ-3 main rows, in the

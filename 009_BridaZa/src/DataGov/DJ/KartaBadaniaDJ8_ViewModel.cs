@@ -24,8 +24,8 @@ namespace BridaZa.DataGov.DJ
 			this.PomocDoKarty.Add(przepisz);
 		}
 		private KartaElementPomocy przepisz;
-		public ICommand CopyFromOtherCard { set { cdu = value; OnPropertyChanged(nameof(CopyFromOtherCard)); } get { return cdu; } }
-		private ICommand cdu;
+		public ICommand CopyFromOtherCard { set { copyFromOtherCard = value; OnPropertyChanged(nameof(CopyFromOtherCard)); } get { return copyFromOtherCard; } }
+		private ICommand copyFromOtherCard;
 
 		private bool CanCopyFromOtherCard()
 		{

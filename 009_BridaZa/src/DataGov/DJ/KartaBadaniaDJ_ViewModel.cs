@@ -31,8 +31,8 @@ namespace BridaZa.DataGov.DJ
 		{
 		}
 		public BadanieKODJ BadanieDJ { get => (BadanieKODJ)Badanie; }
-		public DataRowView SpecificDataRow { set { cdv = value; OnPropertyChanged(nameof(SpecificDataRow)); } get { return cdv; } }
-		private DataRowView cdv;
+		public DataRowView SpecificDataRow { set { specificDataRow = value; OnPropertyChanged(nameof(SpecificDataRow)); } get { return specificDataRow; } }
+		private DataRowView specificDataRow;
 
 		/// <summary>
 		/// The document is built once, on first show, and reused after that.

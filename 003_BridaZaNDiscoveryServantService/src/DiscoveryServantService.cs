@@ -66,7 +66,7 @@ namespace BridaZa.NDiscoveryServantService
 
         public void SetRespondeHandler(IServantServisDiscavered respondeHandler)
         {
-            isr = respondeHandler;
+            this.respondeHandler = respondeHandler;
         }
         /// <summary>
         /// Returns the local port that was actually bound, which matters when port 0 was passed to
@@ -141,7 +141,7 @@ namespace BridaZa.NDiscoveryServantService
 
         private readonly int version;
 
-        private IServantServisDiscavered isr;
+        private IServantServisDiscavered respondeHandler;
 
         private int Start(int port)
         {
@@ -336,7 +336,7 @@ namespace BridaZa.NDiscoveryServantService
 
         private void RecavedHelloResponde(IPEndPoint remoteEndPoint, int appVersion, string data)
         {
-            if (isr == null)
+            if (respondeHandler == null)
             {
                 return;
             }
@@ -360,7 +360,7 @@ namespace BridaZa.NDiscoveryServantService
                     // the address of the discovered service.
                     remoteEndPoint.Port = port;
 
-                    isr.ServantServisDiscavered(remoteEndPoint, servername, codename);
+                    respondeHandler.ServantServisDiscavered(remoteEndPoint, servername, codename);
 
                     return;
                 }

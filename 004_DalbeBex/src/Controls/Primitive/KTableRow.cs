@@ -246,15 +246,15 @@ namespace DalbeBex.Controls.Primitive
             {
                 // A vertical line's thickness depends on whether this column's group equals the
                 // previous column's.
-                double thgr = last == groupCollection[i] ? kTable.InnerLineSize : kTable.InnerLineSizeDifferentGroup;
+                double lineThickness = last == groupCollection[i] ? kTable.InnerLineSize : kTable.InnerLineSizeDifferentGroup;
                 last = groupCollection[i];
 
                 if (i != 0)
                 {
                     // Shifted by half the thickness so the stroke lies right of the boundary.
                     // Example: a 2-unit line at x=100 is centred at 101 and covers 100 to 102.
-                    var thhf = thgr / 2;
-                    AddPoitnsToDict(dict, thgr, new Point(width + thhf, 0), new Point(width + thhf, ActualHeight));
+                    var halfThickness = lineThickness / 2;
+                    AddPoitnsToDict(dict, lineThickness, new Point(width + halfThickness, 0), new Point(width + halfThickness, ActualHeight));
                 }
 
                 // Columns covered by a span are added into the width and skipped, so no line is
@@ -284,8 +284,8 @@ namespace DalbeBex.Controls.Primitive
             //--------------------------------------------------------------------------------
             if (kTable.BorderThickness.Left > 0)
             {
-                double siskl = (kTable.BorderThickness.Left / 2);
-                AddPoitnsToDict(dict, kTable.BorderThickness.Left, new Point(siskl, topThicknes), new Point(siskl, ActualHeight));
+                double halfLeft = (kTable.BorderThickness.Left / 2);
+                AddPoitnsToDict(dict, kTable.BorderThickness.Left, new Point(halfLeft, topThicknes), new Point(halfLeft, ActualHeight));
             }
 
             if (kTable.BorderThickness.Right > 0)
@@ -301,8 +301,8 @@ namespace DalbeBex.Controls.Primitive
             }
             if (bottomThicknes > 0)
             {
-                double lrgh = ActualHeight - (bottomThicknes / 2);
-                AddPoitnsToDict(dict, bottomThicknes, new Point(0, lrgh), new Point(width - 1, lrgh));
+                double bottomLineY = ActualHeight - (bottomThicknes / 2);
+                AddPoitnsToDict(dict, bottomThicknes, new Point(0, bottomLineY), new Point(width - 1, bottomLineY));
             }
             //--------------------------------------------------------------------------------
             foreach (var item in dict) //all thicknesses

@@ -202,17 +202,17 @@ public class Test : SchemaElementChanged
         get
         {
             var listStrings = new List<string>();
-            foreach (var lptl in FindParent<Sphere>().Levels)
+            foreach (var level in FindParent<Sphere>().Levels)
             {
                 // The parent level is skipped, because its note is already shown in Notes.
-                if (lptl == Parent)
+                if (level == Parent)
                     continue;
 
-                if (lptl?.DataRowView is null)
+                if (level?.DataRowView is null)
                     continue;
-                var r = lptl.DataRowView[$"A{Id.ToString()}_notes"];
+                var r = level.DataRowView[$"A{Id.ToString()}_notes"];
                 if (r is string res && !string.IsNullOrWhiteSpace(res))
-                    listStrings.Add(lptl.GetAge().AgeName + ": " + res);
+                    listStrings.Add(level.GetAge().AgeName + ": " + res);
             }
 
             return string.Join(Environment.NewLine, listStrings);

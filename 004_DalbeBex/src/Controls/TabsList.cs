@@ -168,7 +168,7 @@ namespace DalbeBex.Controls
     void _timerBlinking_Tick(object sender, EventArgs e)
     {
       isBlinkingStyle = !isBlinkingStyle;
-      bool bbb = false;
+      bool anyBlinking = false;
       foreach (TabsListTab tab in stackContener.Children)
       {
         if (SelectedTab != tab)
@@ -192,9 +192,9 @@ namespace DalbeBex.Controls
         // The selected tab also counts here. The timer keeps running while any tab, selected or
         // not, is blinking.
         if (tab.IsBlinking)
-          bbb = true;
+          anyBlinking = true;
       }
-      if (!bbb)
+      if (!anyBlinking)
       {
         if (_timerBlinking != null)
         {

@@ -115,7 +115,7 @@ namespace BridaZa.DataGov.DJ
 
 		public override bool CreateDBData()
 		{
-			bool wzr = base.CreateDBData();
+			bool created = base.CreateDBData();
 			if (this.SpecificDataRow == null)
 			{
 				// A new card gets a fresh row that is linked to its main row through id_karty.
@@ -128,9 +128,9 @@ namespace BridaZa.DataGov.DJ
 				// Marks the new row Unchanged, so SaveCardToBase skips a card that nobody filled
 				// in.
 				this.SpecificDataRow.Row.AcceptChanges();
-				wzr = true;
+				created = true;
 			}
-			return wzr;
+			return created;
 		}
 		/// <summary>
 		/// Left empty. DJ cards load through LoadCard_DJ_FromBase with the main card id.

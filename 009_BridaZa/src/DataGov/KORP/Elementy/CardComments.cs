@@ -16,7 +16,7 @@ namespace BridaZa.Documents.Views.Cards.Elements
             InitializeComponent();
             // Called by hand because the metadata callback runs only when the value changes from
             // the Vertical default; this places the comment box in the default layout.
-            test(this, new DependencyPropertyChangedEventArgs(OrientationProperty, null, Orientation.Vertical));
+            OnOrientationChanged(this, new DependencyPropertyChangedEventArgs(OrientationProperty, null, Orientation.Vertical));
         }
 
         /// <summary>
@@ -27,12 +27,12 @@ namespace BridaZa.Documents.Views.Cards.Elements
         public Orientation Orientation { get { return (Orientation)GetValue(OrientationProperty); } set { SetValue(OrientationProperty, value); } }
 
         public static readonly DependencyProperty OrientationProperty =
-            DependencyProperty.Register("Orientation", typeof(Orientation), typeof(CardComments), new PropertyMetadata(Orientation.Vertical, test));
+            DependencyProperty.Register("Orientation", typeof(Orientation), typeof(CardComments), new PropertyMetadata(Orientation.Vertical, OnOrientationChanged));
 
         public static readonly DependencyProperty ValueProperty =
             DependencyProperty.Register("SferaUwagi", typeof(string), typeof(CardComments), new PropertyMetadata());
 
-        private static void test(DependencyObject obj, DependencyPropertyChangedEventArgs arg)
+        private static void OnOrientationChanged(DependencyObject obj, DependencyPropertyChangedEventArgs arg)
         {
             CardComments instance = obj as CardComments;
             // Ignores any other property or any sender that is not a CardComments.

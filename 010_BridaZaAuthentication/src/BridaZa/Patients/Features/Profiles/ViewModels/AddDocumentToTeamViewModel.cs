@@ -31,40 +31,40 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
         {
             // Only document-type nodes carry actions; other tree nodes are skipped.
             var items = treeCollectionAll.Where(x => x is TreeDocumentTypeViewModel);
-            foreach (var tvm in items)
+            foreach (var t in items)
             {
-                var tvmdtvm = (TreeDocumentTypeViewModel)tvm;
-                if (tvmdtvm.Actions is Documents.Features.Documents.Actions.DocumentAddEditLinkButtonAction disbc)
+                var model = (TreeDocumentTypeViewModel)t;
+                if (model.Actions is Documents.Features.Documents.Actions.DocumentAddEditLinkButtonAction action)
                 {
                     // Throws if dataId is null; a refresh sets the team id again.
-                    tvmdtvm.Data.SourcesId["EmployeeTeamId"] = (int)dataId.Value;
+                    model.Data.SourcesId["EmployeeTeamId"] = (int)dataId.Value;
                     // A found document switches the row to edit mode; otherwise only creation is
                     // offered. Linking and printing stay disabled either way.
-                    var ret = bridaZaWindow.DocumentManager(dockWindow).FindDocumentsByUserAndType(dataId, tvmdtvm.DocumentType);
+                    var ret = bridaZaWindow.DocumentManager(dockWindow).FindDocumentsByUserAndType(dataId, model.DocumentType);
                     if (ret.HasValue)
                     {
-                        tvmdtvm.IdDocument = ret.Value;
-                        disbc.AddAction.CanExecute = false;
-                        disbc.EditAction.CanExecute = true;
-                        disbc.LinkAction.CanExecute = false;
-                        disbc.PrintAction.CanExecute = false;
+                        model.IdDocument = ret.Value;
+                        action.AddAction.CanExecute = false;
+                        action.EditAction.CanExecute = true;
+                        action.LinkAction.CanExecute = false;
+                        action.PrintAction.CanExecute = false;
                         // TargetId is set only when a document exists, so a value from an earlier
                         // refresh survives when the document is later missing.
-                        tvmdtvm.Data.TargetId = ret.Value;
+                        model.Data.TargetId = ret.Value;
                     }
                     else
                     {
-                        tvmdtvm.IdDocument = null;
-                        disbc.AddAction.CanExecute = true;
-                        disbc.EditAction.CanExecute = false;
-                        disbc.LinkAction.CanExecute = false;
-                        disbc.PrintAction.CanExecute = false;
+                        model.IdDocument = null;
+                        action.AddAction.CanExecute = true;
+                        action.EditAction.CanExecute = false;
+                        action.LinkAction.CanExecute = false;
+                        action.PrintAction.CanExecute = false;
                     }
                 }
-                else if (tvmdtvm.Actions is Documents.Features.Documents.Actions.DocumentLinkButtonAction disbd)
+                else if (model.Actions is Documents.Features.Documents.Actions.DocumentLinkButtonAction action2)
                 {
                     // Link-only rows are always enabled, whether or not a document exists.
-                    disbd.LinkAction.CanExecute = true;
+                    action2.LinkAction.CanExecute = true;
                 }
             }
         }

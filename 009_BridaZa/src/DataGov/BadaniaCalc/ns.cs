@@ -3,7 +3,7 @@ namespace BridaZa.DataGov.BadaniaCalc
     /// <summary>
     /// Names of the study results that the cards raise change notifications for.
     /// </summary>
-    public static class ns
+    public static class ResultNames
     {
         public const string KOSFWynik = "KOSFWynik";
     }

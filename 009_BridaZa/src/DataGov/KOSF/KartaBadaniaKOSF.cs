@@ -32,7 +32,7 @@ namespace BridaZa.DataGov.KOSF
                 if (object.Equals(kosfWynik, value))
                     return;
                 kosfWynik = value;
-                OnPropertyChanged(ns.KOSFWynik);
+                OnPropertyChanged(ResultNames.KOSFWynik);
             }
         }
 

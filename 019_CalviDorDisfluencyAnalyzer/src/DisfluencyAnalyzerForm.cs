@@ -72,7 +72,7 @@ namespace CalviDor.DisfluencyAnalyzer {
         private Label label14;
         private Button btnCorrectDisfluences;
         private Label label17;
-        private Button button1;
+        private Button btnAbout;
         private CheckBox cbxAlwaysOnTop;
         private Button btnSaveRaportToFile;
         private Button btnSaveRaportToClipboard;
@@ -282,7 +282,7 @@ namespace CalviDor.DisfluencyAnalyzer {
             _analyzer.SubstractDisfluency();
         }
 
-        private void button1_Click(object sender, EventArgs e) {
+        private void btnAbout_Click(object sender, EventArgs e) {
             AboutForm form = new AboutForm();
             form.ShowDialog();
         }
@@ -446,7 +446,7 @@ namespace CalviDor.DisfluencyAnalyzer {
             this.btnSaveRaportToFile = new Button();
             this.btnSaveRaportToClipboard = new Button();
             this.cbxAlwaysOnTop = new CheckBox();
-            this.button1 = new Button();
+            this.btnAbout = new Button();
             this.lblDisfluencyDuration3 = new Label();
             this.lblDisfluencyDuration2 = new Label();
             this.lblDisfluencyDuration1 = new Label();
@@ -554,7 +554,7 @@ namespace CalviDor.DisfluencyAnalyzer {
             this.tpAnalysis.Controls.Add(this.btnSaveRaportToFile);
             this.tpAnalysis.Controls.Add(this.btnSaveRaportToClipboard);
             this.tpAnalysis.Controls.Add(this.cbxAlwaysOnTop);
-            this.tpAnalysis.Controls.Add(this.button1);
+            this.tpAnalysis.Controls.Add(this.btnAbout);
             this.tpAnalysis.Controls.Add(this.lblDisfluencyDuration3);
             this.tpAnalysis.Controls.Add(this.lblDisfluencyDuration2);
             this.tpAnalysis.Controls.Add(this.lblDisfluencyDuration1);
@@ -740,16 +740,16 @@ namespace CalviDor.DisfluencyAnalyzer {
             this.cbxAlwaysOnTop.UseVisualStyleBackColor = true;
             this.cbxAlwaysOnTop.CheckedChanged += new EventHandler(this.cbxAlwaysOnTop_CheckedChanged);
             // 
-            // button1
+            // btnAbout
             // 
-            this.button1.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            this.button1.Location = new Point(377, 358);
-            this.button1.Name = "button1";
-            this.button1.Size = new Size(75, 23);
-            this.button1.TabIndex = 22;
-            this.button1.Text = "O programie";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(this.button1_Click);
+            this.btnAbout.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.btnAbout.Location = new Point(377, 358);
+            this.btnAbout.Name = "btnAbout";
+            this.btnAbout.Size = new Size(75, 23);
+            this.btnAbout.TabIndex = 22;
+            this.btnAbout.Text = "O programie";
+            this.btnAbout.UseVisualStyleBackColor = true;
+            this.btnAbout.Click += new EventHandler(this.btnAbout_Click);
             // 
             // lblDisfluencyDuration3
             // 

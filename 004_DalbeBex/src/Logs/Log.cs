@@ -7,7 +7,7 @@ namespace DalbeBex.Logs
         /// <summary>
         /// Language dictionary used when writing log text; may be unset.
         /// </summary>
-        private ILanguageDict sa;
+        private ILanguageDict languageDict;
 
         /// <summary>
         /// The error code, message and source of a COM error, for the log's first line.

@@ -2,7 +2,7 @@ using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Language;
 using System.ComponentModel;
 using System.Windows.Controls;
-using O = DalbeBex.Common;
+using DalbeBex.Common;
 
 namespace DalbeBex.Content.DockWindows.Interface;
 
@@ -20,6 +20,6 @@ public interface IContent : IControl, INotifyPropertyChanged
   /// <summary>
   /// Style flags for this content; the values can be combined as a bit set.
   /// </summary>
-  O.StyleResourcesType CurrentStyleType { get; set; }
+  StyleResourcesType CurrentStyleType { get; set; }
 
 }

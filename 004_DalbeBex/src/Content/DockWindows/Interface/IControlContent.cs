@@ -4,7 +4,6 @@ using DalbeBex.Language;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using O = DalbeBex.Common;
 
 namespace DalbeBex.Content.DockWindows.Interface;
 

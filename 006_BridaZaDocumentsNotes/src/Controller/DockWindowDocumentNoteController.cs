@@ -19,7 +19,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using KA = DalbeBex.Resources.Lang.TextDict.LanguageDict;
 
 namespace BridaZa.Documents.Notes.Controller
 {
@@ -171,8 +170,8 @@ namespace BridaZa.Documents.Notes.Controller
             DocumentNoteData.CreateValidators();
             if (DocumentNoteData.HasErrors)
             {
-                ShowMessageBox(KA.GetText("txt.BridaZa.Document.Note.HasErrors.Title"),
-                    KA.GetText("txt.BridaZa.Document.Note.HasErrors") + Environment.NewLine + "- " +
+                ShowMessageBox(LanguageDict.GetText("txt.BridaZa.Document.Note.HasErrors.Title"),
+                    LanguageDict.GetText("txt.BridaZa.Document.Note.HasErrors") + Environment.NewLine + "- " +
                     string.Join(Environment.NewLine + "- ", DocumentNoteData.GetAllError())
                     );
                 return;

@@ -26,7 +26,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using KA = DalbeBex.Resources.Lang.TextDict.LanguageDict;
 using BridaZa.Documents.General.Interface;
 
 namespace BridaZa.Documents.Notes.ViewModel
@@ -146,7 +145,7 @@ namespace BridaZa.Documents.Notes.ViewModel
         /// <summary>
         /// Tytuł zakładki
         /// </summary>
-        public string Title => KA.GetText("txt.BridaZa.Document.Note.Title");
+        public string Title => LanguageDict.GetText("txt.BridaZa.Document.Note.Title");
 
         public string Description { get; set; }
 
@@ -246,7 +245,7 @@ namespace BridaZa.Documents.Notes.ViewModel
         /// <summary>
         /// Główny nagłówek tabelki opisowej.
         /// </summary>
-        public string HeaderName => KA.GetText("txt.BridaZa.Document.Note.Title");
+        public string HeaderName => LanguageDict.GetText("txt.BridaZa.Document.Note.Title");
 
         /// <summary>
         /// Logo do pokazywania w prawym, górnym rogu tabelki opisowej.

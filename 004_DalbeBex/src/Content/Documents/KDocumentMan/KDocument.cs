@@ -256,7 +256,7 @@ namespace DalbeBex.Content.Documents.KDocumentMan
 
                 _pagesDividerRef.UpdatePageNumbers();
 
-                // Uwaga, z powodu, BB-445 K2-867, musimy w takiej sytuacji dopuścić do jak najczęstszego odmierzania
+                // Uwaga, musimy w takiej sytuacji dopuścić do jak najczęstszego odmierzania
                 // i przygotowania do stronicowania z minimalnymi konsekwencjami, dlatego odblokowujemy _updatingPages,
                 // przyjmujemy nowe stronicowanie wyjściowe, po załadowaniu tabel czy innych składowych sekcji powiadomimy
                 // Paginatora, że ma zaktulanizowć stronicowanie. Notyfikując, że ma różne kłopoty z odmeirzeniem

@@ -77,7 +77,7 @@ namespace BridaZa.Documents
         public bool TryRequest(string requestType, object[] parameters, out object answer)
         {
             answer = null;
-            // LIST_DOCUMENTS with an employee's id (the employee profile's list) is 010's
+            // LIST_DOCUMENTS with an employee's id (the employee profile's list) is BridaZa.Authentication's
             // ListForEmployee, which this list does not filter by.
             if (requestType != ListOfDocumentsControler.LIST_STUDY)
                 return false;

@@ -7,7 +7,7 @@ using BridaZa.Stuff.Providers.Users;
 namespace BridaZa.ElementySystemu.Authorization
 {
     /// <summary>
-    /// The signed-in user of the program as the thread's principal: 010's UserPrincipal (permissions of the
+    /// The signed-in user of the program as the thread's principal: UserPrincipal (permissions of the
     /// user's roles) over the KomIdentity the login read.
     /// </summary>
     public class KomPrincipal : UserPrincipal

@@ -9,7 +9,7 @@ using DalbeBex.Common.Xml;
 using KDocuments.BridaZa.Schema.DocumentElements;
 using Xunit;
 
-namespace BridaZa.Tests.StudyCards2
+namespace BridaZa.Tests.StudyCards
 {
     // The programme's own tree (TherapyProgramCelSzczegolowy holds a WPF Visibility) can't load
     // here; what a study hands to a new programme, its failed attempts as therapy cards, can.

@@ -3,7 +3,7 @@ using BridaZa.DataGov.DJ;
 using BridaZa.Documents;
 using Xunit;
 
-namespace BridaZa.Tests.StudyCards2
+namespace BridaZa.Tests.StudyCards
 {
     // The DJ study (a view model on WPF types) opens a stored study's cards by this rule over its karta_main rows.
     public class DjStoredCardsTests

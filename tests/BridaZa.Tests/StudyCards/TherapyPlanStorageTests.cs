@@ -6,7 +6,7 @@ using BridaZa.Documents;
 using CSharpClasses.Common;
 using Xunit;
 
-namespace BridaZa.Tests.StudyCards2
+namespace BridaZa.Tests.StudyCards
 {
     public class TherapyPlanStorageTests
     {

@@ -8,7 +8,7 @@ using DalbeBex.Common.Xml;
 using KDocuments.BridaZa.Schema.DocumentElements;
 using Xunit;
 
-namespace BridaZa.Tests.StudyCards2
+namespace BridaZa.Tests.StudyCards
 {
     // The KOLD study over its own sphere definition, read where the study reads it (its type's folder).
     public class KoldAnalysisTests

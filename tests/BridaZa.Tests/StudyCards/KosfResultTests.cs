@@ -3,7 +3,7 @@ using BridaZa.DataGov.KOSF;
 using DalbeBex.Common;
 using Xunit;
 
-namespace BridaZa.Tests.StudyCards2
+namespace BridaZa.Tests.StudyCards
 {
     public class KosfResultTests
     {

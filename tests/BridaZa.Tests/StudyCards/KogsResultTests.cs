@@ -7,7 +7,7 @@ using DalbeBex.Common.Xml;
 using KDocuments.BridaZa.Schema.DocumentElements;
 using Xunit;
 
-namespace BridaZa.Tests.StudyCards2
+namespace BridaZa.Tests.StudyCards
 {
     // A KOGS part's level scored by the test card's rule (the sum of 0/1/2 points) over the sphere
     // definition of the individual path, read as the study reads it.

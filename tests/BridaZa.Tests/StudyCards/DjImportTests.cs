@@ -2,7 +2,7 @@ using BridaZa.DataGov.DJ;
 using BridaZa.Documents;
 using Xunit;
 
-namespace BridaZa.Tests.StudyCards2
+namespace BridaZa.Tests.StudyCards
 {
     public class DjImportTests
     {

@@ -18,6 +18,7 @@ using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Diagnostic;
 using DalbeBex.Webservice;
 using BridaZa.Database;
+using BridaZa.Database.Common;
 using BridaZa.Database.Connection;
 using BridaZa.Database.Main;
 using BridaZa.Authentication;
@@ -225,7 +226,7 @@ namespace BridaZa.MainContentGov
                     $"\n\n" +
                     $"Zajęta pamięć: {ht} MB" +
                     $"\n" +
-                    $"\nWersja bazy danych obsługiwana przez aplikację: {100}" +
+                    $"\nWersja bazy danych obsługiwana przez aplikację: {DatabaseConstants.APP_REQUIRE_VERSION}" +
                     $"\nBaza danych:" +
                     $"\n    Wersja: {konfig.DatabaseFacade.ComplexFunctions.GetDatabaseVersion()}" +
                     $"\n    Adres serwera: {connectionProperties.Server}" +

@@ -6,6 +6,7 @@ using System.Windows;
 using DalbeBex.Common;
 using DalbeBex.Diagnostic;
 using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Database.Common;
 using BridaZa.Database.Functions;
 using BridaZa.Stuff.Database;
 using BridaZa.Stuff.Providers.Database;
@@ -98,8 +99,8 @@ namespace BridaZa.Database.Main
                     Int32.TryParse(o.ToString(), out days);
                 }
 
-                if (days < 1 || days > 14) //validation
-                    days = 14; //param default
+                if (days < DatabaseConstants.BACKUP_REMINDER_DAYS_MIN || days > DatabaseConstants.BACKUP_REMINDER_DAYS_MAX) //validation
+                    days = DatabaseConstants.BACKUP_REMINDER_DAYS_DEFAULT; //param default
 
                 return days;
             }

@@ -1,4 +1,5 @@
 using DalbeBex.Diagnostic;
+using BridaZa.Database.Common;
 using BridaZa.Database.Connection;
 using BridaZa.Database.Functions;
 using BridaZa.Database.Requests;
@@ -104,7 +105,7 @@ namespace BridaZa.Database.Main
         /// </summary>
         int IDatabaseFunctions.GetAppRequireVersion()
         {
-            return 100;
+            return DatabaseConstants.APP_REQUIRE_VERSION;
         }
     
         bool IDatabaseFunctions.IsDatabaseReadOnly()

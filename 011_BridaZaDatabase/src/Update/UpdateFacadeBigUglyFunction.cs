@@ -1,5 +1,6 @@
 using DalbeBex.Controls.ProgressBar;
 using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Database.Common;
 using BridaZa.Database.Connection;
 using BridaZa.Database.Functions;
 using BridaZa.Database.Properties;
@@ -199,7 +200,7 @@ namespace BridaZa.Database.Update
 
             // Must equal the final case, 100, which ends the chain, and the version named in the
             // default message.
-            LastVersion = 100;
+            LastVersion = DatabaseConstants.APP_REQUIRE_VERSION;
             ProgressBarVM.VersionTitleUpdate(StartVersion, LastVersion);
 
             this.iConnectionParameters = lConnection;
@@ -1015,7 +1016,7 @@ namespace BridaZa.Database.Update
 
                 default:
                     throw new Exception($"Nie można wykonać aktualizacji bazy danych dla wersji {startVersion}. " +
-                                        $"Aktualizacja bazy danych do wersji {100}.\nPrawdopodobnie wersja deweloperska.");
+                                        $"Aktualizacja bazy danych do wersji {DatabaseConstants.APP_REQUIRE_VERSION}.\nPrawdopodobnie wersja deweloperska.");
             }
         }
 

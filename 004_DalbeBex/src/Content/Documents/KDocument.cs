@@ -399,12 +399,12 @@ public class KDocument : INotifyPropertyChanged, IContentView
 	{
 		// The steps add up in floating point (1.0 + 0.2 gives 1.2000000000000002), so
 		// GetViewScaleString rounds for display.
-		ChangeViewScale(_viewboxScale + 0.2);
+		ChangeViewScale(_viewboxScale + VIEW_SCALE_STEP);
 	}
 
 	public void ViewScaleDown()
 	{
-		ChangeViewScale(_viewboxScale - 0.2);
+		ChangeViewScale(_viewboxScale - VIEW_SCALE_STEP);
 	}
 
 	/// <summary>
@@ -413,13 +413,13 @@ public class KDocument : INotifyPropertyChanged, IContentView
 	/// </summary>
 	public virtual void ChangeViewScale(double newScale)
 	{
-		if (newScale < 0.2)
+		if (newScale < VIEW_SCALE_MIN)
 		{
-			newScale = 0.2;
+			newScale = VIEW_SCALE_MIN;
 		}
-		else if (newScale > 20.0)
+		else if (newScale > VIEW_SCALE_MAX)
 		{
-			newScale = 20.0;
+			newScale = VIEW_SCALE_MAX;
 		}
 		if (_viewboxScale != newScale)
 		{

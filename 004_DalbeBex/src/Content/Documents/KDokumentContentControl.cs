@@ -142,9 +142,9 @@ public class KDokumentContentControl : Grid
 			}
 			elem.Arrange(finalRect);
 		}
-		if (finalSize.Height >= 1E-09)
+		if (finalSize.Height >= GridStarSizeCuttingCorrection)
 		{
-			finalSize.Height -= 1E-09;
+			finalSize.Height -= GridStarSizeCuttingCorrection;
 		}
 		return finalSize;
 	}

@@ -15,7 +15,7 @@ public sealed class KPageProperties
 
 	private const double STRONA_MARGIN_BOTTOM = 45.6929;
 
-	public static readonly Thickness DefaultPageMargin = new Thickness(37.79527559055118, 37.79527559055118, 37.79527559055118, 45.6929);
+	public static readonly Thickness DefaultPageMargin = new Thickness(LEN_1CM, LEN_1CM, LEN_1CM, STRONA_MARGIN_BOTTOM);
 
 	public const Orientation DefaultOrientation = Orientation.Vertical;
 
@@ -28,7 +28,7 @@ public sealed class KPageProperties
 
 	public Thickness Margin { get; private set; }
 
-	public double BottomMessageHeight => 11.0;
+	public double BottomMessageHeight => BOTTOM_MESSAGE_HEIGHT;
 
 	public double WrapperWidth => Size.Width - Margin.Left - Margin.Right - 0.0001;
 

@@ -312,7 +312,7 @@ namespace BridaZa.DataGov.General
             // the same.
             if (hasStars)
             {
-                var starSekcja = new FootNote(new FootNoteParagraph(1)).GetKSekcja();
+                var starSekcja = new FootNote(new FootNoteParagraph(FootNoteParagraph.FOOTNOTE_INFOZWYWIADU)).GetKSekcja();
                 Dokument.AddSekcje(starSekcja, null);
             }
 

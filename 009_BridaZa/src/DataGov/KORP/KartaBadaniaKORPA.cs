@@ -231,7 +231,7 @@ namespace BridaZa.DataGov.KORP
                     {
                         if (IsFootNoteToAdd)
                         {
-                            var sekcjaStarNote = (new FootNote(new FootNoteParagraph(1))).GetKSekcja();
+                            var sekcjaStarNote = (new FootNote(new FootNoteParagraph(FootNoteParagraph.FOOTNOTE_INFOZWYWIADU))).GetKSekcja();
                             Dokument.AddSekcje(sekcjaStarNote);
                             IsFootNoteToAdd = false;
                         }

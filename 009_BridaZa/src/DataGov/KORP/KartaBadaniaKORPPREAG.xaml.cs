@@ -287,7 +287,7 @@ namespace BridaZa.DataGov.KORP
                         {
                             // The footnote is joined to the previous section so it prints on the
                             // same page as the area result.
-                            KSekcja sekResultPodczas = new FootNote(new FootNoteParagraph(1)).GetKSekcja();
+                            KSekcja sekResultPodczas = new FootNote(new FootNoteParagraph(FootNoteParagraph.FOOTNOTE_INFOZWYWIADU)).GetKSekcja();
                             sekResultPodczas.OptionsConnectPrev = true;
                             doc.AddSekcje(sekResultPodczas);
                         }

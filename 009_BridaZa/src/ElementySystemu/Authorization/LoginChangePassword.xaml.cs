@@ -2,6 +2,7 @@ using DalbeBex;
 using DalbeBex.Common;
 using DalbeBex.MVVM;
 using BridaZa.Authentication;
+using BridaZa.Stuff.Constans;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -120,7 +121,7 @@ namespace BridaZa.ElementySystemu.Authorization {
                 string mdPass2 = KomIdentity.GetPasswordHash(AuthenticationViewModel.UserPrincipal.Identity.Name, passwordBox2.GetPlainPassword());
                 // Only the first box is length-checked: 7 characters or an empty entry is
                 // rejected, 8 is accepted.
-                if (passwordBox1.GetPlainPassword().Length < 8) {
+                if (passwordBox1.GetPlainPassword().Length < ConfigConstants.MIN_PASSWORD_LENGTH) {
                     MessageBox.Show(
                         DalbeBex.Resources.Lang.TextDict.LanguageDict.GetText("txtLoginPasswordLength"),
                         DalbeBex.Resources.Lang.TextDict.LanguageDict.GetText("txtLoginTitle"),

@@ -5,6 +5,7 @@ using DalbeBex.Resources.Lang.TextDict;
 using BridaZa.Authentication;
 using BridaZa.Authentication.Users;
 using BridaZa.Stuff.Components;
+using BridaZa.Stuff.Constans;
 using System;
 using System.ComponentModel;
 using System.Data;
@@ -111,7 +112,7 @@ namespace BridaZa.ElementySystemu.Authorization {
                 MessageBox.Show(notValid, "Konto", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
-            if (ucUserEdit.tbPass1.GetPlainPassword().Length < 8) {
+            if (ucUserEdit.tbPass1.GetPlainPassword().Length < ConfigConstants.MIN_PASSWORD_LENGTH) {
                 MessageBox.Show(DalbeBex.Resources.Lang.TextDict.LanguageDict.GetText("txtLoginPasswordLength"), "Konto", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }

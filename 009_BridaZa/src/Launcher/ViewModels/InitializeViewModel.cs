@@ -194,7 +194,7 @@ namespace BridaZa.Launcher.ViewModels
             if (versionNetCore.CompareTo(Environment.Version) > 0)
             {
                 MessageBoxShowOwner($"Program BridaZa wymaga do uruchomienia środowiska .NET Core przynajmniej w wersji {versionNetCore}", "BridaZa", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
-                Environment.Exit(-101);
+                Environment.Exit(SystemExitCode.BadFramework);
             }
         }
 
@@ -216,7 +216,7 @@ namespace BridaZa.Launcher.ViewModels
                 {
                     LogFile.Report(TraceEventType.Error, new Exception("Ścieżka pliku konfiguracyjnego nie została odnaleziona: " + file));
                     MessageBoxShowOwner(TextDict.LanguageDict.GetText("txtMBMachineConfingDoesntExists", file), null, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
-                    Environment.Exit(-10);
+                    Environment.Exit(SystemExitCode.ConfigurationFileError);
                     return false;
                 }
                 LogFile.Report(TraceEventType.Information, 0, "Ścieżka pliku konfiguracyjnego: " + file);

@@ -226,7 +226,7 @@ namespace BridaZa.MainContentGov.Badania
                     // A new record has no stored version and takes the newest form version, 13. A
                     // stored row whose badanie_wersja is not an int, such as DBNull, counts as
                     // version 0 and gets the oldest form of each type.
-                    int dbVersion = 13;
+                    int dbVersion = BadanieViewModel.NewDocumentVersion;
                     if (_idBadania != null)
                     {
                         badanieDataSet.badaniaDataTable badaniaData = new badanieDataSet.badaniaDataTable();

@@ -6,6 +6,7 @@ using System.Windows.Input;
 
 using CSharpClasses;
 using CSharpClasses.Controls;
+using BridaZa.MainContentGov.Badania.Konwertery.PoziomyWiekowe;
 
 namespace BridaZa.DataGov.KORP.Elementy
 {
@@ -45,7 +46,7 @@ namespace BridaZa.DataGov.KORP.Elementy
         /// Indexed [column - 1, level - 1]; column 7 holds cells only for levels 8 to 13, so its
         /// slots for levels 1 to 7 stay null.
         /// </summary>
-        private Border[,] _arrWynikiButtons = new Border[7, 13];
+        private Border[,] _arrWynikiButtons = new Border[7, PoziomWiekowyKORP.COUNT];
         /// <summary>
         /// One "nd" overlay per column, index column - 1.
         /// </summary>
@@ -131,7 +132,7 @@ namespace BridaZa.DataGov.KORP.Elementy
         {
             for (int kolumna = 1; kolumna <= 7; kolumna++)
             {
-                for (int poziom = 1; poziom <= 13; poziom++)
+                for (int poziom = 1; poziom <= PoziomWiekowyKORP.COUNT; poziom++)
                 {
                     // Column 7 has no cells for levels 1 to 7; the grey area in the layout fills
                     // that space.
@@ -195,7 +196,7 @@ namespace BridaZa.DataGov.KORP.Elementy
 
         public void WyczyscKolumne(int kolumna)
         {
-            for (int poziom = 1; poziom <= 13; poziom++)
+            for (int poziom = 1; poziom <= PoziomWiekowyKORP.COUNT; poziom++)
             {
                 SetButtonChecked(kolumna, poziom, false);
             }
@@ -215,7 +216,7 @@ namespace BridaZa.DataGov.KORP.Elementy
         /// </summary>
         public void UstawPoziom(int kolumna, int poziomWiekowy)
         {
-            for (int i = 1; i <= 13; i++)
+            for (int i = 1; i <= PoziomWiekowyKORP.COUNT; i++)
             {
                 SetButtonChecked(kolumna, i, i == poziomWiekowy);
             }
@@ -236,7 +237,7 @@ namespace BridaZa.DataGov.KORP.Elementy
         /// </summary>
         public int PodajPoziom(int kolumna)
         {
-            for (int poziomWiekowy = 1; poziomWiekowy <= 13; poziomWiekowy++)
+            for (int poziomWiekowy = 1; poziomWiekowy <= PoziomWiekowyKORP.COUNT; poziomWiekowy++)
             {
                 if (GetButtonChecked(kolumna, poziomWiekowy))
                 {

@@ -2,6 +2,7 @@ using DalbeBex.Content.DockWindows;
 using DalbeBex.Content.DockWindows.MenuBar;
 using DalbeBex.Diagnostic;
 using DalbeBex.Resources.Lang.TextDict;
+using BridaZa.Database.Common;
 using BridaZa.Database.Main;
 using BridaZa.ElementySystemu.Authorization;
 using BridaZa.ElementySystemu.Session;
@@ -411,9 +412,9 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseBackup
                     int.TryParse(tbBackupReminderDays.Text, out newReminderDays);
                     // Any value outside 1..14 becomes 14. A failed parse leaves 0, so it becomes
                     // 14 as well. For example "30" → 14, "abc" → 14, "7" → 7.
-                    if (newReminderDays < 1 || newReminderDays > 14)
+                    if (newReminderDays < DatabaseConstants.BACKUP_REMINDER_DAYS_MIN || newReminderDays > DatabaseConstants.BACKUP_REMINDER_DAYS_MAX)
                     {
-                        newReminderDays = 14;
+                        newReminderDays = DatabaseConstants.BACKUP_REMINDER_DAYS_DEFAULT;
                     }
 
                     // Same update-or-insert pattern as for BACKUP_PATH.

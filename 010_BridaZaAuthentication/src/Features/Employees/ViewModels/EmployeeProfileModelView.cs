@@ -154,7 +154,7 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
         /// <summary>Kind 1 is an administrative job title, any other a diagnostic one.</summary>
         public void AddNextProfession(DictionaryJobTitleData jobTitle)
         {
-            var list = jobTitle.Kind == 1 ? Employee?.ProfessionsAdministrator : Employee?.ProfessionsDiangostic;
+            var list = jobTitle.Kind == Database.Schemas.Entities.ProfessionKind.Administrative ? Employee?.ProfessionsAdministrator : Employee?.ProfessionsDiangostic;
             if (list == null || list.Any(x => x.Id == jobTitle.Id))
                 return;
             list.Add(jobTitle);

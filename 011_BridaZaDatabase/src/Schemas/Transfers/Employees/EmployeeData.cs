@@ -249,7 +249,7 @@ namespace BridaZa.Database.Schemas.Transfers.Employees
                 foreach (var j in source.Professions)
                 {
                     var prof = new DictionaryJobTitleData() { Name = j.Name, Id = j.Id, Status = j.Status, Kind = j.Kind };
-                    if (prof.Kind == 1)
+                    if (prof.Kind == Schemas.Entities.ProfessionKind.Administrative)
                         ProfessionsAdministrator.Add(prof);
                     else
                         ProfessionsDiangostic.Add(prof);

@@ -87,7 +87,7 @@ namespace BridaZa.DataGov.OrzeczeniaOpinie.Views.Items
             {
                 // The same value is used in OOZalecenie, so both blocks lay out their first body
                 // piece alike.
-                MinHeightOfFirstBodyPart = 60
+                MinHeightOfFirstBodyPart = KartaOrzeczeniaOpinii.MinHeightOfFirstBodyPart_Area
             };
         }
     }

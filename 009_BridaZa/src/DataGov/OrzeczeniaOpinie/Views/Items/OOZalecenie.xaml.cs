@@ -97,7 +97,7 @@ namespace BridaZa.DataGov.OrzeczeniaOpinie.Views.Items
             // sections.
             yield return new KSekcjaDiv(new TextBoxDivider(new KSekcja(ksekcjadiv_body), this), new KSekcja(ksekcjadiv_header))
             {
-                MinHeightOfFirstBodyPart = 60
+                MinHeightOfFirstBodyPart = KartaOrzeczeniaOpinii.MinHeightOfFirstBodyPart_Area
             };
         }
 

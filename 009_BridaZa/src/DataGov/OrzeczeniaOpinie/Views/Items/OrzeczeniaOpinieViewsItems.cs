@@ -68,7 +68,7 @@ namespace BridaZa.DataGov.OrzeczeniaOpinie.Views.Items
         {
             // The header and body are passed as the named markup elements, so renaming
             // ksekcjadiv_header or ksekcjadiv_body in the markup breaks this.
-            yield return new KSekcjaDiv(new TextBoxDivider(new KSekcja(ksekcjadiv_body, true), this), new KSekcja(ksekcjadiv_header, true)) { MinHeightOfFirstBodyPart = 60 };
+            yield return new KSekcjaDiv(new TextBoxDivider(new KSekcja(ksekcjadiv_body, true), this), new KSekcja(ksekcjadiv_header, true)) { MinHeightOfFirstBodyPart = KartaOrzeczeniaOpinii.MinHeightOfFirstBodyPart_Area };
         }
 
         /// <summary>
@@ -189,8 +189,8 @@ namespace BridaZa.DataGov.OrzeczeniaOpinie.Views.Items
             };
             // The header and body are passed as the named markup elements, so they must keep these
             // names in the markup.
-            yield return new KSekcjaDiv(new TextBoxDivider(new KSekcja(ksekcjadiv_body1, true), cmpp), new KSekcja(ksekcjadiv_header1, true)) { MinHeightOfFirstBodyPart = 60 };
-            yield return new KSekcjaDiv(new TextBoxDivider(new KSekcja(ksekcjadiv_body2, true), cmpp), new KSekcja(ksekcjadiv_header2, true)) { MinHeightOfFirstBodyPart = 60 };
+            yield return new KSekcjaDiv(new TextBoxDivider(new KSekcja(ksekcjadiv_body1, true), cmpp), new KSekcja(ksekcjadiv_header1, true)) { MinHeightOfFirstBodyPart = KartaOrzeczeniaOpinii.MinHeightOfFirstBodyPart_Area };
+            yield return new KSekcjaDiv(new TextBoxDivider(new KSekcja(ksekcjadiv_body2, true), cmpp), new KSekcja(ksekcjadiv_header2, true)) { MinHeightOfFirstBodyPart = KartaOrzeczeniaOpinii.MinHeightOfFirstBodyPart_Area };
         }
     }
 }

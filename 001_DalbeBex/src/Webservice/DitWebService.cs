@@ -120,7 +120,7 @@ namespace DalbeBex.Webservice
                         // message, so callers can tell it apart from connection failures.
                         if (status?["ERR_ORDER_APP_TOO_OLD"] != null && (bool)status["ERR_ORDER_APP_TOO_OLD"])
                         {
-                            throw new DalbeBex.Webservice.Exceptions.ApplicationVersionException((string)(status?["message"]?.Value<string>("ERR_ORDER_APP_TOO_OLD")));
+                            throw new DalbeBex.Webservice.Exceptions.ApplicationVersionException(status?["message"]?.Value<string>("ERR_ORDER_APP_TOO_OLD"));
                         }
                     }
 

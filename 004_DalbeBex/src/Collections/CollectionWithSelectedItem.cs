@@ -46,7 +46,7 @@ namespace DalbeBex.Collections
                 if (index >= 0)
                 {
                     //jeżeli jest nadal coś na kolekcji to przypisuje je jako SelectedItem
-                    SelectedItem = this[index] as T;
+                    SelectedItem = this[index];
                 }
                 else
                 {

@@ -778,7 +778,7 @@ namespace DalbeBex.Common
                 return false;
             }
 
-            longVersion |= (ulong)tmp;
+            longVersion |= tmp;
             return true;
         }
 

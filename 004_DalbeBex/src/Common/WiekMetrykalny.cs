@@ -43,7 +43,7 @@ namespace DalbeBex.Common
       get => this._showWiekMetrykalny;
       set
       {
-        if (object.Equals((object) this._showWiekMetrykalny, (object) value))
+        if (object.Equals(this._showWiekMetrykalny, value))
           return;
         this._showWiekMetrykalny = value;
         this.RaisePropertyChanged("IsShowWiekSkorygowany");
@@ -276,7 +276,7 @@ namespace DalbeBex.Common
       {
         // The old parts are kept, with -1 for no date, so that only the parts that really changed
         // are announced.
-        if (this._birdDate.Equals((object) value))
+        if (this._birdDate.Equals(value))
           return;
         int[] numArray1;
         if (this._birdDate.HasValue)
@@ -359,7 +359,7 @@ namespace DalbeBex.Common
       get => this._studyDate;
       set
       {
-        if (this._studyDate.Equals((object) value))
+        if (this._studyDate.Equals(value))
           return;
         int[] numArray1;
         if (this._studyDate.HasValue)
@@ -663,7 +663,7 @@ namespace DalbeBex.Common
       PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
       if (propertyChanged == null)
         return;
-      propertyChanged((object) this, new PropertyChangedEventArgs(name));
+      propertyChanged(this, new PropertyChangedEventArgs(name));
     }
   }
 }

@@ -141,7 +141,7 @@ namespace DalbeBex.Controls
                     // first, and anchor, of the selection order.
                     senderTB.groupManager.DeselectAll();
                     senderTB.groupManager.AddToSelectionOrder(senderTB);
-                    senderTB.groupManager.selectionStartObjectOrder = (int)senderTB.OrderOnPage;
+                    senderTB.groupManager.selectionStartObjectOrder = senderTB.OrderOnPage;
                 }
                 else
                 {
@@ -196,7 +196,7 @@ namespace DalbeBex.Controls
                 {
                     // Boxes skipped by a fast drag are filled in. For example, last 2 and current
                     // 5 fully select boxes 3 and 4, in order.
-                    int diff = (int)currObj.OrderOnPage - (int)senderTB.groupManager.lastEnteredObject.OrderOnPage;
+                    int diff = currObj.OrderOnPage - senderTB.groupManager.lastEnteredObject.OrderOnPage;
                     if (diff > 1)
                     {
                         senderTB.groupManager.lastEnteredObject.tpSelectionEnd = senderTB.groupManager.lastEnteredObject.Document.ContentEnd;
@@ -208,7 +208,7 @@ namespace DalbeBex.Controls
 
                         for (int i = fromId; i < toId; i++)
                         {
-                            eRTBCurr = senderTB.groupManager.allObject[i] as ExtendedRichTextBox;
+                            eRTBCurr = senderTB.groupManager.allObject[i];
                             eRTBCurr.tpSelectionStart = eRTBCurr.Document.ContentStart;
                             eRTBCurr.tpSelectionEnd = eRTBCurr.Document.ContentEnd;
                             eRTBCurr.doSelection();
@@ -227,7 +227,7 @@ namespace DalbeBex.Controls
                         for (int i = fromId; i > toId; i--)
                         {
 
-                            eRTBCurr = senderTB.groupManager.allObject[i] as ExtendedRichTextBox;
+                            eRTBCurr = senderTB.groupManager.allObject[i];
                             eRTBCurr.tpSelectionStart = eRTBCurr.Document.ContentEnd;
                             eRTBCurr.tpSelectionEnd = eRTBCurr.Document.ContentStart;
                             eRTBCurr.doSelection();
@@ -264,7 +264,7 @@ namespace DalbeBex.Controls
                 // The moving end follows the pointer inside the entered box.
                 if(tpSelectionStart != null)
                 {
-                    tpSelectionEnd = senderTB.GetPositionFromPoint(e.GetPosition((ExtendedRichTextBox)currObj), true);
+                    tpSelectionEnd = senderTB.GetPositionFromPoint(e.GetPosition(currObj), true);
                     currObj.doSelection();
                 }
             }
@@ -348,9 +348,9 @@ namespace DalbeBex.Controls
                 {
                     // 2) jeżeli kontrolki nie ma w spisie robi deselect etc wszyskie są gdzieś we środku wybranych od początkowego zaznaczenia
 
-                    int compareOrder1 = (int)groupManager.selectionOrder[0].OrderOnPage;
-                    int compareOrder2 = (int)groupManager.selectionOrder[groupManager.selectionOrder.Count - 1].OrderOnPage;
-                    int compareOrder3 = (int)OrderOnPage;
+                    int compareOrder1 = groupManager.selectionOrder[0].OrderOnPage;
+                    int compareOrder2 = groupManager.selectionOrder[groupManager.selectionOrder.Count - 1].OrderOnPage;
+                    int compareOrder3 = OrderOnPage;
                     //  2.1) deselect wszystkie kontrolki, bez niego
                     //  2.1.2) jeżeli ten obiekt byl poprzedni to deselectl
                     if ((compareOrder1 < compareOrder2 && compareOrder1 > compareOrder3) || (compareOrder1 > compareOrder2 && compareOrder2 < compareOrder3))

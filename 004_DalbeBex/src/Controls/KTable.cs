@@ -316,9 +316,9 @@ namespace DalbeBex.Controls
                     double desiredWidth = 0;
                     double desiredHeight = size.Height;
 
-                    var row = GetRow((UIElement)depObj);
-                    int column = GetColumn((UIElement)depObj);
-                    int columnSpan = GetColumnSpan((UIElement)depObj);
+                    var row = GetRow(depObj);
+                    int column = GetColumn(depObj);
+                    int columnSpan = GetColumnSpan(depObj);
                     Thickness borderSpace = tableRow.GetBorderElementValue(depObj);
                     for (int i = column; i < column + columnSpan; i++)
                     {
@@ -330,8 +330,8 @@ namespace DalbeBex.Controls
                     //Zmniejszenei o border w inner
                     desiredWidth = Math.Max(desiredWidth - borderSpace.Left - borderSpace.Right, 0);
                     desiredHeight = Math.Max(desiredHeight - borderSpace.Top - borderSpace.Bottom, 0);
-                    ((UIElement)depObj).Measure(new Size(Math.Max(desiredWidth - 2, 0), desiredHeight));
-                    maxHeight = Math.Ceiling(Math.Max(((UIElement)depObj).DesiredSize.Height + borderSpace.Top + borderSpace.Bottom, maxHeight));
+                    depObj.Measure(new Size(Math.Max(desiredWidth - 2, 0), desiredHeight));
+                    maxHeight = Math.Ceiling(Math.Max(depObj.DesiredSize.Height + borderSpace.Top + borderSpace.Bottom, maxHeight));
                 }
             }
             return maxHeight;
@@ -345,12 +345,12 @@ namespace DalbeBex.Controls
             {
                 if (col != null && col.IsVisible)
                 {
-                    var row = GetColumn((UIElement)col);
-                    int column = KTable.GetColumn((UIElement)col);
-                    var kTableRow = GetKTableRow((UIElement)col);
-                    var borderElement = kTableRow == null ? new Thickness(0) : kTableRow.GetBorderElementValue((UIElement)col);
+                    var row = GetColumn(col);
+                    int column = KTable.GetColumn(col);
+                    var kTableRow = GetKTableRow(col);
+                    var borderElement = kTableRow == null ? new Thickness(0) : kTableRow.GetBorderElementValue(col);
                     double columnWidthInfinity = 0;
-                    for (int i = column; i < column + KTable.GetColumn((UIElement)col); i++)
+                    for (int i = column; i < column + KTable.GetColumn(col); i++)
                     {
                         if (i >= ColumnDefinitions.Count) break;
                         if (double.IsInfinity(ColumnsWidth[i]))
@@ -365,7 +365,7 @@ namespace DalbeBex.Controls
                     // element unconstrained. The width never drops below the element's own
                     // horizontal border.
                     var width = Math.Max(size.Width - sumWidthUsed + columnWidthInfinity, borderElement.Left + borderElement.Right);
-                    ((UIElement)col).Measure(new Size(width, size.Height));
+                    col.Measure(new Size(width, size.Height));
                 }
             }
         }
@@ -412,7 +412,7 @@ namespace DalbeBex.Controls
                 }
                 var tableRow = rowPaginationControl[GetRow(element)];
                 SetKTableRow(element, tableRow);
-                tableRow.Children.Add((UIElement)element);
+                tableRow.Children.Add(element);
             }
 
             RefreshKSekcja();

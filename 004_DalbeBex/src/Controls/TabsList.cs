@@ -125,9 +125,9 @@ namespace DalbeBex.Controls
           if (SelectedTab != null)
           {
             if (Orientation == Orientation.Vertical)
-              ((System.Windows.FrameworkElement)SelectedTab).SetResourceReference(StyleProperty, "StyleTabButton.Bookmarks");
+              SelectedTab.SetResourceReference(StyleProperty, "StyleTabButton.Bookmarks");
             else
-            ((System.Windows.FrameworkElement)SelectedTab).SetResourceReference(StyleProperty, "StyleTabButton.WindowsTab");
+            SelectedTab.SetResourceReference(StyleProperty, "StyleTabButton.WindowsTab");
           }
           // The selected tab is set before it is restyled. The blink timer skips SelectedTab, so
           // the active style is not overwritten on the next tick.
@@ -137,14 +137,14 @@ namespace DalbeBex.Controls
             // Selecting a tab clears its blinking.
             tab.IsBlinking = false;
             if (Orientation == Orientation.Vertical)
-              ((System.Windows.FrameworkElement)tab).SetResourceReference(StyleProperty, "StyleTabButton.Bookmarks.Active");
+              tab.SetResourceReference(StyleProperty, "StyleTabButton.Bookmarks.Active");
             else
-            ((System.Windows.FrameworkElement)tab).SetResourceReference(StyleProperty, "StyleTabButton.WindowsTab.Active");
+            tab.SetResourceReference(StyleProperty, "StyleTabButton.WindowsTab.Active");
             // This is deferred to Input priority so it runs after the layout pass for the newly
             // styled tab.
             Dispatcher.BeginInvoke(DispatcherPriority.Input, new Action(() =>
             {
-              ((System.Windows.FrameworkElement)tab).BringIntoView();
+              tab.BringIntoView();
             }));
           }
           // OnTabChanged fires only after the selection and styles are updated, and only if the
@@ -176,16 +176,16 @@ namespace DalbeBex.Controls
           if (tab.IsBlinking && isBlinkingStyle)
           {
             if (Orientation == Orientation.Vertical)
-              ((System.Windows.FrameworkElement)tab).SetResourceReference(StyleProperty, "StyleTabButton.Bookmarks.ActiveBlinking");
+              tab.SetResourceReference(StyleProperty, "StyleTabButton.Bookmarks.ActiveBlinking");
             else
-              ((System.Windows.FrameworkElement)tab).SetResourceReference(StyleProperty, "StyleTabButton.WindowsTab.ActiveBlinking");
+              tab.SetResourceReference(StyleProperty, "StyleTabButton.WindowsTab.ActiveBlinking");
           }
           else
           {
             if (Orientation == Orientation.Vertical)
-              ((System.Windows.FrameworkElement)tab).SetResourceReference(StyleProperty, "StyleTabButton.Bookmarks");
+              tab.SetResourceReference(StyleProperty, "StyleTabButton.Bookmarks");
             else
-              ((System.Windows.FrameworkElement)tab).SetResourceReference(StyleProperty, "StyleTabButton.WindowsTab");
+              tab.SetResourceReference(StyleProperty, "StyleTabButton.WindowsTab");
           }
         }
 
@@ -386,7 +386,7 @@ namespace DalbeBex.Controls
         {
           // A setter is sealed once its style is in use. From then on, writes are silently
           // dropped.
-          if (!((SetterBase)setter).IsSealed)
+          if (!setter.IsSealed)
           {
             setter.Value = value;
           }
@@ -412,17 +412,17 @@ namespace DalbeBex.Controls
         {
           scrollContener.HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
           scrollContener.VerticalScrollBarVisibility = ScrollBarVisibility.Disabled;
-          ((System.Windows.FrameworkElement)scrollContener).SetResourceReference(StyleProperty, "StyleTabScroll.Horizontal");
-          ((System.Windows.FrameworkElement)borderContainer).SetResourceReference(StyleProperty, "StyleTabBorder.Horizontal");
-          ((System.Windows.FrameworkElement)stackContener).SetResourceReference(StyleProperty, "StyleTabContainer.Horizontal");
+          scrollContener.SetResourceReference(StyleProperty, "StyleTabScroll.Horizontal");
+          borderContainer.SetResourceReference(StyleProperty, "StyleTabBorder.Horizontal");
+          stackContener.SetResourceReference(StyleProperty, "StyleTabContainer.Horizontal");
         }
         else
         {
           scrollContener.HorizontalScrollBarVisibility = ScrollBarVisibility.Disabled;
           scrollContener.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
-          ((System.Windows.FrameworkElement)scrollContener).SetResourceReference(StyleProperty, "StyleTabScroll.Vertical");
-          ((System.Windows.FrameworkElement)borderContainer).SetResourceReference(StyleProperty, "StyleTabBorder.Vertical");
-          ((System.Windows.FrameworkElement)stackContener).SetResourceReference(StyleProperty, "StyleTabContainer.Vertical");
+          scrollContener.SetResourceReference(StyleProperty, "StyleTabScroll.Vertical");
+          borderContainer.SetResourceReference(StyleProperty, "StyleTabBorder.Vertical");
+          stackContener.SetResourceReference(StyleProperty, "StyleTabContainer.Vertical");
         }
 
         stackContener.Orientation = value;

@@ -16,7 +16,7 @@ namespace DalbeBex.MVVM
 
         public object Object
         {
-            get { return (object)GetValue(ObjectProperty); }
+            get { return GetValue(ObjectProperty); }
             set { SetValue(ObjectProperty, value); }
         }
 

@@ -118,7 +118,7 @@ namespace DalbeBex.Insert.GT
         // zamowienie wins when it is non-zero. Otherwise klient is used, and 0 is returned when
         // neither holds a value.
         if (packIDZamowienie == null || packIDZamowienie == 0) {
-          return (int)(packIDKlienta ?? 0);
+          return packIDKlienta ?? 0;
         } else {
           return (int)packIDZamowienie;
         }

@@ -18,7 +18,7 @@ namespace DalbeBex.Common.Bindings
 
         public object Data
         {
-            get { return (object)GetValue(DataProperty); }
+            get { return GetValue(DataProperty); }
             set { SetValue(DataProperty, value); }
         }
 

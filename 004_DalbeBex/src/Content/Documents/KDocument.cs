@@ -336,7 +336,7 @@ public class KDocument : INotifyPropertyChanged, IContentView
 			// viewport. Example: extent 3000 with 3 pages gives 1000 per page; offset 800 and
 			// viewport 600 give (800+300)/1000 = 1.1, so page 2. CorrectPageNumber clamps the
 			// result.
-			ChangePageNumber((int)((e.VerticalOffset + e.ViewportHeight / 2.0) / (e.ExtentHeight / (double)_documentPages.Children.Count)) + 1);
+			ChangePageNumber((int)((e.VerticalOffset + e.ViewportHeight / 2.0) / (e.ExtentHeight / _documentPages.Children.Count)) + 1);
 		}
 	}
 

@@ -82,7 +82,7 @@ namespace DalbeBex.Controls.Behaviors
 
         public Object SortColumnHeader
         {
-            get { return (object)GetValue(SortColumnHeaderProperty); }
+            get { return GetValue(SortColumnHeaderProperty); }
             set { SetValue(SortColumnHeaderProperty, value); }
         }
 
@@ -135,7 +135,7 @@ namespace DalbeBex.Controls.Behaviors
                         // instance is marked as sorted. An equal copy is not.
                         if (behaviour.SortColumnHeader == column.Column?.Header)
                         {
-                            GridViewColumnParameterAttached.SetSortDirection(column.Column, ((ListSortDirection)behaviour.SortColumnDirection));
+                            GridViewColumnParameterAttached.SetSortDirection(column.Column, behaviour.SortColumnDirection);
                         }
                         else
                         {

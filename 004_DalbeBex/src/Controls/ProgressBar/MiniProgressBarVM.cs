@@ -84,6 +84,6 @@ namespace DalbeBex.Controls.ProgressBar
         /// gives 33, not 33.33. A zero or negative ValueMax or Value gives 0, and a Value at or
         /// past ValueMax gives 100.
         /// </summary>
-        protected virtual double CalculatePercentage() => _valueMax <= 0 || _value <= 0 ? 0 : _value >= _valueMax ? 100 : (int)(100 * _value / _valueMax);
+        protected virtual double CalculatePercentage() => _valueMax <= 0 || _value <= 0 ? 0 : _value >= _valueMax ? 100 : 100 * _value / _valueMax;
     }
 }

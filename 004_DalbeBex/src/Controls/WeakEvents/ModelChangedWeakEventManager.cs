@@ -19,7 +19,7 @@ namespace DalbeBex.Controls.WeakEvents
         if (currentManager == null)
         {
           currentManager = new ModelChangedWeakEventManager();
-          SetCurrentManager(typeof(ModelChangedWeakEventManager), (WeakEventManager)currentManager);
+          SetCurrentManager(typeof(ModelChangedWeakEventManager), currentManager);
         }
         return currentManager;
       }
@@ -45,12 +45,12 @@ namespace DalbeBex.Controls.WeakEvents
 
     public static void AddListener(INotifyModelChanged source, IWeakEventListener listener)
     {
-      CurrentManager.ProtectedAddListener((object)source, listener);
+      CurrentManager.ProtectedAddListener(source, listener);
     }
 
     public static void RemoveListener(INotifyModelChanged source, IWeakEventListener listener)
     {
-      CurrentManager.ProtectedRemoveListener((object)source, listener);
+      CurrentManager.ProtectedRemoveListener(source, listener);
     }
   }
 }

@@ -17,7 +17,7 @@ namespace DalbeBex.Controls.WeakEvents
         if (currentManager == null)
         {
           currentManager = new PropertyChangedWeakEventManager();
-          SetCurrentManager(typeof(PropertyChangedWeakEventManager), (WeakEventManager)currentManager);
+          SetCurrentManager(typeof(PropertyChangedWeakEventManager), currentManager);
         }
         return currentManager;
       }
@@ -43,12 +43,12 @@ namespace DalbeBex.Controls.WeakEvents
 
     public static void AddListener(INotifyPropertyChanged source, IWeakEventListener listener)
     {
-      CurrentManager.ProtectedAddListener((object)source, listener);
+      CurrentManager.ProtectedAddListener(source, listener);
     }
 
     public static void RemoveListener(INotifyPropertyChanged source, IWeakEventListener listener)
     {
-      CurrentManager.ProtectedRemoveListener((object)source, listener);
+      CurrentManager.ProtectedRemoveListener(source, listener);
     }
   }
 }

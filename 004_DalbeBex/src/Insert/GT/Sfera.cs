@@ -256,7 +256,7 @@ namespace DalbeBex.Insert.GT
         /// </summary>
         public int? ConvertSolvenoStatusStringToInt(string status)
         {
-            return int.TryParse(status, out int value) ? value : (int?)null;
+            return int.TryParse(status, out int value) ? value : null;
         }
 
         public string ConvertSolvenoStatusIntToStr(int? status)

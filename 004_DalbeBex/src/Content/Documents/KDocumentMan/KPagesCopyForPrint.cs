@@ -99,7 +99,7 @@ public class KPagesCopyForPrint : IPagesDivider, IPageManipulator<KSekcja>
 
     public void InsertNewPage(int index)
     {
-        PageWrappers.Insert(index, (FrameworkElement)WrapperCreatorRef.CreateWrapper());
+        PageWrappers.Insert(index, WrapperCreatorRef.CreateWrapper());
     }
 
     public void SetSectinos(int pageIndex, List<KSekcja> sections)

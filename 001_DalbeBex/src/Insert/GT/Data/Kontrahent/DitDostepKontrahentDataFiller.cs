@@ -28,7 +28,7 @@ internal class DitDostepKontrahentDataFiller : IKontrahentDataFiller
 		XmlNode xKon = ws.GetActiveNode();
 
 		if (sym != -1)
-			oKon.Symbol = ((IKontrahentDataFiller)this).CreateSubiektSymbol(sym);
+			oKon.Symbol = this.CreateSubiektSymbol(sym);
 
 		string? nazwa = xKon.Attributes["kontrahent_nazwa"]?.InnerText;
 
@@ -190,7 +190,7 @@ internal class DitDostepKontrahentDataFiller : IKontrahentDataFiller
 		// -1 means the country code was not recognised; the country code is then appended to the
 		// town so it is not lost. For example, town "Berlin" and code "DE" give "BerlinDE", cut to
 		// 50 characters.
-		int statusPanstwo = ((IKontrahentDataFiller)this).ConvertCountryCodeToId(xKon.Attributes["kontrahent_panstwo"]?.InnerXml);
+		int statusPanstwo = this.ConvertCountryCodeToId(xKon.Attributes["kontrahent_panstwo"]?.InnerXml);
 
 		if (statusPanstwo == -1)
 		{
@@ -214,7 +214,7 @@ internal class DitDostepKontrahentDataFiller : IKontrahentDataFiller
 			oKon.AdrDostNrDomu = xKon.Attributes["odbiorca_nrdom"]?.InnerXml.SubstringWE(0, 50);
 			oKon.AdrDostNrLokalu = xKon.Attributes["odbiorca_nrlok"]?.InnerXml.SubstringWE(0, 50);
 
-			statusPanstwo = ((IKontrahentDataFiller)this).ConvertCountryCodeToId(xKon.Attributes["odbiorca_panstwo"]?.InnerXml);
+			statusPanstwo = this.ConvertCountryCodeToId(xKon.Attributes["odbiorca_panstwo"]?.InnerXml);
 
 			if (statusPanstwo == -1)
 			{

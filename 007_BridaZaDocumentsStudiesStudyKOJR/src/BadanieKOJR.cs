@@ -208,7 +208,7 @@ namespace BridaZa.Documents.Studies.StudyKOJR
 				var row = dtPatient[0];
 				// A missing birth date or assessment date becomes null instead of throwing on
 				// DBNull.
-				DateTime? dateBirthday = row.Isdata_urodzeniaNull() ? null : (DateTime?)row.data_urodzenia;
+				DateTime? dateBirthday = row.Isdata_urodzeniaNull() ? null : row.data_urodzenia;
 				DateTime? dateValidation = CurrentBadanieRow["data_badania"] is DBNull ? null : (DateTime?)CurrentBadanieRow["data_badania"];
 				WiekMetryka.SetDates(dateBirthday, dateValidation);
 				// Accepting the computed age changes the data, so the current card is refreshed

@@ -172,7 +172,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE {
                 TitleText = "Wybierz przedział wiekowy dziecka, dla którego zostanie wygenerowana karta KOZE‑OW.",
                 ButtonText = "Wygeneruj KOZE‑OW",
             };
-            ((FrameworkElement)genKOZEOW).DataContext = PoziomWiekowyKOZE.GetPeriod();
+            genKOZEOW.DataContext = PoziomWiekowyKOZE.GetPeriod();
 
             var g = genKOZEOW;
 

@@ -104,7 +104,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE
             {
                 // The birth date is set seven years before the exam row's creation date and then
                 // accepted, so the "KZ-P" card is looked up with that age in place.
-                badanieKOZE.WiekMetryka.BirdDate = ((badanieDataSet.badaniaRow)badanieKOZE.CurrentBadanieRow).date_create.AddYears(-7);
+                badanieKOZE.WiekMetryka.BirdDate = badanieKOZE.CurrentBadanieRow.date_create.AddYears(-7);
                 badanieKOZE.WiekMetrykalnyAccept();
 
                 kartaBadania = badanieKOZE.FindKarta("KZ-P");

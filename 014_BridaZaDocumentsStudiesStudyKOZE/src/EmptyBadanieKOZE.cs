@@ -97,7 +97,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1
             else if (CurrentButtonClick == kozeP)
             {
                 // KOZE-P is given a seven-year-old child, counted back from the row creation date.
-                bridaza_view.WiekMetryka.BirdDate = (bridaza_view.CurrentBadanieRow as badanieDataSet.badaniaRow).date_create.AddYears(-7);
+                bridaza_view.WiekMetryka.BirdDate = bridaza_view.CurrentBadanieRow.date_create.AddYears(-7);
                 bridaza_view.WiekMetrykalnyAccept();
                 kartaBadania = bridaza_view.FindKarta(KartaCodesKOZE.KOZE_P);
             }

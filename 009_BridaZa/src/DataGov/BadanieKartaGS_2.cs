@@ -215,7 +215,7 @@ namespace BridaZa.DataGov
             kogsab.GetResetDescForLevel(level, ref resDescToCorrect, false);
             // The sphere title is put before each value, so the form shows which sphere a
             // paragraph came from.
-            string titleSphere = ((KDocuments.BridaZa.Schema.Primitives.SchemaElementChanged)level).FindParent<KDocuments.BridaZa.Schema.DocumentElements.Sphere>().Title_PD + Environment.NewLine;
+            string titleSphere = level.FindParent<KDocuments.BridaZa.Schema.DocumentElements.Sphere>().Title_PD + Environment.NewLine;
             int index = -1;
             //Kolejność jest ważna - przy dodawaniu
             foreach (var p in resDescToCorrect.ResultDescription)

@@ -118,7 +118,7 @@ namespace BridaZa.DataGov
             DocumentSchemaManager doc = new DocumentSchemaManager(this);
             using (Stream stream = DocumentVersions.StreamFromResource(DocumentVersions.GetPathForTherapyFile(TypBadania, version), GetType()))
             {
-                doc.Therapy = (TherapyCollection)XmlSerialize.Load<Therapy>(stream);
+                doc.Therapy = XmlSerialize.Load<Therapy>(stream);
             }
             // Loaded defaults get MSC_2 copies too, so the merge sees them under the same age code
             // as the current plan.

@@ -317,7 +317,7 @@ namespace BridaZa.Authentication.Controllers
 
                     if (viewmodel != null)
                     {
-                        (viewmodel as IControlDataLoadSave).SaveData().Await();
+                        viewmodel.SaveData().Await();
                     }
                     // The name refresh is queued on the UI dispatcher, so its field updates run on
                     // the UI thread after this handler returns.

@@ -20,7 +20,7 @@ namespace BridaZa.Database.Common
                 case DBNull _:
                     return null;
                 case string s:
-                    return int.TryParse(s.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : (int?)null;
+                    return int.TryParse(s.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : null;
                 default:
                     return Convert.ToInt32(value, CultureInfo.InvariantCulture);
             }

@@ -51,7 +51,7 @@ namespace BridaZa.Database.Functions
                     "CASE WHEN @file IS NULL THEN N'' ELSE N' ON (NAME = ' + QUOTENAME(@dbname) + N', FILENAME = ' + QUOTENAME(@file, '''') + N')' END; " +
                     "EXEC (@sql); END", connection);
                 cmd.Parameters.AddWithValue("@dbname", cp.DatabaseName);
-                cmd.Parameters.AddWithValue("@file", cp.LocalDB && !string.IsNullOrEmpty(cp.LocalDBFilename) ? cp.LocalDBFilename : (object)DBNull.Value);
+                cmd.Parameters.AddWithValue("@file", cp.LocalDB && !string.IsNullOrEmpty(cp.LocalDBFilename) ? cp.LocalDBFilename : DBNull.Value);
                 cmd.ExecuteNonQuery();
             }
         }
@@ -66,7 +66,7 @@ namespace BridaZa.Database.Functions
             {
                 SqlCommand cmd = new SqlCommand("SELECT user_access_desc FROM sys.databases WHERE name = @dbname", connection);
                 cmd.Parameters.AddWithValue("@dbname", DatabaseName);
-                return cmd.ExecuteScalar() is string mode ? mode == nameof(DatabaseRawFunctions.UserAccessMode.MULTI_USER) : (bool?)null;
+                return cmd.ExecuteScalar() is string mode ? mode == nameof(DatabaseRawFunctions.UserAccessMode.MULTI_USER) : null;
             }
         }
 

@@ -153,9 +153,9 @@ namespace BridaZa.Database.Requests
                     // For an interface T, the first type in this assembly implementing it is
                     // created; the order of GetTypes decides which.
                     var types = Assembly.GetExecutingAssembly().GetTypes().Where(x => x.GetInterfaces().Contains(typeof(T)));
-                    if (types.Any()) repo = (IDatabaseRepository)Schemas.Repositories.RepositoryCreator.CreateRepository<T>(types.First(), this);
+                    if (types.Any()) repo = Schemas.Repositories.RepositoryCreator.CreateRepository<T>(types.First(), this);
                 }
-                else repo = (IDatabaseRepository)Schemas.Repositories.RepositoryCreator.CreateRepository<T>(this);
+                else repo = Schemas.Repositories.RepositoryCreator.CreateRepository<T>(this);
                 // Added even when null, when no implementing type exists.
                 repositories.Add(repo);
             }

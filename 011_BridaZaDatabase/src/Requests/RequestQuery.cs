@@ -129,7 +129,7 @@ namespace BridaZa.Database.Requests
         {
             if (this.args.ContainsKey(key))
             {
-                return (T)JsonConvert.DeserializeObject<T>(this.args[key], JsonSerializerSettings);
+                return JsonConvert.DeserializeObject<T>(this.args[key], JsonSerializerSettings);
             }
 
             return defaultValue;
@@ -169,7 +169,7 @@ namespace BridaZa.Database.Requests
             string key = typeof(T).Name;
             if (this.data.ContainsKey(key))
             {
-                return (T)JsonConvert.DeserializeObject<T>(this.data[key], JsonSerializerSettings);
+                return JsonConvert.DeserializeObject<T>(this.data[key], JsonSerializerSettings);
             }
 
             // Returns null when no payload of that type name was added.

@@ -43,7 +43,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.Cards
         private bool _hasError = false; 
 
         public KartaBadaniaKOZEP(BadanieKOZE badanie)
-          : base((BadanieViewModel)badanie, "KZ-P", "Podsumowanie", 0)
+          : base(badanie, "KZ-P", "Podsumowanie", 0)
         {
             this._tableKozeP = badanie.datasetBadanie.karta_korp_p;
         }
@@ -390,7 +390,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.Cards
                 Source = source,
                 Path = new PropertyPath("Text")
             };
-            txtBox.SetBinding(TextBox.TextProperty, (BindingBase)binding);
+            txtBox.SetBinding(TextBox.TextProperty, binding);
         }
 
         public override void CreateHelp()

@@ -143,7 +143,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.v1.Cards
 
             Dokument.AddSekcje(_sekcja_koze_p.GetListOfSection());
 
-            ((KDokument)Dokument).FooterCreator = FooterCreator;
+            Dokument.FooterCreator = FooterCreator;
             
             Dokument.CreatePages(false);
         }

@@ -58,7 +58,7 @@ namespace BridaZa.DataGov.DJ
 
 			PageHeader header = new PageHeader(this);
 			header.PageCode = this.KartaCode;
-			header.PageId = ((badanieDataSet.badaniaRow)this.Badanie.CurrentBadanieRow).ordinal_study_number;
+			header.PageId = this.Badanie.CurrentBadanieRow.ordinal_study_number;
 			this.Dokument.AddSekcje(header.GetKSekcja());
 			Page page = null;
 			bool hasAddedBy = true;

@@ -90,7 +90,7 @@ namespace BridaZa.DataGov.General
             {
                 new badaniaTableAdapter() { Connection = use.Connection }.FillDataByBadanieParent(table, ((int)this.Badanie.CurrentBadanieRow["id"]));
             }
-            foreach (DataRow row in ((DataTable)table).Rows)
+            foreach (DataRow row in table.Rows)
             {
                 if (this._createTypeTerapia.Code.Equals(row["typ_badania"]?.ToString()))
                 {
@@ -150,14 +150,14 @@ namespace BridaZa.DataGov.General
                 badanieDataSet.badaniaDataTable dt = new badanieDataSet.badaniaDataTable();
                 using (IDatabaseUse use = this.Badanie.DatabaseProvider.DatabaseUseFactory.Use())
                 {
-                    new badaniaTableAdapter() { Connection = use.Connection }.FillDataByBadanieParent(dt, ((badanieDataSet.badaniaRow)this.Badanie.CurrentBadanieRow).id);
+                    new badaniaTableAdapter() { Connection = use.Connection }.FillDataByBadanieParent(dt, this.Badanie.CurrentBadanieRow.id);
                 }
                 // Generation is offered only when there is no live program window and no child row
                 // of the program type. Otherwise control falls through to the open prompt.
                 if (this._dockWindowWithPT == null || this.Badanie.MainWindowRef.DockWindowManager.DockWindowList.IndexOf(this._dockWindowWithPT) < 0)
                 {
                     bool has = false;
-                    foreach (DataRow row in ((DataTable)dt).Rows)
+                    foreach (DataRow row in dt.Rows)
                     {
                         if (this._createTypeTerapia.Code.Equals(row["typ_badania"]?.ToString()))
                         {
@@ -199,7 +199,7 @@ namespace BridaZa.DataGov.General
                             }
                             // Another session holding "planTerapi" in Update state for this study
                             // blocks generation. The message names that user.
-                            ISessionDataStatus response2 = this.Badanie.MainWindowRef.Session.CheckDocumentIsState(((badanieDataSet.badaniaRow)this.Badanie.CurrentBadanieRow).id, "planTerapi");
+                            ISessionDataStatus response2 = this.Badanie.MainWindowRef.Session.CheckDocumentIsState(this.Badanie.CurrentBadanieRow.id, "planTerapi");
                             if (response2 != null && response2.Status == SessionDataStatusEnum.Update)
                             {
                                 BCC_MessageBox content3 = new BCC_MessageBox(DalbeBex.Resources.Lang.TextDict.LanguageDict.GetText("txtTherapyProgramCreateByOtherUser", response2.UserName, this.GetDocumentFullName()));
@@ -350,7 +350,7 @@ namespace BridaZa.DataGov.General
                     return;
                 }
             }
-            DocumentFactory docFactory = new DocumentFactory((((DalbeBex.Content.DockWindows.Interface.IDockWindowWithInnerWindow)this.Badanie.BadanieView).GetWindow() as IBridaZaWindow), this.Badanie.BadanieView);
+            DocumentFactory docFactory = new DocumentFactory((this.Badanie.BadanieView.GetWindow() as IBridaZaWindow), this.Badanie.BadanieView);
             BadanieDocumentMetadata docMetaData = new BadanieDocumentMetadata(this._createTypeTerapia, this.Badanie.IdBadania);
             // PatientId is added as a source only when the study has a patient.
             int? nullable = this.Badanie.PatientID;
@@ -507,13 +507,13 @@ namespace BridaZa.DataGov.General
             badanieDataSet.badaniaDataTable dt = new badanieDataSet.badaniaDataTable();
             using (IDatabaseUse use = this.Badanie.DatabaseProvider.DatabaseUseFactory.Use())
             {
-                new badaniaTableAdapter() { Connection = use.Connection }.FillDataByBadanieParent(dt, ((badanieDataSet.badaniaRow)this.Badanie.CurrentBadanieRow).id);
+                new badaniaTableAdapter() { Connection = use.Connection }.FillDataByBadanieParent(dt, this.Badanie.CurrentBadanieRow.id);
             }
             if (this._dockWindowWithPT == null || this.Badanie.MainWindowRef.DockWindowManager.DockWindowList.IndexOf(this._dockWindowWithPT) < 0)
             {
-                if (((DataTable)dt).Rows.Count > 0)
+                if (dt.Rows.Count > 0)
                 {
-                    this.OpenBadanie((int)((DataTable)dt).Rows[((DataTable)dt).Rows.Count - 1]["id"]);
+                    this.OpenBadanie((int)dt.Rows[dt.Rows.Count - 1]["id"]);
                     // The last window in the parent manager's list is taken as the one just
                     // opened.
                     this._dockWindowWithPT = this.Badanie.DockWindow.ParentManager.DockWindowList[this.Badanie.DockWindow.ParentManager.DockWindowCount - 1];

@@ -281,7 +281,7 @@ namespace BridaZa.DataGov.General
                 using (var db = Badanie.DatabaseProvider.DatabaseUseFactory.Use())
                 {
                     var tableadapter =
-                        new karta_korp_pre_a_gTableAdapter { Connection = ((IConnectionParameters)db).Connection };
+                        new karta_korp_pre_a_gTableAdapter { Connection = db.Connection };
                     // The adapter inserts, updates or deletes each row according to its row state.
                     tableadapter.Update((badanieDataSet.karta_korp_pre_a_gDataTable)DataTableD);
                 }
@@ -311,7 +311,7 @@ namespace BridaZa.DataGov.General
             using (var db = Badanie.DatabaseProvider.DatabaseUseFactory.Use())
             {
                 var tableadapter =
-                    new karta_korp_pre_a_gTableAdapter { Connection = ((IConnectionParameters)db).Connection };
+                    new karta_korp_pre_a_gTableAdapter { Connection = db.Connection };
                 tableadapter.FillByIdKarty(dataTable, (int)KartaMainRowView["id"]);
             }
 

@@ -347,13 +347,13 @@ namespace BridaZa.DataGov.KOGS
 
                 // Only added and modified rows are sent. AcceptChanges then marks them unchanged
                 // so the next save does not send them again.
-                var added_AC = ((DataTable)datasetBadanie.karta_ac).Select(string.Empty, string.Empty, DataViewRowState.Added | DataViewRowState.ModifiedCurrent);
+                var added_AC = datasetBadanie.karta_ac.Select(string.Empty, string.Empty, DataViewRowState.Added | DataViewRowState.ModifiedCurrent);
                 karta_AcTableAdapter.Update(added_AC);
-                ((DataTable)datasetBadanie.karta_ac).AcceptChanges();
+                datasetBadanie.karta_ac.AcceptChanges();
 
-                var added_Extension = ((DataTable)datasetBadanie.karta_extension).Select(string.Empty, string.Empty, DataViewRowState.Added | DataViewRowState.ModifiedCurrent);
+                var added_Extension = datasetBadanie.karta_extension.Select(string.Empty, string.Empty, DataViewRowState.Added | DataViewRowState.ModifiedCurrent);
                 karta_ExtensionTableAdapter.Update(added_Extension);
-                ((DataTable)datasetBadanie.karta_extension).AcceptChanges();
+                datasetBadanie.karta_extension.AcceptChanges();
             }
 
             return true;

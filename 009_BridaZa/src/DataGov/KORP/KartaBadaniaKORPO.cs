@@ -68,7 +68,7 @@ namespace BridaZa.DataGov.KORP
                 _sekcja_korp_o = new KSekcja_KORPO();
                 PageHeader pageHeader_KORP_C = new PageHeader(this) { PageCode = "KORP-O", PageTitle = "KARTA OBSERWACJI" };
                 // The header shows the study's ordinal number as the page id.
-                pageHeader_KORP_C.PageId = ((BridaZa.Documents.badanieDataSet.badaniaRow)_badanieKORP.CurrentBadanieRow).ordinal_study_number;
+                pageHeader_KORP_C.PageId = _badanieKORP.CurrentBadanieRow.ordinal_study_number;
                 Dokument.AddSekcje(pageHeader_KORP_C.GetKSekcja());
 
                 CardDocumentId documentId = new CardDocumentId();
@@ -116,7 +116,7 @@ namespace BridaZa.DataGov.KORP
                 using (var kDatabaseUse = Badanie.DatabaseProvider.DatabaseUseFactory.Use())
                 {
                     karta_korp_oTableAdapter tableAdapterO = new karta_korp_oTableAdapter();
-                    tableAdapterO.Connection = ((IConnectionParameters)kDatabaseUse).Connection;
+                    tableAdapterO.Connection = kDatabaseUse.Connection;
 
                     // This fills the shared karta_korp_o table, and only the first row of its
                     // default view is used.
@@ -137,7 +137,7 @@ namespace BridaZa.DataGov.KORP
                 using (var kDatabaseUse = Badanie.DatabaseProvider.DatabaseUseFactory.Use())
                 {
                     karta_korp_oTableAdapter tableAdapterO = new karta_korp_oTableAdapter();
-                    tableAdapterO.Connection = ((IConnectionParameters)kDatabaseUse).Connection;
+                    tableAdapterO.Connection = kDatabaseUse.Connection;
 
 
                     // The link is copied again after base.SaveCardToBase, so the stored id_karty

@@ -117,7 +117,7 @@ namespace BridaZa.DataGov.KOSF
             {
                 // Created only once per card; EndEdit commits the new row to the table so a later
                 // Update can write it.
-                this._rowViewKOSF = (DataRowView)this.Badanie.datasetBadanie.karta_kosf_a.DefaultView.AddNew();
+                this._rowViewKOSF = this.Badanie.datasetBadanie.karta_kosf_a.DefaultView.AddNew();
                 this._rowViewKOSF["id_karty"] = this.DbKartaMainRow["id"];
                 this._rowViewKOSF.EndEdit();
                 success = true;

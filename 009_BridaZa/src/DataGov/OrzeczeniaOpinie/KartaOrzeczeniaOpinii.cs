@@ -196,7 +196,7 @@ namespace BridaZa.DataGov.OrzeczeniaOpinie
             // copies that row's id.
             if (KartaMainRowView != null && this.RowViewOO == null)
             {
-                RowViewOO = (DataRowView)Badanie.datasetBadanie.karta_orzeczenia_opinie.DefaultView.AddNew();
+                RowViewOO = Badanie.datasetBadanie.karta_orzeczenia_opinie.DefaultView.AddNew();
                 RowViewOO["id_karty"] = KartaMainRowView["id"];
 
                 // EndEdit commits the row added through the view into the table. Otherwise it

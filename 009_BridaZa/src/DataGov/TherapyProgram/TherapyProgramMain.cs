@@ -220,7 +220,7 @@ namespace BridaZa.DataGov.TherapyProgram
             LoadXmlPrimaryData(version);
             // On reload, Therapy comes from the database schema table instead of the resource
             // file. Saved results are then merged in only when a schema was found.
-            DocumentSchemaManager.Therapy = (TherapyCollection)BridaZa.DataGov.TherapyProgram.Structure.Therapy.LoadDataFromBase(DatabaseProvider.DatabaseUseFactory, datasetBadanie.karta_plan_terapii_schemat, idBadania);
+            DocumentSchemaManager.Therapy = BridaZa.DataGov.TherapyProgram.Structure.Therapy.LoadDataFromBase(DatabaseProvider.DatabaseUseFactory, datasetBadanie.karta_plan_terapii_schemat, idBadania);
 
             if (DocumentSchemaManager.Therapy != null)
             {

@@ -146,7 +146,7 @@ namespace BridaZa.ElementySystemu.Authorization
                 uzytkownicyTableAdapter adapter = new uzytkownicyTableAdapter { Connection = use.Connection };
                 if (userRow.id < 0)
                 {
-                    int? userId = (int?)adapter.CountUserByNazwa(userRow.Nazwa);
+                    int? userId = adapter.CountUserByNazwa(userRow.Nazwa);
                     if (userId > 0) return AuthenticateUserState.IsExisted;
                     result = AuthenticateUserState.Added;
                 }

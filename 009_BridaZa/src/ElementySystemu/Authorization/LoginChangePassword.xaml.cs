@@ -114,7 +114,7 @@ namespace BridaZa.ElementySystemu.Authorization {
         private void BtNextExecute() {
             // Disposed by the using block on every early return as well as on success.
             using(WaitCursor cursor = new WaitCursor()) {
-                KomIdentity kIdentity = (KomIdentity)AuthenticationViewModel.UserPrincipal.Identity;
+                KomIdentity kIdentity = AuthenticationViewModel.UserPrincipal.Identity;
                 // Both entries are hashed with the same login name, and the match check below
                 // compares these hashes rather than the plain text.
                 string mdPass1 = KomIdentity.GetPasswordHash(AuthenticationViewModel.UserPrincipal.Identity.Name, passwordBox1.GetPlainPassword());

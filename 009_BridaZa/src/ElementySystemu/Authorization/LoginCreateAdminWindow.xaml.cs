@@ -58,11 +58,11 @@ namespace BridaZa.ElementySystemu.Authorization {
             InitializeComponent();
             // ucUserEdit exists only after InitializeComponent, so its provider is set here.
             ucUserEdit.DatabaseProvider = viewModel.DatabaseProvider;
-            long idUser = ((KomIdentity)viewModel.UserPrincipal.Identity).Id;
+            long idUser = viewModel.UserPrincipal.Identity.Id;
             BridaZa.Authentication.DataSets.uzytkownicyRow rowUser = null;
             // A negative Id, or no row found, leads to a new row view for a new user.
             if (idUser >= 0) {
-                rowUser = (BridaZa.Authentication.DataSets.uzytkownicyRow)((KomIdentity)viewModel.UserPrincipal.Identity).GetDBRow(idUser);
+                rowUser = (BridaZa.Authentication.DataSets.uzytkownicyRow)viewModel.UserPrincipal.Identity.GetDBRow(idUser);
                 if (rowUser != null) {
                     // The editor binds to the first row of the table's default view.
                     userRowView = rowUser.Table.DefaultView[0];

@@ -153,15 +153,15 @@ namespace BridaZa.Launcher.ViewModels
             }
 
             //Sprawdz czy uzywkonik ma wystarczajace uprawnienia do bazy
-            if (((IDatabaseProvider)GlobalConfig.Current.DatabaseFacade).ComplexFunctions.HasUserPermissions() == false)
+            if (GlobalConfig.Current.DatabaseFacade.ComplexFunctions.HasUserPermissions() == false)
             {
-                string serverIdentifier = ((IDatabaseProvider)GlobalConfig.Current.DatabaseFacade).ComplexFunctions.GetCurrentServerLogin();
+                string serverIdentifier = GlobalConfig.Current.DatabaseFacade.ComplexFunctions.GetCurrentServerLogin();
                 StatusDescription = "Użytkownik bazy danych '" + serverIdentifier + "' nie posiada odpowiednich praw do odczytu i zapisu w bazie.\n\nSkontaktuj się z administratorem systemu.";
                 Status = DATABASE_CONNECT_ERROR;
                 return;
             }
             //Sprawdz czy baza nie jest w trybie do odczytu
-            if (((IDatabaseProvider)GlobalConfig.Current.DatabaseFacade).ComplexFunctions.IsDatabaseReadOnly())
+            if (GlobalConfig.Current.DatabaseFacade.ComplexFunctions.IsDatabaseReadOnly())
             {
                 StatusDescription = "Baza danych jest w trybie do odczytu.\n\nSkontaktuj się z administratorem systemu.";
                 Status = DATABASE_CONNECT_ERROR;

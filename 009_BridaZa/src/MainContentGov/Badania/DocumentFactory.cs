@@ -88,7 +88,7 @@ namespace BridaZa.MainContentGov.Badania
             // document library, not the study forms.
             if (metadata.TargetDocumentType.TableName == "document")
             {
-                OpenElement eventData = new OpenElement(metadata.TargetDocumentType.Name, metadata.TargetId, (IDockWindowWithInnerWindow)bridaZaWindow, (int)openMode);
+                OpenElement eventData = new OpenElement(metadata.TargetDocumentType.Name, metadata.TargetId, bridaZaWindow, (int)openMode);
 
                 if (metadata.TargetDocumentType == DocumentType.NOTE)
                 {
@@ -98,7 +98,7 @@ namespace BridaZa.MainContentGov.Badania
                         BridaZa.Stuff.Providers.Users.Functionalities.CreateDocuments,
                         BridaZa.Stuff.Providers.Users.Functionalities.DisplayDocument,
                         BridaZa.Stuff.Providers.Users.Functionalities.EditDocument),
-                                                                                             ((IDockWindowWithInnerWindow)bridaZaWindow).GetWindow() as IBridaZaWindow,
+                                                                                             bridaZaWindow.GetWindow() as IBridaZaWindow,
                                                                                              openMode == DocumentOpenMode.Preview ? BridaZa.Documents.Enums.OpenModeEnum.EditAndParameters :
                                                                                              BridaZa.Documents.Enums.OpenModeEnum.JustEdit) as DockWindowDocumentNoteController;
 
@@ -138,7 +138,7 @@ namespace BridaZa.MainContentGov.Badania
                 // Only an edit opening of a stored note is logged; preview and new notes are not.
                 if (metadata.TargetId > 0 && openMode != DocumentOpenMode.Preview && (openMode & DocumentOpenMode.Edit) == DocumentOpenMode.Edit)
                 {
-                    this.bridaZaWindow.Session.Activity.LogActivity(EnumActivity.OpenDocumentNoteEdit, new long?((long)metadata.TargetId));
+                    this.bridaZaWindow.Session.Activity.LogActivity(EnumActivity.OpenDocumentNoteEdit, new long?(metadata.TargetId));
                 }
             }
             else
@@ -176,7 +176,7 @@ namespace BridaZa.MainContentGov.Badania
             if (metadata.SourcesId != null && metadata.SourcesId.ContainsKey("PatientId"))
             {
                 int id = metadata.SourcesId["PatientId"];
-                _idPatient = (long?)id;
+                _idPatient = id;
             }
 
             // If CreateDocument returns null, no window is added, but afterOpenAction still runs

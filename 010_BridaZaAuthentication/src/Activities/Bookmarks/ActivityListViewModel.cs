@@ -122,9 +122,9 @@ namespace BridaZa.Authentication.Activities.Bookmarks
             {
                 string txt = $"{item.Imie} {item.Nazwisko} - {item.Nazwa}";
                 // Hidden users are still listed, with their inactive state appended to the name.
-                if ((bool)item.hidden)
+                if (item.hidden)
                 {
-                    txt += $" ({DalbeBex.Converters.ActiveNameConverter.GetActiveNameById((bool)!item.hidden)})";
+                    txt += $" ({DalbeBex.Converters.ActiveNameConverter.GetActiveNameById(!item.hidden)})";
                 }
 
                 filter.Users.Add(item.id, txt);

@@ -311,13 +311,13 @@ namespace BridaZa.Authentication.Features.Lists
                     TextForDescription = LanguageDict.GetText("txt.Authentication.Delete.ReasonForDelete")
                 };
                 mbmv.ButtonAction += Mbmv_ButtonActionDelete;
-                ((IDockWindowWithInnerWindow)Controller).InnerWindow = mbmv;
+                Controller.InnerWindow = mbmv;
             }
         }
 
         private void Mbmv_ButtonActionDelete(object sender, MessageBoxResultReturn e)
         {
-            ((IDockWindowWithInnerWindow)Controller).InnerWindow = null;
+            Controller.InnerWindow = null;
             var doc = CurrentSelectDocument;
             if (e.Result != MessageBoxResult.Yes || doc == null)
                 return;

@@ -131,7 +131,7 @@ namespace BridaZa.Database.Requests.Paths
                             DictionariesDB dict = new DictionariesDB();
 
                             list.AddRange(dict.GetDictionaryProfessions(session).ToList()
-                                .Where<DictionaryJobTitle>((Func<DictionaryJobTitle, bool>)(x =>
+                                .Where<DictionaryJobTitle>(x =>
                                 {
                                     if (x.Status != 1 || x.Kind != 0) 
                                         return false;
@@ -141,7 +141,7 @@ namespace BridaZa.Database.Requests.Paths
 
                                     return usedIds.IsEmpty() ||
                                            !usedIds.Any(v => v.GetType() == typeof(ObjectFinderSpecialist) && v.Id == x.Id);
-                                }))
+                                })
                                 .Select<DictionaryJobTitle, IObjectFinderElement>(x => new ObjectFinderSpecialist(x)));
                             break;
                         case "patient":

@@ -30,7 +30,7 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
             var amount = 1000;
             // Pages cover id ranges of 1000, e.g. a max id of 2500 gives 3 pages: 1-1000,
             // 1001-2000, 2001-2500. An empty table gives 0 pages and nothing runs.
-            var maxPage = (int)Math.Ceiling((double)this.GetMaxIdValue() / (double)amount);
+            var maxPage = (int)Math.Ceiling(this.GetMaxIdValue() / (double)amount);
             var dateStart = new DateTime(1900, 01, 01);
             var dict = new Dictionary<int, string>();
 
@@ -211,7 +211,7 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
 
             if (objTmp != null)
             {
-                var data = (objTmp as string).Decompress();
+                var data = objTmp.Decompress();
                 var ds = new DataSet();
                 using (var strRead = new System.IO.StringReader(data))
                 {
@@ -367,7 +367,7 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
         private void CreateNewRow(DataTable activitieDataTable, int? idUser, int idDoc, int actType, DateTime date, string firstName, string surName, string userName, string uid_Session, byte[] history)
         {
             var newRow = activitieDataTable.NewRow();
-            newRow["IdUser"] = (idUser == null) ? DBNull.Value : (object)idUser;
+            newRow["IdUser"] = (idUser == null) ? DBNull.Value : idUser;
             newRow["IdDocument"] = idDoc;
             newRow["ActivityType"] = actType;
             newRow["Date"] = date;

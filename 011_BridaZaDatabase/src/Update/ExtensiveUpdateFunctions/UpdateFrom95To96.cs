@@ -30,7 +30,7 @@ namespace BridaZa.Database.Update.ExtensiveUpdateFunctions
         {
             // Batches are cut by id range, so the count comes from the highest id: a max id of
             // 2500 gives 3 batches even with gaps.
-            int elemsCountEmpProf = (int)Math.Ceiling((double)GetMaxIdValue("patient_employee_profession") / (double)interval);
+            int elemsCountEmpProf = (int)Math.Ceiling(GetMaxIdValue("patient_employee_profession") / (double)interval);
             // Batch count from the row count, e.g. 2001 rows gives 3 batches of 1000.
             int elemsCountEmpBranch = (int)Math.Ceiling(Convert.ToDouble(LoadDataFromDB("SELECT COUNT(*) FROM employee_branch_access").Rows[0][0]) / interval);
             int elemsCountPatientBranch = (int)Math.Ceiling(Convert.ToDouble(LoadDataFromDB("SELECT COUNT(*) FROM patient_branch_access").Rows[0][0]) / interval);

@@ -294,7 +294,7 @@ namespace BridaZa.DataGov.KORP.Sekcje
             PropertyChangedEventHandler propertyChanged = this.propertyChangedHandler;
             if (propertyChanged == null)
                 return;
-            propertyChanged((object)this, new PropertyChangedEventArgs(propertyName));
+            propertyChanged(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

@@ -101,7 +101,7 @@ namespace BridaZa.DataGov.TherapyProgram.BadanieContent
                             var ac = (tc as KDocuments.BridaZa.Schema.Primitives.SchemaElementChanged)?.FindParent<KDocuments.BridaZa.Schema.DocumentElements.CollectionManager.DocumentSchemaManager>()?.AgeCollection;
                             if (ac != null)
                             {
-                                var age = ac.Ages.FirstOrDefault(x => x.AgeCodeName == ((ptForma as KDocuments.BridaZa.Schema.Primitives.SchemaElementChanged).FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramCelSzczegolowy>().IdAge));
+                                var age = ac.Ages.FirstOrDefault(x => x.AgeCodeName == (ptForma.FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramCelSzczegolowy>().IdAge));
                                 if (age != null)
                                 {
 
@@ -113,9 +113,9 @@ namespace BridaZa.DataGov.TherapyProgram.BadanieContent
                                     while (loop == true)
                                     {
                                         loop = false;
-                                        fileName = (age.ShowInYear ? "r" : "m") + age.From.ToString() + (age.To > age.From ? "-" + age.To.ToString() : "") + "_" + ((ptForma as KDocuments.BridaZa.Schema.Primitives.SchemaElementChanged).FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>().Attempt) + "_" + (CountFiles(ptForma) +addCounter).ToString();
+                                        fileName = (age.ShowInYear ? "r" : "m") + age.From.ToString() + (age.To > age.From ? "-" + age.To.ToString() : "") + "_" + (ptForma.FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>().Attempt) + "_" + (CountFiles(ptForma) +addCounter).ToString();
 
-                                        foreach (var pu in ((ptForma as KDocuments.BridaZa.Schema.Primitives.SchemaElementChanged).FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>().Umiejetnosci))
+                                        foreach (var pu in (ptForma.FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>().Umiejetnosci))
                                         {
                                             if (pu.FormyCwiczen.FirstOrDefault(x => x.ResourceName == fileName) != null)
                                             {
@@ -150,7 +150,7 @@ namespace BridaZa.DataGov.TherapyProgram.BadanieContent
         public static int CountFilesB(KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramFormaCwiczenia ptForma)
         {
             int ccc = 0;
-            foreach (var pu in (((KDocuments.BridaZa.Schema.Primitives.SchemaElementChanged)ptForma).FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>().Umiejetnosci))
+            foreach (var pu in (ptForma.FindParent<KDocuments.BridaZa.Schema.DocumentTherapy.TherapyProgramProba>().Umiejetnosci))
             {
                 foreach (var puf in pu.FormyCwiczen)
                 {

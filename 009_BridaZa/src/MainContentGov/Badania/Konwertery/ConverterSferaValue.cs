@@ -18,7 +18,7 @@ namespace BridaZa.MainContentGov.Badania.Konwertery
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             string text = value?.ToString().Trim();
-            return string.IsNullOrEmpty(text) ? DBNull.Value : (object)text;
+            return string.IsNullOrEmpty(text) ? DBNull.Value : text;
         }
     }
 }

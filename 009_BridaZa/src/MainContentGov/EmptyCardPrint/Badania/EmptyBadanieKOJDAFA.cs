@@ -62,16 +62,16 @@ namespace BridaZa.MainContentGov.EmptyCardPrint.Badania
             else if ( CurrentMainButton == kojdAfaI )
             {
                 badanie.ActivateCardICommand.Execute( badanie );
-                karta = ( KartaBadania )badanie.FindKarta( "KOJDA1" );
+                karta = badanie.FindKarta( "KOJDA1" );
             }
             else if ( CurrentMainButton == kojdAfaII )
             {
                 badanie.ActivateCardIICommand.Execute( badanie );
-                karta = ( KartaBadania )badanie.FindKarta( "KOJDA2" );
+                karta = badanie.FindKarta( "KOJDA2" );
             }
             else if ( CurrentButtonClick == kojdPBM )
             {
-                karta = ( KartaBadania )badanie.FindKarta( "KOJDAP" );
+                karta = badanie.FindKarta( "KOJDAP" );
             }
             if ( karta == null )
             {

@@ -172,7 +172,7 @@ namespace BridaZa.MainContentGov.EmptyCardPrint.Badania
                 // looked up by its PRE-P code.
                 badanie.KartaBadaniaChoicePath.SetPath( KartaPathType.PathPRE );
                 badanie.CreateSecondaryCard();
-                karta = ( KartaBadania )badanie.FindKarta( KartaBadaniaKartaPreP.GetCardCode( badanie ) );
+                karta = badanie.FindKarta( KartaBadaniaKartaPreP.GetCardCode( badanie ) );
             }
             else
                 if ( CurrentMainButton == koldPREAG )
@@ -186,7 +186,7 @@ namespace BridaZa.MainContentGov.EmptyCardPrint.Badania
                 badanie.UpdateViewControls();
                 badanie.KartaBadaniaChoicePath.SetPath(KartaPathType.PathPRE);
                 badanie.SphereForGenerateCardPRE.Add(c.ToString());
-                karta = ( KartaBadania )badanie.CreateNewCard( StudyCardTypes.TypePreXX );
+                karta = badanie.CreateNewCard( StudyCardTypes.TypePreXX );
             }
             else
                 if ( CurrentMainButton == koldExt )

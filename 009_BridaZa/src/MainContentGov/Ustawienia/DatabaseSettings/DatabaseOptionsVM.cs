@@ -509,7 +509,7 @@ namespace BridaZa.MainContentGov.Ustawienia.DatabaseSettings
 					SqlConnection.ClearAllPools();
 					try
 					{
-						using (var db = ((IDatabaseProvider)kkConfig.DatabaseFacade).DatabaseUseFactory.Use().Advanced)
+						using (var db = kkConfig.DatabaseFacade.DatabaseUseFactory.Use().Advanced)
 						{
 							DatabaseRawFunctions.SetUserAccessMode(db.Connection, DatabaseRawFunctions.UserAccessMode.MULTI_USER);
 						}

@@ -576,8 +576,8 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
 
                 case 4:
                     // filtrowanie po dacie wprowadzenia --> zakres dat
-                    sqlCmdMain.Parameters.AddWithValue(@"dateFrom", filter.StudySearchDateFrom == null ? DBNull.Value : (object)filter.StudySearchDateFrom);
-                    sqlCmdMain.Parameters.AddWithValue(@"dateTo", filter.StudySearchDateTo == null ? DBNull.Value : (object)filter.StudySearchDateTo);
+                    sqlCmdMain.Parameters.AddWithValue(@"dateFrom", filter.StudySearchDateFrom == null ? DBNull.Value : filter.StudySearchDateFrom);
+                    sqlCmdMain.Parameters.AddWithValue(@"dateTo", filter.StudySearchDateTo == null ? DBNull.Value : filter.StudySearchDateTo);
                     break;
                 default:
                     sqlCmdMain.Parameters.AddWithValue(@"dateFrom", DBNull.Value);
@@ -744,7 +744,7 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
 
         private void Mbmv_DeleteMember(object sender, MessageBoxResultReturn e)
         {
-            ((IDockWindowWithInnerWindow)Controller).InnerWindow = null;
+            Controller.InnerWindow = null;
 
             // The dialog is closed before the answer is checked, so it closes on both Yes and No.
             if (e.Result == MessageBoxResult.Yes && CurrentSelectDocument != null)

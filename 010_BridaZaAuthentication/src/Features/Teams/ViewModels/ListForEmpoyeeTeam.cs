@@ -376,7 +376,7 @@ namespace BridaZa.Authentication.Features.Teams.ViewModels
                 mbmv.ButtonAction += MbmvAcceptOK;
                 Controller.Response("ShowInnerWindow", new object[] { mbmv });
 
-                sessionService.UnBlockStudy((long)CurrentSelectDocument.Id, CurrentSelectDocument.Type);
+                sessionService.UnBlockStudy(CurrentSelectDocument.Id, CurrentSelectDocument.Type);
                 return false;
             }
             return true;

@@ -250,8 +250,8 @@ namespace BridaZa.Database.Schemas.NHibernates.Queries
                 // A fresh entity is always mapped. SaveOrUpdate then decides insert or update from
                 // the id that ToEntity copies in.
                 EmployeeTeam teamDB = new EmployeeTeam();
-                var branch = (IEnumerable<DictionaryEmployeeTeam>)new DictionariesDB().GetDictionaryEmployeeTeam(session, false);
-                var room = (IEnumerable<DictionaryRoom>)new DictionariesDB().GetDictionaryAllRooms(session, false);
+                var branch = new DictionariesDB().GetDictionaryEmployeeTeam(session, false);
+                var room = new DictionariesDB().GetDictionaryAllRooms(session, false);
 
                 teamDB = data.ToEntity(teamDB, branch, room);
 

@@ -32,7 +32,7 @@ namespace BridaZa.Database.Schemas.Transfers.Employees
             if (Id >= 0)
                 employeeProfession.Id = Id;
             employeeProfession.Employee = employee.ToEntity(new Employee());
-            employeeProfession.Profession = (profession as DictionaryJobTitleData).ToEntity(new DictionaryJobTitle());
+            employeeProfession.Profession = profession.ToEntity(new DictionaryJobTitle());
 
             return employeeProfession;
         }

@@ -38,7 +38,7 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
                 {
                     // Throws when dataId is null, so this screen needs a saved group id; a
                     // refresh sets the group id again.
-                    model.Data.SourcesId["PatientGroupId"] = (int)dataId.Value;
+                    model.Data.SourcesId["PatientGroupId"] = dataId.Value;
                     // A non-null result means this group already has a document of the type, which
                     // switches the row from Add to Edit.
                     int? documentId = bridaZaWindow.DocumentManager(dockWindow).FindDocumentsByUserAndType(dataId, model.DocumentType);

@@ -50,7 +50,7 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
             }
         }
 
-        public GroupProfileVM( DWPatientGroupController controller) : base((IDockWindowControllerTeamsAndGroup)controller)
+        public GroupProfileVM( DWPatientGroupController controller) : base(controller)
         {
             _languagePrefix = "txt.BridaZa.Patients.Groups.Profile.";
             new ObjectFinderPatientGroup() { Id = _controller.IdData };

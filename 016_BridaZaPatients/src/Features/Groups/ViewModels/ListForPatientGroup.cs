@@ -220,7 +220,7 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
             {
                 return new ObjectFinderPatientGroup()
                 {
-                    Id = (long)controller.IdData
+                    Id = controller.IdData
                 };
             }
             return null;
@@ -371,8 +371,8 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
             // as DBNull, which turns that side of the check off.
             var p = allFilter.GetDateRange();
 
-            dict.Add("@dateSchoolMin", !p.Item1.HasValue ? (object)DBNull.Value : p.Item1);
-            dict.Add("@dateSchoolMax", !p.Item2.HasValue ? (object)DBNull.Value : p.Item2);
+            dict.Add("@dateSchoolMin", !p.Item1.HasValue ? DBNull.Value : p.Item1);
+            dict.Add("@dateSchoolMax", !p.Item2.HasValue ? DBNull.Value : p.Item2);
 
             // Each word becomes its own AND group, so every word must match at least one
             // searchable column. For example, "ab cd" with UseLike gives @filtr0 = '%ab%' and
@@ -445,7 +445,7 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
 
             if (Controller is DWPatientGroupController controller)
             {
-                MembersButton = new MemberRelationButton(this, new ObjectFinderPatientGroup { Id = (long)controller.IdData }, SupportTypeOfFinder);
+                MembersButton = new MemberRelationButton(this, new ObjectFinderPatientGroup { Id = controller.IdData }, SupportTypeOfFinder);
             }
 
             base.RefreshData();
@@ -455,7 +455,7 @@ namespace BridaZa.Patients.Features.Groups.ViewModels
                 // This waits on the request's Result, so the refresh blocks until the group
                 // arrives. The header only changes on a successful answer with data; otherwise the
                 // previous header stays.
-                var res = teamsAndGroup.RequestServiceFactory.Prepare().GetRepository<PatientRepository>().GetGroupPatientById((long)teamsAndGroup.IdData).Result;
+                var res = teamsAndGroup.RequestServiceFactory.Prepare().GetRepository<PatientRepository>().GetGroupPatientById(teamsAndGroup.IdData).Result;
 
                 if (res.IsSuccessStatusCode)
                 {

@@ -37,7 +37,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
                 if (model.Actions is Documents.Features.Documents.Actions.DocumentAddEditLinkButtonAction action)
                 {
                     // Throws if dataId is null; a refresh sets the team id again.
-                    model.Data.SourcesId["EmployeeTeamId"] = (int)dataId.Value;
+                    model.Data.SourcesId["EmployeeTeamId"] = dataId.Value;
                     // A found document switches the row to edit mode; otherwise only creation is
                     // offered. Linking and printing stay disabled either way.
                     var ret = bridaZaWindow.DocumentManager(dockWindow).FindDocumentsByUserAndType(dataId, model.DocumentType);

@@ -459,7 +459,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
             var doc = type.ToPascalCaseFromSnakeCase();
             if (doc == "badania")
             {
-                StudyElementModelView studyElement = new StudyElementModelView(this, element, ((IDockWindowController)Controller).LanguageDict)
+                StudyElementModelView studyElement = new StudyElementModelView(this, element, Controller.LanguageDict)
                 {
                     Description = str
                 };
@@ -470,7 +470,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
             }
             else
             {
-                StudyElementModelView studyElement = new StudyElementModelView(this, element, ((IDockWindowController)Controller).LanguageDict);
+                StudyElementModelView studyElement = new StudyElementModelView(this, element, Controller.LanguageDict);
                 Documents.Insert(0, studyElement);
             }
         }
@@ -488,7 +488,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
             if (Controller is IListDocumentPatientInfo info)
             {
                 PatientData data = new PatientData();
-                ((BridaZa.Database.Schemas.Transfers.TransferData<BridaZa.Database.Schemas.Entities.Patients.Patient>)data).Id = info.IdData;
+                data.Id = info.IdData;
                 return new ObjectFinderPatient(data);
             }
 
@@ -684,8 +684,8 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
             // parameters still exist. The studies and documents parts of the union take the range
             // (a study from its first day on, as the main list's), the patient's groups do not.
             var range = filter.GetDateRange();
-            parameters.Add("@dateSchoolMin", !range.Item1.HasValue ? DBNull.Value : (object)range.Item1.Value);
-            parameters.Add("@dateSchoolMax", !range.Item2.HasValue ? DBNull.Value : (object)range.Item2.Value);
+            parameters.Add("@dateSchoolMin", !range.Item1.HasValue ? DBNull.Value : range.Item1.Value);
+            parameters.Add("@dateSchoolMax", !range.Item2.HasValue ? DBNull.Value : range.Item2.Value);
 
             if (!string.IsNullOrWhiteSpace(filter.TextFilter))
             {
@@ -767,7 +767,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
             base.Initialize();
             ((ListOfDocumentFilterViewModel)Filter).Initialize();
 
-            ((IDockWindowController)Controller).DataTemplateSelector.AddDataTemplate(typeof(ListForPatient), typeof(BridaZa.Documents.Views.ListOfDocument.ListOfDocumentsView));
+            Controller.DataTemplateSelector.AddDataTemplate(typeof(ListForPatient), typeof(BridaZa.Documents.Views.ListOfDocument.ListOfDocumentsView));
 
             sessionService.Activity.LogActivity(EnumActivity.ShowStudyListPatient);
         }

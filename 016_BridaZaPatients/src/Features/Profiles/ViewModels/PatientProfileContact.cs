@@ -233,7 +233,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
             {
                 // If OtherAddress is not a ContactData, contact becomes null and the address
                 // getters throw.
-                contact = extension.OtherAddress as ContactData;
+                contact = extension.OtherAddress;
             }
             else
             {
@@ -271,7 +271,7 @@ namespace BridaZa.Patients.Features.Profiles.ViewModels
             // With no patient the previous extension stays in place and is re-subscribed below.
             if (patient is not null)
             {
-                extension = patient.ExtensionData as PatientExtensionData;
+                extension = patient.ExtensionData;
             }
             if (extension is not null)
             {

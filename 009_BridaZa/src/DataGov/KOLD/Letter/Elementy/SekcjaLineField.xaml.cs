@@ -141,7 +141,7 @@ namespace BridaZa.DataGov.KOLD.Letter.Elementy
         {
             if (KVisualTreeHelper.FindAncestor<Popup>((DependencyObject)sender) is { } popup)
             {
-                (LogicalTreeHelper.GetParent(popup) as ExtendedTextBoxWithPopup).Text += ((ContentControl)(Button)sender).Content.ToString();
+                (LogicalTreeHelper.GetParent(popup) as ExtendedTextBoxWithPopup).Text += ((Button)sender).Content.ToString();
             }
         }
 

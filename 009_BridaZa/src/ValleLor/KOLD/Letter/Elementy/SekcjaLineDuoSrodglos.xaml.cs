@@ -109,7 +109,7 @@ namespace BridaZa.ValleLor.KOLD.Letter.Elementy
             ExtendedTextBoxWithPopup ex = LogicalTreeHelper.GetParent(popup) as ExtendedTextBoxWithPopup;
             ex.Text = ((Button)sender).Content.ToString();
             ex.PopupIsOpen = false;
-            NavigationControl.ActivateControl((Control)ex, FocusNavigationDirection.Right);
+            NavigationControl.ActivateControl(ex, FocusNavigationDirection.Right);
         }
 
         public SekcjaLineDuoSrodglos()

@@ -366,8 +366,7 @@ namespace CalviDor.DisfluencyAnalyzer
         {
             // Must stay in ascending order, since GetThresholdForTime stops at the first bound
             // above the duration and labels the range from the previous entry.
-            IList<double> result = new List<double> {0.5, 1, 2, 3, 5, 10, 30, 60};
-            return result;
+            return new List<double> {0.5, 1, 2, 3, 5, 10, 30, 60};
         }
 
         internal void AddDisfluencyTime(TimeSpan disfluencyTime)

@@ -201,9 +201,7 @@ namespace DalbeBex.Webservice
 
             // The envelope is Base64 over UTF-8 JSON, then URL-encoded by the caller, so it
             // survives a form POST unchanged.
-            string output = Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
-
-            return output;
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
         }
 
         /// <summary>
@@ -244,8 +242,7 @@ namespace DalbeBex.Webservice
             // Decryption uses the application certificate id from the reply.
             string json = cm.decrypt(encBuff, cert_app_id);
 
-            JObject output = JsonConvert.DeserializeObject<JObject>(json);
-            return output;
+            return JsonConvert.DeserializeObject<JObject>(json);
         }
 
 

@@ -124,9 +124,7 @@ namespace DalbeBex.Common {
 		public static string GetAppExe()
 		{
 			// Under .NET the entry assembly is the .dll; the program's executable is the process itself.
-			var r = Environment.ProcessPath ?? Assembly.GetEntryAssembly().Location;
-		
-			return r;
+			return Environment.ProcessPath ?? Assembly.GetEntryAssembly().Location;
 		}
 
 		/// <summary>Force the GC to try collect memory.</summary>

@@ -73,8 +73,7 @@ namespace DalbeBex.Configuration
 
             // Opened as the machine level through the mapped file, not the executable's own
             // configuration.
-            var configuration = ConfigurationManager.OpenMappedMachineConfiguration(_configurationMap);
-            return configuration;
+            return ConfigurationManager.OpenMappedMachineConfiguration(_configurationMap);
         }
         //'
         //'Creates an empty configuration file if the file does not exist. 

@@ -324,8 +324,7 @@ namespace BridaZa.Database.Basics
                 {
                     // Writing left the position at the end; rewind before reading.
                     sr.BaseStream.Position = 0;
-                    String content = sr.ReadToEnd();
-                    return content;
+                    return sr.ReadToEnd();
                 }
             }
         }

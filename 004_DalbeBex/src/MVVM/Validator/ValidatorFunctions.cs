@@ -123,8 +123,7 @@ namespace DalbeBex.MVVM.Validator
                     fieldName = "\"" + name + "\"";
                 }
             }
-            string errorText = LanguageDict.GetText("txt.DalbeBex.MVVM.Validate." + errorKeyName, fieldName);
-            return errorText;
+            return LanguageDict.GetText("txt.DalbeBex.MVVM.Validate." + errorKeyName, fieldName);
         }
     }
 }

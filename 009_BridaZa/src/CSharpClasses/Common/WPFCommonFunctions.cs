@@ -343,8 +343,7 @@ namespace CSharpClasses.Common
             // digest.
             byte[] bytes = Encoding.UTF8.GetBytes(str + salt);
             var sha256hashstring = new SHA256Managed();
-            var hash = Convert.ToBase64String(sha256hashstring.ComputeHash(bytes));
-            return hash;
+            return Convert.ToBase64String(sha256hashstring.ComputeHash(bytes));
         }
 
         public static byte[] GetHash(string inputString)

@@ -53,8 +53,7 @@ namespace BridaZa.Database.Schemas.Repositories
                 .AddArgument("usedIds", usedElement?.ToList())).ConfigureAwait(false);
 
 
-            DataResult r = answer.GetAnswerObject<DataResult>();
-            return r;
+            return answer.GetAnswerObject<DataResult>();
         }
 
         /// <summary>
@@ -73,8 +72,7 @@ namespace BridaZa.Database.Schemas.Repositories
                 .AddArgument("parent", parent)).ConfigureAwait(false);
 
 
-            DataResult r = answer.GetAnswerObject<DataResult>();
-            return r;
+            return answer.GetAnswerObject<DataResult>();
         }
 
         public IEnumerable<IObjectFinderElement> GetMembers(IObjectFinderElement element)

@@ -58,8 +58,7 @@ namespace BridaZa.Database.Schemas.Repositories
             var response = await requestService.ExecuteAsync(request).ConfigureAwait(false);
             // The answer is read as a pair of database state and an int, so callers get both the
             // state and a number from one call.
-            var result = response.GetAnswerObject<KeyValuePair<PatientStateInDatabaseEnum, int>>();
-            return result;
+            return response.GetAnswerObject<KeyValuePair<PatientStateInDatabaseEnum, int>>();
         }
 
         public async Task<long> UndeletePatient(string firstname, string lastName,
@@ -73,8 +72,7 @@ namespace BridaZa.Database.Schemas.Repositories
                                                                 .AddArgument("PESEL", pesel)
                                                                 .AddArgument("Id", userId);
             var response = await requestService.ExecuteAsync(request).ConfigureAwait(false);
-            var result = response.GetAnswerObject<long>();
-            return result;
+            return response.GetAnswerObject<long>();
         }
 
         public async Task<IPatientFullname> UpdatePatientData(IPatientFullname data)
@@ -82,8 +80,7 @@ namespace BridaZa.Database.Schemas.Repositories
             var request = new RequestQuery(RequestQueryType.PUT).AddPath("patient", "profile").AddData(data);
             var response = await requestService.ExecuteAsync(request).ConfigureAwait(false);
             // Any IPatientFullname is sent, but the answer is always read back as PatientData.
-            var result = response.GetAnswerObject<PatientData>();
-            return result;
+            return response.GetAnswerObject<PatientData>();
         }
 
         public async Task<CollectionResolve<PatientData>> GetGroupPatientByFilter(string filter, int start, int count, IEnumerable<long> usedIds = null)

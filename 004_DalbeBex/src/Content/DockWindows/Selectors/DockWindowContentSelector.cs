@@ -71,13 +71,11 @@ namespace DalbeBex.Content.DockWindows.Selectors
             {
                 FrameworkElementFactory fef = new(typeof(BCC_KDocumentHost));
 
-                DataTemplate dt = new DataTemplate
+                return new DataTemplate
                 {
                     DataType = item.GetType(),
                     VisualTree = fef
                 };
-
-                return dt;
             }
 
 

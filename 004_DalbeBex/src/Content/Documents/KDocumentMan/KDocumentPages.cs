@@ -81,8 +81,7 @@ namespace DalbeBex.Content.Documents.KDocumentMan
         public Border GetDocumentPage(int pageIndex)
         {
             var stronaWithMargin = (Decorator)Children[pageIndex];
-            var strona = (Border)stronaWithMargin.Child;
-            return strona;
+            return (Border)stronaWithMargin.Child;
         }
 
         public int PagesCount => Children.Count;
@@ -90,8 +89,7 @@ namespace DalbeBex.Content.Documents.KDocumentMan
         private KDokumentContentControl GetDocumentPageContent(int pageIndex)
         {
             var strona = (Border)((Decorator)Children[pageIndex]).Child;
-            KDokumentContentControl kDokumentContentControl = WrapperCreator.GetContent((FrameworkElement)strona.Child);
-            return kDokumentContentControl;
+            return WrapperCreator.GetContent((FrameworkElement)strona.Child);
         }
 
         private FrameworkElement GetWrapperFormPage(UIElement stronaWithMargin)

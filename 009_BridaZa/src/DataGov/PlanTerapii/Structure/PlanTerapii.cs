@@ -214,8 +214,7 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
         /// <returns></returns>
         public static string PrepareDataSchamaString(PlanTerapii planTerapii)
         {
-            String str = XmlSerialize.SerializeToString(planTerapii).Compress();
-            return str;
+            return XmlSerialize.SerializeToString(planTerapii).Compress();
         }
 
         /// <summary>

@@ -151,8 +151,7 @@ namespace BridaZa.Authentication.Features.Teams.ViewModels
             var controller = Controller as DockWindowEmployeeTeamController;
             if (controller != null)
             {
-                var os = new ObjectFinderEmployeeTeam(new BridaZa.Database.Schemas.Entities.Employees.EmployeeTeam { Id = controller.IdData });
-                return os;
+                return new ObjectFinderEmployeeTeam(new BridaZa.Database.Schemas.Entities.Employees.EmployeeTeam { Id = controller.IdData });
             }
             return null;
         }

@@ -815,7 +815,7 @@ namespace DalbeBex.Webservice
 
         public string KontrahentEmail()
         {
-            return xmlNodes?[iActiveNode]?["id"]?.InnerXml;
+            return xmlNodes?[iActiveNode]?["contactEmail"]?.InnerXml;
         }
 
         public string KontrahentNip()

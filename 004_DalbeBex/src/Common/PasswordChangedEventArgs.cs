@@ -7,7 +7,7 @@ namespace DalbeBex.Common
     /// </summary>
     public struct PasswordChangedEventArgs
     {
-        private SecureString Password { get; }
+        public SecureString Password { get; }
 
         public PasswordChangedEventArgs(SecureString password)
             : this()

@@ -86,7 +86,8 @@ namespace BridaZa.Documents.Studies.StudyKOZE.Cards
             {
                 // Columns A1_result to A5_result are read case-insensitively. "+" counts as
                 // positive, "-" or "D" counts as negative, and anything else, including null or
-                // empty, marks the group incomplete.
+                // empty, marks the group incomplete. A "+" in the extension attempt, A6_result,
+                // sets the extension flag without counting among the five.
                 string dataRow = row[$"A{i + 1}_result"]?.ToString()?.ToUpper();
                 switch (dataRow)
                 {
@@ -102,7 +103,7 @@ namespace BridaZa.Documents.Studies.StudyKOZE.Cards
                         break;
                 }
 
-                if (i == 5 && dataRow == "+")
+                if (i == 4 && row["A6_result"]?.ToString()?.ToUpper() == "+")
                 {
                     ret.HasExtensionPositive = true;
                 }

@@ -400,10 +400,10 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
                             var table = new DataTable();
                             table.Load(readerin);
                             ListOfDocumentFilterViewModel filterIn = Filter as ListOfDocumentFilterViewModel;
-                            // An empty status filter keeps every row. Otherwise a row survives
-                            // only if its Status equals the filter text, compared with
-                            // object.Equals, so type and value must both match.
-                            if (!string.IsNullOrEmpty(filterIn.StudySearchDocumentStatus) && !object.Equals(item["Status"], filterIn.StudySearchDocumentStatus))
+                            // An empty status filter keeps every row. Otherwise only a patient
+                            // row survives, and only if one of the patient's studies has the
+                            // chosen status; the other rows carry no study status.
+                            if (!string.IsNullOrEmpty(filterIn.StudySearchDocumentStatus) && !(object.Equals(item["Type"], @"pacjenci") && HasAnyStudyInStaStatusIsOutRange(table)))
                             {
                                 item.Delete();
                             }

@@ -494,8 +494,9 @@ namespace BridaZa.Authentication.Features.Employees.ViewModels
                     for (int lp = 0; lp < words.Length; lp++)
                     {
                         // {0} is the parameter name (@filtrN) and {1} is the operator. The "= ''"
-                        // guard makes an empty parameter match every row.
-                        string nop = @" ({0} = '' OR " + searchInColumns + @")";
+                        // guard makes an empty parameter match every row. Words after the first
+                        // are joined with AND, so every word must match.
+                        string nop = (lp > 0 ? @" AND" : "") + @" ({0} = '' OR " + searchInColumns + @")";
 
                         sqlMainQuery += string.Format(nop, @"@filtr" + lp, sqlLike);
 

@@ -129,15 +129,28 @@ namespace BridaZa.Authentication.DataSetsTableAdapters
 
         /// <summary>
         /// Active users with their job titles and their certificate number for the document type
-        /// (none when the type is empty).
+        /// (none when the type is empty), limited as <see cref="ForPatientAndFunctionality"/>.
         /// </summary>
-        public DataSets.userNamesDataTable GetUsersForDocument(string documentType)
+        public DataSets.userNamesDataTable GetUsersForDocument(string documentType, int? patient, int functionality)
             => Get<DataSets.userNamesDataTable>(
                 "SELECT u.[id], u.[Imie], u.[Nazwisko], "
                 + "STUFF((SELECT ', ' + j.[name] FROM [employee_profession] p JOIN [dict_job_title] j ON j.[id] = p.[ref_dict_profession] WHERE p.[ref_employee] = u.[id] FOR XML PATH('')), 1, 2, '') AS [stanowisko], "
                 + "(SELECT TOP 1 c.[certificate_number] FROM [employee_certificate] c WHERE c.[ref_employee] = u.[id] AND c.[document_type] = @type) AS [certificate_number] "
-                + "FROM [uzytkownicy] u WHERE u.[hidden] = 0 ORDER BY u.[Nazwisko], u.[Imie]",
-                ("@type", documentType));
+                + "FROM [uzytkownicy] u WHERE u.[hidden] = 0 AND " + ForPatientAndFunctionality + " ORDER BY u.[Nazwisko], u.[Imie]",
+                ("@type", documentType), ("@patient", patient), ("@functionality", functionality));
+
+        /// <summary>
+        /// The user u is assigned to the patient (any user when @patient is null), and the user's roles
+        /// grant the functionality as UserPrincipal merges them: a role's true value or default grants
+        /// it, a role's false value denies it (None is everyone's).
+        /// </summary>
+        internal const string ForPatientAndFunctionality =
+            "(@patient IS NULL OR u.[id] IN (SELECT pe.[ref_employee] FROM [patient_employee] pe WHERE pe.[ref_patient] = @patient)) "
+            + "AND (@functionality = 0 OR (EXISTS (" + UserRoleValues + " AND (v.[Value] = 1 OR v.[Default] = 1)) AND NOT EXISTS (" + UserRoleValues + " AND v.[Value] = 0)))";
+
+        /// <summary>The functionality's values in the roles named in u's comma separated roles.</summary>
+        private const string UserRoleValues = "SELECT 1 FROM [UserPrincipalValue] v JOIN [UserPrincipalRole] r ON r.[Id] = v.[Ref_IdRole] "
+            + "WHERE v.[Functionality] = @functionality AND ',' + REPLACE(COALESCE(u.[Role], ''), ' ', '') + ',' LIKE '%,' + r.[Name] + ',%'";
     }
 
     public class UserPrincipalRoleTableAdapter : DataSetsTableAdapterBase

@@ -110,7 +110,7 @@ namespace BridaZa.Authentication.Users
                             userPrincipal.AllowedTo(Functionalities.UsersTemplatesSetting_DoctorWizard);
                         }
                     }
-                    DataSets.userNamesDataTable userNamesTable = userNamesTableAdapter.GetUsersForDocument(columnName);
+                    DataSets.userNamesDataTable userNamesTable = userNamesTableAdapter.GetUsersForDocument(columnName, patient, (int)func);
                     SetUserListFromDataTable(userNamesTable.Rows.Cast<DataSets.userNamesRow>(), mergePrevious);
                 }
             }

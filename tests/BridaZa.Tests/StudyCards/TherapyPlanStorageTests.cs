@@ -59,6 +59,24 @@ namespace BridaZa.Tests.StudyCards
             Assert.Equal(new[] { 2 }, data.karta_plan_terapii.Where(x => x.RowState != System.Data.DataRowState.Deleted).Select(x => x.Id_incResult));
         }
 
+        [Fact]
+        public void FormTakenBackIntoUseAfterItsRowWasDeletedIsSavedWithANewRow()
+        {
+            var plan = PlanTerapii.CreatePlanTerapii(new MemoryStream(Encoding.UTF8.GetBytes(PlanXml)));
+            var form = plan.CeleOgolne[0].CeleSzczegolowe[0].Proba[0].Umiejetnosci[0].FormyCwiczen[0];
+            var data = new badanieDataSet();
+            PlanTerapii.PrepareDataToSaveInBase(plan, data.karta_plan_terapii_schemat, data.karta_plan_terapii, 7);
+            data.AcceptChanges();
+            form.IsUsed = false;
+            PlanTerapii.PrepareDataToSaveInBase(plan, data.karta_plan_terapii_schemat, data.karta_plan_terapii, 7);
+
+            form.IsUsed = true;
+            Assert.True(PlanTerapii.PrepareDataToSaveInBase(plan, data.karta_plan_terapii_schemat, data.karta_plan_terapii, 7));
+
+            Assert.Equal(System.Data.DataRowState.Added, form.DataResultRow.RowState);
+            Assert.Equal(0, form.DataResultRow.Id_incResult);
+        }
+
         // A stored plan merged with a newer template takes the template's texts in every goal.
         [Fact]
         public void NewerTemplateUpdatesEveryMatchingGoalOnMerge()

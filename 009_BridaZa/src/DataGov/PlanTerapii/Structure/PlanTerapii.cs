@@ -275,7 +275,8 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
                                     if (forma.DataResultRow == null || forma.DataResultRow.RowState == DataRowState.Deleted)
                                     {
                                         var retRow = from x in tableResults
-                                                     where (x.Id_kartyMain == idKartyMain)
+                                                     where (x.RowState != DataRowState.Deleted)
+                                                             && (x.Id_kartyMain == idKartyMain)
                                                              && (x.Id_incResult == forma.IdIncResult)
                                                      select x;
                                         if (retRow.FirstOrDefault() != null)

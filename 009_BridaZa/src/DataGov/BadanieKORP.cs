@@ -137,9 +137,9 @@ namespace BridaZa.DataGov
 			// Insert accepts.
 			int pos = Math.Min(_listKartyBadania.IndexOf(KartaP), _listKartyBadania.Count);
 			if (pos >= 0) {
-				// Inserting at KartaP's index puts the O card directly before the P card and
-				// shifts P one place later, so KartaKORPO stays null whenever KartaP is absent.
-				_listKartyBadania.Insert(pos, KartaKORPO = new BridaZa.DataGov.KORP.KartaBadaniaKORPO(this));
+				// Inserting after KartaP's index puts the O card directly after the P card, so
+				// KartaKORPO stays null whenever KartaP is absent.
+				_listKartyBadania.Insert(pos + 1, KartaKORPO = new BridaZa.DataGov.KORP.KartaBadaniaKORPO(this));
 			}
 		}
 

@@ -86,10 +86,10 @@ namespace BridaZa.DataGov.KORP.Sekcje
                 a_this.rowMissingDays2.MaxHeight = Double.PositiveInfinity;
                 a_this.rowMissingDays3.MaxHeight = Double.PositiveInfinity;
                 a_this.rowMissingDays4.MaxHeight = Double.PositiveInfinity;
-                a_this.txtMissingDays.Visibility = Visibility.Hidden;
-                a_this.WiekSkorygRok.Visibility = Visibility.Hidden;
-                a_this.WiekSkorygMsc.Visibility = Visibility.Hidden;
-                a_this.WiekSkorygDay.Visibility = Visibility.Hidden;
+                a_this.txtMissingDays.Visibility = Visibility.Visible;
+                a_this.WiekSkorygRok.Visibility = Visibility.Visible;
+                a_this.WiekSkorygMsc.Visibility = Visibility.Visible;
+                a_this.WiekSkorygDay.Visibility = Visibility.Visible;
 
 
             }
@@ -99,10 +99,10 @@ namespace BridaZa.DataGov.KORP.Sekcje
                 a_this.rowMissingDays2.MaxHeight = 0;
                 a_this.rowMissingDays3.MaxHeight = 0;
                 a_this.rowMissingDays4.MaxHeight = 0;
-                a_this.txtMissingDays.Visibility = Visibility.Visible;
-                a_this.WiekSkorygRok.Visibility = Visibility.Visible;
-                a_this.WiekSkorygMsc.Visibility = Visibility.Visible;
-                a_this.WiekSkorygDay.Visibility = Visibility.Visible;
+                a_this.txtMissingDays.Visibility = Visibility.Hidden;
+                a_this.WiekSkorygRok.Visibility = Visibility.Hidden;
+                a_this.WiekSkorygMsc.Visibility = Visibility.Hidden;
+                a_this.WiekSkorygDay.Visibility = Visibility.Hidden;
             }
         }
         private void UpdateWiekSkorygowanyVisible()

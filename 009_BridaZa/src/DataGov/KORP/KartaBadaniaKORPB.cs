@@ -105,7 +105,9 @@ namespace BridaZa.DataGov.KORP
                         Title = currLevel.TitleForCardB,
                     };
 
-                    var listSkejca = StudyYear.GetListOfSekcje((countOfAge == agesToUse.Count - 1) ? (-1) : 100);
+                    // Past the third age countOfAge runs one ahead (see below), so it is taken back
+                    // by one to find the last age.
+                    var listSkejca = StudyYear.GetListOfSekcje(((countOfAge > 2 ? countOfAge - 1 : countOfAge) == agesToUse.Count - 1) ? (-1) : 100);
 
                     // The pending page break is used only by a level that actually produced
                     // sections.

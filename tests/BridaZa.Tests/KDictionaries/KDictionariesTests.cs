@@ -30,6 +30,20 @@ namespace BridaZa.Tests.KDictionaries
         }
 
         [Fact]
+        public void ARowEditedInTwoCellsShowsItsErrorAfterTheRowCommits()
+        {
+            var model = new RoomModel(ea);
+            var vm = new UniversalEditableVM<global::KDictionaries.Database.KDictionariesDataSet.dict_roomRow>(model.AddNewDirtyRow(), null);
+
+            vm.BeginEdit();
+            vm.BeginEdit();
+            vm.EndEdit();
+
+            Assert.False(vm.IsEditing);
+            Assert.True(vm.HasError);
+        }
+
+        [Fact]
         public void ABranchShortNameComesFromTheNameAndMayHaveAtMostFourLetters()
         {
             var model = new BranchModel(ea);

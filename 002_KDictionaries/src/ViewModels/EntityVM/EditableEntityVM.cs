@@ -18,8 +18,8 @@ namespace KDictionaries.ViewModels.EntityVM
         private bool _isReadOnly;
         private bool _isAdded;
         /// <summary>
-        /// A counter, not a flag, because a grid can call BeginEdit more than once; IsEditing is
-        /// true while the count is above zero.
+        /// Set to one by BeginEdit however often a grid calls it, as IEditableObject ignores the
+        /// repeated calls, and lowered by EndEdit or CancelEdit; IsEditing is true while it is above zero.
         /// </summary>
         private int _isEditing;
         private bool _isEdited;
@@ -93,7 +93,7 @@ namespace KDictionaries.ViewModels.EntityVM
 
         public virtual void BeginEdit()
         {
-            this._isEditing++;
+            this._isEditing = 1;
             this.RaisePropertyChanged(nameof(IsEditing));
             ErrorMessage = null;
         }

@@ -24,15 +24,15 @@ namespace BridaZa.Database.Schemas.Services
                                  Where(x => x.Id == idEmployeeTeam).FirstOrDefaultAsync();
             var patientGroup = await session.Query<PatientGroup>().
                                  Where(x => x.Id == idPatientGroup).FirstOrDefaultAsync();
-            // If either id is not found, nothing is added, but the save, flush and commit still
-            // run. Saving a missing group passes null to SaveOrUpdateAsync.
+            // If either id is not found, nothing is added or saved, but the flush and commit still
+            // run.
             if (patientGroup != null && employeeTeam != null)
             {
                 // Adding an existing pair again depends on how the collection is mapped; nothing
                 // here checks for duplicates.
                 patientGroup.EmployeeTeams.Add(employeeTeam);
+                await session.SaveOrUpdateAsync(patientGroup);
             }
-            await session.SaveOrUpdateAsync(patientGroup);
             // Flushing before commit pushes the new join row inside the open transaction.
             await session.FlushAsync();
             await trans.CommitAsync();

@@ -29,6 +29,11 @@ namespace BridaZa.Tests.Database
             var relations = new RelationManagement(new WebService { SessionFactory = db.SessionFactory });
 
             await relations.SetEmployeeTeamToPatientGroupRelationAsync(team.Id, 999);
+            await relations.SetEmployeeToEmployeeTeamRelationAsync(999, team.Id);
+            await relations.SetEmployeeToPatientGroupRelationAsync(999, 999);
+            await relations.SetPatientToEmployeeRelationAsync(999, 999);
+            await relations.SetPatientToEmployeeTeamRelationAsync(999, team.Id);
+            await relations.SetPatientToPatientGroupRelationAsync(999, 999);
         }
     }
 }

@@ -50,8 +50,8 @@ namespace BridaZa.Database.Schemas.Services
             if (employee != null && employeeTeam != null)
             {
                 employee.EmployeeTeams.Add(employeeTeam);
+                await session.SaveOrUpdateAsync(employee);
             }
-            await session.SaveOrUpdateAsync(employee);
             await session.FlushAsync();
             await trans.CommitAsync();
         }
@@ -68,8 +68,8 @@ namespace BridaZa.Database.Schemas.Services
             if (employee != null && patientGroup != null)
             {
                 employee.PatientGroups.Add(patientGroup);
+                await session.SaveOrUpdateAsync(employee);
             }
-            await session.SaveOrUpdateAsync(employee);
             await session.FlushAsync();
             await trans.CommitAsync();
         }
@@ -86,11 +86,11 @@ namespace BridaZa.Database.Schemas.Services
             if (patient != null && employee != null)
             {
                 patient.Employees.Add(employee);
+                // Only this method uses ConfigureAwait(false), so its continuations may run off the
+                // calling context, unlike its siblings.
+                await session.SaveOrUpdateAsync(patient).
+                    ConfigureAwait(false);
             }
-            // Only this method uses ConfigureAwait(false), so its continuations may run off the
-            // calling context, unlike its siblings.
-            await session.SaveOrUpdateAsync(patient).
-                ConfigureAwait(false);
             await session.FlushAsync().
                 ConfigureAwait(false);
             await trans.CommitAsync().
@@ -109,8 +109,8 @@ namespace BridaZa.Database.Schemas.Services
             if (patient != null && employeeTeam != null)
             {
                 patient.EmployeeTeams.Add(employeeTeam);
+                await session.SaveOrUpdateAsync(patient);
             }
-            await session.SaveOrUpdateAsync(patient);
             await session.FlushAsync();
             await trans.CommitAsync();
         }
@@ -127,8 +127,8 @@ namespace BridaZa.Database.Schemas.Services
             if (patient != null && patientGroup != null)
             {
                 patient.PatientGroups.Add(patientGroup);
+                await session.SaveOrUpdateAsync(patient);
             }
-            await session.SaveOrUpdateAsync(patient);
             await session.FlushAsync();
             await trans.CommitAsync();
         }

@@ -136,5 +136,17 @@ namespace BridaZa.Tests.Database
             Assert.Equal(new[] { "Jan Kos" }, result.Items.Select(x => x.Name));
             Assert.IsType<ObjectFinderEmployee>(result.Items[0]);
         }
+
+        [Fact]
+        public async Task MembersOfAGroupAreAnsweredWithTheMembersList()
+        {
+            using var db = new DatabaseFixture();
+            var employee = new Employee { FirstName = "Anna", LastName = "Nowak", UserName = "anna", DateCreated = DateTime.UtcNow };
+            var group = new PatientGroup { Status = 1, Employees = new HashSet<Employee> { employee } };
+            db.Save(employee, group);
+            var answer = await ((IRequestServiceExecute)db.Prepare()).ExecuteAsync(new RequestQuery(RequestQueryType.GET).AddPath("members")
+                .AddArgument("elem1", new ObjectFinderPatientGroup { Id = group.Id }));
+            Assert.Equal(new[] { "Anna Nowak" }, answer.GetAnswerObject<List<IObjectFinderElement>>().Select(x => x.Name));
+        }
     }
 }

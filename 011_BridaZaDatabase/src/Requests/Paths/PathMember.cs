@@ -273,7 +273,6 @@ namespace BridaZa.Database.Requests.Paths
             {
                 throw new Exception();
             }
-            this._rfd.AddAnswer(true);
         }
 
         private static void SortObjectFinderElement(ref IObjectFinderElement elem1, ref IObjectFinderElement elem2)

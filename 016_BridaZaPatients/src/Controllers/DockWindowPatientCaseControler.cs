@@ -446,14 +446,14 @@ namespace BridaZa.Patients.Controllers
             }
 
             PatientFullData.Save();
+            // The id is read back after PatientFullData.Save, so a new patient (id -1) takes its
+            // stored id here, before the mode change below refreshes the window name and title;
+            // from then on GetPatientDataName, Load and the lock calls use the real id.
+            IdPatient = (int)PatientFullData.PacjenciRow["id"];
             // A patient saved for the first time leaves AddMode so later saves and the lock logic
             // treat the record as existing.
             if (openMode == OpenModeEnum.AddMode)
                 SetOpenMode(OpenModeEnum.EditMode);
-            // The id is read back after PatientFullData.Save, so a new patient (id -1) takes its
-            // stored id here; from then on GetPatientDataName, Load and the lock calls use the
-            // real id.
-            IdPatient = (int)PatientFullData.PacjenciRow["id"];
             ppdmv.RefreshData();
         }
         #endregion Save

@@ -18,8 +18,8 @@ namespace KDictionaries.ViewModels.EntityVM
         private bool _isReadOnly;
         private bool _isAdded;
         /// <summary>
-        /// Set to one by BeginEdit however often a grid calls it, as IEditableObject ignores the
-        /// repeated calls, and lowered by EndEdit or CancelEdit; IsEditing is true while it is above zero.
+        /// Set to one by BeginEdit however often a grid calls it, since IEditableObject asks that
+        /// repeated calls be ignored, and lowered by EndEdit or CancelEdit; IsEditing is true while it is above zero.
         /// </summary>
         private int _isEditing;
         private bool _isEdited;

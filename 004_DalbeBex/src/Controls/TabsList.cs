@@ -260,7 +260,7 @@ namespace DalbeBex.Controls
       if (tab.ContentButtonClose != null)
         tab.ContentButtonClose.Click += new RoutedEventHandler(ClickOnClose);
 
-      tab.Caption = (string)content;
+      tab.Caption = content?.ToString();
 
       // An icon is attached only for DockWindow tab objects whose IconName resolves to a resource
       // reachable from this control. Otherwise the tab has no image.

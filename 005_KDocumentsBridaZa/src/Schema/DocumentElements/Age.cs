@@ -208,10 +208,11 @@ namespace KDocuments.BridaZa.Schema.DocumentElements
 
         public int Compare(string x, string y)
         {
-            // Codes are parsed fresh, so scaling From here leaves no stored age changed; a blank
-            // code yields null and fails on access.
+            // Codes are parsed fresh, so scaling From here leaves no stored age changed; a null or
+            // blank code yields null, and then the codes are ordered ordinally as in AgeCodeCompare.
             var ageX = CreateByCode(x);
             var ageY = CreateByCode(y);
+            if (ageX == null || ageY == null) return string.CompareOrdinal(x, y);
             if (ageX.showInYear)
                 ageX.From = ageX.From * 12;
             if (ageY.showInYear)

@@ -366,8 +366,9 @@ namespace BridaZa.DataGov.General
             get { return DatyBadan == null || DatyBadan.Rows.Count == 0 ? Badanie.DatabaseProvider.GetUTCDateTime() : ((daty_badanRow) DatyBadan?.Rows[0]).data; }
             set
             {
-                // An equal value is ignored so no change notification is raised.
-                if (DateTime.Equals(DatyBadanFirstDate, value)) return;
+                // An equal value, or one with no date row to hold it, is ignored so no change
+                // notification is raised.
+                if (DatyBadan == null || DatyBadan.Rows.Count == 0 || DateTime.Equals(DatyBadanFirstDate, value)) return;
                 ((daty_badanRow) DatyBadan.Rows[0]).data = value;
                 OnPropertyChanged(() => DatyBadanFirstDate);
             }

@@ -390,11 +390,11 @@ namespace BridaZa.DataGov.PlanTerapii.Structure
         {
             KomIdentity userIdentitiy = (KomIdentity)Thread.CurrentPrincipal.Identity;
             PlanTerapii planTerapii = null;
-            IUserSettingData data = userIdentitiy.Settings.GetValueRow("PlanTerapii" + DocumentType.GetCode(typBadania) + "DefaultSchema");
+            IUserSettingData data = userIdentitiy.Settings?.GetValueRow("PlanTerapii" + DocumentType.GetCode(typBadania) + "DefaultSchema");
 
-            // An empty stored preset is skipped and the plan comes only from the template;
-            // onlyFromXml forces the same. The setting row is assumed to exist and hold a string.
-            if ((((String)data.Value).Length != 0) && (!onlyFromXml))
+            // A missing or empty stored preset (no settings, no row or no value) is skipped and the
+            // plan comes only from the template; onlyFromXml forces the same.
+            if (!string.IsNullOrEmpty(data?.Value as String) && (!onlyFromXml))
             {
                 planTerapii = CreatePlanTerapii((String)data.Value);
                 planTerapii.SettingID = data.Id;

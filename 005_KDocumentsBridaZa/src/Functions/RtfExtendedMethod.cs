@@ -21,18 +21,23 @@ namespace KDocuments.BridaZa.Functions
                 isCorrecting = true;
             }
             
-            RtfTree rtfTree = new RtfTree();
-            rtfTree.LoadRtfText(rtfStr.ToString());
-
-            for (int i = rtfTree.RootNode.ChildNodes.Count - 1; i >= 0; i--)
+            try
             {
-                GetElem(rtfTree.RootNode.ChildNodes[i], "");
-            }
+                RtfTree rtfTree = new RtfTree();
+                rtfTree.LoadRtfText(rtfStr.ToString());
 
-            // If parsing throws, the flag stays set and later calls return their input
-            // uncorrected.
-            isCorrecting = false;
-            return rtfTree.Rtf;
+                for (int i = rtfTree.RootNode.ChildNodes.Count - 1; i >= 0; i--)
+                {
+                    GetElem(rtfTree.RootNode.ChildNodes[i], "");
+                }
+
+                return rtfTree.Rtf;
+            }
+            finally
+            {
+                // Reset even when parsing or the walk throws, so later calls are still corrected.
+                isCorrecting = false;
+            }
 
             
         }

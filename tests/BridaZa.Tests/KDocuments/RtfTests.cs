@@ -12,5 +12,12 @@ namespace BridaZa.Tests.KDocuments
             Assert.Equal(@"{\rtf1\ansi{\fonttbl{\f0\fswiss Arial}}\f0\fs14 Ala {\b ma} kota\par}",
                 RtfExtendedMethod.CorrectingRTF(rtf));
         }
+
+        [Fact]
+        public void CorrectingRtfStillCorrectsAfterACallThatThrew()
+        {
+            Assert.ThrowsAny<System.Exception>(() => RtfExtendedMethod.CorrectingRTF(@"{\rtf1{\fonttbl}\fs24 Ala}"));
+            Assert.Equal(@"{\rtf1\fs14 Ala}", RtfExtendedMethod.CorrectingRTF(@"{\rtf1\fs24 Ala}"));
+        }
     }
 }

@@ -148,5 +148,20 @@ namespace BridaZa.Tests.Database
                 .AddArgument("elem1", new ObjectFinderPatientGroup { Id = group.Id }));
             Assert.Equal(new[] { "Anna Nowak" }, answer.GetAnswerObject<List<IObjectFinderElement>>().Select(x => x.Name));
         }
+
+        [Fact]
+        public async Task PutOfAnEmployeeMemberStoresTheLink()
+        {
+            using var db = new DatabaseFixture();
+            var employee = new Employee { FirstName = "Anna", LastName = "Nowak", UserName = "anna", DateCreated = DateTime.UtcNow };
+            var group = new PatientGroup { Status = 1 };
+            db.Save(employee, group);
+            var answer = await ((IRequestServiceExecute)db.Prepare()).ExecuteAsync(new RequestQuery(RequestQueryType.PUT).AddPath("user", "members")
+                .AddArgument("Id", employee.Id).AddArgument("members", new ObjectFinderPatientGroup { Id = group.Id }));
+            Assert.Equal(HttpStatusCode.OK, answer.Code);
+            Assert.True(answer.GetAnswerObject<bool>());
+            using var session = db.SessionFactory.OpenSession();
+            Assert.Equal(1L, Convert.ToInt64(session.CreateSQLQuery("SELECT COUNT(*) FROM patient_group_to_employee").UniqueResult()));
+        }
     }
 }

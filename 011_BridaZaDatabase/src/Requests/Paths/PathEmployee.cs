@@ -112,7 +112,7 @@ namespace BridaZa.Database.Requests.Paths
 
         private void Professions(ISession session)
 		{
-			using (var transaction = session.BeginTransaction())
+			using (var transaction = session.GetCurrentTransaction() == null ? session.BeginTransaction() : null)
 			{
 				try
 				{
@@ -357,18 +357,18 @@ namespace BridaZa.Database.Requests.Paths
             }
             switch (rq.RequestType)
             {
-                case RequestQueryType.PUT: { using var transAddMembers = session.BeginTransaction();
+                case RequestQueryType.PUT: { using var transAddMembers = session.GetCurrentTransaction() == null ? session.BeginTransaction() : null;
                         var gId = rq.GetArgument<int>("Id");
                         var members = rq.GetArgument<IObjectFinderElement>("members");
-                        rfd.AddAnswer(EmployeesDB.AddMemberForEmployee(session, gId, members)); transAddMembers.Commit();
+                        rfd.AddAnswer(EmployeesDB.AddMemberForEmployee(session, gId, members)); transAddMembers?.Commit();
                         break;
                     }
-                case RequestQueryType.DELETE: { using var transDelMemers = session.BeginTransaction();
+                case RequestQueryType.DELETE: { using var transDelMemers = session.GetCurrentTransaction() == null ? session.BeginTransaction() : null;
                         var gId = rq.GetArgument<int>("Id");
                         var members = rq.GetArgument<IObjectFinderElement>("members");
                         rfd.AddAnswer(EmployeesDB.RemoveMemberForEmployee
                             (session, gId, members));
-                        transDelMemers.Commit(); break;
+                        transDelMemers?.Commit(); break;
                     }
                 case RequestQueryType.GET: { using var transGetMember = session.BeginTransaction(); var employeeId = rq.GetArgument<int>("Id");
                         rfd.AddAnswer(EmployeesDB.GetMembersForEmployee(session, employeeId));

@@ -578,6 +578,10 @@ namespace BridaZa.Patients.Features.ListOfPatients.ViewModels
 
                         sqlQueryPatientGroup += string.Format(" AND ({0} = '' OR " + strFiltr + ")",
                             "@filtr" + i, like);
+
+                        // Set, not added: the patient part adds @filtrN only when a Description
+                        // column is configured, and then with this same value.
+                        sqlParameters["@filtr" + i] = v;
                     }
                 }
             }

@@ -367,7 +367,7 @@ namespace BridaZa.Patients.Features.ListOfPatients.ViewModels
             }
             else if (sender is PatientElementModelView model)
             {
-                    return false;
+                return currentUser.AllowedTo(Functionalities.Delete);
             }
             else
                 return currentUser.AllowedTo(Functionalities.Delete);
